@@ -1,0 +1,25 @@
+namespace ODataClient { 
+    /// <summary>
+    /// Plain insert: turns off ETags and id URLs, lets ContextInitializer fill Payload, then runs
+    /// the shared insert.
+    /// </summary>
+    internal class InsertEntity : InsertEntityBase, IOperation {
+
+        public void Execute(OperationContext context) {
+            Initialize(context);
+            ((ODataPayloadWriter)this).UseETags = false;
+            UseIdUrl = false;
+            ContextInitializer.H(context, Payload);
+
+            ExecuteInsert(context);
+        }
+        public string GetDescription() {
+            InfoBuilder info = new InfoBuilder();info.rp("<rsb:info                     desc='Searches for an entity in API Server given an object type and entity name.'>");
+            info.rp("<input name='*'               desc='Inputs may vary for various operations.' />");
+            info.rp("<output name='id'             desc='Id of the returned entity.' />");
+            info.rp("<output name='*'              desc='Entities may be returned with many values.' />");info.rp("</rsb:info>");
+            string text = info.ToString();
+            return text;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace syleto {
+
+    /// <summary>
+    /// Plain holder. dcd starts at 0 and both references start null.
+    /// </summary>
+    internal sealed class LCL {
+
+        public LHy L = null;
+
+        public LHH k = null;
+
+        public int dcd = 0;
+
+    }
+}

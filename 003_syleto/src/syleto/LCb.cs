@@ -1,0 +1,57 @@
+namespace syleto {
+
+    /// <summary>
+    /// Items kept in insertion order.
+    /// </summary>
+    internal sealed class LCb {
+
+        private dmi<LSb> items;
+
+        public LCb() {
+            items = new dmi<LSb>();
+        }
+
+        public void O(LSb item) {
+            items.Add((object) item);
+        }
+
+        /// <summary>
+        /// Returns the first item with a matching id, or null.
+        /// </summary>
+        public LSb d(int id) {
+            System.Collections.IEnumerator iterator = items.GetEnumerator();
+            try {
+                while (iterator.MoveNext()) {
+                    LSb item = (LSb) iterator.Current;
+                    if (item.d() == id) {
+                        return item;
+                    }
+                }
+            } finally {
+                System.IDisposable disposable = iterator as System.IDisposable;
+                if (disposable != null) {
+                    disposable.Dispose();
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Calls i on every item, in insertion order.
+        /// </summary>
+        public void d() {
+            System.Collections.IEnumerator iterator = items.GetEnumerator();
+            try {
+                while (iterator.MoveNext()) {
+                    LSb item = (LSb) iterator.Current;
+                    item.i();
+                }
+            } finally {
+                System.IDisposable disposable = iterator as System.IDisposable;
+                if (disposable != null) {
+                    disposable.Dispose();
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System.ServiceProcess;
+using System.Configuration.Install;
+using System.Windows.Forms;
+using EvdeFen.SQLBroker; // ServerConst
+
+namespace syleto
+{
+    /// <summary>
+    /// Defines an action applied to the remoting server.
+    /// </summary>
+    internal abstract class ServerAction
+    {
+        internal abstract void Apply(RemotingServer server);
+    }
+
+    /// <summary>
+    /// Import ini file.
+    /// </summary>
+    internal class IniSettingImporter : ServerAction
+    {
+        private string user = null;
+        private string password = null;
+        private iHd pluginConfig;
+        private iHk serverConfig = null;
+
+        /// <summary>
+        /// Import configuration data from old ini file.
+        /// </summary>
+        /// <param name="server"></param>
+        internal override void Apply(RemotingServer server)
+        {
+            // The import builds a configuration holding exactly one account and one server, along
+            // with the plugin settings. Configure then replaces every account and server currently
+            // held by the server.
+            iGO config = new iGO();
+            config.P = new iGZ();
+            config.a = new diu<iHk>();
+            config.C = new diu<iHL>();
+
+            iHL account = new iHL();
+            account.i = user;
+            account.C = password;
+            config.C.Add(account);
+
+            config.M = pluginConfig;
+            config.a.Add(serverConfig);
+
+            // A null listener means no trace listener is attached to the loggers that Configure
+            // creates.
+            server.Configure(config, null);
+        }
+    }
+}
