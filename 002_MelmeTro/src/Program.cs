@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace MelmeTro
 {
@@ -8,7 +9,7 @@ namespace MelmeTro
   {
     [DllImport("ODBCCP32.dll")]
     static extern bool SQLConfigDataSource(IntPtr parent,
-                int request, string driver, string attributes);
+                int request, string driver, byte[] attributes);
 
     public static void Main(string[] args)
     {
@@ -17,9 +18,10 @@ namespace MelmeTro
       Application.SetCompatibleTextRenderingDefault(false);
       try
       {
-        // Attribute pairs are separated by a null character; request 2 is the ODBC configure-DSN
-        // request.
-        SQLConfigDataSource(IntPtr.Zero, 2, "CData ODBC Driver for APIServer", "DSN=CData APIServer Source" + "\0PLAT=AUTO");
+        // Attribute pairs are separated by a null character and the list ends with two; it is
+        // passed as bytes, as a string argument is cut at its first null. Request 2 is the ODBC
+        // configure-DSN request.
+        SQLConfigDataSource(IntPtr.Zero, 2, "CData ODBC Driver for APIServer", Encoding.Default.GetBytes("DSN=CData APIServer Source" + "\0PLAT=AUTO" + "\0\0"));
       }
       catch (Exception ex)
       {
