@@ -1,0 +1,28 @@
+namespace syleto
+{
+	/// <summary>
+	///     Reads the little-endian integers of a received MySQL packet.
+	/// </summary>
+	internal sealed class Lur : LuJ {
+		public Lur(byte[] bytes) : base(bytes) {
+		}
+		// 2-byte integer
+		public int sk() {
+			return sv() | sv() << 8;
+		}
+		// 3-byte integer (packet length)
+		public int sn() {
+			return sv() | sv() << 8 | sv() << 16;
+		}
+		// 4-byte integer
+		public int sB() {
+			return sv() | sv() << 8 | sv() << 16 | sv() << 24;
+		}
+		// 8-byte integer
+		public long sh() {
+			long low = (uint)sB();
+			long high = (uint)sB();
+			return low | high << 32;
+		}
+	}
+}
