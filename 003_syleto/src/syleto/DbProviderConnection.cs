@@ -61,7 +61,7 @@ namespace syleto
             }
             else
             {
-                throw iGT.a("The DbProviderFactory can't be instantiated with {0}, {1}.", name, new object[] { settings });
+                throw ResourceMessages.CreateError("The DbProviderFactory can't be instantiated with {0}, {1}.", name, new object[] { settings });
             }
         }
 

@@ -13,7 +13,7 @@ namespace syleto
 			bool invalid = ib.TO(this.ara);
 			if (invalid)
 			{
-				LvZ.W("sqlSyntaxException", "Syntax error.", new object[0]);
+				ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.", new object[0]);
 			}
 		}
 

@@ -61,11 +61,11 @@ namespace syleto
             }
             catch (Exception)
             {
-                LvZ.W("sqlSyntaxException", "Syntax error.");
+                ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.");
             }
             if (variableName == null)
             {
-                LvZ.W("sqlSyntaxException", "Syntax error.");
+                ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.");
             }
         }
 

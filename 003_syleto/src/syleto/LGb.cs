@@ -304,7 +304,7 @@ namespace syleto
             // after a recognised form are not checked.
             if (showType == -1)
             {
-                LvZ.W("sqlSyntaxException", "Syntax error.");
+                ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.");
             }
         }
 
@@ -416,7 +416,7 @@ namespace syleto
             }
             if (e)
             {
-                throw LvZ.W("parseConditionException", "LIKE or WHERE clause is missing.");
+                throw ResourceMessages.CreateError("parseConditionException", "LIKE or WHERE clause is missing.");
             }
         }
 
@@ -491,7 +491,7 @@ namespace syleto
             ParseTableName(str2);
             if (e && (str2 == null))
             {
-                throw LvZ.W("parseTable", "FROM clause is missing.");
+                throw ResourceMessages.CreateError("parseTable", "FROM clause is missing.");
             }
             // Handles a second clause such as "FROM t FROM db". A database given here overrides
             // any prefix taken from the table name.
@@ -516,14 +516,14 @@ namespace syleto
                 databaseName = token.Y;
                 if (e && ib.TO(databaseName))
                 {
-                    throw LvZ.W("parseDatabase", "FROM clause is missing.");
+                    throw ResourceMessages.CreateError("parseDatabase", "FROM clause is missing.");
                 }
             }
             else
             {
                 if (e)
                 {
-                    throw LvZ.W("parseDatabase", "FROM clause is missing.");
+                    throw ResourceMessages.CreateError("parseDatabase", "FROM clause is missing.");
                 }
             }
         }

@@ -256,8 +256,8 @@ namespace syleto
             if (!bCheck)
             {
                 error = "checkLicense";
-                message = LHG.y("The TDS Remoting feature is only available with the Enterprise server license of the {0}.", new object[0]);
-                throw LHG.u(error, message, new object[] { dbname });
+                message = LocalizedMessages.Format("The TDS Remoting feature is only available with the Enterprise server license of the {0}.", new object[0]);
+                throw LocalizedMessages.CreateError(error, message, new object[] { dbname });
             }
         }       
 

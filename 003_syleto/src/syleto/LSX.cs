@@ -118,7 +118,7 @@ namespace syleto
                                 value == null ? "null" : value.ToString(),
                                 dHQ.R(columnError)
                             };
-                            throw new LHr(errorCode, LHG.y(format, args));
+                            throw new LHr(errorCode, LocalizedMessages.Format(format, args));
                         }
                     }
                     rowCount++;

@@ -111,7 +111,7 @@ namespace syleto
 		/// </summary>
 		public LmZ V(int index) {
 			if (index <= -1 || index >= l()) {
-				throw new LmA(3, LvZ.b("The index '{0}' is out of range.", new object[] { index }));
+				throw new LmA(3, ResourceMessages.Format("The index '{0}' is out of range.", new object[] { index }));
 			}
 			return columns[index];
 		}
@@ -131,10 +131,10 @@ namespace syleto
 		}
 		private string ReadStreamValue(int column) {
 			if (!this.R()) {
-				throw new LmA(3, LvZ.b("The stream mode is expected.", new object[0]));
+				throw new LmA(3, ResourceMessages.Format("The stream mode is expected.", new object[0]));
 			}
 			if (column < -1 || column >= l()) {
-				throw new LmA(3, LvZ.b("The index '{0}' is out of range.", new object[] { column }));
+				throw new LmA(3, ResourceMessages.Format("The index '{0}' is out of range.", new object[] { column }));
 			}
 			try {
 				LmZ field = columns[column];
@@ -172,10 +172,10 @@ namespace syleto
 		/// </remarks>
 		private string ReadRowValue(int row, int column, bool convert) {
 			if (row < -1 || row >= this.b()) {
-				throw new LmA(3, LvZ.b("The index '{0}' is out of range.", new object[] { row }));
+				throw new LmA(3, ResourceMessages.Format("The index '{0}' is out of range.", new object[] { row }));
 			}
 			if (column < -1 || column >= l()) {
-				throw new LmA(3, LvZ.b("The index '{0}' is out of range.", new object[] { column }));
+				throw new LmA(3, ResourceMessages.Format("The index '{0}' is out of range.", new object[] { column }));
 			}
 			// Values are looked up in the row item by the column's name g(), not by position.
 			duL item = (duL)rows.W(row);

@@ -133,7 +133,7 @@ namespace syleto {
 		}
 		public void Io(string edition, string context) {
 			if (!"PRO".Equals(edition) && !"ENT".Equals(edition) && !"SRRF".Equals(edition) && !"1SRV".Equals(edition)) {
-				throw new LC("checkLicense", LvZ.b("The MySQL Remoting feature is only available with a server license of the {0}.", new object[0]), context);
+				throw new LC("checkLicense", ResourceMessages.Format("The MySQL Remoting feature is only available with a server license of the {0}.", new object[0]), context);
 			}
 		}
 		/// <summary>
@@ -260,10 +260,10 @@ namespace syleto {
 		/// <param name="name">A unique database name to be registered</param>
 		public void qP(string name, string connectionString, string serverName) {
 			if (name == null || name == "") {
-				throw new dHQ(LvZ.b("The database name cannot be empty.", new object[0]));
+				throw new dHQ(ResourceMessages.Format("The database name cannot be empty.", new object[0]));
 			}
 			if (FindDatabase(name) != null) {
-				throw new dHQ(LvZ.b("The database '{0}' already exists.", new object[] { name }));
+				throw new dHQ(ResourceMessages.Format("The database '{0}' already exists.", new object[] { name }));
 			}
 			LmQ database = new LmQ(name, serverName, connectionString);
 			databases.Add(database);

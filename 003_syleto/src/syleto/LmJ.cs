@@ -21,7 +21,7 @@ namespace syleto
 		/// </summary>
 		public LmZ u(int index) {
 			if (index <= -1 || index >= x()) {
-				throw new LmA(3, LvZ.b("The index '{0}' is out of range.", new object[] { index }));
+				throw new LmA(3, ResourceMessages.Format("The index '{0}' is out of range.", new object[] { index }));
 			}
 			return this.columns[index];
 		}

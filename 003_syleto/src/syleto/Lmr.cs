@@ -47,7 +47,7 @@ namespace syleto
 		/// <returns>A parameter information with a specified index</returns>
 		public LmZ a(int index) {
 			if (index <= -1 || index >= this.b()) {
-				throw new LmA(3, LvZ.b("The index '{0}' is out of range.", new object[] { index }));
+				throw new LmA(3, ResourceMessages.Format("The index '{0}' is out of range.", new object[] { index }));
 			}
 			return this.outputParameters[index];
 		}
@@ -58,7 +58,7 @@ namespace syleto
 		/// <returns>A parameter information with a specified index</returns>
 		public LmZ x(int index) {
 			if (index <= -1 || index >= this.H()) {
-				throw new LmA(3, LvZ.b("The index '{0}' is out of range.", new object[] { index }));
+				throw new LmA(3, ResourceMessages.Format("The index '{0}' is out of range.", new object[] { index }));
 			}
 			return inputParameters[index];
 		}

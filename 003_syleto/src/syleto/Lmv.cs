@@ -151,20 +151,20 @@ namespace syleto {
                     if (CheckPassword(db.c, password, scramble)) {
                         this.session.User = db.J();
                         isAccessGranted = true;
-                        if (this.log != null) this.log.qM(LogInfo, this.d(), LvZ.b("User {0} connected from {1}:{2}.", userName, dW(), String.Concat(this.du())));
+                        if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("User {0} connected from {1}:{2}.", userName, dW(), String.Concat(this.du())));
                     }
                 } catch (Exception _e1) {
                     exception = dHQ.R(_e1);
                 }
             }
             if (!isAccessGranted) {
-                throw new LC("Connection", LvZ.b("Access denied for user '{0}'@'{1}'.{2}", userName, dW(), exception));
+                throw new LC("Connection", ResourceMessages.Format("Access denied for user '{0}'@'{1}'.{2}", userName, dW(), exception));
             }
         }
         public Lvp C(int flags, string db, string table) {
             LmQ database = this.FindDatabase(db);
             if ((database.W(this.session.User.cyh) & flags) == 0) {
-                return Lvp.r.i(LvZ.b("Access denied for user '{0}'@'{1}'.{2}", this.session.User.cyh, this.session.User.U, "The user does not have the permission."));
+                return Lvp.r.i(ResourceMessages.Format("Access denied for user '{0}'@'{1}'.{2}", this.session.User.cyh, this.session.User.U, "The user does not have the permission."));
             }
             return null;
         }
@@ -260,17 +260,17 @@ namespace syleto {
                         if (item is LmT) {
                             LmT stat = (LmT) item;
                             stream.ss(LGu.C(tick[0], stat.i(), stat.V(), stat.y(), stat.Q(), more, encoding));
-                            if (this.log != null) this.log.qM(LogInfo, this.d(), LvZ.b("The {0} successful: {1} results ({2} ms).", "OK Packet", 0, time));
+                            if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "OK Packet", 0, time));
                         } else if (item is Lmp) {
                             Lmp eof = (Lmp) item;
                             stream.ss(LGu.C(tick[0], eof.b(), eof.N(), more));
-                            if (this.log != null) this.log.qM(LogInfo, this.d(), LvZ.b("The {0} successful: {1} results ({2} ms).", "EOF Packet", 0, time));
+                            if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "EOF Packet", 0, time));
                         } else if (item is LmC) {
                             LmC data = (LmC) item;
                             String database = GetDatabaseName(null);
                             try {
                                 int count = this.WriteResultSet(stream, tick, database, data, more, encoding);
-                                if (this.log != null) this.log.qM(LogInfo, this.d(), LvZ.b("The {0} successful: {1} results ({2} ms).", "Data Result Packet", count, time));
+                                if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Data Result Packet", count, time));
                             }
                             finally {
                                 data.C();
@@ -278,13 +278,13 @@ namespace syleto {
                         } else if (item is LmJ) {
                             LmJ fields = (LmJ) item;
                             stream.ss(LGu.Q(tick[0], fields, more, encoding));
-                            if (this.log != null) this.log.qM(LogInfo, this.d(), LvZ.b("The {0} successful: {1} results ({2} ms).", "Field Result Packet", 0, time));
+                            if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Field Result Packet", 0, time));
                         } else if (item is Lvp) {
                             stream.ss(LGu.T(tick[0], (Lvp) item, encoding));
-                            if (this.log != null) this.log.qM(LogError, this.d(), LvZ.b("The {0} successful: {1} results ({2} ms).", "Error Packet", 0, time));
+                            if (this.log != null) this.log.qM(LogError, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Error Packet", 0, time));
                         } else if (item is Lmr) {
                             stream.ss(LGu.p(tick[0], (Lmr) item, more, encoding));
-                            if (this.log != null) this.log.qM(LogInfo, this.d(), LvZ.b("The {0} successful: {1} results ({2} ms).", "Prepared OK Packet", 0, time));
+                            if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Prepared OK Packet", 0, time));
                         }
                         tick[0] = (byte)(tick[0] + 1);
                     }
@@ -337,7 +337,7 @@ namespace syleto {
                     case ComSetOption:
                         return SetOption();
                     default:
-                        return Lvp.T.i(LvZ.b("The command '{0}' is not supported.", command));
+                        return Lvp.T.i(ResourceMessages.Format("The command '{0}' is not supported.", command));
                 }
             } catch (Exception e) {
                 if (log != null) log.qM(LogError, this.d(), dHQ.R(e));
@@ -356,11 +356,11 @@ namespace syleto {
                 settings.T(LHi.i, String.Concat(maximumPacketSize));
                 int localeIndex = stream.sv();
                 LvH locale = LvH.J(localeIndex);
-                if (locale == null) throw new LC("Connection", LvZ.b("The protocol version must greater than 4.1."));
+                if (locale == null) throw new LC("Connection", ResourceMessages.Format("The protocol version must greater than 4.1."));
                 settings.T(LHi.c, locale.R());
                 settings.T(LHi.E, locale.R());
                 stream.DZ(23);
-                if (!stream.st() && (this.clientInfo.Flags & 2048) > 0) throw new LC("Connection", LvZ.b("Invalid handshake authentication packet."));
+                if (!stream.st() && (this.clientInfo.Flags & 2048) > 0) throw new LC("Connection", ResourceMessages.Format("Invalid handshake authentication packet."));
                 this.clientInfo.UserName = LGu.N(stream, locale.Q(), locale.f());
                 int length = (int) LGu.C(stream);
                 byte[] authResponse = stream.DZ(length);
@@ -394,11 +394,11 @@ namespace syleto {
                         this.session.Database = this.FindDatabase(promotion);
                     }
                 }
-                if ((this.clientInfo.Flags & 512) == 0) throw new LC("Connection", LvZ.b("The protocol version must greater than 4.1."));
+                if ((this.clientInfo.Flags & 512) == 0) throw new LC("Connection", ResourceMessages.Format("The protocol version must greater than 4.1."));
                 return null;
             }
             catch (IOException) {
-                throw new LC("Connection", LvZ.b("Invalid handshake authentication packet."));
+                throw new LC("Connection", ResourceMessages.Format("Invalid handshake authentication packet."));
             }
         }
         private Encoding GetClientEncoding() {
@@ -481,14 +481,14 @@ namespace syleto {
                         }
                         return buffer = this.BuildResponse(this.sequence, packet, encoding);
                     } catch (LmA e) {
-                        if (log != null) log.qM(LogError, this.d(), LvZ.b("The query failed: '{0}'.", dHQ.R(e)));
+                        if (log != null) log.qM(LogError, this.d(), ResourceMessages.Format("The query failed: '{0}'.", dHQ.R(e)));
                         rlt = Lvp.p.i(dHQ.R(e));
                     }
                 }
                 if (rlt == null) {
                     buffer = LGu.T(this.sequence, Lvp.p, encoding);
                     if (log != null) {
-                        log.qM(LogError, this.d(), LvZ.b("Unknown command."));
+                        log.qM(LogError, this.d(), ResourceMessages.Format("Unknown command."));
                     }
                 } else {
                     buffer = LGu.T(this.sequence, rlt, encoding);
@@ -595,7 +595,7 @@ namespace syleto {
         private int WriteResultSet(Lup stream, byte[] tick, string database, LmC data, bool more, Encoding encoding) {
             int packetsSent = 0;
             if (data == null) {
-                throw new LC("Protocol", LvZ.b("The data packet cannot be null."));
+                throw new LC("Protocol", ResourceMessages.Format("The data packet cannot be null."));
             }
             try {
                 stream.ss(LGu.H(tick[0]++, data.l(), null));
@@ -624,7 +624,7 @@ namespace syleto {
                 return packetsSent;
             }
             catch (Exception) {
-                throw new LC("Protocol", LvZ.b("Error creating EOF packet."));
+                throw new LC("Protocol", ResourceMessages.Format("Error creating EOF packet."));
             }
         }
         private LvL GetDriver(string database) {
@@ -653,7 +653,7 @@ namespace syleto {
             if (ib.dk(database__1.a, name)) {
                 return database__1;
             }
-            throw new LC("Connection", LvZ.b("Unknown database '{0}'.", name));
+            throw new LC("Connection", ResourceMessages.Format("Unknown database '{0}'.", name));
         }
         private object Quit() {
             this.dA();
@@ -664,7 +664,7 @@ namespace syleto {
             var error = this.C(16, database, null);
             if (error != null) return error;
             this.session.Database = this.FindDatabase(database);
-            return new LmT(0, 0, 0, LvZ.b("Database Changed."));
+            return new LmT(0, 0, 0, ResourceMessages.Format("Database Changed."));
         }
 
         private object ExecuteQuery(string sql, CQ message) {
@@ -713,7 +713,7 @@ namespace syleto {
                 catch (LC e) {
                     if (log != null) {
                         dmO blindness = new dmO();
-                        blindness.Uj(LvZ.b("Failure executing the SQL statement '{0}'.", line.p())).Uj("\r\n");
+                        blindness.Uj(ResourceMessages.Format("Failure executing the SQL statement '{0}'.", line.p())).Uj("\r\n");
                         blindness.Uj(dHQ.R(e));
                         log.qM(LogInfo, this.d(), blindness.ToString());
                     }
@@ -740,7 +740,7 @@ namespace syleto {
             try {
                 decl = Qy.J(sql);
             } catch (Exception) {
-                return Lvp.H.i(LvZ.b("There is an error in the SQL syntax; check the manual that corresponds to your '{0}' for the right syntax for SQL '{1}'", LvC.L, sql));
+                return Lvp.H.i(ResourceMessages.Format("There is an error in the SQL syntax; check the manual that corresponds to your '{0}' for the right syntax for SQL '{1}'", LvC.L, sql));
             }
             Gv command = decl.E();
             int type = GetRequiredPermission(command);
@@ -761,7 +761,7 @@ namespace syleto {
         }
         private object ExecuteStatement(long handle, byte[] value) {
             PreparedStatement stmt = this.statements.Get(handle);
-            if (stmt == null) throw new LC("Connection", LvZ.b("No prepared SQL statement."));
+            if (stmt == null) throw new LC("Connection", ResourceMessages.Format("No prepared SQL statement."));
             Lur reader = new Lur(value);
             int count = stmt.Parameters.Length;
             Encoding encoding = this.GetClientEncoding();
@@ -821,7 +821,7 @@ namespace syleto {
         }
         private object AppendLongData(long handle, int pos, byte[] add) {
             PreparedStatement stmt = this.statements.Get(handle);
-            if (stmt == null) throw new LC("Connection", LvZ.b("No prepared SQL statement."));
+            if (stmt == null) throw new LC("Connection", ResourceMessages.Format("No prepared SQL statement."));
             if (pos > -1 && pos < stmt.Parameters.Length && add != null) {
                 dmZ container = new dmZ();
                 try {
@@ -847,7 +847,7 @@ namespace syleto {
         }
         private object ResetStatement(long handle) {
             PreparedStatement stmt = this.statements.Get(handle);
-            if (stmt == null) throw new LC("Connection", LvZ.b("No prepared SQL statement."));
+            if (stmt == null) throw new LC("Connection", ResourceMessages.Format("No prepared SQL statement."));
             stmt.Values = new object[stmt.Parameters.Length];
             var result = new LmT();
             return result;
@@ -947,7 +947,7 @@ namespace syleto {
                     return data;
                 }
             }
-            throw new LC("Connection", LvZ.b("The SQL statement '{0}' is not supported.", command.p()));
+            throw new LC("Connection", ResourceMessages.Format("The SQL statement '{0}' is not supported.", command.p()));
         }
         private LmC ShowCharacterSets(HL result) {
             LmZ[] descs = LGG.g;
@@ -1289,7 +1289,7 @@ namespace syleto {
                     if (self.d(name)) {
                         self.T(name, value);
                     } else {
-                        throw new LC("Connection", LvZ.b("The variable '{0}' cannot be found.", name));
+                        throw new LC("Connection", ResourceMessages.Format("The variable '{0}' cannot be found.", name));
                     }
                 }
             }
@@ -1298,7 +1298,7 @@ namespace syleto {
         }
         private LmC SelectFunction(string name) {
             LmZ[] data;
-            if (name == null) throw new LC("Connection", LvZ.b("The function name cannot be null."));
+            if (name == null) throw new LC("Connection", ResourceMessages.Format("The function name cannot be null."));
             if (ib.dk(LGL.A, name)) {
                 data = LGG.w;
             } else {
@@ -1450,7 +1450,7 @@ namespace syleto {
             return records;
         }
         private int ExecuteUpdate(Qy command, CQ parameters) {
-            if (command.E() == null) throw new LC("Connection", LvZ.b("The SQL text cannot be null."));
+            if (command.E() == null) throw new LC("Connection", ResourceMessages.Format("The SQL text cannot be null."));
             var statement = command.E();
             string database = GetDatabaseName(statement);
             var driver = this.GetDriver(database);
@@ -1508,7 +1508,7 @@ namespace syleto {
                     if (args.m() > 0) {
                         if (arguments == null || arguments.d() < args.m()) {
                             string name = args.Yr(arguments == null ? 0 : arguments.d()).d();
-                            throw new LC("Connection", LvZ.b("The parameter '{0}' could not be found.", name));
+                            throw new LC("Connection", ResourceMessages.Format("The parameter '{0}' could not be found.", name));
                         }
                     }
                     CQ list = new CQ();

@@ -108,7 +108,7 @@ namespace syleto
                 // error.
                 if (String.IsNullOrEmpty(keys))
                 {
-                    throw iGT.a("Read_DSNConnectionString", "The DSN '{0}' does not exist.", new object[] { dsn });
+                    throw ResourceMessages.CreateError("Read_DSNConnectionString", "The DSN '{0}' does not exist.", new object[] { dsn });
                 }
                 if (!String.IsNullOrEmpty(keys))
                 {

@@ -18,7 +18,7 @@ namespace syleto
 			bool empty = this.count == 0;
 			if (empty)
 			{
-				LvZ.W("sqlSyntaxException", "Syntax error.", new object[0]);
+				ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.", new object[0]);
 			}
 		}
 
@@ -177,14 +177,14 @@ namespace syleto
 					check = (assignment == null);
 					if (check)
 					{
-						LvZ.W("sqlSyntaxException", "Syntax error.", new object[0]);
+						ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.", new object[0]);
 					}
 					// If assignment is null, the earlier branch does not stop execution, so this
 					// call throws.
 					check = !assignment.Equals("=");
 					if (check)
 					{
-						LvZ.W("sqlSyntaxException", "Syntax error.", new object[0]);
+						ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.", new object[0]);
 					}
 					SQ.E(this, tokens);
 					value = tokens.y().Y;
@@ -192,7 +192,7 @@ namespace syleto
 				check = (name == null || value == null);
 				if (check)
 				{
-					LvZ.W("sqlSyntaxException", "Syntax error.", new object[0]);
+					ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.", new object[0]);
 				}
 				scopeList.Add(scope);
 				nameList.Add(name);

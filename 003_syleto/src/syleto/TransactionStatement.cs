@@ -23,7 +23,7 @@ namespace syleto
 						matches = token.Equals("UNLOCK");
 						if (!matches)
 						{
-							throw LvZ.W("Macro", "Unrecognized keyword: '{0}'.", new object[]
+							throw ResourceMessages.CreateError("Macro", "Unrecognized keyword: '{0}'.", new object[]
 							{
 								token.Y
 							});

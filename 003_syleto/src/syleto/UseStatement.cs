@@ -13,8 +13,8 @@ namespace syleto
 			bool invalid = !tokens.i() || this.databaseName == null;
 			if (invalid)
 			{
-				// The result of LvZ.W is discarded here, so nothing is thrown from this branch.
-				LvZ.W("sqlSyntaxException", "Syntax error.", new object[0]);
+				// The result of ResourceMessages.CreateError is discarded here, so nothing is thrown from this branch.
+				ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.", new object[0]);
 			}
 		}
 

@@ -346,7 +346,7 @@ namespace syleto
 				}
 				catch (Exception ex)
 				{
-					iHT.H(iGT.YZ("Failed to stop thread. {0}.", ex.Message));
+					iHT.H(ResourceMessages.Format("Failed to stop thread. {0}.", ex.Message));
 				}
 			}
 
@@ -359,7 +359,7 @@ namespace syleto
 				}
 				catch (Exception ex)
 				{
-					iHT.H(iGT.YZ("Failed to start thread. {0}.", ex.Message));
+					iHT.H(ResourceMessages.Format("Failed to start thread. {0}.", ex.Message));
 				}
 			}
 
@@ -378,7 +378,7 @@ namespace syleto
 				}
 				catch (Exception ex)
 				{
-					iHT.H(iGT.YZ("Failed to stop process. {0}.", ex.Message));
+					iHT.H(ResourceMessages.Format("Failed to stop process. {0}.", ex.Message));
 					// After an exception, the failure callback is still tried, so the UI leaves
 					// its busy state. Errors from that callback are swallowed so the worker thread
 					// ends quietly.
@@ -410,7 +410,7 @@ namespace syleto
 				}
 				catch (Exception ex)
 				{
-					iHT.H(iGT.YZ("Failed to start process. {0}.", ex.Message));
+					iHT.H(ResourceMessages.Format("Failed to start process. {0}.", ex.Message));
 					if (onFailure != null)
 					{
 						try
@@ -1728,7 +1728,7 @@ namespace syleto
 		private void InitializeForm()
 		{
 			notifyIcon.Text = productInfo.k + " SQL Broker.";
-			notifyIcon.BalloonTipText = iGT.YZ("{0} is running. Right-click here for application management options.", productInfo.L);
+			notifyIcon.BalloonTipText = ResourceMessages.Format("{0} is running. Right-click here for application management options.", productInfo.L);
 			lvServices.SetOwner(this);
 			lvUsers.SetOwner(this);
 			cbAuthMethod.Items.Add(AuthMethod.Password);
@@ -1910,7 +1910,7 @@ namespace syleto
 		/// </summary>
 		private void OnExitClick(object sender, EventArgs e)
 		{
-			if (ShowMessage(this, iGT.YZ("Are you sure you want to exit?"), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, DialogResult.Yes))
+			if (ShowMessage(this, ResourceMessages.Format("Are you sure you want to exit?"), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, DialogResult.Yes))
 			{
 				settingsChanged = false;
 				iGO settings = iQd.i().C();
@@ -1935,7 +1935,7 @@ namespace syleto
 			}
 			catch (Exception ex)
 			{
-				iHT.H(iGT.YZ("An error occurred while attempting to access the help:{0}", ex.Message));
+				iHT.H(ResourceMessages.Format("An error occurred while attempting to access the help:{0}", ex.Message));
 			}
 			Cursor = Cursors.Arrow;
 		}
@@ -2135,7 +2135,7 @@ namespace syleto
 		private void OnDeleteServiceClick(object sender, EventArgs e)
 		{
 			ServiceEntry entry = GetSelectedService();
-			if (entry != null && ShowMessage(this, iGT.YZ("Delete the service '{0}'.\r\nAre you sure?", entry.Service.X), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, DialogResult.Yes))
+			if (entry != null && ShowMessage(this, ResourceMessages.Format("Delete the service '{0}'.\r\nAre you sure?", entry.Service.X), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, DialogResult.Yes))
 			{
 				RemoveSelectedItem(lvServices);
 				MarkPortConflicts();
@@ -2254,7 +2254,7 @@ namespace syleto
 			if (lvUsers.SelectedItems.Count > 0)
 			{
 				iHL user = (iHL)lvUsers.SelectedItems[0].Tag;
-				if (MessageBox.Show(this, iGT.YZ("Delete the user '{0}'.\r\nAre you sure?", user.i), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
+				if (MessageBox.Show(this, ResourceMessages.Format("Delete the user '{0}'.\r\nAre you sure?", user.i), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
 				{
 					RemoveSelectedItem(lvUsers);
 					RemoveUserPermissions(user.i);
@@ -2958,7 +2958,7 @@ namespace syleto
 			if (settingsChanged)
 			{
 				// Cancel aborts. OK saves and goes on, even if saving fails, which is only logged.
-				if (ShowMessage(this, iGT.YZ("The settings will be saved before the start action. Do you want to continue?"), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, DialogResult.Cancel))
+				if (ShowMessage(this, ResourceMessages.Format("The settings will be saved before the start action. Do you want to continue?"), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, DialogResult.Cancel))
 				{
 					return;
 				}
@@ -2968,7 +2968,7 @@ namespace syleto
 				}
 				else
 				{
-					iHT.H(iGT.YZ("Saving settings failed."));
+					iHT.H(ResourceMessages.Format("Saving settings failed."));
 				}
 			}
 			iGO settings = iQd.i().C();
@@ -2999,7 +2999,7 @@ namespace syleto
 			List<string> list = new List<string>();
 			if (settingsChanged)
 			{
-				if (confirm && ShowMessage(this, iGT.YZ("The settings will be saved before the restart action. Do you want to continue?"), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, DialogResult.Cancel))
+				if (confirm && ShowMessage(this, ResourceMessages.Format("The settings will be saved before the restart action. Do you want to continue?"), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, DialogResult.Cancel))
 				{
 					return;
 				}
@@ -3018,7 +3018,7 @@ namespace syleto
 				}
 				else
 				{
-					iHT.H(iGT.YZ("Saving settings failed."));
+					iHT.H(ResourceMessages.Format("Saving settings failed."));
 				}
 			}
 			else
@@ -3052,7 +3052,7 @@ namespace syleto
 			List<string> list = new List<string>();
 			if (settingsChanged)
 			{
-				if (ShowMessage(this, iGT.YZ("The settings will be saved before the stop action. Do you want to continue?"), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, DialogResult.Cancel))
+				if (ShowMessage(this, ResourceMessages.Format("The settings will be saved before the stop action. Do you want to continue?"), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, DialogResult.Cancel))
 				{
 					return;
 				}
@@ -3065,7 +3065,7 @@ namespace syleto
 				}
 				else
 				{
-					iHT.H(iGT.YZ("Saving settings failed."));
+					iHT.H(ResourceMessages.Format("Saving settings failed."));
 				}
 			}
 			else
@@ -3289,7 +3289,7 @@ namespace syleto
 		/// </summary>
 		private void ReportServiceState(string serviceName, iQf state)
 		{
-			string text = iGT.YZ("Service {0} status: {1}.", serviceName, GetStateText(state));
+			string text = ResourceMessages.Format("Service {0} status: {1}.", serviceName, GetStateText(state));
 			stLabelStatus.Text = text;
 			if (state == iQf.Failed)
 			{
@@ -3404,7 +3404,7 @@ namespace syleto
 			if (usesSsh && string.IsNullOrEmpty(tbFingerprint.Text))
 			{
 				invalid = true;
-				text += iGT.YZ("The server fingerprint is empty. Please click \"Test SSH Connection\" button to update the server fingerprint first.");
+				text += ResourceMessages.Format("The server fingerprint is empty. Please click \"Test SSH Connection\" button to update the server fingerprint first.");
 			}
 			if (usesTds && string.IsNullOrEmpty(tbCertificate.Text))
 			{
@@ -3413,7 +3413,7 @@ namespace syleto
 				{
 					text += "\r\n";
 				}
-				text += iGT.YZ("The certificate is empty. Please select a certificate first in \"Other\" > \"Additional Settings\" first.");
+				text += ResourceMessages.Format("The certificate is empty. Please select a certificate first in \"Other\" > \"Additional Settings\" first.");
 			}
 			if (invalid)
 			{
@@ -3458,7 +3458,7 @@ namespace syleto
 				{
 					Exception exception = iQd.i().J(0);
 					StringBuilder stringBuilder = new StringBuilder();
-					stringBuilder.AppendLine(iGT.YZ("Unable to save the settings."));
+					stringBuilder.AppendLine(ResourceMessages.Format("Unable to save the settings."));
 					if (exception != null && exception.Message != null)
 					{
 						stringBuilder.AppendLine(exception.Message);
@@ -3519,11 +3519,11 @@ namespace syleto
 				{
 					OnSettingsChanged(tbFingerprint, EventArgs.Empty);
 				}
-				ShowMessage(this, iGT.YZ("Successfully established an outgoing SSH connection."), MessageBoxButtons.OK, MessageBoxIcon.Asterisk, DialogResult.OK);
+				ShowMessage(this, ResourceMessages.Format("Successfully established an outgoing SSH connection."), MessageBoxButtons.OK, MessageBoxIcon.Asterisk, DialogResult.OK);
 			}
 			catch (Exception ex)
 			{
-				ShowMessage(this, iGT.YZ("Test failed. {0}.", ex.Message), MessageBoxButtons.OK, MessageBoxIcon.Hand, DialogResult.OK);
+				ShowMessage(this, ResourceMessages.Format("Test failed. {0}.", ex.Message), MessageBoxButtons.OK, MessageBoxIcon.Hand, DialogResult.OK);
 			}
 			finally
 			{

@@ -389,7 +389,7 @@ namespace syleto
             if (string.IsNullOrEmpty(txtUsername.Text))
             {
                 // Messages are gathered so that every failing rule is shown in a single box.
-                sb.Append("* ").AppendLine(iGT.YZ("User can't be empty."));
+                sb.Append("* ").AppendLine(ResourceMessages.Format("User can't be empty."));
                 failingControl = txtUsername;
             }
 
@@ -403,7 +403,7 @@ namespace syleto
 
                 if (cancelEvent.Cancel)
                 {
-                    sb.Append("* ").AppendLine(iGT.YZ("The user {0} exists already.", txtUsername.Text));
+                    sb.Append("* ").AppendLine(ResourceMessages.Format("The user {0} exists already.", txtUsername.Text));
                     // An earlier failing control is kept, so focus goes to the first problem
                     // found.
                     failingControl = failingControl == null ? txtUsername : failingControl;

@@ -57,7 +57,7 @@ namespace syleto
                     status = ServiceControllerStatus.Running;
                     foreach (string service in services)
                     {
-                        iHT.x(iGT.YZ("Starting the SQL Broker:{0} Win32 Service...", service));
+                        iHT.x(ResourceMessages.Format("Starting the SQL Broker:{0} Win32 Service...", service));
                         this.InitializeService(service);
                         // The status before the start is kept; the timer callback replaces it as
                         // services reach the target.
@@ -82,7 +82,7 @@ namespace syleto
                 }
                 catch (Exception e)
                 {
-                    iHT.H(iGT.YZ("Failed to start the SQL Broker Win32 Service. {0}.", e.Message));
+                    iHT.H(ResourceMessages.Format("Failed to start the SQL Broker Win32 Service. {0}.", e.Message));
                     return false;
                 }
                 finally { if (this.timer != null) { this.timer.Dispose(); this.timer = null; } }
@@ -116,7 +116,7 @@ namespace syleto
                 }
                 catch (Exception e)
                 {
-                    iHT.H(iGT.YZ("Failed to start the SQL Broker Win32 Service. {0}.", e.Message));
+                    iHT.H(ResourceMessages.Format("Failed to start the SQL Broker Win32 Service. {0}.", e.Message));
                     return false;
                 }
                 finally { if (this.timer != null) { this.timer.Dispose(); this.timer = null; } }
@@ -156,11 +156,11 @@ namespace syleto
                     this.serviceList.RemoveAt(i);
                     if (this.lastStatus == ServiceControllerStatus.Running)
                     {
-                        iHT.x(iGT.YZ("{0} Win32 Service started.", service));
+                        iHT.x(ResourceMessages.Format("{0} Win32 Service started.", service));
                     }
                     else if (this.lastStatus == ServiceControllerStatus.Stopped)
                     {
-                        iHT.x(iGT.YZ("{0} Win32 Service stopped.", service));
+                        iHT.x(ResourceMessages.Format("{0} Win32 Service stopped.", service));
                     }
                 }
             }
@@ -185,11 +185,11 @@ namespace syleto
             {
                 this.handled = 2;
                 evt.Set();
-                iHT.H(iGT.YZ("Win32 status did not change within the expected time interval"));
+                iHT.H(ResourceMessages.Format("Win32 status did not change within the expected time interval"));
                 foreach (string service in this.serviceList)
                 {
                     scEndStatus = EvdeFen.SQLBroker.ServiceOperations.GetServiceStatus(EvdeFen.SQLBroker.ServiceOperations.GetWindowsServiceName(service));
-                    iHT.H(iGT.YZ("The expected status was {0}, but the actual status is {1}.", this.status.ToString(), scEndStatus));
+                    iHT.H(ResourceMessages.Format("The expected status was {0}, but the actual status is {1}.", this.status.ToString(), scEndStatus));
                 }
 
                 return;

@@ -140,7 +140,7 @@ namespace syleto {
 				accepted[0] = fingerprint.Equals(KnownFingerprint, StringComparison.InvariantCultureIgnoreCase);
 			}
 			if (!accepted[0]) {
-				string text = iGT.YZ("The authenticity of host '{0}' cannot be established.\r\nThe server's fingerprint is:\r\n\r\n{1}\r\n\r\nDo you want to continue connecting?", HostName, fingerprint);
+				string text = ResourceMessages.Format("The authenticity of host '{0}' cannot be established.\r\nThe server's fingerprint is:\r\n\r\n{1}\r\n\r\nDo you want to continue connecting?", HostName, fingerprint);
 				// For an unknown key the user is asked in a modal dialog, so this path needs an
 				// interactive desktop.
 				if (DialogResult.Yes == MessageBox.Show(text, "Unknown Host Key", MessageBoxButtons.YesNo, MessageBoxIcon.Question)) {
@@ -182,7 +182,7 @@ namespace syleto {
 			string TDS_REMOTING_SERVICE_NAME = string.Format(TdsServiceNameFormat, serviceName);
 			// A missing legacy file is only logged. No services are touched in that case.
 			if (!ib.O(config)) {
-				iHT.H(iGT.YZ("The file '{0}' does not exist.", config));
+				iHT.H(ResourceMessages.Format("The file '{0}' does not exist.", config));
 			} else {
 				LegacyConfigStore store = new LegacyConfigStore(im.u(config), serviceName);
 				diu<iHk> servers = store.Br();

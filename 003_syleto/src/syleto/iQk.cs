@@ -722,7 +722,7 @@ namespace syleto
 
             if (string.IsNullOrEmpty(this.serviceNameTextBox.Text))
             {
-                errors.Append("* ").AppendLine(iGT.YZ("The service name can't be empty.", new object[] { }));
+                errors.Append("* ").AppendLine(ResourceMessages.Format("The service name can't be empty.", new object[] { }));
                 control = this.serviceNameTextBox;
             }
 
@@ -734,14 +734,14 @@ namespace syleto
 
                 if (args.Cancel)
                 {
-                    errors.Append("* ").AppendLine(iGT.YZ("The service name {0} exists already.", new object[] { this.serviceNameTextBox.Text }));
+                    errors.Append("* ").AppendLine(ResourceMessages.Format("The service name {0} exists already.", new object[] { this.serviceNameTextBox.Text }));
                     control = control == null ? this.serviceNameTextBox : control;
                 }
             }
 
             if (this.dataSourceComboBox.SelectedItem == null)
             {
-                errors.Append("* ").AppendLine(iGT.YZ("Please select a datasource.", new object[] { }));
+                errors.Append("* ").AppendLine(ResourceMessages.Format("Please select a datasource.", new object[] { }));
                 control = control == null ? this.dataSourceComboBox : control;
             }
 

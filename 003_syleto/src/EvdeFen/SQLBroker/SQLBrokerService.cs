@@ -67,7 +67,7 @@ namespace EvdeFen.SQLBroker
             // The exception object may be null, logged as NULL instead of failing inside the
             // handler.
             string details = args.ExceptionObject != null ? args.ExceptionObject.ToString() : "NULL";
-            iHT.H(iGT.YZ("Error: {0}", new object[] { details }));
+            iHT.H(ResourceMessages.Format("Error: {0}", new object[] { details }));
         }
     }
 }

@@ -138,7 +138,7 @@ namespace EvdeFen.SQLBroker
             }
             catch (Exception e)
             {
-                iHT.H(iGT.YZ("Getting the Windows service {0} start mode failed. {1}.", serviceName, e.Message));
+                iHT.H(ResourceMessages.Format("Getting the Windows service {0} start mode failed. {1}.", serviceName, e.Message));
                 return -1;
             }
         }
@@ -176,7 +176,7 @@ namespace EvdeFen.SQLBroker
             }
             catch (Exception e)
             {
-                iHT.H(iGT.YZ("Setting the Windows service {0} start mode failed. {1}.", serviceName, e.Message));
+                iHT.H(ResourceMessages.Format("Setting the Windows service {0} start mode failed. {1}.", serviceName, e.Message));
             }
         }
 
@@ -256,7 +256,7 @@ namespace EvdeFen.SQLBroker
             }
             catch (Exception e)
             {
-                iHT.H(iGT.YZ("Failed to install Windows service {0} failed. {1}.", GetWindowsServiceName(serviceName), e.Message));
+                iHT.H(ResourceMessages.Format("Failed to install Windows service {0} failed. {1}.", GetWindowsServiceName(serviceName), e.Message));
             }
 
             // The description step runs only when Create did not throw. It is started through sc
@@ -277,7 +277,7 @@ namespace EvdeFen.SQLBroker
                 }
                 catch (Exception e)
                 {
-                    iHT.H(iGT.YZ("Failed to set Windows service {0} description. {1}.", GetWindowsServiceName(serviceName), e.Message));
+                    iHT.H(ResourceMessages.Format("Failed to set Windows service {0} description. {1}.", GetWindowsServiceName(serviceName), e.Message));
 
                 }
             }

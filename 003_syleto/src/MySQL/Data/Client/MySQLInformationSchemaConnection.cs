@@ -303,7 +303,7 @@ namespace MySQL.Data.Client
 			}
 			// This line is reached for an unknown table name and also when the query has no such
 			// part. If oQuery is null, oQuery.p() throws instead of reporting the statement.
-			throw new LC("INFORMATION_SCHEMA", LvZ.b("The SQL statement '{0}' is not supported.", new object[] { oQuery.p() }));
+			throw new LC("INFORMATION_SCHEMA", ResourceMessages.Format("The SQL statement '{0}' is not supported.", new object[] { oQuery.p() }));
 		}
 
 		public void qq() {}
