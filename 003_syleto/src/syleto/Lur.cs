@@ -24,5 +24,17 @@ namespace syleto
 			long high = (uint)sB();
 			return low | high << 32;
 		}
+		// 4-byte float
+		public float se() {
+			return LuJ.W(DZ(4));
+		}
+		// 8-byte double
+		public double sZ() {
+			return LuJ.g(DZ(8));
+		}
+		// string of the given byte length in the given encoding
+		public string Iw(int length, System.Text.Encoding encoding) {
+			return encoding.GetString(DZ(length));
+		}
 	}
 }
