@@ -1,3 +1,4 @@
+using syleto;
 namespace SQLBroker
 {
 	/// <summary>

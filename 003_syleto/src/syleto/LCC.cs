@@ -1,10 +1,11 @@
+using SQLBroker;
 namespace syleto
 {
   using System;
 
   /// <summary>
   /// Builds the schema result sets the client asks for by stored-procedure name, and runs
-  /// statements sent through the execute path. Every rowset handler throws LHr with code 20 when
+  /// statements sent through the execute path. Every rowset handler throws CodedReason with code 20 when
   /// anything inside it fails, so callers see one error kind.
   /// </summary>
   internal sealed class LCC
@@ -254,9 +255,9 @@ namespace syleto
       catch (System.Exception ex)
       {
         error = ex;
-        // Any failure that reaches here, such as column setup or schema listing, becomes an LHr
+        // Any failure that reaches here, such as column setup or schema listing, becomes an CodedReason
         // with code 20.
-        throw new LHr(20, dHQ.R(error));
+        throw new CodedReason(20, dHQ.R(error));
       }
 
       return result;
@@ -328,7 +329,7 @@ namespace syleto
       // naming procedure S and argument C.
       if (ib.TO(primaryTableName))
       {
-        throw new LHr(20, LHm.W(S, C));
+        throw new CodedReason(20, CommonResource.MissingParameter(S, C));
       }
       try
       {
@@ -397,7 +398,7 @@ namespace syleto
       }
       catch (System.Exception ex)
       {
-        throw new LHr(20, dHQ.R(ex));
+        throw new CodedReason(20, dHQ.R(ex));
       }
     }
 
@@ -464,7 +465,7 @@ namespace syleto
       }
       if (ib.TO(foreignTableName))
       {
-        throw new LHr(20, LHm.W(q, D));
+        throw new CodedReason(20, CommonResource.MissingParameter(q, D));
       }
       try
       {
@@ -520,7 +521,7 @@ namespace syleto
       }
       catch (System.Exception ex)
       {
-        throw new LHr(20, dHQ.R(ex));
+        throw new CodedReason(20, dHQ.R(ex));
       }
     }
 
@@ -636,7 +637,7 @@ namespace syleto
       }
       catch (System.Exception ex)
       {
-        throw new LHr(20, dHQ.R(ex));
+        throw new CodedReason(20, dHQ.R(ex));
       }
     }
 
@@ -750,7 +751,7 @@ namespace syleto
       // nt.
       if (ib.TO(tableNamePattern))
       {
-        throw new LHr(20, LHm.W(nV, nt));
+        throw new CodedReason(20, CommonResource.MissingParameter(nV, nt));
       }
       try
       {
@@ -863,7 +864,7 @@ namespace syleto
       }
       catch (System.Exception ex)
       {
-        throw new LHr(20, dHQ.R(ex));
+        throw new CodedReason(20, dHQ.R(ex));
       }
       LSA result = new LSO(columns, rows);
       return result;
@@ -929,7 +930,7 @@ namespace syleto
       // A missing table name fails with a message naming nO and nL.
       if (ib.TO(tableName))
       {
-        throw new LHr(20, LHm.W(nO, nL));
+        throw new CodedReason(20, CommonResource.MissingParameter(nO, nL));
       }
       try
       {
@@ -937,7 +938,7 @@ namespace syleto
       }
       catch (System.Exception ex)
       {
-        throw new LHr(20, dHQ.R(ex));
+        throw new CodedReason(20, dHQ.R(ex));
       }
       LSA result = new LSO(columns, rows);
       return result;
@@ -1000,7 +1001,7 @@ namespace syleto
       }
       catch (System.Exception ex)
       {
-        throw new LHr(20, dHQ.R(ex));
+        throw new CodedReason(20, dHQ.R(ex));
       }
       LSA result = new LSO(columns, rows);
       return result;
@@ -1059,7 +1060,7 @@ namespace syleto
         }
         catch (System.Exception ex)
         {
-          throw new LHr(20, dHQ.R(ex));
+          throw new CodedReason(20, dHQ.R(ex));
         }
       }
       else
@@ -1271,7 +1272,7 @@ namespace syleto
       }
       catch (System.Exception ex)
       {
-        throw new LHr(20, dHQ.R(ex));
+        throw new CodedReason(20, dHQ.R(ex));
       }
       LSA result = new LSO(columns, rows);
       return result;

@@ -1,3 +1,4 @@
+using SQLBroker;
 namespace syleto {
 
     /// <summary>
@@ -19,7 +20,7 @@ namespace syleto {
             LCf variable = a(name);
             bool isNew = variable == null;
             if (!isNew) {
-                throw new LHr(15, LHm.eU(name));
+                throw new CodedReason(15, CommonResource.VariableAlreadyDeclared(name));
             }
             variable = new LCf(name, type);
             variables.Add(variable);
@@ -32,7 +33,7 @@ namespace syleto {
             LCf variable = a(name);
             bool exists = !(variable == null);
             if (!exists) {
-                throw new LHr(15, LHm.g(name));
+                throw new CodedReason(15, CommonResource.VariableNotFound(name));
             }
             variable.H(value);
         }

@@ -5,9 +5,9 @@ namespace syleto {
     /// </summary>
     internal sealed class LCL {
 
-        public LHy L = null;
+        public PacketHeader L = null;
 
-        public LHH k = null;
+        public Packet k = null;
 
         public int dcd = 0;
 

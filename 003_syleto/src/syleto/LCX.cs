@@ -1,3 +1,4 @@
+using SQLBroker;
 namespace syleto {
     using System.Collections;
 
@@ -6,9 +7,9 @@ namespace syleto {
     /// </summary>
     internal sealed class LCX {
 
-        private dmi<LHH> packets = new dmi<LHH>();
+        private dmi<Packet> packets = new dmi<Packet>();
 
-        public void W(LHH packet) {
+        public void W(Packet packet) {
             packets.Add((object) packet);
         }
 
@@ -17,11 +18,11 @@ namespace syleto {
         /// is clear.
         /// </summary>
         public bool J() {
-            LHH last = LastPacket();
+            Packet last = LastPacket();
             bool result;
             bool isEmpty = last == null;
             if (!isEmpty) {
-                result = (last.L.C & 1) == 0;
+                result = (last.Header.Status & 1) == 0;
             } else {
                 result = false;
             }
@@ -34,30 +35,30 @@ namespace syleto {
         /// give 30. The queue is cleared after merging, and the result is null when nothing was
         /// queued.
         /// </summary>
-        public LHH V() {
-            LHH merged = null;
+        public Packet V() {
+            Packet merged = null;
             LQd buffer = new LQd();
-            LHH last = null;
+            Packet last = null;
             IEnumerator iterator = packets.GetEnumerator();
             try {
                 while (iterator.MoveNext()) {
-                    LHH packet = (LHH) iterator.Current;
+                    Packet packet = (Packet) iterator.Current;
                     if (merged == null) {
-                        merged = new LHH();
-                        merged.L.u = packet.L.u;
-                        merged.L.X = packet.L.X;
+                        merged = new Packet();
+                        merged.Header.Type = packet.Header.Type;
+                        merged.Header.ProcessId = packet.Header.ProcessId;
                         // d is always 1 on the merged packet.
-                        merged.L.d = 1;
-                        merged.L.q = packet.L.q;
+                        merged.Header.PacketId = 1;
+                        merged.Header.Window = packet.Header.Window;
                     }
-                    merged.L.F += packet.L.F;
+                    merged.Header.Length += packet.Header.Length;
                     try {
-                        buffer.ss(packet.E);
+                        buffer.ss(packet.Data);
                     } catch (System.IO.IOException ex) {
                         // A write failure is rethrown as code 16.
-                        throw new LHr(16, dHQ.R(ex));
+                        throw new CodedReason(16, dHQ.R(ex));
                     }
-                    merged.E = buffer.y();
+                    merged.Data = buffer.y();
                     last = packet;
                 }
             } finally {
@@ -68,14 +69,14 @@ namespace syleto {
             }
             bool hasLast = last == null;
             if (!hasLast) {
-                merged.L.C = last.L.C;
+                merged.Header.Status = last.Header.Status;
             }
             packets.Clear();
             return merged;
         }
 
-        private LHH LastPacket() {
-            LHH packet;
+        private Packet LastPacket() {
+            Packet packet;
             bool isEmpty = packets.u() <= 0;
             if (!isEmpty) {
                 packet = packets.a(packets.u() - 1);

@@ -1,3 +1,4 @@
+using SQLBroker;
 namespace syleto {
     using System;
 
@@ -35,7 +36,7 @@ namespace syleto {
                     if (!other) {
                         this.SelectVariables(session, (Qb) statement);
                     } else {
-                        throw new LHr(16, LHm.T(query.p()));
+                        throw new CodedReason(16, CommonResource.StatementNotSupported(query.p()));
                     }
                 }
             }
@@ -72,7 +73,7 @@ namespace syleto {
                 object value = reader.rY(0);
                 context.t.C(assignment.Y, value);
             } catch (Exception ex) {
-                throw new LHr(16, dHQ.R(ex));
+                throw new CodedReason(16, dHQ.R(ex));
             }
         }
 
@@ -97,7 +98,7 @@ namespace syleto {
                             columns[index++] = LCG.P(column.R(), type.daf, (int) type.e, type.U, type.i, false, false, false);
                             row.Add(variable.b());
                         } else {
-                            throw new LHr(16, LHm.g(column.V()));
+                            throw new CodedReason(16, CommonResource.VariableNotFound(column.V()));
                         }
                     }
                 } finally {
@@ -151,7 +152,7 @@ namespace syleto {
                     variable = new LCf(expression.R(), type);
                     variable.H(value);
                 } catch (Exception ex) {
-                    throw new LHr(0, ib.jW(ex));
+                    throw new CodedReason(0, ib.jW(ex));
                 }
                 return variable;
             }

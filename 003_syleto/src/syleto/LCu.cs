@@ -1,3 +1,4 @@
+using SQLBroker;
 namespace syleto {
     using System;
 
@@ -22,12 +23,12 @@ namespace syleto {
                     string format = "The database '{0}' doesn't exist.";
                     object[] formatArguments = new object[1];
                     formatArguments[0] = databaseName;
-                    throw new LHr(errorCode, Lvk.J(format, formatArguments));
+                    throw new CodedReason(errorCode, Lvk.J(format, formatArguments));
                 }
                 resultSet = this.b(session, statement, 0, database, null);
                 a(session, resultSet, 0, true);
             } catch (System.Exception ex) {
-                throw new LHr(20, dHQ.R(ex));
+                throw new CodedReason(20, dHQ.R(ex));
             }
         }
     }

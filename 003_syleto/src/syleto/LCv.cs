@@ -1,3 +1,4 @@
+using SQLBroker;
 namespace syleto {
     using System;
 
@@ -67,7 +68,7 @@ namespace syleto {
                     wL(session, buffer, command, count);
                 }
             } catch (System.Exception ex) {
-                throw new LHr(4, dHQ.R(ex));
+                throw new CodedReason(4, dHQ.R(ex));
             }
         }
 
@@ -90,7 +91,7 @@ namespace syleto {
                     LSX.R(session, 4, buffer, 0);
                 }
             } catch (System.Exception ex) {
-                throw new LHr(16, dHQ.R(ex));
+                throw new CodedReason(16, dHQ.R(ex));
             }
             result = count;
             return result;
@@ -164,7 +165,7 @@ namespace syleto {
                     }
                 }
             } catch (System.Exception ex) {
-                throw new LHr(15, dHQ.R(ex));
+                throw new CodedReason(15, dHQ.R(ex));
             }
             buffer = new LQd();
             id = session.Mn();
@@ -190,7 +191,7 @@ namespace syleto {
                 WriteDone(buffer, id, 193, 0L);
                 LSX.O(session, 4, buffer, true);
             } catch (System.Exception ex) {
-                throw new LHr(4, dHQ.R(ex));
+                throw new CodedReason(4, dHQ.R(ex));
             }
         }
 

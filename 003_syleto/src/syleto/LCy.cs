@@ -1,3 +1,4 @@
+using SQLBroker;
 namespace syleto {
     using System;
 
@@ -37,11 +38,11 @@ namespace syleto {
                         option.H(number);
                         return 0;
                     default:
-                        throw new LHr(16, LHm.UW);
+                        throw new CodedReason(16, CommonResource.TypeNotSupported);
                     }
                 }
             }
-            throw new LHr(16, LHm.Us);
+            throw new CodedReason(16, CommonResource.SettingNotSupported);
         }
 
         public LCf O(string name) {

@@ -1,3 +1,4 @@
+using SQLBroker;
 namespace syleto {
     internal class LHO : Gv {
         public string V;
@@ -17,7 +18,7 @@ namespace syleto {
             QQ token = parser.y();
             if (token.Y == null) {
                 // A SET with no following name is rejected.
-                throw new LHr(16, LHm.eC(parser.K()));
+                throw new CodedReason(16, CommonResource.SqlSyntaxError(parser.K()));
             }
             if (token.R()) {
                 V = token.Y;

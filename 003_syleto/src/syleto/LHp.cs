@@ -1,3 +1,4 @@
+using SQLBroker;
 using System;
 
 namespace syleto {
@@ -56,11 +57,11 @@ namespace syleto {
             }
         }
 
-        public static object i(LuC reader) {
-            throw new Exception(LHm.f("NULLTYPE"));
+        public static object i(Lur reader) {
+            throw new Exception(CommonResource.DataTypeNotSupported("NULLTYPE"));
         }
 
-        public static object C(LuC reader) {
+        public static object C(Lur reader) {
             try {
                 return (short)reader.sv();
             } catch (Exception ex) {
@@ -68,7 +69,7 @@ namespace syleto {
             }
         }
 
-        public static object E(LuC reader) {
+        public static object E(Lur reader) {
             try {
                 // Only the lowest bit decides the result, so any odd byte reads as true and any
                 // even byte as false.
@@ -78,7 +79,7 @@ namespace syleto {
             }
         }
 
-        public static object f(LuC reader) {
+        public static object f(Lur reader) {
             try {
                 return (short)reader.sk();
             } catch (Exception ex) {
@@ -86,7 +87,7 @@ namespace syleto {
             }
         }
 
-        public static object W(LuC reader) {
+        public static object W(Lur reader) {
             try {
                 return reader.sB();
             } catch (Exception ex) {
@@ -94,7 +95,7 @@ namespace syleto {
             }
         }
 
-        public static object O(LuC reader) {
+        public static object O(Lur reader) {
             try {
                 // The four bytes are consumed so the stream stays aligned for the next column, but
                 // no value is produced.
@@ -105,7 +106,7 @@ namespace syleto {
             }
         }
 
-        public static object p(LuC reader) {
+        public static object p(Lur reader) {
             try {
                 return (float)reader.se();
             } catch (Exception ex) {
@@ -113,11 +114,11 @@ namespace syleto {
             }
         }
 
-        public static object K(LuC reader) {
+        public static object K(Lur reader) {
             return ReadMoney(reader, 8);
         }
 
-        public static object b(LuC reader) {
+        public static object b(Lur reader) {
             try {
                 byte[] bytes = reader.DZ(8);
                 DateTime value = LHJ.b(bytes);
@@ -127,7 +128,7 @@ namespace syleto {
             }
         }
 
-        public static object x(LuC reader) {
+        public static object x(Lur reader) {
             try {
                 return (double)reader.sZ();
             } catch (Exception ex) {
@@ -135,11 +136,11 @@ namespace syleto {
             }
         }
 
-        public static object Ci(LuC reader) {
+        public static object Ci(Lur reader) {
             return ReadMoney(reader, 4);
         }
 
-        public static object CC(LuC reader) {
+        public static object CC(Lur reader) {
             try {
                 return reader.sh();
             } catch (Exception ex) {
@@ -147,7 +148,7 @@ namespace syleto {
             }
         }
 
-        public static object CE(LuC reader) {
+        public static object CE(Lur reader) {
             // Variable-length values carry a one-byte length prefix; a length of zero marks a SQL
             // NULL in this and the sibling readers.
             try {
@@ -160,7 +161,7 @@ namespace syleto {
                     return LHJ.y(bytes);
                 }
                 // Any length other than 0 or 16 is rejected rather than padded or truncated.
-                throw new LHr(20, LHm.u(length, "GUIDTYPE"));
+                throw new CodedReason(20, CommonResource.InvalidLengthForType(length, "GUIDTYPE"));
             } catch (Exception ex) {
                 throw new Exception(ib.jW(ex));
             }
@@ -169,7 +170,7 @@ namespace syleto {
         /// <summary>
         /// The prefix picks the integer width: 1 byte gives a byte, 2 a short, 4 an int, 8 a long.
         /// </summary>
-        public static object Ch(LuC reader) {
+        public static object Ch(Lur reader) {
             try {
                 int length = reader.sv();
                 if (length == 0) {
@@ -187,21 +188,21 @@ namespace syleto {
                 if (length == 8) {
                     return reader.sh();
                 }
-                throw new LHr(1, LHm.f("INT(" + length + ")"));
+                throw new CodedReason(1, CommonResource.DataTypeNotSupported("INT(" + length + ")"));
             } catch (Exception ex) {
                 throw new Exception(ib.jW(ex));
             }
         }
 
-        public static object Cf(LuC reader) {
+        public static object Cf(Lur reader) {
             try {
-                throw new LHr(20, LHm.f("DECIMALTYPE and NUMERICTYPE"));
+                throw new CodedReason(20, CommonResource.DataTypeNotSupported("DECIMALTYPE and NUMERICTYPE"));
             } catch (Exception ex) {
                 throw new Exception(ib.jW(ex));
             }
         }
 
-        public static object Cs(LuC reader) {
+        public static object Cs(Lur reader) {
             try {
                 int length = reader.sv();
                 if (length == 0) {
@@ -210,7 +211,7 @@ namespace syleto {
                 if (length == 1) {
                     return (reader.sv() & 1) > 0;
                 }
-                throw new LHr(1, LHm.f("BIT(" + length + ")"));
+                throw new CodedReason(1, CommonResource.DataTypeNotSupported("BIT(" + length + ")"));
             } catch (Exception ex) {
                 throw new Exception(ib.jW(ex));
             }
@@ -220,7 +221,7 @@ namespace syleto {
         /// Decodes a length-prefixed decimal: one sign byte, then 1 to 4 little 32-bit words of
         /// magnitude, giving lengths 5, 9, 13 or 17.
         /// </summary>
-        public static object H(LuC reader, short precision, short scale) {
+        public static object H(Lur reader, short precision, short scale) {
             int length = reader.sv();
             if (length == 0) {
                 return null;
@@ -252,10 +253,10 @@ namespace syleto {
                 }
                 return new decimal(low, mid, high, sign == 0, (byte)scale);
             }
-            throw new LHr(1, LHm.f("DECIMALN(" + precision + ", " + scale + ")VARLEN: " + length));
+            throw new CodedReason(1, CommonResource.DataTypeNotSupported("DECIMALN(" + precision + ", " + scale + ")VARLEN: " + length));
         }
 
-        public static object CD(LuC reader) {
+        public static object CD(Lur reader) {
             try {
                 int length = reader.sv();
                 if (length == 0) {
@@ -267,13 +268,13 @@ namespace syleto {
                 if (length == 8) {
                     return (double)reader.sZ();
                 }
-                throw new LHr(1, LHm.f("FLTN() VARLEN: " + length));
+                throw new CodedReason(1, CommonResource.DataTypeNotSupported("FLTN() VARLEN: " + length));
             } catch (Exception ex) {
                 throw new Exception(ib.jW(ex));
             }
         }
 
-        public static object Cn(LuC reader) {
+        public static object Cn(Lur reader) {
             int length = reader.sv();
             return ReadMoney(reader, length);
         }
@@ -282,7 +283,7 @@ namespace syleto {
         /// Money is a fixed-point integer with four implied decimals, stored as 4 or 8 bytes;
         /// length 0 returns null.
         /// </summary>
-        private static object ReadMoney(LuC reader, int length) {
+        private static object ReadMoney(Lur reader, int length) {
             try {
                 if (length == 0) {
                     return null;
@@ -310,10 +311,10 @@ namespace syleto {
             }
             // Reached for any length other than 0, 4 or 8; it sits outside the try so it is not
             // rewrapped.
-            throw new LHr(1, LHm.f("MONEY()VARLEN: " + length));
+            throw new CodedReason(1, CommonResource.DataTypeNotSupported("MONEY()VARLEN: " + length));
         }
 
-        public static object CW(LuC reader) {
+        public static object CW(Lur reader) {
             try {
                 int length = reader.sv();
                 if (length == 0) {
@@ -329,7 +330,7 @@ namespace syleto {
                     byte[] bytes = reader.DZ(8);
                     value = LHJ.b(bytes);
                 } else {
-                    throw new LHr(1, LHm.f("DATETIMN(" + length + ")"));
+                    throw new CodedReason(1, CommonResource.DataTypeNotSupported("DATETIMN(" + length + ")"));
                 }
                 return value;
             } catch (Exception ex) {
@@ -337,7 +338,7 @@ namespace syleto {
             }
         }
 
-        public static object CY(LuC reader) {
+        public static object CY(Lur reader) {
             try {
                 int length = reader.sv();
                 if (length == 0) {
@@ -347,7 +348,7 @@ namespace syleto {
                 if (length == 3) {
                     bytes = reader.DZ(3);
                 } else {
-                    throw new LHr(1, LHm.f("DATENTYPE() VARLEN: " + length));
+                    throw new CodedReason(1, CommonResource.DataTypeNotSupported("DATENTYPE() VARLEN: " + length));
                 }
                 return LHJ.H(bytes);
             } catch (Exception ex) {
@@ -359,7 +360,7 @@ namespace syleto {
         /// Time values take 3, 4 or 5 bytes depending on the fractional-second scale, which is
         /// passed to the converter.
         /// </summary>
-        public static object R(LuC reader, short scale) {
+        public static object R(Lur reader, short scale) {
             try {
                 int length = reader.sv();
                 if (length == 0) {
@@ -373,7 +374,7 @@ namespace syleto {
                 } else if (length == 5) {
                     bytes = reader.DZ(5);
                 } else {
-                    throw new LHr(1, LHm.f("TIMENTYPE(" + scale + ") VARLEN: " + length));
+                    throw new CodedReason(1, CommonResource.DataTypeNotSupported("TIMENTYPE(" + scale + ") VARLEN: " + length));
                 }
                 return LHJ.a(bytes, scale);
             } catch (Exception ex) {
@@ -384,7 +385,7 @@ namespace syleto {
         /// <summary>
         /// Date-time values with scale take 6 to 8 bytes; they are converted with no time zone.
         /// </summary>
-        public static object Q(LuC reader, short scale) {
+        public static object Q(Lur reader, short scale) {
             try {
                 int length = reader.sv();
                 if (length == 0) {
@@ -398,7 +399,7 @@ namespace syleto {
                 } else if (length == 8) {
                     bytes = reader.DZ(8);
                 } else {
-                    throw new LHr(1, LHm.f("TIMENTYPE(" + scale + ") VARLEN: " + length));
+                    throw new CodedReason(1, CommonResource.DataTypeNotSupported("TIMENTYPE(" + scale + ") VARLEN: " + length));
                 }
                 return LHJ.f(bytes, scale, (TimeZone)null);
             } catch (Exception ex) {
@@ -406,7 +407,7 @@ namespace syleto {
             }
         }
 
-        public static object p(LuC reader, short scale) {
+        public static object p(Lur reader, short scale) {
             try {
                 // The prefix covers the date-time bytes plus a two-byte offset, so 2 is
                 // subtracted; a prefix of 2 therefore also yields null.
@@ -421,7 +422,7 @@ namespace syleto {
                 } else if (length == 8) {
                     reader.DZ(8);
                 } else {
-                    throw new LHr(1, LHm.f("DATETIMEOFFSETN(" + scale + ") VARLEN: " + length));
+                    throw new CodedReason(1, CommonResource.DataTypeNotSupported("DATETIMEOFFSETN(" + scale + ") VARLEN: " + length));
                 }
                 // The two offset bytes are read after the date-time bytes to keep the stream
                 // aligned; the value itself is discarded and null returned.
@@ -432,39 +433,39 @@ namespace syleto {
             }
         }
 
-        public static object CG(LuC reader) {
+        public static object CG(Lur reader) {
             try {
-                throw new LHr(1, LHm.f("CHAR"));
+                throw new CodedReason(1, CommonResource.DataTypeNotSupported("CHAR"));
             } catch (Exception ex) {
                 throw new Exception(ib.jW(ex));
             }
         }
 
-        public static object CO(LuC reader) {
+        public static object CO(Lur reader) {
             try {
-                throw new LHr(1, LHm.f("VARCHAR"));
+                throw new CodedReason(1, CommonResource.DataTypeNotSupported("VARCHAR"));
             } catch (Exception ex) {
                 throw new Exception(ib.jW(ex));
             }
         }
 
-        public static object Cp(LuC reader) {
+        public static object Cp(Lur reader) {
             try {
-                throw new LHr(1, LHm.f("BINARY"));
+                throw new CodedReason(1, CommonResource.DataTypeNotSupported("BINARY"));
             } catch (Exception ex) {
                 throw new Exception(ib.jW(ex));
             }
         }
 
-        public static object Cj(LuC reader) {
+        public static object Cj(Lur reader) {
             try {
-                throw new LHr(1, LHm.f("VARBINARY"));
+                throw new CodedReason(1, CommonResource.DataTypeNotSupported("VARBINARY"));
             } catch (Exception ex) {
                 throw new Exception(ib.jW(ex));
             }
         }
 
-        public static object f(LuC reader, long serverVersion, int maxLength) {
+        public static object f(Lur reader, long serverVersion, int maxLength) {
             try {
                 // Only when the server version reaches LHC.cyy does a maximum length of 65535
                 // switch to the eight-byte-header form instead of a two-byte length.
@@ -492,7 +493,7 @@ namespace syleto {
             }
         }
 
-        public static object l(LuC reader, LQN collation) {
+        public static object l(Lur reader, LQN collation) {
             try {
                 int length = reader.sk();
                 if (length == 65535) {
@@ -504,7 +505,7 @@ namespace syleto {
             }
         }
 
-        public static object CU(LuC reader) {
+        public static object CU(Lur reader) {
             try {
                 int length = reader.sk();
                 if (length == 65535) {
@@ -516,7 +517,7 @@ namespace syleto {
             }
         }
 
-        public static object b(LuC reader, LQN collation) {
+        public static object b(Lur reader, LQN collation) {
             try {
                 int length = reader.sk();
                 if (length == 65535) {
@@ -528,7 +529,7 @@ namespace syleto {
             }
         }
 
-        public static object Ct(LuC reader) {
+        public static object Ct(Lur reader) {
             try {
                 int length = reader.sk();
                 if (length == 65535) {
@@ -540,7 +541,7 @@ namespace syleto {
             }
         }
 
-        public static object Cv(LuC reader) {
+        public static object Cv(Lur reader) {
             try {
                 int length = reader.sk();
                 if (length == 65535) {
@@ -552,23 +553,23 @@ namespace syleto {
             }
         }
 
-        public static object CK(LuC reader) {
+        public static object CK(Lur reader) {
             try {
-                throw new LHr(1, LHm.f("XMLTYPE"));
+                throw new CodedReason(1, CommonResource.DataTypeNotSupported("XMLTYPE"));
             } catch (Exception ex) {
                 throw new Exception(ib.jW(ex));
             }
         }
 
-        public static object Cb(LuC reader) {
+        public static object Cb(Lur reader) {
             try {
-                throw new LHr(1, LHm.f("UDTTYPE"));
+                throw new CodedReason(1, CommonResource.DataTypeNotSupported("UDTTYPE"));
             } catch (Exception ex) {
                 throw new Exception(ib.jW(ex));
             }
         }
 
-        public static object T(LuC reader, LQN collation) {
+        public static object T(Lur reader, LQN collation) {
             try {
                 int length = reader.sB();
                 // Masking to 32 bits makes the check true exactly when the four-byte length is all
@@ -584,7 +585,7 @@ namespace syleto {
             }
         }
 
-        public static object CA(LuC reader) {
+        public static object CA(Lur reader) {
             try {
                 int length = reader.sB();
                 if ((length & 4294967295L) == 4294967295L) {
@@ -596,7 +597,7 @@ namespace syleto {
             }
         }
 
-        public static object CM(LuC reader) {
+        public static object CM(Lur reader) {
             try {
                 int length = reader.sB();
                 if ((length & 4294967295L) == 4294967295L) {
@@ -608,9 +609,9 @@ namespace syleto {
             }
         }
 
-        public static object CL(LuC reader) {
+        public static object CL(Lur reader) {
             try {
-                throw new LHr(1, LHm.f("SSVARIANTTYPE"));
+                throw new CodedReason(1, CommonResource.DataTypeNotSupported("SSVARIANTTYPE"));
             } catch (Exception ex) {
                 throw new Exception(ib.jW(ex));
             }
@@ -620,7 +621,7 @@ namespace syleto {
         /// Reads a value sent as an eight-byte total length followed by four-byte chunks ended by a
         /// zero-length chunk.
         /// </summary>
-        public static byte[] Cx(LuC reader) {
+        public static byte[] Cx(Lur reader) {
             ulong totalLength = (ulong)CZ(reader);
             // An all-ones total means NULL.
             if (totalLength == ulong.MaxValue) {
@@ -658,45 +659,45 @@ namespace syleto {
             return result;
         }
 
-        public static int Cr(LuC reader) {
+        public static int Cr(Lur reader) {
             return reader.sk();
         }
 
-        public static long Cq(LuC reader) {
+        public static long Cq(Lur reader) {
             // Masked so a length with the high bit set stays positive as a long.
             return 4294967295L & reader.sB();
         }
 
-        public static long CZ(LuC reader) {
+        public static long CZ(Lur reader) {
             return reader.sh();
         }
 
-        public static byte Ei(LuC reader) {
+        public static byte Ei(Lur reader) {
             // Masked to the low eight bits.
             return (byte)(255 & reader.sv());
         }
 
-        public static int EC(LuC reader) {
+        public static int EC(Lur reader) {
             return reader.sv();
         }
 
-        public static string EE(LuC reader) {
+        public static string EE(Lur reader) {
             int length = EC(reader);
             // The prefix counts characters; each takes two bytes.
             return reader.Iw(length * 2, LHX.x);
         }
 
-        public static string Eh(LuC reader) {
+        public static string Eh(Lur reader) {
             int length = Cr(reader);
             return reader.Iw(length * 2, LHX.x);
         }
 
-        public static byte[] Ef(LuC reader) {
+        public static byte[] Ef(Lur reader) {
             int length = EC(reader);
             return reader.DZ(length);
         }
 
-        public static byte[] Es(LuC reader) {
+        public static byte[] Es(Lur reader) {
             int length = Cr(reader);
             return reader.DZ(length);
         }

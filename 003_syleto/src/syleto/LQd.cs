@@ -177,7 +177,7 @@ namespace syleto {
             if (error != null) {
                 throw new IOException(error.Message);
             }
-            throw new IOException(LHm.UU);
+            throw new IOException(CommonResource.CannotWriteStream);
         }
 
         public static byte[] d(string text, Encoding encoding) {

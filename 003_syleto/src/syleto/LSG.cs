@@ -1,3 +1,4 @@
+using SQLBroker;
 using System;
 using System.Net.Sockets;
 using System.Collections;
@@ -90,12 +91,12 @@ namespace syleto
 			if(UID == null || UID.Equals(""))
 			{
 				//username cannot be null
-				throw new dHQ(LHm.U);
+				throw new dHQ(CommonResource.DatabaseNameEmpty);
 			}
 			//Must check that the user does not already exists.
             if (this.getUser(UID) != null)
 			{
-                throw new dHQ(LHm.l(UID));
+                throw new dHQ(CommonResource.DatabaseExists(UID));
 			}
 			user = new LSQ();
 			user.p = UID;
@@ -114,11 +115,11 @@ namespace syleto
 			LSH prog;
             if (program == null || program.Equals(""))
             {
-                throw new dHQ(LHm.k);
+                throw new dHQ(CommonResource.UserNameEmpty);
             }
 			if(pwd == null || pwd.Equals(""))
 			{
-				throw new dHQ(LHm.cyo);
+				throw new dHQ(CommonResource.PasswordEmpty);
 			}
 			prog = new LSH();
 			prog.k = program;
@@ -336,7 +337,7 @@ namespace syleto
                 {
                     tpClient.b(getLastPID());
                 }
-                catch (LHr e)
+                catch (CodedReason e)
                 {
                     m_logger.qM(0, key, dHQ.R(e));
                 }
@@ -469,7 +470,7 @@ namespace syleto
                 }
             }
             // Reached only when no registered program matched.
-            throw new LHr(14, LHm.eR(program));
+            throw new CodedReason(14, CommonResource.LoginFailed(program));
 		}
 
 		//Returns SQLServer the Server Properties
@@ -493,7 +494,7 @@ namespace syleto
 				m_systemTable.u("@@SPID", LSN.I);
                 m_systemTable.u("@@VERSION", LSN.hM);
                 m_systemTable.C("@@VERSION", ADO_NET_NAME);
-			}catch(LHr e)
+			}catch(CodedReason e)
 			{
 				m_logger.qM(0, null, dHQ.R(e));
 			}
@@ -729,7 +730,7 @@ namespace syleto
 		}		
 
 		/// <summary>
-		/// Runs the function call on its own. Any failure is wrapped as LHr code 16.
+		/// Runs the function call on its own. Any failure is wrapped as CodedReason code 16.
 		/// </summary>
 		public static Object C(NZ action, Hm obj)
 		{
@@ -739,7 +740,7 @@ namespace syleto
 				return act.Lo(null);
 			}catch(Exception e)
 			{
-                throw new LHr(16, dHQ.R(e));
+                throw new CodedReason(16, dHQ.R(e));
 			}
 		}
 
@@ -787,7 +788,7 @@ namespace syleto
                         }
                         catch (Exception e)
                         {
-                            throw new LHr(16, dHQ.R(e));
+                            throw new CodedReason(16, dHQ.R(e));
                         }
                     }
                 }
@@ -839,7 +840,7 @@ namespace syleto
                     }
                     catch (Exception e)
                     {
-                        throw new LHr(16, dHQ.R(e));
+                        throw new CodedReason(16, dHQ.R(e));
                     }
                 }
             }
@@ -874,7 +875,7 @@ namespace syleto
 					m_cols = m_result.rt();
 				}catch(Exception e)
 				{
-					throw new LHr(20, dHQ.R(e));
+					throw new CodedReason(20, dHQ.R(e));
 				}
                 m_recordcount = reccnt;
 			}
@@ -887,7 +888,7 @@ namespace syleto
 				}
 				catch(Exception e)
 				{
-					throw new LHr(0, dHQ.R(e));
+					throw new CodedReason(0, dHQ.R(e));
 				}
 			}
 			
@@ -898,7 +899,7 @@ namespace syleto
 					return m_result.rY(idx);
 				}catch(Exception e)
 				{
-					throw new LHr(20, dHQ.R(e));
+					throw new CodedReason(20, dHQ.R(e));
 				}
 			}
 
@@ -912,7 +913,7 @@ namespace syleto
 						core = m_rset.It();
 					}catch(Exception e)
 					{
-						throw new LHr(20, dHQ.R(e));
+						throw new CodedReason(20, dHQ.R(e));
 					}
 				}else
 					core = new QG("");
@@ -980,7 +981,7 @@ namespace syleto
                         picker.L = col.Ld();
 					}catch(Exception e)
 					{
-						throw new LHr(20, dHQ.R(e));
+						throw new CodedReason(20, dHQ.R(e));
 					}
                     m_descArray[i] = picker;
 				}
@@ -1024,7 +1025,7 @@ namespace syleto
 					return row.W(idx);
 				}catch(Exception e)
 				{
-					throw new LHr(20, dHQ.R(e));
+					throw new CodedReason(20, dHQ.R(e));
 				}
 			}
 
@@ -1064,7 +1065,7 @@ namespace syleto
                          m_descArray[j] = picker;
                      }catch(LC e)
 					{
-						throw new LHr(20, dHQ.R(e));
+						throw new CodedReason(20, dHQ.R(e));
 					}
 				}
 				return m_descArray;	
@@ -1090,7 +1091,7 @@ namespace syleto
                     return stringMap;
                 }catch(LC e)
 				{
-					throw new LHr(20, dHQ.R(e));
+					throw new CodedReason(20, dHQ.R(e));
 				}
 			}
 		}
@@ -1148,7 +1149,7 @@ namespace syleto
                                 else
                                 {
                                     // An unknown function name stops the whole query with code 16.
-                                    throw new LHr(16, LHm.eo(smart.V().ToUpper()));
+                                    throw new CodedReason(16, CommonResource.FunctionNotSupported(smart.V().ToUpper()));
                                 }
                             }
                         }
@@ -1179,15 +1180,15 @@ namespace syleto
                     tkMod = new LSO(coldesc, rows);
                     a(bVector, tkMod, 0, false);					
 				}
-			}catch(LHr e)
+			}catch(CodedReason e)
 			{
-				// LHr errors pass through unchanged, so their codes survive. Any other exception
+				// CodedReason errors pass through unchanged, so their codes survive. Any other exception
 				// becomes code 16.
 				throw e;
 			}
 			catch(Exception e)
 			{
-				throw new LHr(16, dHQ.R(e));
+				throw new CodedReason(16, dHQ.R(e));
 			}
 		}
     }

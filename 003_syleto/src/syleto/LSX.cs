@@ -1,3 +1,4 @@
+using SQLBroker;
 using System;
 using System.IO;
 
@@ -38,9 +39,9 @@ namespace syleto
             }
             catch (Exception error)
             {
-                // Every failure is rethrown as LHr with code 16, so callers see a single exception
+                // Every failure is rethrown as CodedReason with code 16, so callers see a single exception
                 // type.
-                throw new LHr(16, dHQ.R(error));
+                throw new CodedReason(16, dHQ.R(error));
             }
         }
         /// <summary>
@@ -76,7 +77,7 @@ namespace syleto
             }
             catch (Exception error)
             {
-                throw new LHr(16, dHQ.R(error));
+                throw new CodedReason(16, dHQ.R(error));
             }
             int result = rowCount;
             return result;
@@ -118,7 +119,7 @@ namespace syleto
                                 value == null ? "null" : value.ToString(),
                                 dHQ.R(columnError)
                             };
-                            throw new LHr(errorCode, LocalizedMessages.Format(format, args));
+                            throw new CodedReason(errorCode, LocalizedMessages.Format(format, args));
                         }
                     }
                     rowCount++;
@@ -150,7 +151,7 @@ namespace syleto
             }
             catch (Exception error)
             {
-                throw new LHr(16, dHQ.R(error));
+                throw new CodedReason(16, dHQ.R(error));
             }
             // A run that finishes without suspending while resuming closes the continuation and
             // removes it from the session.
@@ -222,7 +223,7 @@ namespace syleto
             {
                 throw ioError;
             }
-            catch (LHr protocolError)
+            catch (CodedReason protocolError)
             {
                 throw protocolError;
             }
@@ -299,7 +300,7 @@ namespace syleto
             }
             catch (Exception error)
             {
-                throw new LHr(15, dHQ.R(error));
+                throw new CodedReason(15, dHQ.R(error));
             }
         }
     }

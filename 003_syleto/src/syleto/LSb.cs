@@ -1,3 +1,4 @@
+using SQLBroker;
 using System;
 
 namespace syleto
@@ -27,7 +28,7 @@ namespace syleto
             bool valid = parameters.Length <= 5;
             if (!valid)
             {
-                throw new LHr(16, "Parameters are invalid.");
+                throw new CodedReason(16, "Parameters are invalid.");
             }
             try
             {
@@ -52,7 +53,7 @@ namespace syleto
             }
             catch (Exception error)
             {
-                throw new LHr(16, ib.jW(error));
+                throw new CodedReason(16, ib.jW(error));
             }
         }
         /// <summary>
@@ -75,7 +76,7 @@ namespace syleto
                 bool check = database == null;
                 if (check)
                 {
-                    throw new LHr(0, Lvk.J("The database '{0}' doesn't exist.", new object[]{table.C()}));
+                    throw new CodedReason(0, Lvk.J("The database '{0}' doesn't exist.", new object[]{table.C()}));
                 }
                 CA[] columns = database.qG(null, table.b(), table.H());
                 reader = database.qs(statement, null, 0);
@@ -114,7 +115,7 @@ namespace syleto
             }
             catch (Exception error)
             {
-                throw new LHr(0, ib.jW(error));
+                throw new CodedReason(0, ib.jW(error));
             }
         }
         /// <summary>
@@ -137,7 +138,7 @@ namespace syleto
             }
             catch (Exception error)
             {
-                throw new LHr(0, ib.jW(error));
+                throw new CodedReason(0, ib.jW(error));
             }
             finally
             {
@@ -169,7 +170,7 @@ namespace syleto
             bool invalid = optionTextPointerOnly != option;
             if (invalid)
             {
-                throw new LHr(16, "Parameters are invalid.");
+                throw new CodedReason(16, "Parameters are invalid.");
             }
             LQd buffer = new LQd();
             LHC.b(buffer, 0);
@@ -180,7 +181,7 @@ namespace syleto
             }
             catch (Exception error)
             {
-                throw new LHr(0, ib.jW(error));
+                throw new CodedReason(0, ib.jW(error));
             }
         }
         /// <summary>
@@ -211,7 +212,7 @@ namespace syleto
                 check = (fetchType & 256) > 0;
                 if (!check)
                 {
-                    throw new LHr(0, "Not support TDS Exception");
+                    throw new CodedReason(0, "Not support TDS Exception");
                 }
                 intType = LSN.m((short)4);
                 buffer = new LQd();
@@ -233,7 +234,7 @@ namespace syleto
             bool check = database == null;
             if (check)
             {
-                throw new LHr(0, Lvk.J("The database '{0}' doesn't exist.", new object[]
+                throw new CodedReason(0, Lvk.J("The database '{0}' doesn't exist.", new object[]
 				{
 					table.C()
 				}));
@@ -242,12 +243,12 @@ namespace syleto
             check = operation != operationInsert && operation != (operationUpdate | operationSetPosition);
             if (check)
             {
-                throw new LHr(0, "Unsupported cursor command.");
+                throw new CodedReason(0, "Unsupported cursor command.");
             }
             check = parameters.Length < 5;
             if (check)
             {
-                throw new LHr(0, "Invalid parameters of cursor operation.");
+                throw new CodedReason(0, "Invalid parameters of cursor operation.");
             }
             GC<GO> assignments = new GC<GO>();
             CQ queryParameters = new CQ();// parameters
@@ -473,7 +474,7 @@ namespace syleto
             }
             catch (Exception error)
             {
-                throw new LHr(0, ib.jW(error));
+                throw new CodedReason(0, ib.jW(error));
             }
         }
         /// <summary>
