@@ -1,3 +1,4 @@
+global using iHb = FileWriting.TraceLog;
 using System;
 using System.Diagnostics;
 
@@ -6,7 +7,7 @@ namespace FileWriting
     /// <summary>
     /// 日志服务
     /// </summary>
-    internal sealed class TraceLog : LoggerBase
+    internal sealed class TraceLog : syleto.LvE
     {
         #region 私有变量
 
@@ -74,16 +75,16 @@ namespace FileWriting
             string template = "[{0}] {1}";
             string content = str;
 
-            TraceEventType et = TraceLevelMap.g(severity);
+            TraceEventType et = syleto.TraceLevelMapper.ToEventType(severity);
 
             // Stays -1 when stack is empty or the call below throws.
             int eventId = -1;
             if (stack != null && stack.Length > 0)
             {
-                content = MessageFormatter.dr(template, new string[] { stack, str });
+                content = syleto.ib.dr(template, new string[] { stack, str });
                 try
                 {
-                    eventId = MessageFormatter.S(stack, -1);
+                    eventId = syleto.ib.S(stack, -1);
                 }
                 catch (Exception)
                 {
@@ -126,6 +127,11 @@ namespace FileWriting
         }
 
         private static readonly int LENGTH_OF_LINE = 1024;
+
+        // the names the callers use
+        public void O(TraceListener listener) { AddListener(listener); }
+        public void qM(int severity, string stack, string str) { Write(severity, stack, str); }
+        public void wr(int severity, string stack, string str, byte[] bytes) { WriteBytes(severity, stack, str, bytes); }
 
         #endregion
     }

@@ -131,7 +131,7 @@ namespace syleto
         {
             // Parsing always works on a fresh option set from GetOptions.
             iQG parser = new iQG();
-            iQW result = parser.i(GetOptions(), args);
+            iQW result = parser.Parse(GetOptions(), args);
             return result;
         }
     }

@@ -1,3 +1,4 @@
+global using iHi = syleto.MappingEntry;
 using System;
 using syleto;
 
@@ -7,6 +8,14 @@ namespace syleto {
 		public string Alias;
 		public string Source;
 		public string Target;
+		// the names the callers use
+		public string B { get { return Name; } set { Name = value; } }
+		public string o { get { return Alias; } set { Alias = value; } }
+		public string D { get { return Source; } set { Source = value; } }
+		public string x { get { return Target; } set { Target = value; } }
+		public string W() {
+			return GetDisplayName();
+		}
 		
 		/// <summary>
 		/// When ib.TO holds for Alias, Name is shown instead.

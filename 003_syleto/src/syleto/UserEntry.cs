@@ -1,3 +1,4 @@
+global using iHL = syleto.UserEntry;
 using System;
 using syleto;
 
@@ -6,6 +7,10 @@ namespace syleto {
 		public string Name;
 		public string Password;
 		public bool Enabled;
+		// the names the callers use
+		public string i { get { return Name; } set { Name = value; } }
+		public string C { get { return Password; } set { Password = value; } }
+		public bool P { get { return Enabled; } set { Enabled = value; } }
 		
 		/// <summary>
 		/// Name, password and enabled state must all match; null strings are equal only to null.

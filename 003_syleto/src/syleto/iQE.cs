@@ -32,7 +32,7 @@ namespace syleto
             this.reopenPending = true;
         }
 
-        public override void Bw(iGO settings)
+        public override void Write(iGO settings)
         {
             // Saving needs a writable root key, which may be created here if it does not exist
             // yet.
@@ -46,7 +46,7 @@ namespace syleto
             this.DeleteSubKeys(this.rootKey);
             // The base call is expected to drive the section writers, which recreate the subkeys
             // deleted above.
-            base.Bw(settings);
+            base.Write(settings);
             // Only when running as a service are missing Windows services installed, one per
             // configured service that is not yet installed.
             if (settings.P.a)
@@ -65,9 +65,9 @@ namespace syleto
             }
         }
 
-        public override iGZ BI()
+        public override iGZ ReadGeneral()
         {
-            iGZ settings = base.BI();
+            iGZ settings = base.ReadGeneral();
             if (this.rootKey == null)
             {
                 return settings;
@@ -103,9 +103,9 @@ namespace syleto
             return settings;
         }
 
-        public override diu<iHk> Br()
+        public override diu<iHk> ReadServers()
         {
-            diu<iHk> services = base.Br();
+            diu<iHk> services = base.ReadServers();
             if (this.rootKey == null)
             {
                 return services;
@@ -221,9 +221,9 @@ namespace syleto
             return services;
         }
 
-        public override diu<iHL> BL()
+        public override diu<iHL> ReadUsers()
         {
-            diu<iHL> users = base.BL();
+            diu<iHL> users = base.ReadUsers();
             if (this.rootKey == null)
             {
                 return users;
@@ -247,9 +247,9 @@ namespace syleto
             return users;
         }
 
-        public override iHd BA()
+        public override iHd ReadSsh()
         {
-            iHd gateway = base.BA();
+            iHd gateway = base.ReadSsh();
             if (this.rootKey == null)
             {
                 return gateway;
@@ -329,9 +329,9 @@ namespace syleto
             return gateway;
         }
 
-        public override void BA(iGZ authSettings)
+        public override void WriteGeneral(iGZ authSettings)
         {
-            base.BA(authSettings);
+            base.WriteGeneral(authSettings);
             this.EnsureRootKey();
             if (this.rootKey == null)
             {
@@ -348,9 +348,9 @@ namespace syleto
             this.WriteLogSettings("Advanced", this.rootKey, authSettings.P);
         }
 
-        public override void Bq(diu<iHk> services)
+        public override void WriteServers(diu<iHk> services)
         {
-            base.Bq(services);
+            base.WriteServers(services);
             this.EnsureRootKey();
             if (this.rootKey == null)
             {
@@ -435,9 +435,9 @@ namespace syleto
             }
         }
 
-        public override void Br(diu<iHL> users)
+        public override void WriteUsers(diu<iHL> users)
         {
-            base.Br(users);
+            base.WriteUsers(users);
             this.EnsureRootKey();
             if (this.rootKey == null)
             {
@@ -466,9 +466,9 @@ namespace syleto
             }
         }
 
-        public override void BL(iHd settings)
+        public override void WriteSsh(iHd settings)
         {
-            base.BL(settings);
+            base.WriteSsh(settings);
             this.EnsureRootKey();
             if (this.rootKey == null)
             {
@@ -633,7 +633,7 @@ namespace syleto
                     // decryption failure is reported and gives null.
                     if (!string.IsNullOrEmpty(text))
                     {
-                        text = iQ.t(text, PasswordEncryptionKey, true);
+                        text = ODataClient.DataProtector.Unprotect(text, PasswordEncryptionKey, true);
                     }
                     return text;
                 }
@@ -711,7 +711,7 @@ namespace syleto
                     }
                     else
                     {
-                        stored = iQ.I(value, PasswordEncryptionKey, true);
+                        stored = ODataClient.DataProtector.Protect(value, PasswordEncryptionKey, true);
                     }
                     rk.SetValue(settingName, stored, RegistryValueKind.String);
                 }

@@ -263,6 +263,13 @@ namespace syleto
         // handled status
         private int handled = 0;
 
+        // the names the callers use
+        void iHC.YZ(iGO settings, TraceListener log) { this.Initialize(settings, log); }
+        bool iHC.BI(string service) { return this.Has(service); }
+        bool iHC.BY(IList<string> services) { return this.Start(services); }
+        bool iHC.Bc(IList<string> services) { return this.Stop(services); }
+        List<string> iHC.BY() { return this.Running(); }
+
         /// <summary>
         /// Public and not read-only, so any code can reassign it.
         /// </summary>

@@ -288,7 +288,7 @@ namespace syleto {
 				this.config = config;
 			}
 
-			public override diu<iHk> Br()
+			public override diu<iHk> ReadServers()
 			{
 				diu<iHk> list = new diu<iHk>();
 				if (this.config.V(MySqlSection)) {
@@ -396,7 +396,7 @@ namespace syleto {
 				}
 			}
 
-			public override iGZ BI()
+			public override iGZ ReadGeneral()
 			{
 				iGZ settings = new iGZ();
 				settings.a = true;
@@ -418,7 +418,7 @@ namespace syleto {
 				return settings;
 			}
 
-			public override diu<iHL> BL()
+			public override diu<iHL> ReadUsers()
 			{
 				diu<iHL> list = new diu<iHL>();
 				if (this.config.V(UsersSection)) {
@@ -433,17 +433,17 @@ namespace syleto {
 				return list;
 			}
 
-			public override void Bq(diu<iHk> servers)
+			public override void WriteServers(diu<iHk> servers)
 			{
 				this.store.Bq(servers);
 			}
 
-			public override void Br(diu<iHL> users)
+			public override void WriteUsers(diu<iHL> users)
 			{
 				this.store.Br(users);
 			}
 
-			public override void BA(iGZ settings)
+			public override void WriteGeneral(iGZ settings)
 			{
 				this.store.BA(settings);
 			}

@@ -1,0 +1,11 @@
+using System;
+
+namespace syleto
+{
+	/// <summary>
+	/// A connection that an engine accepted.
+	/// </summary>
+	internal interface LiC
+	{
+	}
+}

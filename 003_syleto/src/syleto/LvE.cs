@@ -1,0 +1,14 @@
+using System;
+
+namespace syleto
+{
+	/// <summary>
+	/// A logger: lines and byte dumps at a level (0 error to 3 debug), with the sender.
+	/// </summary>
+	internal interface LvE
+	{
+		void qM(int level, string sender, string text);
+
+		void wr(int level, string sender, string text, byte[] data);
+	}
+}
