@@ -160,7 +160,7 @@ namespace syleto
                 for (int index = 0; index < count; index++)
                 {
                     string columnName = columns[index].d();
-                    int dataType = LGd.b(columns[index].LT());
+                    int dataType = SqlTypeConverter.GetFieldType(columns[index].LT());
                     string tableName = columns[index].K();
                     int length = columns[index].g();
                     int decimals = columns[index].Lf();
@@ -212,7 +212,7 @@ namespace syleto
             string columnName = ib.p(row.FX("ColumnName"), "");
             string originalName = columnName;
             int columnSize = ib.S(row.FX("ColumnSize"), 0);
-            int dataType = LGd.b(ib.p(row.FX("MySqlDataType"), ""));
+            int dataType = SqlTypeConverter.GetFieldType(ib.p(row.FX("MySqlDataType"), ""));
             switch (dataType)
             {
                 case 15:

@@ -140,7 +140,7 @@ namespace syleto
 				LmZ field = columns[column];
 				int type = field.y();
 				// Column types 7, 10, 11 and 12 are formatted as dates. Other types are read as
-				// text, falling back to the object's ToString, and then passed to LGd.p with the
+				// text, falling back to the object's ToString, and then passed to SqlTypeConverter.NormalizeValue with the
 				// column type.
 				switch (type) {
 				case 7:
@@ -157,7 +157,7 @@ namespace syleto
 					} catch (Exception) {
 						text = ToText(ReadObject(reader, column), null);
 					}
-					return LGd.p(field.y(), text);
+					return SqlTypeConverter.NormalizeValue(field.y(), text);
 				}
 				}
 			} catch (Exception) {
@@ -186,7 +186,7 @@ namespace syleto
 			try {
 				string value = item.FX(field.g());
 				if (convert) {
-					return LGd.p(field.y(), value);
+					return SqlTypeConverter.NormalizeValue(field.y(), value);
 				}
 				return value;
 			} catch (LC) {

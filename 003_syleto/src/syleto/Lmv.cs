@@ -784,7 +784,7 @@ namespace syleto {
                         ++i) {
                         bool short_ = (unmodifiable[i / 8] & 1 << i % 8) > 0;
                         if (stmt.Values[i] == null) {
-                            reg[i] = short_ ? null : LGd.V(typeToMethod[i], reader, encoding);
+                            reg[i] = short_ ? null : SqlTypeConverter.ReadValue(typeToMethod[i], reader, encoding);
                         }
                     }
                 }
@@ -1038,7 +1038,7 @@ namespace syleto {
             foreach(CA column in columns) {
                 LmS column_record = new LmS();
                 column_record.Ar("FIELD", column.E());
-                column_record.Ar("TYPE", LGd.a(column.O(), new int[2]));
+                column_record.Ar("TYPE", SqlTypeConverter.GetColumnType(column.O(), new int[2]));
                 column_record.Ar("NULL", column.LJ() ? "YES" : "NO");
                 column_record.Ar("KEY", column.Ld() ? "PRI" : "");
                 column_record.Ar("DEFAULT", (string) null);
@@ -1079,7 +1079,7 @@ namespace syleto {
                 if (isKey && length > 255) {
                     length = 255;
                 }
-                string dataType = LGd.T(size, length, true);
+                string dataType = SqlTypeConverter.GetColumnDefinition(size, length, true);
                 string nullable = column.LJ() ? "" : "NOT NULL";
                 if (defs.a() > headerLength) {
                     defs.Uj(",");
@@ -1435,9 +1435,9 @@ namespace syleto {
                 record.Ar("DataType", String.Concat(column.O()));
                 record.Ar("ColumnSize", String.Concat(column.g()));
                 record.Ar("IsKey", String.Concat(column.Ld()));
-                record.Ar("MySqlDataType", LGd.T(column.O(), column.g(), true));
+                record.Ar("MySqlDataType", SqlTypeConverter.GetColumnDefinition(column.O(), column.g(), true));
                 record.Ar("FIELD", column.E());
-                record.Ar("TYPE", LGd.T(column.O(), column.g(), true));
+                record.Ar("TYPE", SqlTypeConverter.GetColumnDefinition(column.O(), column.g(), true));
                 record.Ar("NULL", column.LJ() ? "YES" : "NO");
                 record.Ar("KEY", column.Ld() ? "PRI" : "NO");
                 record.Ar("DEFAULT", "NULL");

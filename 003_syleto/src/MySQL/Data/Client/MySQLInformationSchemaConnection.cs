@@ -632,7 +632,7 @@ namespace MySQL.Data.Client
 
             int DataType = aDeclaration.O();
 			int[] aSettings = new int[2];
-            String sType = LGd.a(DataType, aSettings);
+            String sType = SqlTypeConverter.GetColumnType(DataType, aSettings);
             aRow.Ar("DATA_TYPE", sType);
 
             int length = aDeclaration.g();
@@ -648,7 +648,7 @@ namespace MySQL.Data.Client
 			aRow.Ar("CHARACTER_SET_NAME", "utf8");
 			aRow.Ar("COLLATION_NAME", "utf8_general_ci");
 
-            aRow.Ar("COLUMN_TYPE", LGd.T(DataType, length, false));
+            aRow.Ar("COLUMN_TYPE", SqlTypeConverter.GetColumnDefinition(DataType, length, false));
 
 			if (aDeclaration.Ld())
 				aRow.Ar("COLUMN_KEY", "PRI");
