@@ -592,10 +592,10 @@ namespace syleto
                 new LmZ("VARIABLE_NAME", "SESSION", "SESSION", "Variable_name", "VARIABLE_NAME", 83, 192, 253, 1, 0),
                 new LmZ("VALUE", "SESSION", "SESSION", "Value", "VARIABLE_VALUE", 83, 3072, 253, 0, 0)
             };
-            // This single column takes both its name and its label from LGL.A.
+            // This single column takes both its name and its label from SqlFunctionDetector.ConnectionIdFunction.
             w = new LmZ[1]
             {
-                new LmZ(LGL.A, "", "", LGL.A, "", 63, 21, 8, 0, 0)
+                new LmZ(SqlFunctionDetector.ConnectionIdFunction, "", "", SqlFunctionDetector.ConnectionIdFunction, "", 63, 21, 8, 0, 0)
             };
             // The help result is a single column with an empty field name and the label "help".
             Q = new LmZ[1]

@@ -670,7 +670,7 @@ namespace syleto {
         private object ExecuteQuery(string sql, CQ message) {
             Qy[] query;
             try {
-                query = Qy.V(sql, LGi.W());
+                query = Qy.V(sql, SqlStatementFactory.GetInstance());
             } catch (Exception e) {
                 throw new LC("Connection", dHQ.R(e));
             }
@@ -695,17 +695,17 @@ namespace syleto {
                     } else if (declaration is Hb) {
                         int result = this.ExecuteUpdate(line, message);
                         return new LmT(result, 0, 0, "");
-                    } else if (declaration is LGy) return this.Acknowledge((LGy) declaration);
+                    } else if (declaration is TransactionStatement) return this.Acknowledge((TransactionStatement) declaration);
                     else if (declaration is GQ) return this.CallProcedure(line);
-                    else if (declaration is LGA) return this.Describe((LGA) declaration);
+                    else if (declaration is DescribeStatement) return this.Describe((DescribeStatement) declaration);
                     else if (declaration is LGb) return this.Show(line);
-                    else if (declaration is LGX) return this.SetVariables((LGX) declaration);
+                    else if (declaration is SetStatement) return this.SetVariables((SetStatement) declaration);
                     else if (declaration is LGW) {
                         LGW def = (LGW) declaration;
                         return this.SelectVariable(def.a(), def.x());
                     } else if (declaration is LGE) return this.Grant((LGE) declaration);
-                    else if (declaration is LGf) {
-                        string database = ((LGf) declaration).V();
+                    else if (declaration is UseStatement) {
+                        string database = ((UseStatement) declaration).GetDatabaseName();
                         return this.UseDatabase(database);
                     }
                     return new LmT();
@@ -724,7 +724,7 @@ namespace syleto {
         }
 
         private Lvp CheckStatementPermission(Gv declaration) {
-            if (declaration is Qb && LGL.b(declaration) != null) return null;
+            if (declaration is Qb && SqlFunctionDetector.FindSpecialFunction(declaration) != null) return null;
             string database = GetDatabaseName(declaration);
             if (declaration is Qb && ib.dk(database, "INFORMATION_SCHEMA")) return null;
             return this.C(GetRequiredPermission(declaration), database, declaration.O());
@@ -856,11 +856,11 @@ namespace syleto {
             var eof = new Lmp(0, 0);
             return eof;
         }
-        private object Acknowledge(LGy use) {
+        private object Acknowledge(TransactionStatement use) {
             var result = new LmT();
             return result;
         }
-        private object Describe(LGA show) {
+        private object Describe(DescribeStatement show) {
             LmZ[] descs = LGG.J(false);
             string database = GetDatabaseName(show);
             string type = show.O();
@@ -1261,13 +1261,13 @@ namespace syleto {
             var data = new LmC("", descs, records);
             return data;
         }
-        private object SetVariables(LGX set) {
+        private object SetVariables(SetStatement set) {
             for (int i = 0;
-                i < set.C();
+                i < set.GetCount();
                 i++) {
-                string type = set.C(i);
-                string name = set.E(i);
-                string value = set.f(i);
+                string type = set.GetScope(i);
+                string name = set.GetName(i);
+                string value = set.GetValue(i);
                 LHi self = this.server.W(type);
                 if (type == "@") {
                     self.T(name, value);
@@ -1299,26 +1299,26 @@ namespace syleto {
         private LmC SelectFunction(string name) {
             LmZ[] data;
             if (name == null) throw new LC("Connection", ResourceMessages.Format("The function name cannot be null."));
-            if (ib.dk(LGL.A, name)) {
+            if (ib.dk(SqlFunctionDetector.ConnectionIdFunction, name)) {
                 data = LGG.w;
             } else {
                 data = LGG.i(name);
             }
             string record = null;
-            if (dmr.u(name, LGL.A)) {
+            if (dmr.u(name, SqlFunctionDetector.ConnectionIdFunction)) {
                 record = d();
-            } else if (dmr.u(name, LGL.W)) {
+            } else if (dmr.u(name, SqlFunctionDetector.CurrentUserFunction)) {
                 record = (session.User == null) ? "" : session.User.cyh;
-            } else if (dmr.u(name, LGL.u)) {
+            } else if (dmr.u(name, SqlFunctionDetector.DatabaseFunction)) {
                 record = (session.Database == null) ? "NULL" : session.Database.a;
-            } else if (dmr.u(name, LGL.s)) {
+            } else if (dmr.u(name, SqlFunctionDetector.TimeDiffFunction)) {
                 var difference = DateTime.Now - DateTime.UtcNow;
                 record = string.Format("{0:00}:{1:00}:{2:00}", difference.Hours, difference.Minutes, difference.Seconds);
-            } else if (dmr.u(name, LGL.n)) {
+            } else if (dmr.u(name, SqlFunctionDetector.VersionFunction)) {
                 record = server.I.O(LHi.s);
-            } else if (dmr.u(name, LGL.O) || dmr.u(name, LGL.j)) {
+            } else if (dmr.u(name, SqlFunctionDetector.ScopeIdentityFunction) || dmr.u(name, SqlFunctionDetector.LastInsertIdFunction)) {
                 record = server.t.O("last_insert_id");
-            } else if (dmr.u(name, LGL.cxw)) {
+            } else if (dmr.u(name, SqlFunctionDetector.UserFunction)) {
                 record = session.User.cyh + "@" + session.User.U;
             }
             if (record != null) {
@@ -1464,7 +1464,7 @@ namespace syleto {
             }
         }
         private LmC ExecuteSelect(Qy command, CQ message) {
-            String datatype = LGL.b(command.E());
+            String datatype = SqlFunctionDetector.FindSpecialFunction(command.E());
             if (datatype != null) {
                 var set = SelectFunction(datatype);
                 return set;
