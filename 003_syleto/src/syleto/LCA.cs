@@ -9,7 +9,7 @@ namespace syleto {
             arguments[0] = user;
             arguments[1] = host;
             arguments[2] = string.Concat((object) port);
-            message = Lvk.J(format, arguments);
+            message = ib.dr(format, arguments);
             return message;
         }
     }

@@ -23,7 +23,7 @@ namespace syleto {
                     string format = "The database '{0}' doesn't exist.";
                     object[] formatArguments = new object[1];
                     formatArguments[0] = databaseName;
-                    throw new CodedReason(errorCode, Lvk.J(format, formatArguments));
+                    throw new CodedReason(errorCode, ib.dr(format, formatArguments));
                 }
                 resultSet = this.b(session, statement, 0, database, null);
                 a(session, resultSet, 0, true);

@@ -362,7 +362,9 @@ namespace syleto {
             case 0xA7:
             case 0xAF:
                 buffer.sr(maxLength);
-                buffer.ss((collation ?? LHb.T(38735446068L)).C());
+                if (version >= 0x71000000L) {
+                    buffer.ss((collation ?? LHb.T(38735446068L)).C());
+                }
                 break;
             case 0xA5:
             case 0xAD:
@@ -370,7 +372,9 @@ namespace syleto {
                 break;
             case 0x63:
                 buffer.sA(0x7FFFFFFE);
-                buffer.ss((collation ?? LHb.T(38735446068L)).C());
+                if (version >= 0x71000000L) {
+                    buffer.ss((collation ?? LHb.T(38735446068L)).C());
+                }
                 break;
             }
         }

@@ -72,11 +72,11 @@ namespace syleto
             dmf dbx;
             string key;
             LCk tpClient;
-            dbx = ckf.i();
+            dbx = H().i();
             while (dbx.Uo())
             {
                 key = (string)dbx.UU();
-                tpClient = (LCk)ckf.C(key);
+                tpClient = (LCk)H().C(key);
                 tpClient.O();
             }
 			m_tranHolder.l();
@@ -325,7 +325,7 @@ namespace syleto
             // runs either way.
             if (tpClient.u() == true)
             {
-                ckf.H(key, tpClient);
+                H().H(key, tpClient);
             }
 
             // Handing out the PID under the lock on P stops two clients that connect at the same

@@ -76,7 +76,7 @@ namespace syleto
                 bool check = database == null;
                 if (check)
                 {
-                    throw new CodedReason(0, Lvk.J("The database '{0}' doesn't exist.", new object[]{table.C()}));
+                    throw new CodedReason(0, ib.dr("The database '{0}' doesn't exist.", new object[]{table.C()}));
                 }
                 CA[] columns = database.qG(null, table.b(), table.H());
                 reader = database.qs(statement, null, 0);
@@ -234,7 +234,7 @@ namespace syleto
             bool check = database == null;
             if (check)
             {
-                throw new CodedReason(0, Lvk.J("The database '{0}' doesn't exist.", new object[]
+                throw new CodedReason(0, ib.dr("The database '{0}' doesn't exist.", new object[]
 				{
 					table.C()
 				}));
