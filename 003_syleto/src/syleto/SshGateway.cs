@@ -1,3 +1,4 @@
+global using iHA = syleto.SshGateway;
 using System;
 using System.Threading;
 using syleto;
@@ -101,6 +102,14 @@ namespace syleto {
 			}
 			return c;
 		}
+		// the names the callers use
+		public void m() { Start(); }
+		public void T() { Stop(); }
+		public bool J() { return IsRunning(); }
+		public void g(int c, string e, int h) { AddForward(c, e, h); }
+		public void C(int c) { RemoveForward(c); }
+		public void d(string c) { SetAcceptedFingerprint(c); }
+		public void u(bool c) { SetLogPackets(c); }
 		public override void w(string c, string e, string h, int n, string o, int q, bool[] s) {
 			base.w(c,e,h,n,o,q,s);
 		}

@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using Renci.SshNet;
+using Renci.SshNet.Common;
+
+namespace syleto {
+	/// <summary>
+	/// An SSH client over SSH.NET: user, password or key, host and port are set first, C(host,
+	/// port) connects, p(bind, port, host, port) forwards a port of the server to host:port here.
+	/// The server's host key is trusted when its MD5 fingerprint is the one accepted through the
+	/// "SSHAcceptServerHostKeyFingerPrint" option, or when the events receiver accepts it.
+	/// </summary>
+	internal class iGX : IDisposable {
+		private iGA events;
+		private string user;
+		private string password;
+		private string host;
+		private int port = 22;
+		private int authMode = 2;
+		private int timeout = 60;
+		private PrivateKeyFile key;
+		private string acceptedFingerprint;
+		private SshClient client;
+		private Dictionary<string, string> options = new Dictionary<string, string>();
+
+		public iGX() {
+		}
+
+		public iGX(iGA events) {
+			this.events = events;
+		}
+
+		// the user
+		public void W(string user) {
+			this.user = user;
+		}
+
+		// the password
+		public void E(string password) {
+			this.password = password;
+		}
+
+		// the host
+		public void C(string host) {
+			this.host = host;
+		}
+
+		public string C() {
+			return host;
+		}
+
+		// the port
+		public void f(int port) {
+			this.port = port;
+		}
+
+		public int b() {
+			return port;
+		}
+
+		// the authentication: 2 password, 3 public key, 4 keyboard-interactive
+		public void i(int authMode) {
+			this.authMode = authMode;
+		}
+
+		/// <summary>
+		/// The private key: store is a key file's path or the key itself, storePassword its
+		/// passphrase.
+		/// </summary>
+		public void a(int storeType, byte[] store, string storePassword, string subject) {
+			string path = Encoding.UTF8.GetString(store);
+			if (File.Exists(path)) {
+				key = ib.TO(storePassword) ? new PrivateKeyFile(path) : new PrivateKeyFile(path, storePassword);
+			} else {
+				key = ib.TO(storePassword) ? new PrivateKeyFile(new MemoryStream(store)) : new PrivateKeyFile(new MemoryStream(store), storePassword);
+			}
+		}
+
+		// the timeout in seconds
+		public void O(int seconds) {
+			this.timeout = seconds;
+		}
+
+		// sets an option "name=value"
+		public void p(string option) {
+			int index = option.IndexOf('=');
+			string name = index < 0 ? option : option.Substring(0, index);
+			string value = index < 0 ? "" : option.Substring(index + 1);
+			options[name] = value;
+			if (ib.dk(name, "SSHAcceptServerHostKeyFingerPrint")) {
+				acceptedFingerprint = value;
+			}
+		}
+
+		// connects and logs in
+		public void C(string host, int port) {
+			this.host = host;
+			this.port = port;
+			List<AuthenticationMethod> methods = new List<AuthenticationMethod>();
+			if (authMode == 3 && key != null) {
+				methods.Add(new PrivateKeyAuthenticationMethod(user, key));
+			} else if (authMode == 4) {
+				KeyboardInteractiveAuthenticationMethod interactive = new KeyboardInteractiveAuthenticationMethod(user);
+				interactive.AuthenticationPrompt += delegate(object sender, AuthenticationPromptEventArgs e) {
+					foreach (AuthenticationPrompt prompt in e.Prompts) {
+						prompt.Response = password;
+					}
+				};
+				methods.Add(interactive);
+			} else {
+				methods.Add(new PasswordAuthenticationMethod(user, password ?? ""));
+			}
+			ConnectionInfo info = new ConnectionInfo(host, port, user, methods.ToArray());
+			info.Timeout = TimeSpan.FromSeconds(timeout);
+			client = new SshClient(info);
+			client.HostKeyReceived += OnHostKey;
+			client.ErrorOccurred += delegate(object sender, ExceptionEventArgs e) {
+				Yv(1, e.Exception.Message);
+			};
+			client.Connect();
+			YP(0, "Connected");
+		}
+
+		// disconnects
+		public void l() {
+			if (client != null) {
+				if (client.IsConnected) {
+					client.Disconnect();
+					Yt(0, "Disconnected");
+				}
+			}
+		}
+
+		/// <summary>
+		/// Forwards connections to port on the server (bound to bindAddress) to host:hostPort.
+		/// </summary>
+		public void p(string bindAddress, int port, string host, int hostPort) {
+			ForwardedPortRemote forward = new ForwardedPortRemote(bindAddress, (uint)port, host, (uint)hostPort);
+			client.AddForwardedPort(forward);
+			forward.Start();
+		}
+
+		// ends the forward of the server's port
+		public void g(string bindAddress, int port) {
+			foreach (ForwardedPort forward in new List<ForwardedPort>(client.ForwardedPorts)) {
+				ForwardedPortRemote remote = forward as ForwardedPortRemote;
+				if (remote != null && remote.BoundPort == port) {
+					remote.Stop();
+					client.RemoveForwardedPort(remote);
+				}
+			}
+		}
+
+		// waits for events; throws when the connection is lost
+		public void H() {
+			Thread.Sleep(500);
+			if (client != null && !client.IsConnected) {
+				throw new SshConnectionException(ResourceMessages.Format("The connection fails."));
+			}
+		}
+
+		public void Dispose() {
+			if (client != null) {
+				client.Dispose();
+				client = null;
+			}
+		}
+
+		private void OnHostKey(object sender, HostKeyEventArgs e) {
+			string fingerprint = e.FingerPrintMD5;
+			bool[] accepted = new bool[] { !ib.TO(acceptedFingerprint) && ib.dk(acceptedFingerprint, fingerprint) };
+			if (events != null) {
+				events.r(e.HostKey, fingerprint, e.HostKeyName, "", "", "", accepted);
+			}
+			e.CanTrust = accepted[0];
+		}
+
+		public virtual void w(string c, string e, string h, int n, string o, int q, bool[] s) {
+		}
+
+		// connected
+		public virtual void YP(int code, string description) {
+		}
+
+		// connection status
+		public virtual void rt(string connection, int code, string description) {
+		}
+
+		// disconnected
+		public virtual void Yt(int code, string description) {
+		}
+
+		// error
+		public virtual void Yv(int code, string description) {
+		}
+
+		// SSH status
+		public virtual void nD(string message) {
+		}
+	}
+}
