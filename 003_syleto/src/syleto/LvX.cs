@@ -13,6 +13,9 @@ namespace syleto
 		// the logger
 		void se(LvE logger);
 
+		// the host to listen on
+		void sv(string host);
+
 		// sets a named option
 		void IF(string name, object value);
 

@@ -302,6 +302,7 @@ namespace syleto
 
                 result.sP(server.serviceClient);
                 result.se(logger);
+                result.sv(config.c);
                 result.IF("ListeningPort", config.U);
                 // Converts minutes to milliseconds; for example, 20 minutes gives 20 * 60 * 1000 =
                 // 1,200,000 ms.
