@@ -19,6 +19,7 @@ namespace syleto
 		private int keepAliveTime;
 		private int keepAliveInterval;
 		private bool keepAlive;
+		private int tlsStartMode;
 		internal bool authenticateClients;
 		private LNS certificate;
 		private Socket listener;
@@ -62,6 +63,13 @@ namespace syleto
 		public void CO(bool enabled)
 		{
 			this.keepAlive = enabled;
+		}
+
+		// how TLS begins on the accepted connections: 2 = the session starts it itself (LiJ.dL),
+		// which is how every connection here begins
+		public void x(int mode)
+		{
+			this.tlsStartMode = mode;
 		}
 
 		public void oA(LNS certificate)
