@@ -1,3 +1,4 @@
+global using iHu = syleto.LogTraceListener;
 using syleto;
 using System.Diagnostics;
 
