@@ -25,6 +25,12 @@ namespace syleto
 			get { return inner.Current; }
 		}
 
+		// lets foreach walk it
+		public dmv<T> GetEnumerator()
+		{
+			return this;
+		}
+
 		public void Dispose()
 		{
 			inner.Dispose();
