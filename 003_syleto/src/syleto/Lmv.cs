@@ -37,7 +37,9 @@ namespace syleto {
         private ClientInfo clientInfo;
         private SessionState session;
         private StatementCache statements;
-        private LGH systemDataSource;
+#if INFORMATION_SCHEMA
+        private MySQL.Data.Client.MySQLInformationSchemaConnection systemDataSource;
+#endif
         private int threadId;
         private byte sequence;
         private dmZ inputBuffer;
@@ -69,7 +71,9 @@ namespace syleto {
             this.statements = new StatementCache();
             this.closed = false;
             this.hasSocket = (socket != null);
+#if INFORMATION_SCHEMA
             this.systemDataSource = null;
+#endif
         }
         public void a(LmG server) {
             this.connectedAt = this.lastActivity = LvJ.g();
@@ -631,9 +635,11 @@ namespace syleto {
             var db = this.FindDatabase(database);
             return this.multiServer.g(db);
         }
+        // The information_schema data source builds with INFORMATION_SCHEMA defined (issue 6, its engine).
         private LvL GetSystemDriver() {
+#if INFORMATION_SCHEMA
             if (this.systemDataSource == null) {
-                this.systemDataSource = new LGH();
+                this.systemDataSource = new MySQL.Data.Client.MySQLInformationSchemaConnection();
                 try {
                     this.systemDataSource.MG();
                 } catch (Exception e) {
@@ -642,11 +648,14 @@ namespace syleto {
                 foreach(LmQ database in this.u()) {
                     LvL driver = this.GetDriver(database.a);
                     if (driver != null) {
-                        this.systemDataSource.R(database, driver);
+                        this.systemDataSource.Set(database, driver);
                     }
                 }
             }
             return this.systemDataSource;
+#else
+            throw new LC("acquireSystemDataSource", ResourceMessages.Format("The SQL statement '{0}' is not supported.", "INFORMATION_SCHEMA"));
+#endif
         }
         private LmQ FindDatabase(String name) {
             foreach(LmQ database__1 in this.u())
