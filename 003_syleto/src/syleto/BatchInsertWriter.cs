@@ -55,7 +55,7 @@ namespace syleto
                     AJ writer = AJ.J();
                     command.CommandText = writer.eM(statement.E());
                     GC<GO> columns = statement.E().Iv();
-                    for (int index = 0; index < columns.get_Count(); ++index)
+                    for (int index = 0; index < columns.Count; ++index)
                     {
                         // Values are read by column position. Values must therefore hold at least
                         // as many items as the statement has columns.

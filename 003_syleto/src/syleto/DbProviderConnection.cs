@@ -214,6 +214,12 @@ namespace syleto
                 // is left open.
                 DataTable schemaTable = this.connection.GetSchema("Tables", new string[] {ib.Md(catalog), ib.Md(schema),
 							null, "BASE TABLE" });
+                // Providers that name base tables "TABLE" (SQLite among them) list none under
+                // "BASE TABLE"; they are asked again under their own name.
+                if (schemaTable.Rows.Count == 0)
+                {
+                    schemaTable = this.connection.GetSchema("Tables", new string[] { ib.Md(catalog), ib.Md(schema), null, "TABLE" });
+                }
                 tables = SchemaTableReader.ToTables(schemaTable, "TABLE");
             }
             return tables;
@@ -275,12 +281,12 @@ namespace syleto
 
             if (parameters != null)
             {
-                Gr<CH> items = parameters.C();
+                dmv<CH> items = parameters.C();
                 try
                 {
                     while (items.MoveNext())
                     {
-                        CH item = items.get_Current();
+                        CH item = items.Current;
                         ParameterDirection direction = ParameterDirection.Input;
                         // Direction codes outside 0 to 2 keep the Input default.
                         switch (item.a())

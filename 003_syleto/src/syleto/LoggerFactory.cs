@@ -7,7 +7,7 @@ namespace syleto {
 		/// </summary>
 		public LvL qv(string a, string c, string d) {
 			LvL e;
-			e = new iHm(a,c,d);
+			e = new DbProviderConnection(a,c,d);
 			return e;
 		}
 		}

@@ -14,7 +14,7 @@ namespace syleto
 			if (matches)
 			{
 				GC<GO> items = statement.Iv();
-				Gr<GO> iterator = items.C();
+				dmv<GO> iterator = items.C();
 				try
 				{
 					while (iterator.MoveNext())

@@ -1,0 +1,43 @@
+namespace syleto
+{
+    /// <summary>
+    /// An item of a select list: the table it names, the column or expression, and the name it is
+    /// returned under.
+    /// </summary>
+    internal class GO
+    {
+        private readonly string table;
+        private readonly string name;
+        private readonly string column;
+
+        public GO(string table, string name, string column)
+        {
+            this.table = table;
+            this.name = name;
+            this.column = column;
+        }
+
+        // the name the item is returned under
+        public string V()
+        {
+            return this.name;
+        }
+
+        // the column (or expression) as written
+        public string R()
+        {
+            return this.column;
+        }
+
+        // the table named before the column; empty when none
+        public string g()
+        {
+            return this.table ?? "";
+        }
+
+        public virtual object IP()
+        {
+            return this.MemberwiseClone();
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace syleto
+{
+    /// <summary>
+    /// A comparison: a column, an operator (Gd) and a value.
+    /// </summary>
+    internal class Hy : HL
+    {
+        private readonly HH column;
+        private readonly int op;
+        private readonly Gp value;
+
+        public Hy(HH column, int op, Gp value)
+        {
+            this.column = column;
+            this.op = op;
+            this.value = value;
+        }
+
+        // the value compared with
+        public Gp E()
+        {
+            return this.value;
+        }
+
+        // the column name; empty for the column a listing filters on
+        public string W()
+        {
+            return this.column.V();
+        }
+
+        public int i()
+        {
+            return this.op;
+        }
+    }
+}

@@ -1,0 +1,47 @@
+namespace syleto
+{
+    /// <summary>
+    /// A value in a statement: a constant of a type (SE), or a ? parameter marker whose value is
+    /// filled in later (fk.d).
+    /// </summary>
+    internal class Sf : Gp
+    {
+        private readonly int type;
+        private object value;
+
+        // where a marker stands in the statement text
+        internal int Offset = -1;
+
+        // a marker has been given its value
+        internal bool Filled;
+
+        public Sf(int type, object value)
+        {
+            this.type = type;
+            this.value = value;
+        }
+
+        // the value
+        public object Q()
+        {
+            return this.value;
+        }
+
+        // the text the value stands for: ? for a marker
+        public string R()
+        {
+            return this.type == SE.Parameter ? "?" : (this.value == null ? null : this.value.ToString());
+        }
+
+        public int W()
+        {
+            return this.type;
+        }
+
+        internal void Fill(object value)
+        {
+            this.value = value;
+            this.Filled = true;
+        }
+    }
+}
