@@ -81,6 +81,19 @@ namespace syleto
         }
 
         /// <summary>
+        /// Parses one statement with the given statement factory (the TDS service's).
+        /// </summary>
+        public static Qy i(string sql, Xu factory)
+        {
+            Qy[] queries = V(sql, factory);
+            if (queries.Length != 1)
+            {
+                throw ResourceMessages.CreateError("sqlSyntaxException", "Only one SQL statement can be prepared.");
+            }
+            return queries[0];
+        }
+
+        /// <summary>
         /// Parses one statement (a trailing semicolon is dropped) with the broker's statement
         /// factory.
         /// </summary>
