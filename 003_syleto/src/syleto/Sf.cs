@@ -38,6 +38,12 @@ namespace syleto
             return this.type;
         }
 
+        // the value with its type
+        public Sy Ih()
+        {
+            return new Sy(this.type, this.value);
+        }
+
         internal void Fill(object value)
         {
             this.value = value;
