@@ -44,6 +44,26 @@ namespace syleto
         }
 
         /// <summary>
+        /// Reads the rest of the statement as one expression: a function call (Hm), else an item
+        /// whose column is the expression's text.
+        /// </summary>
+        public static object W(QS tokens, Gv statement)
+        {
+            E(statement, tokens);
+            List<QQ> list = new List<QQ>();
+            while (!tokens.i())
+            {
+                list.Add(tokens.y());
+            }
+            string text = tokens.K().Substring(list[0].Start, list[list.Count - 1].End - list[0].Start);
+            if (list.Count >= 3 && list[0].a == SW.Word && list[1].Y == "(" && list[list.Count - 1].Y == ")")
+            {
+                return new Hm(list[0].Y, text);
+            }
+            return new GO(null, text, text);
+        }
+
+        /// <summary>
         /// Reads "WHERE column = value" or "WHERE column LIKE pattern" into a condition.
         /// </summary>
         public static HL b(QS tokens, Gv statement)
