@@ -84,6 +84,11 @@ namespace syleto
         {
         }
 
+        // an empty SELECT, built item by item (AZ)
+        public Qb(Xu factory) : base(factory)
+        {
+        }
+
         private static bool IsModifier(QQ token)
         {
             foreach (string modifier in Modifiers)
