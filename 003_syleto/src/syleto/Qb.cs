@@ -89,6 +89,18 @@ namespace syleto
         {
         }
 
+        // sets the select items; the text becomes SELECT with the items as written
+        public void AZ(GC<GO> columns)
+        {
+            this.items = columns;
+            string[] parts = new string[columns.Count];
+            for (int index = 0; index < parts.Length; index++)
+            {
+                parts[index] = columns[index].R();
+            }
+            this.Text = "SELECT " + string.Join(", ", parts);
+        }
+
         private static bool IsModifier(QQ token)
         {
             foreach (string modifier in Modifiers)
