@@ -21,6 +21,12 @@ namespace syleto
             this.kind = kind;
         }
 
+        // a query of a statement built in code, with the statement's text
+        public Qy(Gv statement)
+            : this(statement.Text, statement, Sb.X)
+        {
+        }
+
         public Gv E()
         {
             return this.statement;
