@@ -35,6 +35,21 @@ namespace syleto
             return this.table ?? "";
         }
 
+        // the item as a constant: a string or a number gives its value (Sf), anything else null
+        public Sf Yq()
+        {
+            System.Collections.Generic.List<QQ> tokens = new QS(this.column ?? "").Tokens();
+            if (tokens.Count == 1 && tokens[0].a == SW.String)
+            {
+                return new Sf(SE.NSTRING, tokens[0].Y);
+            }
+            if (tokens.Count == 1 && tokens[0].a == SW.Number)
+            {
+                return new Sf(SE.Integer, tokens[0].Y);
+            }
+            return null;
+        }
+
         public virtual object IP()
         {
             return this.MemberwiseClone();
