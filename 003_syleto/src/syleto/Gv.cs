@@ -55,6 +55,12 @@ namespace syleto
             return this.table;
         }
 
+        // names the table the statement addresses (a fuller name of the same table)
+        internal void IQ(QG table)
+        {
+            this.table = table;
+        }
+
         public GC<GO> Iv()
         {
             return this.items;
