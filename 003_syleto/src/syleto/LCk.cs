@@ -37,8 +37,6 @@ namespace syleto {
 
         private long written;
 
-        private LCb cursors = new LCb();
-
         private dmi<string> prepared = new dmi<string>();
 
         public LCk(LSG owner, Socket socket, string key, LvE logger) : base(owner, socket, key, "TDS") {
@@ -176,7 +174,6 @@ namespace syleto {
         }
 
         public override void AD(int code, string description) {
-            cursors.d();
             server.l(d(), code, description);
         }
 
@@ -367,7 +364,7 @@ namespace syleto {
         }
 
         private static bool CallsFunction(Qb select) {
-            Gr<GO> items = select.Iv().C();
+            dmv<GO> items = select.Iv().C();
             try {
                 while (items.MoveNext()) {
                     GO item = items.Current;
@@ -421,7 +418,7 @@ namespace syleto {
 
         /// <summary>
         /// RPC: the procedure by name or id, its parameters, then the call. sp_executesql,
-        /// sp_prepare, sp_execute, sp_prepexec, sp_unprepare and the server cursors are served.
+        /// sp_prepare, sp_execute, sp_prepexec and sp_unprepare are served.
         /// </summary>
         private void Rpc(byte[] data) {
             int start = SkipHeaders(data);
@@ -465,18 +462,6 @@ namespace syleto {
                     prepared[handle - 1] = null;
                 }
                 WriteProcedureEnd(null);
-            } else if (dmr.u(procedure, "sp_cursoropen")) {
-                LSb cursor = new LSb(view, parameters);
-                cursors.O(cursor);
-                cursor.u();
-            } else if (dmr.u(procedure, "sp_cursorfetch")) {
-                Cursor(parameters).i(parameters);
-            } else if (dmr.u(procedure, "sp_cursoroption")) {
-                Cursor(parameters).d(parameters);
-            } else if (dmr.u(procedure, "sp_cursor")) {
-                Cursor(parameters).N(parameters);
-            } else if (dmr.u(procedure, "sp_cursorclose")) {
-                Cursor(parameters).C();
             } else if (dmr.u(procedure, "sp_reset_connection")) {
                 WriteProcedureEnd(null);
             } else {
@@ -518,14 +503,6 @@ namespace syleto {
                 throw new CodedReason(16, CommonResource.StatementNotPrepared);
             }
             return (string) prepared[index - 1];
-        }
-
-        private LSb Cursor(LQr[] parameters) {
-            LSb cursor = cursors.d(Convert.ToInt32(parameters[0].Y));
-            if (cursor == null) {
-                throw new CodedReason(16, CommonResource.InvalidDescriptor(Convert.ToInt64(parameters[0].Y)));
-            }
-            return cursor;
         }
 
         private static LQr[] Skip(LQr[] parameters, int count) {

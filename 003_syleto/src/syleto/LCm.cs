@@ -88,7 +88,7 @@ namespace syleto {
                 dmL rows = new dmL();
                 dmL row = new dmL();
                 int index = 0;
-                Gr<GO> iterator = select.Iv().C();
+                dmv<GO> iterator = select.Iv().C();
                 try {
                     while (iterator.MoveNext()) {
                         GO column = iterator.Current;

@@ -1127,7 +1127,7 @@ namespace syleto
 
                     int i;
                     i = 0;
-					Gr< GO > col_enum;
+					dmv< GO > col_enum;
                     col_enum = query.E().Iv().C();
                     try
                     {
