@@ -1,0 +1,139 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using syleto;
+using Xunit;
+
+namespace Tests.Tds
+{
+    // A TDS service (LSG) set up as Factory.CreateEngine sets it up, over a SQLite database, and
+    // the SQL Server client of the runtime (System.Data.SqlClient) talking to it.
+    public sealed class TdsService : IDisposable
+    {
+        private const string Driver = "DriverType=ADO.NET;DriverName=Mono.Data.Sqlite";
+        public readonly int Port;
+        private readonly string file = Path.Combine(Path.GetTempPath(), "tds-" + Guid.NewGuid().ToString("N") + ".sqlite");
+        private readonly LSG engine = new LSG(new object());
+        private readonly Thread loop;
+        private volatile bool running = true;
+
+        public TdsService()
+        {
+            Lvi setup = new Lvi();
+            setup.a(Driver, new LoggerFactory());
+            LvL source = setup.T(Driver, "Data Source=" + file, "TDS");
+            source.II(new Qy("CREATE TABLE items (id INTEGER PRIMARY KEY, name VARCHAR(40), price DOUBLE)", null, Sb.X), null);
+            source.II(Qy.J("INSERT INTO items (id, name, price) VALUES (1, 'pen', 1.5), (2, 'ink', 7.25)"), null);
+            setup.l();
+
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            engine.se(new FileWriting.TraceLog("tds"));
+            engine.sv("127.0.0.1");
+            engine.IF("ListeningPort", Port);
+            engine.IF("MaxConnections", 20);
+            engine.IU(Driver, new LoggerFactory());
+            engine.qP("shop", "Data Source=" + file, Driver);
+            engine.IX("alice", "s3cret");
+            engine.qt("shop", "alice", 31);
+            engine.Mt();
+            loop = new Thread(() => { while (running) engine.Mv(); });
+            loop.IsBackground = true;
+            loop.Start();
+        }
+
+        public SqlConnection Open(string password)
+        {
+            SqlConnection connection = new SqlConnection("Server=127.0.0.1," + Port + ";Database=shop;User Id=alice;Password=" + password + ";Pooling=false;Connect Timeout=10");
+            connection.Open();
+            return connection;
+        }
+
+        public void Dispose()
+        {
+            running = false;
+            loop.Join();
+            engine.ov();
+            File.Delete(file);
+        }
+    }
+
+    public class TdsServiceTests : IClassFixture<TdsService>
+    {
+        private readonly TdsService service;
+
+        public TdsServiceTests(TdsService service)
+        {
+            this.service = service;
+        }
+
+        [Fact]
+        public void LoginChecksThePassword()
+        {
+            using (SqlConnection connection = service.Open("s3cret"))
+            {
+                Assert.Equal(ConnectionState.Open, connection.State);
+            }
+            SqlException refused = Assert.Throws<SqlException>(() => service.Open("wrong").Dispose());
+            Assert.Contains("Login failed for user 'alice'", refused.Message);
+        }
+
+        [Fact]
+        public void SelectReturnsTypedRows()
+        {
+            using (SqlConnection connection = service.Open("s3cret"))
+            using (SqlCommand command = new SqlCommand("SELECT id, name, price FROM items WHERE id <= 2 ORDER BY id", connection))
+            using (SqlDataReader reader = command.ExecuteReader())
+            {
+                Assert.Equal(typeof(long), reader.GetFieldType(0));
+                Assert.Equal(typeof(string), reader.GetFieldType(1));
+                Assert.Equal(typeof(double), reader.GetFieldType(2));
+                Assert.True(reader.Read());
+                Assert.Equal(1L, reader.GetInt64(0));
+                Assert.Equal("pen", reader.GetString(1));
+                Assert.Equal(1.5, reader.GetDouble(2));
+                Assert.True(reader.Read());
+                Assert.Equal("ink", reader.GetString(1));
+                Assert.False(reader.Read());
+            }
+        }
+
+        [Fact]
+        public void InsertReportsRowsAffected()
+        {
+            using (SqlConnection connection = service.Open("s3cret"))
+            using (SqlCommand command = new SqlCommand("INSERT INTO items (id, name, price) VALUES (10, 'pad', 3.0)", connection))
+            {
+                Assert.Equal(1, command.ExecuteNonQuery());
+            }
+        }
+
+        [Fact]
+        public void ParameterisedQueryRunsThroughSpExecuteSql()
+        {
+            using (SqlConnection connection = service.Open("s3cret"))
+            using (SqlCommand command = new SqlCommand("SELECT name FROM items WHERE id = @id", connection))
+            {
+                command.Parameters.AddWithValue("@id", 2);
+                Assert.Equal("ink", command.ExecuteScalar());
+            }
+        }
+
+        [Fact]
+        public void ServerPropertyIsAnswered()
+        {
+            using (SqlConnection connection = service.Open("s3cret"))
+            using (SqlCommand command = new SqlCommand("SELECT SERVERPROPERTY('EDITION')", connection))
+            {
+                Assert.StartsWith("Developer Edition", (string)command.ExecuteScalar());
+            }
+        }
+    }
+}
