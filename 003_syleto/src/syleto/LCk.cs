@@ -347,12 +347,10 @@ namespace syleto {
             }
             if (statement is LHO || statement is LHu) {
                 new LCm(context).rj(view, query, null);
-            } else if (statement is Qb && statement.It() == null) {
-                if (CallsFunction((Qb) statement)) {
-                    new LSZ().rj(view, query, null);
-                } else {
-                    new LCm(context).rj(view, query, null);
-                }
+            } else if (statement is Qb && statement.It() == null && CallsFunction((Qb) statement)) {
+                new LSZ().rj(view, query, null);
+            } else if (statement is Qb && statement.It() == null && NamesVariable((Qb) statement)) {
+                new LCm(context).rj(view, query, null);
             } else if (statement is Qb) {
                 new LCu().rj(view, query, null);
             } else {
@@ -369,6 +367,21 @@ namespace syleto {
                 while (items.MoveNext()) {
                     GO item = items.Current;
                     if (item is Hm && LSJ.V(item.V())) {
+                        return true;
+                    }
+                }
+            } finally {
+                ((IDisposable) items).Dispose();
+            }
+            return false;
+        }
+
+        private static bool NamesVariable(Qb select) {
+            dmv<GO> items = select.Iv().C();
+            try {
+                while (items.MoveNext()) {
+                    string name = items.Current.V();
+                    if (name != null && name.StartsWith("@")) {
                         return true;
                     }
                 }
@@ -479,7 +492,8 @@ namespace syleto {
             }
             Qy query = Qy.i(sql, LSG.L);
             Gv statement = query.E();
-            if (statement is LHO || statement is LHu || statement is UseStatement || (statement is Qb && statement.It() == null)) {
+            bool answeredHere = statement is Qb && statement.It() == null && (CallsFunction((Qb) statement) || NamesVariable((Qb) statement));
+            if (statement is LHO || statement is LHu || statement is UseStatement || answeredHere) {
                 Execute(query);
                 WriteProcedureEnd(null);
                 return;

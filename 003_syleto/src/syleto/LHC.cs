@@ -259,14 +259,15 @@ namespace syleto {
         }
 
         /// <summary>
-        /// LOGINACK (173): interface 1 (SQL), the TDS version, the program name and version.
+        /// LOGINACK (173): interface 1 (SQL), the TDS version, the program name and version (its
+        /// bytes major, minor, build high and low, as the int is stored little-endian).
         /// </summary>
         public static void p(LQd buffer, long version, string programName, int programVersion) {
             LQd data = new LQd();
             data.sq(1);
             data.sU((int) version);
             WriteBVarChar(data, programName);
-            data.sU(programVersion);
+            data.sA(programVersion);
             byte[] bytes = data.y();
             buffer.sq(0xAD);
             buffer.sr(bytes.Length);
