@@ -2,6 +2,12 @@ namespace ODataClient
 {
   internal class EdmxMetadataReader : ODataService, IAtomHandler, IJsonHandler
   {
+    void IAtomHandler.JX(string charset) { SetCharset(charset); }
+    void IAtomHandler.Jd(string contentType) { OnSortColumns(contentType); }
+    void IAtomHandler.Jp(string version) { LoadMetadataFrom(version); }
+    void IAtomHandler.Je(string text) { ApplyUrl(text); }
+    bool IAtomHandler.mT() { return SupportsTransactions(); }
+    void IAtomHandler.mq() { OnDocumentEnd(); }
     public EdmxMetadataReader(OperationContext context)
     {
       Context = context;
@@ -481,7 +487,7 @@ namespace ODataClient
       result = typeName;
       return result;
     }
-    public void SetPendingText(string text)
+    public void AppendText(string text)
     {
       pendingText = text;
     }

@@ -16,6 +16,13 @@ namespace ODataClient {
 
     private bool skipping = false;
 
+    void IAtomHandler.JX( string charset ) { SetCharset( charset ); }
+    void IAtomHandler.Jd( string contentType ) { SetContentType( contentType ); }
+    void IAtomHandler.Jp( string version ) { SetRootPath( version ); }
+    void IAtomHandler.Je( string text ) { WriteLinkValue( text ); }
+    bool IAtomHandler.mT() { return IsFinished(); }
+    void IAtomHandler.mq() { EndDocument(); }
+
 
     public ResponseWriter( OperationContext context ) {
       requestContext = context;
@@ -62,7 +69,7 @@ namespace ODataClient {
     /// Once an error has been captured, all further text is ignored. A failure while appending
     /// clears the partial link text so a half-built value is never stored.
     /// </summary>
-    public void WriteText( string text ) {
+    public void AppendText( string text ) {
       try {
         if ( error == null ) {
           // Text inside a skipped region goes to its own buffer and never reaches the link value.
@@ -104,14 +111,14 @@ namespace ODataClient {
     public void OnNamespace( string prefix, string uri ) {
     }
 
-    public void BeginLink( string namespaceUri, string prefix, string localName, bool isEmpty ) {
+    public void OnStartElement( string namespaceUri, string prefix, string localName, bool isEmpty ) {
       // The element path grows by one segment per open element, without namespace prefix, and the
       // link text restarts empty for each element.
       elementPath = elementPath + "/" + StripPrefix( localName );
       linkText = "";
     }
 
-    public void EndLink( string namespaceUri, string prefix, string localName, bool isEmpty ) {
+    public void OnEndElement( string namespaceUri, string prefix, string localName, bool isEmpty ) {
       // Closing an element pops the last segment before the test, so closing "uri" under "links"
       // turns "/links/uri" into "/links" and matches; a "uri" at any other depth is not stored as
       // a row.
@@ -351,6 +358,13 @@ namespace ODataClient {
     private XmlPayloadReader xmlReader = null;
 
     private BatchReader templateSource = null;
+
+    void IAtomHandler.JX( string charset ) { SetEncoding( charset ); }
+    void IAtomHandler.Jd( string contentType ) { SetFormat3( contentType ); }
+    void IAtomHandler.Jp( string version ) { SetRootPath( version ); }
+    void IAtomHandler.Je( string text ) { WriteValue( text ); }
+    bool IAtomHandler.mT() { return IsComplete(); }
+    void IAtomHandler.mq() { EndDocument(); }
 
 
     public ODataReader( OperationContext context ) {
@@ -767,7 +781,7 @@ namespace ODataClient {
     /// Text is translated only for the language Localization.B; any other language, or a message
     /// with no entry, is returned unchanged.
     /// </summary>
-    public string Localize( string language, string text ) {
+    public override string Localize( string language, string text ) {
       string result = text;
       if ( language.Equals( Localization.B ) ) {
         string translated = translations.c( text );

@@ -108,16 +108,16 @@ namespace ODataClient
 			builder.Append(_metaColumn);
 			if (!StringUtil.IsNullOrEmpty(uri))
 			{
-				builder.Append((builder.Length > 0 ? "," : "") + "\r\n" + prefix + "  \"@odata.id\": " + StringUtil.JsonQuote(uri));
+				builder.Append((builder.Length() > 0 ? "," : "") + "\r\n" + prefix + "  \"@odata.id\": " + StringUtil.JsonQuote(uri));
 			}
 			FieldEnumerator _null_col_iter = null_cols.GetEnumerator();
 			while (_null_col_iter.MoveNext())
 			{
 				ColumnDescriptor _col = null_cols.Get((string)_null_col_iter.Current);
-				builder.Append((builder.Length > 0 ? "," : "") + "\r\n");
+				builder.Append((builder.Length() > 0 ? "," : "") + "\r\n");
 				builder.Append(_getEdmJsonValue(_col, prefix + "  ", date_fmt, date_time_fmt, date_time_zone_fmt));
 			}
-			string _ret = "{\r\n" + builder.ToString() + (!StringUtil.IsNullOrEmpty(links) && builder.Length > 0 ? ",\r\n" : "") + (StringUtil.IsNullOrEmpty(links) ? "" : links) + "\r\n}";
+			string _ret = "{\r\n" + builder.ToString() + (!StringUtil.IsNullOrEmpty(links) && builder.Length() > 0 ? ",\r\n" : "") + (StringUtil.IsNullOrEmpty(links) ? "" : links) + "\r\n}";
 			return _ret;
 		}
 
@@ -175,10 +175,10 @@ namespace ODataClient
 				foreach (string _element in _elements)
 				{
 					_colType.SortOrder = _element;
-					arrayBuilder.Append((arrayBuilder.Length > 0 ? "," : "") + FormatJsonValue(_colType, prefix, date_fmt, date_time_fmt, date_time_zone_fmt, false));
+					arrayBuilder.Append((arrayBuilder.Length() > 0 ? "," : "") + FormatJsonValue(_colType, prefix, date_fmt, date_time_fmt, date_time_zone_fmt, false));
 				}
 				builder.Append(full ? prefix + StringUtil.JsonQuote(_col.ColumnName) + ": " : "");
-				builder.Append(arrayBuilder.Length == 0 ? "null" : "[" + arrayBuilder.ToString() + "]");
+				builder.Append(arrayBuilder.Length() == 0 ? "null" : "[" + arrayBuilder.ToString() + "]");
 			}
 			else
 			{
@@ -240,7 +240,7 @@ namespace ODataClient
 				foreach (string _element in _elements)
 				{
 					_colType.SortOrder = _element;
-					builder.Append((builder.Length > 0 ? "," : "") + FormatXmlValue(_colType, prefix, date_fmt, date_time_fmt, date_time_zone_fmt));
+					builder.Append((builder.Length() > 0 ? "," : "") + FormatXmlValue(_colType, prefix, date_fmt, date_time_fmt, date_time_zone_fmt));
 				}
 				_ret = builder.ToString();
 			}

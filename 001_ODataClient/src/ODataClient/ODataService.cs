@@ -326,7 +326,7 @@ namespace ODataClient
 					flag = isFeed;
 					if (flag)
 					{
-						tablesReader.ReadFeed(tablesReader.GetPayload(), tablesReader.jsonReader);
+						tablesReader.ReadFeed(tablesReader.GetPayload(), request.N());
 						tablesReader.FlushEntries();
 						serviceUrl = StringSlicer.A(serviceUrl, 0, serviceUrl.LastIndexOf('/') + 1);
 						try

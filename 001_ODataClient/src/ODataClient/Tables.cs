@@ -31,7 +31,7 @@ namespace ODataClient {
                 
         }
 
-        public void ProcessTableRow(ParameterSet row) {
+        public void HandleNextPage(ParameterSet row) {
             // The first non-empty content type is kept only when DataFormat is empty or AUTO, and
             // is written on every later table row.
             if (StringUtil.IsNullOrEmpty(ContentType2) && !StringUtil.IsNullOrEmpty(row.Get("contenttype"))

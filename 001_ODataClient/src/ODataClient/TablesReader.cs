@@ -16,6 +16,13 @@ namespace ODataClient
       InfoBuilder bufferBuilder = new InfoBuilder();
       bool emitEntries = true;
 
+		void IAtomHandler.JX(string charset) { SetCharset(charset); }
+		void IAtomHandler.Jd(string contentType) { SetFormat2(contentType); }
+		void IAtomHandler.Jp(string version) { SetContent(version); }
+		void IAtomHandler.Je(string text) { AppendData(text); }
+		bool IAtomHandler.mT() { return IsParsingEntry(); }
+		void IAtomHandler.mq() { OnFinish(); }
+
 		public TablesReader(OperationContext context)
 		{
 			base.Context = context;
@@ -77,9 +84,9 @@ namespace ODataClient
 		public string GetPayload()
 		{
 			string _bufferXML = "";
-         if (this.bufferBuilder.Length > this.bufferBuilder.LastIndexOf("</entry>") + 8)
+         if (this.bufferBuilder.Length() > this.bufferBuilder.LastIndexOf("</entry>") + 8)
 			{
-            this.bufferBuilder.Length = this.bufferBuilder.LastIndexOf("</entry>") + 8;
+            this.bufferBuilder.SetLength(this.bufferBuilder.LastIndexOf("</entry>") + 8);
 			}
          if (this.bufferBuilder.LastIndexOf("<feed") == -1)
 			{
@@ -188,7 +195,7 @@ namespace ODataClient
          }
 
          this.tableFilter = new TableInfo();
-         this.tableFilter.Name = (_rootCheck.Count == 0 ? StringSlicer.right(base.BaseUrl, base.BaseUrl.LastIndexOf('/') + 1) : _rootCheck.getRow(0).getCell("name"));
+         this.tableFilter.Name = (_rootCheck.Count() == 0 ? StringSlicer.right(base.BaseUrl, base.BaseUrl.LastIndexOf('/') + 1) : _rootCheck.getRow(0).getCell("name"));
          this.tableFilter.Url = (base.BaseUrl.EndsWith("/") ? StringSlicer.substring(base.BaseUrl, 0, base.BaseUrl.Length - 1) : base.BaseUrl);
          this.tableFilter.Kind = (this._restType == 2 ? "Singleton" : "EntitySet");
       }

@@ -33,7 +33,7 @@ namespace ODataClient {
 
         }
         
-        public void ProcessResponseRow(ParameterSet row) {
+        public void HandleNextPage(ParameterSet row) {
             // Only the first row is checked. A first row without an href fails the test, and any
             // row after success is accepted.
             if (row.GetValueCount("href") == 0 && !successful) {

@@ -14,7 +14,7 @@ namespace ODataClient
 
         {
             // The keys are the English messages and are matched against the text passed to
-            // LookupMessage, so a key has to stay identical to the message it translates.
+            // Localize, so a key has to stay identical to the message it translates.
             messages = new KeyedTypeMap<string, string>();
             messages.u("More restrictions were provided than the requested schema ('{0}') supports.", "TBD");
             messages.u("The command could not be executed within the specified timeout.", "TBD");
@@ -112,7 +112,7 @@ namespace ODataClient
             return result;
         }
         
-        public string LookupMessage(string language, string message)
+        public override string Localize(string language, string message)
         {
             string text = message;
             string translated;

@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+
+namespace ODataClient {
+	/// <summary>
+	/// Table and column lookups for the operations, filled by running the registered table listing
+	/// (LISTTABLES) and column listing (LISTCOLUMNS) with the caller's connection; and small helpers
+	/// for the request inputs (cookies, connection-local settings, row counts).
+	/// </summary>
+	internal class ConnectionHelper {
+		/// <summary>
+		/// The listed table whose TableName (or real name) matches, ignoring case; null when none
+		/// does, or an error when required is set.
+		/// </summary>
+		public static EntityRecord C(OperationContext context, string name, bool required) {
+			ParameterSet[] tables = context.ExecuteOperation(new ApiServerTablesCommand(), new ParameterSet());
+			foreach (ParameterSet table in tables) {
+				if (StringUtil.UK(table.Get("TableName"), name) || StringUtil.UK(table.Get("other:TableRealName"), name)) {
+					return new EntityRecord(table);
+				}
+			}
+			if (required) {
+				throw ResourceStrings.CreateError("Metadata", "Unable to find the table {0}.", name);
+			}
+			return null;
+		}
+
+		public static EntityRecord GetTable(OperationContext context, string name, bool required) {
+			return C(context, name, required);
+		}
+
+		public static EntityRecord GetEntity(OperationContext context, string name, bool required) {
+			return C(context, name, required);
+		}
+
+		public static EntityRecord FindTable(OperationContext context, string name, bool required) {
+			return C(context, name, required);
+		}
+
+		public static ColumnInfo[] c(OperationContext context, string table) {
+			ParameterSet inputs = new ParameterSet();
+			inputs.Set("tablename", table);
+			List<ColumnInfo> columns = new List<ColumnInfo>();
+			foreach (ParameterSet row in context.ExecuteOperation(new ColumnsCommand(), inputs)) {
+				columns.Add(new ColumnInfo(row));
+			}
+			return columns.ToArray();
+		}
+
+		public static ColumnInfo[] GetColumns(OperationContext context, string table) {
+			return c(context, table);
+		}
+
+		public static ColumnInfo[] GetTableColumns(ConnectionCore connection, string table) {
+			KeyedTypeMap<string, object> items = new KeyedTypeMap<string, object>();
+			items.u("connection", connection);
+			return c(new OperationContext(new ParameterSet(), items), table);
+		}
+
+		public static ColumnSet O(OperationContext context, string table) {
+			return new ColumnSet(c(context, table));
+		}
+
+		/// <summary>
+		/// Writes the row count under each count column of the output row.
+		/// </summary>
+		public static void SetRowCount(EntryCollection<string> countColumns, string count, ParameterSet output) {
+			foreach (string column in countColumns) {
+				output.Set(column, count);
+			}
+		}
+
+		/// <summary>
+		/// Adds a cookie to the "cookies" input that the requests send.
+		/// </summary>
+		public static void AddCookie(ParameterSet parameters, string name, string value) {
+			string cookies = parameters.Get("cookies");
+			parameters.Set("cookies", (StringUtil.UV(cookies) ? "" : cookies + "; ") + name + "=" + value);
+		}
+
+		/// <summary>
+		/// Adds the cookies of a "name=value; name=value" text.
+		/// </summary>
+		public static void AddSapCookie(string cookie, ParameterSet parameters) {
+			foreach (string part in StringUtil.Split(cookie, ';')) {
+				int index = part.IndexOf('=');
+				if (index > 0) {
+					AddCookie(parameters, part.Substring(0, index).Trim(), part.Substring(index + 1).Trim());
+				}
+			}
+		}
+
+		/// <summary>
+		/// Hands the connection settings that the service reads from its inputs but that the
+		/// mapping does not name (timeout, logfile, verbosity) on to the request parameters.
+		/// </summary>
+		public static void CopyLocalProperties(ParameterSet parameters, ConnectionCore settings) {
+			foreach (string name in new string[] { "timeout", "logfile", "verbosity" }) {
+				if (!StringUtil.UV(settings.GetString(name))) {
+					parameters.Set(name, settings.GetString(name));
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace ODataClient {
+	internal class MessageFormatter {
+	}
+}

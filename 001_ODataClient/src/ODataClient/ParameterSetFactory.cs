@@ -1,0 +1,7 @@
+namespace ODataClient {
+	internal class ParameterSetFactory {
+		public static ParameterSet Create() {
+			return new ParameterSet();
+		}
+	}
+}
