@@ -40,8 +40,11 @@ namespace ODataClient {
 			ParameterSet inputs = new ParameterSet();
 			inputs.Set("tablename", table);
 			List<ColumnInfo> columns = new List<ColumnInfo>();
+			// The listing writes the columns of every entity set; each row names its table.
 			foreach (ParameterSet row in context.ExecuteOperation(new ColumnsCommand(), inputs)) {
-				columns.Add(new ColumnInfo(row));
+				if (StringUtil.UK(row.Get("TableName"), table)) {
+					columns.Add(new ColumnInfo(row));
+				}
 			}
 			return columns.ToArray();
 		}

@@ -1,0 +1,61 @@
+using System.Linq;
+using ODataClient;
+using Tests.ODataStub;
+using Xunit;
+
+namespace Tests.ODataClient
+{
+    // The registered operations (OperationRegistry: TESTCONNECTION, LISTTABLES, LISTCOLUMNS) run as the
+    // engine runs them: a context holding the connection, against the OData stand-in.
+    public class OperationTests : IClassFixture<ODataStubServer>
+    {
+        readonly ODataStubServer server;
+
+        public OperationTests(ODataStubServer server)
+        {
+            this.server = server;
+        }
+
+        static ParameterSet[] Run(string url, IOperation operation, ParameterSet inputs)
+        {
+            var connection = new ConnectionCore();
+            connection.Set("Url", url);
+            var items = new KeyedTypeMap<string, object>();
+            items.u("connection", connection);
+            return new OperationContext(new ParameterSet(), items).ExecuteOperation(operation, inputs);
+        }
+
+        [Fact]
+        public void TestConnectionSucceedsAgainstTheService()
+        {
+            Run(server.BaseUrl, new TestConnectionOperation(), new ParameterSet());
+        }
+
+        [Fact]
+        public void TestConnectionFailsOnAUrlThatAnswersNoOData()
+        {
+            var error = Assert.Throws<ProviderException>(() => Run(server.BaseUrl.Replace("api.rsc", "nothing"), new TestConnectionOperation(), new ParameterSet()));
+            Assert.Contains("404", error.Message);
+        }
+
+        [Fact]
+        public void TablesListsTheEntitySets()
+        {
+            var rows = Run(server.BaseUrl, new ApiServerTablesCommand(), new ParameterSet());
+            Assert.Equal(new[] { "Customers", "Orders" }, rows.Select(r => r.Get("TableName")));
+            Assert.Equal(server.BaseUrl + "Orders", rows[1].Get("other:TableHref"));
+            Assert.Equal("EntitySet", rows[1].Get("other:TableKind"));
+        }
+
+        [Fact]
+        public void ColumnsGivesTypesAndKeysFromMetadata()
+        {
+            var inputs = new ParameterSet();
+            inputs.Set("tablename", "Orders");
+            // The listing writes the columns of every entity set, each row with its TableName.
+            var rows = Run(server.BaseUrl, new ColumnsCommand(), inputs).Where(r => r.Get("TableName") == "Orders");
+            Assert.Equal(new[] { "Id:integer:True", "CustomerId:integer:False", "Item:string:False", "OrderedAt:datetime:False", "Quantity:double:False", "LinkedCustomer:string:False" },
+                rows.Select(r => r.Get("ColumnName") + ":" + r.Get("SystemDataType") + ":" + r.Get("IsKey")));
+        }
+    }
+}
