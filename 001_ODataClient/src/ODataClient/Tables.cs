@@ -70,13 +70,11 @@ namespace ODataClient {
                 Context.Flush();
             }
 
-            // The presence check uses one key, while the value is read from the key with the
-            // odata: prefix.
             if (!StringUtil.IsNullOrEmpty(row.Get("_odataserviceurl"))) {
-                Connection.Set("_odataserviceurl", row.Get("odata:_odataserviceurl"));
+                Connection.Set("_odataserviceurl", row.Get("_odataserviceurl"));
             }
             if (!StringUtil.IsNullOrEmpty(row.Get("_odatatablefeeddata"))) {
-                Connection.Set("_odatatablefeeddata" , row.Get("odata:_odatatablefeeddata"));
+                Connection.Set("_odatatablefeeddata" , row.Get("_odatatablefeeddata"));
             }
         }
 

@@ -1,4 +1,0 @@
-namespace ODataClient {
-	internal class CodeMessageBase {
-	}
-}

@@ -1,4 +1,0 @@
-namespace ODataClient {
-	internal interface IServiceClient {
-	}
-}
