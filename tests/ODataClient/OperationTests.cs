@@ -39,6 +39,13 @@ namespace Tests.ODataClient
         }
 
         [Fact]
+        public void AFailedRequestCarriesTheMessageOfTheODataErrorBody()
+        {
+            var error = Assert.Throws<ProviderException>(() => Run(server.BaseUrl + "Customers?$top=x", new TestConnectionOperation(), new ParameterSet()));
+            Assert.Contains("Invalid value 'x' for $top query option found.", error.Message);
+        }
+
+        [Fact]
         public void TablesListsTheEntitySets()
         {
             var rows = Run(server.BaseUrl, new ApiServerTablesCommand(), new ParameterSet());
