@@ -160,7 +160,7 @@ namespace syleto
                 for (int index = 0; index < count; index++)
                 {
                     string columnName = columns[index].d();
-                    int dataType = LGd.b(columns[index].LT());
+                    int dataType = SqlTypeConverter.GetFieldType(columns[index].LT());
                     string tableName = columns[index].K();
                     int length = columns[index].g();
                     int decimals = columns[index].Lf();
@@ -212,7 +212,7 @@ namespace syleto
             string columnName = ib.p(row.FX("ColumnName"), "");
             string originalName = columnName;
             int columnSize = ib.S(row.FX("ColumnSize"), 0);
-            int dataType = LGd.b(ib.p(row.FX("MySqlDataType"), ""));
+            int dataType = SqlTypeConverter.GetFieldType(ib.p(row.FX("MySqlDataType"), ""));
             switch (dataType)
             {
                 case 15:
@@ -592,10 +592,10 @@ namespace syleto
                 new LmZ("VARIABLE_NAME", "SESSION", "SESSION", "Variable_name", "VARIABLE_NAME", 83, 192, 253, 1, 0),
                 new LmZ("VALUE", "SESSION", "SESSION", "Value", "VARIABLE_VALUE", 83, 3072, 253, 0, 0)
             };
-            // This single column takes both its name and its label from LGL.A.
+            // This single column takes both its name and its label from SqlFunctionDetector.ConnectionIdFunction.
             w = new LmZ[1]
             {
-                new LmZ(LGL.A, "", "", LGL.A, "", 63, 21, 8, 0, 0)
+                new LmZ(SqlFunctionDetector.ConnectionIdFunction, "", "", SqlFunctionDetector.ConnectionIdFunction, "", 63, 21, 8, 0, 0)
             };
             // The help result is a single column with an empty field name and the label "help".
             Q = new LmZ[1]

@@ -1,15 +1,30 @@
 namespace syleto
 {
     using System;
+    using System.Data.Common;
     using System.Globalization;
     using System.Text;
 
     /// <summary>
-    /// Puts parameter values into statements: into the ? markers of a parsed statement (d), or
-    /// into the ? markers of an SQL text (S), in order.
+    /// Connection-string and SQL parameter helpers: the pairs of a connection string (C), and
+    /// parameter values put into the ? markers of a parsed statement (d) or of an SQL text (S),
+    /// in order.
     /// </summary>
-    internal sealed class fk
+    internal static class fk
     {
+        // the "key=value;..." pairs of a connection string, keys in lower case
+        public static dmW C(string connectionString)
+        {
+            DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
+            builder.ConnectionString = connectionString;
+            dmW result = new dmW();
+            foreach (string key in builder.Keys)
+            {
+                result.H(key.ToLowerInvariant(), Convert.ToString(builder[key]));
+            }
+            return result;
+        }
+
         /// <summary>
         /// Gives the markers of the query's statement the values of the parameters, in order.
         /// Parameters whose names are listed in skipped leave their marker as it is.
