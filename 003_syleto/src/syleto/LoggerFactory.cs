@@ -1,3 +1,4 @@
+global using iHv = syleto.LoggerFactory;
 using syleto;
 
 namespace syleto {	
