@@ -1,0 +1,275 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+namespace Tests.MySqlProtocol
+{
+    // A MySQL listener (LmH) set up as the broker's engine factory sets it up, and a client that
+    // speaks the wire protocol by hand: greeting, HandshakeResponse41, commands.
+    public class SessionTests : IDisposable
+    {
+        readonly syleto.LmH engine;
+        readonly Thread pump;
+        volatile bool running = true;
+        readonly int port;
+
+        public SessionTests()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            engine = new syleto.LmH(null);
+            engine.IF("ListeningPort", port);
+            engine.qP("sales", "DSN=none", "DriverType=ODBC");
+            engine.qP("hr", "DSN=none", "DriverType=ODBC");
+            engine.IX("test", "secret");
+            engine.qt("sales", "test", 31);
+            engine.Mt();
+            pump = new Thread(() => { while (running) engine.Mv(); }) { IsBackground = true };
+            pump.Start();
+        }
+
+        public void Dispose()
+        {
+            running = false;
+            engine.ov();
+        }
+
+        sealed class Client : IDisposable
+        {
+            readonly TcpClient tcp;
+            readonly NetworkStream stream;
+            byte sequence;
+            public byte[] Scramble;
+
+            public Client(int port)
+            {
+                tcp = new TcpClient("127.0.0.1", port);
+                tcp.ReceiveTimeout = 10000;
+                stream = tcp.GetStream();
+            }
+
+            public byte[] Read()
+            {
+                byte[] header = ReadFully(4);
+                if (header == null) return null;
+                sequence = (byte)(header[3] + 1);
+                return ReadFully(header[0] | header[1] << 8 | header[2] << 16);
+            }
+
+            byte[] ReadFully(int count)
+            {
+                var data = new byte[count];
+                for (int done = 0; done < count;)
+                {
+                    int n = stream.Read(data, done, count - done);
+                    if (n <= 0) return null;
+                    done += n;
+                }
+                return data;
+            }
+
+            public void Write(byte[] payload)
+            {
+                var packet = new byte[payload.Length + 4];
+                packet[0] = (byte)payload.Length;
+                packet[1] = (byte)(payload.Length >> 8);
+                packet[2] = (byte)(payload.Length >> 16);
+                packet[3] = sequence;
+                Array.Copy(payload, 0, packet, 4, payload.Length);
+                stream.Write(packet, 0, packet.Length);
+            }
+
+            public byte[] Command(int code, string text)
+            {
+                sequence = 0;
+                var body = Encoding.UTF8.GetBytes(text ?? "");
+                var payload = new byte[body.Length + 1];
+                payload[0] = (byte)code;
+                Array.Copy(body, 0, payload, 1, body.Length);
+                Write(payload);
+                return Read();
+            }
+
+            // greeting v10: protocol, version, thread id, scramble 8 + 12 bytes
+            public void ReadGreeting()
+            {
+                byte[] g = Read();
+                Assert.Equal(10, g[0]);
+                int p = Array.IndexOf(g, (byte)0, 1) + 1 + 4;
+                var first = new byte[8];
+                Array.Copy(g, p, first, 0, 8);
+                p += 8 + 1 + 2 + 1 + 2 + 2 + 1 + 10;
+                Scramble = new byte[20];
+                Array.Copy(first, Scramble, 8);
+                Array.Copy(g, p, Scramble, 8, 12);
+            }
+
+            public byte[] Login(string user, string password, string database)
+            {
+                ReadGreeting();
+                var m = new MemoryStream();
+                int caps = 1 | 512 | 32768 | 524288 | (database != null ? 8 : 0);
+                m.Write(BitConverter.GetBytes(caps), 0, 4);
+                m.Write(BitConverter.GetBytes(16777216), 0, 4);
+                m.WriteByte(33);
+                m.Write(new byte[23], 0, 23);
+                WriteNul(m, user);
+                byte[] auth = NativePassword(password, Scramble);
+                m.WriteByte((byte)auth.Length);
+                m.Write(auth, 0, auth.Length);
+                if (database != null) WriteNul(m, database);
+                WriteNul(m, "mysql_native_password");
+                Write(m.ToArray());
+                return Read();
+            }
+
+            static void WriteNul(Stream m, string s)
+            {
+                var b = Encoding.UTF8.GetBytes(s);
+                m.Write(b, 0, b.Length);
+                m.WriteByte(0);
+            }
+
+            // SHA1(password) XOR SHA1(scramble + SHA1(SHA1(password)))
+            static byte[] NativePassword(string password, byte[] scramble)
+            {
+                if (password.Length == 0) return new byte[0];
+                using (var sha = SHA1.Create())
+                {
+                    byte[] stage1 = sha.ComputeHash(Encoding.UTF8.GetBytes(password));
+                    byte[] stage2 = sha.ComputeHash(stage1);
+                    var mix = new byte[scramble.Length + stage2.Length];
+                    scramble.CopyTo(mix, 0);
+                    stage2.CopyTo(mix, scramble.Length);
+                    byte[] key = sha.ComputeHash(mix);
+                    for (int i = 0; i < key.Length; i++) key[i] ^= stage1[i];
+                    return key;
+                }
+            }
+
+            // the rows of a text result set: header, column definitions, EOF, rows, EOF
+            public string[][] Query(string sql)
+            {
+                byte[] first = Command(3, sql);
+                Assert.True(first[0] != 0xFF, ErrorText(first));
+                int columns = first[0];
+                for (int i = 0; i < columns; i++) Read();
+                Assert.Equal(0xFE, Read()[0]);
+                var rows = new System.Collections.Generic.List<string[]>();
+                for (byte[] row = Read(); row[0] != 0xFE || row.Length >= 9; row = Read())
+                {
+                    var values = new string[columns];
+                    for (int i = 0, p = 0; i < columns; i++)
+                    {
+                        int length = row[p++];
+                        if (length == 0xFB) continue;
+                        values[i] = Encoding.UTF8.GetString(row, p, length);
+                        p += length;
+                    }
+                    rows.Add(values);
+                }
+                return rows.ToArray();
+            }
+
+            public void Dispose()
+            {
+                tcp.Close();
+            }
+        }
+
+        static string ErrorText(byte[] packet)
+        {
+            return packet[0] == 0xFF ? Encoding.UTF8.GetString(packet, 9, packet.Length - 9) : "";
+        }
+
+        static int ErrorCode(byte[] packet)
+        {
+            Assert.Equal(0xFF, packet[0]);
+            return packet[1] | packet[2] << 8;
+        }
+
+        [Fact]
+        public void LoginWithTheRightPasswordIsAccepted()
+        {
+            using (var client = new Client(port))
+            {
+                byte[] reply = client.Login("test", "secret", "sales");
+                Assert.Equal(0x00, reply[0]);
+                Assert.Equal(0x00, client.Command(14, null)[0]);
+            }
+        }
+
+        [Fact]
+        public void LoginWithAWrongPasswordIsAccessDenied()
+        {
+            using (var client = new Client(port))
+            {
+                byte[] reply = client.Login("test", "wrong", null);
+                Assert.Equal(1045, ErrorCode(reply));
+                Assert.Contains("Access denied", ErrorText(reply));
+            }
+        }
+
+        [Fact]
+        public void SelectOfASystemVariableAnswersItsValue()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", null)[0]);
+                var rows = client.Query("select @@version_comment limit 1");
+                Assert.Equal(EvdeFen.SQLBroker.ServerConst.SERVER_NAME, rows[0][0]);
+            }
+        }
+
+        [Fact]
+        public void SetNamesChangesTheSessionCharacterSet()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", null)[0]);
+                Assert.Equal(0x00, client.Command(3, "SET NAMES latin1")[0]);
+                Assert.Equal("latin1", client.Query("SELECT @@character_set_client")[0][0]);
+            }
+        }
+
+        [Fact]
+        public void ShowDatabasesListsOnlyTheUsersDatabases()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", null)[0]);
+                var rows = client.Query("SHOW DATABASES");
+                Assert.Single(rows);
+                Assert.Equal("sales", rows[0][0]);
+            }
+        }
+
+        [Fact]
+        public void UseOfAnUnknownDatabaseFails()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", null)[0]);
+                Assert.Contains("Unknown database", ErrorText(client.Command(2, "nowhere")));
+                Assert.Equal(0x00, client.Command(2, "sales")[0]);
+            }
+        }
+
+        [Fact]
+        public void QuitClosesTheConnection()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", null)[0]);
+                Assert.Null(client.Command(1, null));
+            }
+        }
+    }
+}
