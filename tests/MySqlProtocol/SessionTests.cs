@@ -17,6 +17,8 @@ namespace Tests.MySqlProtocol
         readonly Thread pump;
         volatile bool running = true;
         readonly int port;
+        const string Driver = "DriverType=ADO.NET;DriverName=Mono.Data.Sqlite";
+        readonly string file = Path.Combine(Path.GetTempPath(), "mysql-" + Guid.NewGuid().ToString("N") + ".sqlite");
 
         public SessionTests()
         {
@@ -24,9 +26,16 @@ namespace Tests.MySqlProtocol
             probe.Start();
             port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
+            var drivers = new syleto.Lvi();
+            drivers.a(Driver, new syleto.LoggerFactory());
+            var source = drivers.T(Driver, "Data Source=" + file, "MYSQL");
+            source.II(new syleto.Qy("CREATE TABLE items (id INTEGER PRIMARY KEY, name TEXT)", null, syleto.Sb.X), null);
+            source.II(syleto.Qy.J("INSERT INTO items (id, name) VALUES (1, 'one'), (2, 'three')"), null);
+            drivers.l();
             engine = new syleto.LmH(null);
             engine.IF("ListeningPort", port);
-            engine.qP("sales", "DSN=none", "DriverType=ODBC");
+            engine.IU(Driver, new syleto.LoggerFactory());
+            engine.qP("sales", "Data Source=" + file, Driver);
             engine.qP("hr", "DSN=none", "DriverType=ODBC");
             engine.IX("test", "secret");
             engine.qt("sales", "test", 31);
@@ -39,6 +48,7 @@ namespace Tests.MySqlProtocol
         {
             running = false;
             engine.ov();
+            File.Delete(file);
         }
 
         sealed class Client : IDisposable
@@ -93,6 +103,13 @@ namespace Tests.MySqlProtocol
                 var payload = new byte[body.Length + 1];
                 payload[0] = (byte)code;
                 Array.Copy(body, 0, payload, 1, body.Length);
+                Write(payload);
+                return Read();
+            }
+
+            public byte[] Execute(byte[] payload)
+            {
+                sequence = 0;
                 Write(payload);
                 return Read();
             }
@@ -259,6 +276,46 @@ namespace Tests.MySqlProtocol
                 Assert.Equal(0x00, client.Login("test", "secret", null)[0]);
                 Assert.Contains("Unknown database", ErrorText(client.Command(2, "nowhere")));
                 Assert.Equal(0x00, client.Command(2, "sales")[0]);
+            }
+        }
+
+        [Fact]
+        public void SelectAnswersTheRowsOfTheDataSource()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", "sales")[0]);
+                var rows = client.Query("SELECT id, name FROM items ORDER BY id");
+                Assert.Equal(new[] { "1", "one" }, rows[0]);
+                Assert.Equal(new[] { "2", "three" }, rows[1]);
+                Assert.Equal(2, rows.Length);
+            }
+        }
+
+        [Fact]
+        public void PreparedStatementAnswersBinaryRows()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", "sales")[0]);
+                byte[] ok = client.Command(22, "SELECT name FROM items WHERE id = ?");
+                Assert.Equal(0x00, ok[0]);
+                int id = BitConverter.ToInt32(ok, 1);
+                Assert.Equal(1, ok[5] | ok[6] << 8);
+                Assert.Equal(1, ok[7] | ok[8] << 8);
+                for (int i = 0; i < 4; i++) client.Read();
+                // COM_STMT_EXECUTE: id, flags, iteration count, NULL bitmap, types bound, one string
+                var execute = new MemoryStream();
+                execute.WriteByte(23);
+                execute.Write(BitConverter.GetBytes(id), 0, 4);
+                execute.Write(new byte[] { 0, 1, 0, 0, 0, 0, 1, 253, 0, 1, (byte)'2' }, 0, 11);
+                byte[] header = client.Execute(execute.ToArray());
+                Assert.Equal(1, header[0]);
+                client.Read();
+                Assert.Equal(0xFE, client.Read()[0]);
+                byte[] row = client.Read();
+                Assert.Equal(new byte[] { 0, 0, 5, (byte)'t', (byte)'h', (byte)'r', (byte)'e', (byte)'e' }, row);
+                Assert.Equal(0xFE, client.Read()[0]);
             }
         }
 
