@@ -320,6 +320,17 @@ namespace Tests.MySqlProtocol
         }
 
         [Fact]
+        public void HelpAndCommitAreAcknowledged()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", null)[0]);
+                Assert.Equal(0x00, client.Command(3, "COMMIT")[0]);
+                Assert.Equal(0x00, client.Command(3, "HELP 'contents'")[0]);
+            }
+        }
+
+        [Fact]
         public void QuitClosesTheConnection()
         {
             using (var client = new Client(port))

@@ -257,6 +257,94 @@ namespace syleto
 			return name != null && (name.EndsWith("_password") || name == "dialog" || name == "auth_gssapi_client" || name == "client_ed25519");
 		}
 		/// <summary>
+		///     Gets the type code of the data-source layer (numbered as System.Data.DbType) for a
+		///     MySQL field type.
+		/// </summary>
+		public static int b(int type, int length, bool unsigned, bool binary) {
+			switch (type) {
+			case 0:
+			case 246:
+				return 7;
+			case 1:
+				return unsigned ? 2 : 14;
+			case 2:
+			case 13:
+				return unsigned ? 18 : 10;
+			case 3:
+			case 9:
+				return unsigned ? 19 : 11;
+			case 8:
+				return unsigned ? 20 : 12;
+			case 4:
+				return 15;
+			case 5:
+				return 8;
+			case 7:
+			case 12:
+				return 6;
+			case 10:
+				return 5;
+			case 11:
+				return 17;
+			case 16:
+				return 3;
+			default:
+				return binary ? 1 : 16;
+			}
+		}
+		/// <summary>
+		///     Gets the SQL type name of a MySQL field type.
+		/// </summary>
+		public static string l(int type, int length, bool unsigned, bool binary) {
+			string name;
+			switch (type) {
+			case 0:
+			case 246:
+				return "DECIMAL";
+			case 1:
+				name = "TINYINT";
+				break;
+			case 2:
+				name = "SMALLINT";
+				break;
+			case 3:
+				name = "INT";
+				break;
+			case 9:
+				name = "MEDIUMINT";
+				break;
+			case 8:
+				name = "BIGINT";
+				break;
+			case 4:
+				return "FLOAT";
+			case 5:
+				return "DOUBLE";
+			case 7:
+				return "TIMESTAMP";
+			case 12:
+				return "DATETIME";
+			case 10:
+				return "DATE";
+			case 11:
+				return "TIME";
+			case 13:
+				return "YEAR";
+			case 16:
+				return "BIT";
+			case 249:
+			case 250:
+			case 251:
+			case 252:
+				return binary ? "BLOB" : "TEXT";
+			case 254:
+				return binary ? "BINARY" : "CHAR";
+			default:
+				return binary ? "VARBINARY" : "VARCHAR";
+			}
+			return unsigned ? name + " UNSIGNED" : name;
+		}
+		/// <summary>
 		///     Reads the header of the first packet in the buffer: the payload length into slice[0] and
 		///     the sequence id into slice[1]. A buffer shorter than a header gives a length that does not
 		///     fit it yet.
