@@ -21,6 +21,12 @@ namespace syleto
             this.kind = kind;
         }
 
+        // a query of a statement built in code, with the statement's text
+        public Qy(Gv statement)
+            : this(statement.Text, statement, Sb.X)
+        {
+        }
+
         public Gv E()
         {
             return this.statement;
@@ -78,6 +84,19 @@ namespace syleto
                 throw ResourceMessages.CreateError("sqlSyntaxException", "The SQL text cannot be empty.");
             }
             return result.ToArray();
+        }
+
+        /// <summary>
+        /// Parses one statement with the given statement factory (the TDS service's).
+        /// </summary>
+        public static Qy i(string sql, Xu factory)
+        {
+            Qy[] queries = V(sql, factory);
+            if (queries.Length != 1)
+            {
+                throw ResourceMessages.CreateError("sqlSyntaxException", "Only one SQL statement can be prepared.");
+            }
+            return queries[0];
         }
 
         /// <summary>
