@@ -4,22 +4,22 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
+using System.Collections.Generic;
+using System.Diagnostics;
 using syleto;
 using Xunit;
 
 namespace Tests.Tds
 {
-    // A TDS service (LSG) set up as Factory.CreateEngine sets it up, over a SQLite database, and
-    // the SQL Server client of the runtime (System.Data.SqlClient) talking to it.
+    // A TDS service over a SQLite database, started as SQLBrokerService starts it (iHJ over
+    // RemotingServer: Factory.CreateEngine makes the LSG), and the SQL Server client of the
+    // runtime (System.Data.SqlClient) talking to it.
     public sealed class TdsService : IDisposable
     {
         private const string Driver = "DriverType=ADO.NET;DriverName=Mono.Data.Sqlite";
         public readonly int Port;
         private readonly string file = Path.Combine(Path.GetTempPath(), "tds-" + Guid.NewGuid().ToString("N") + ".sqlite");
-        private readonly LSG engine = new LSG(new object());
-        private readonly Thread loop;
-        private volatile bool running = true;
+        private readonly iHJ host = new iHJ();
 
         public TdsService()
         {
@@ -35,18 +35,16 @@ namespace Tests.Tds
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            engine.se(new FileWriting.TraceLog("tds"));
-            engine.sv("127.0.0.1");
-            engine.IF("ListeningPort", Port);
-            engine.IF("MaxConnections", 20);
-            engine.IU(Driver, new LoggerFactory());
-            engine.qP("shop", "Data Source=" + file, Driver);
-            engine.IX("alice", "s3cret");
-            engine.qt("shop", "alice", 31);
-            engine.Mt();
-            loop = new Thread(() => { while (running) engine.Mv(); });
-            loop.IsBackground = true;
-            loop.Start();
+            ServerEntry service = new ServerEntry { Name = "tds1", Protocol = "TDS", Host = "127.0.0.1", Port = Port, ListenPort = Port,
+                Mappings = new diu<MappingEntry>(), Rules = new diu<RuleEntry>(), Proxy = new ProxySettings() };
+            service.Mappings.Add(new MappingEntry { Name = "shop", Source = Driver, Target = "Data Source=" + file });
+            service.Rules.Add(new RuleEntry { Pattern = "alice", Filter = "tds1", Limit = 31 });
+            BrokerConfiguration config = new BrokerConfiguration { Servers = new diu<ServerEntry>(), Users = new diu<UserEntry>(), Ssh = new SshSettings(),
+                General = new GeneralSettings { MaxConnections = 20, Timeout = 20, Proxy = new ProxySettings() } };
+            config.Servers.Add(service);
+            config.Users.Add(new UserEntry { Name = "alice", Password = "s3cret" });
+            host.YZ(config, new DefaultTraceListener());
+            Assert.True(host.BY(new List<string> { "tds1" }));
         }
 
         public SqlConnection Open(string password)
@@ -58,9 +56,7 @@ namespace Tests.Tds
 
         public void Dispose()
         {
-            running = false;
-            loop.Join();
-            engine.ov();
+            host.Bc(new List<string> { "tds1" });
             File.Delete(file);
         }
     }
