@@ -60,10 +60,24 @@ namespace syleto {
         }
 
         /// <summary>
-        /// Sets the server process id the client is told in every packet header.
+        /// Sets the server process id the client is told in every packet header and as @@SPID;
+        /// the session's @@ variables are the server's with this @@SPID.
         /// </summary>
         public void b(short processId) {
             context.L = processId;
+            LCE system = new LCE();
+            dmv<LCf> variables = server.W().W().x();
+            try {
+                while (variables.MoveNext()) {
+                    LCf variable = variables.Current;
+                    system.u(variable.W(), variable.g());
+                    system.C(variable.W(), variable.b());
+                }
+            } finally {
+                ((IDisposable) variables).Dispose();
+            }
+            system.C("@@SPID", processId);
+            context.dcg = system;
         }
 
         /// <summary>

@@ -24,9 +24,13 @@ namespace syleto {
 
         /// <summary>
         /// Writes one column of COLMETADATA: user type, flags, type information, the table name
-        /// for text columns, and the column name.
+        /// for text columns, and the column name. Before TDS 7.2 an unbounded NVARCHAR is sent as
+        /// NTEXT.
         /// </summary>
         public static void a(LQd buffer, long version, string[] tableName, string columnName, int userType, byte type, short maxLength, byte precision, byte scale, short flags, LQN collation) {
+            if (type == 0xE7 && (ushort) maxLength == 65535 && version < cyy) {
+                type = 0x63;
+            }
             if (version >= cyy) {
                 buffer.sA(userType);
             } else {
@@ -36,9 +40,13 @@ namespace syleto {
             WriteTypeInfo(buffer, version, type, (ushort) maxLength, precision, scale, collation);
             if (type == 0x63 || type == 0x23 || type == 0x22) {
                 string[] parts = tableName ?? new string[0];
-                buffer.sq(parts.Length);
-                foreach (string part in parts) {
-                    WriteUsVarChar(buffer, part);
+                if (version >= cyy) {
+                    buffer.sq(parts.Length);
+                    foreach (string part in parts) {
+                        WriteUsVarChar(buffer, part);
+                    }
+                } else {
+                    WriteUsVarChar(buffer, string.Join(".", parts));
                 }
             }
             WriteBVarChar(buffer, columnName);
@@ -143,6 +151,10 @@ namespace syleto {
                 return;
             case 0xE7:
             case 0xEF:
+                if ((maxLength == 65535 || maxLength == -1) && version < cyy) {
+                    WriteText(buffer, value == null ? null : LHX.x.GetBytes(ToText(value)));
+                    return;
+                }
                 WriteVariable(buffer, version, maxLength, value == null ? null : LHX.x.GetBytes(ToText(value)));
                 return;
             case 0xA7:
