@@ -366,7 +366,10 @@ namespace syleto {
             } else if (statement is Qb && statement.It() == null && NamesVariable((Qb) statement)) {
                 new LCm(context).rj(view, query, null);
             } else if (statement is Qb) {
-                new LCu().rj(view, query, null);
+                // The sessions of a database share its connection: one statement at a time.
+                lock (H(R(query, false)) ?? (object) context) {
+                    new LCu().rj(view, query, null);
+                }
             } else {
                 ExecuteUpdate(query, statement);
             }
@@ -517,7 +520,9 @@ namespace syleto {
             if (database == null) {
                 throw new CodedReason(20, ib.dr("The database '{0}' doesn't exist.", name));
             }
-            new LCv(context, database).rj(view, query, arguments);
+            lock (database) {
+                new LCv(context, database).rj(view, query, arguments);
+            }
         }
 
         private int Prepare(string sql) {
