@@ -124,6 +124,14 @@ namespace syleto
                     int close = text.IndexOf("*/", index + 2);
                     index = close < 0 ? length : close + 2;
                 }
+                else if (c == '[')
+                {
+                    // a name in brackets, as SQL Server clients quote names (USE [db])
+                    int close = text.IndexOf(']', index + 1);
+                    string name = close < 0 ? text.Substring(index + 1) : text.Substring(index + 1, close - index - 1);
+                    index = close < 0 ? length : close + 1;
+                    result.Add(new QQ(name, SW.Quoted, start, index));
+                }
                 else if (c == '\'' || c == '"' || c == '`')
                 {
                     StringBuilder value = new StringBuilder();
