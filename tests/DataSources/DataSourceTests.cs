@@ -83,6 +83,34 @@ namespace Tests.DataSources
         }
 
         [Fact]
+        public void SelectThroughASystemDsn()
+        {
+            string driver = Array.Find(Directory.GetDirectories("/usr/lib"), d => File.Exists(d + "/odbc/libsqlite3odbc.so")) + "/odbc/libsqlite3odbc.so";
+            string dir = Directory.CreateDirectory(file + ".odbc").FullName;
+            File.WriteAllText(Path.Combine(dir, "odbcinst.ini"), "[SQLite3]\nDriver=" + driver + "\n");
+            File.WriteAllText(Path.Combine(dir, "odbc.ini"), "[BrokerTest]\nDriver=SQLite3\nDatabase=" + file + "\n");
+            string previous = Environment.GetEnvironmentVariable("ODBCSYSINI");
+            Environment.SetEnvironmentVariable("ODBCSYSINI", dir);
+            try
+            {
+                drivers.a("DriverType=ODBC;Platform=64", new LoggerFactory());
+                LvL dsn = drivers.T("DriverType=ODBC;Platform=64", "DSN=BrokerTest", "MYSQL");
+                CQ parameters = new CQ();
+                parameters.Add(new CH("1", 2));
+                Nv rows = dsn.qs(Qy.J("SELECT name FROM items WHERE id = ?"), parameters, 0);
+                Assert.True(rows.rM());
+                Assert.Equal("two", rows.wG(0, 16));
+                Assert.False(rows.rM());
+                rows.rP();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ODBCSYSINI", previous);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void AnUnknownDataSourceGivesTheDriversError()
         {
             Assert.Throws<LC>(() => drivers.T("DriverType=ADO.NET;DriverName=Nothing", "Data Source=x", "MYSQL"));

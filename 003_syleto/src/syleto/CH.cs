@@ -1,8 +1,8 @@
 namespace syleto
 {
     /// <summary>
-    /// A statement parameter: name, type code (DbType numbering; 13 = Object, typed by its value),
-    /// direction (0 in, 1 out, 2 in and out) and value.
+    /// A statement parameter: name, type code (DbType numbering; without one, the code of the
+    /// value's type, String for null), direction (0 in, 1 out, 2 in and out) and value.
     /// </summary>
     internal class CH
     {
@@ -12,7 +12,7 @@ namespace syleto
         private int direction;
 
         public CH(string name, object value)
-            : this(name, 13, value)
+            : this(name, value == null ? 16 : bZ.R(value.GetType().FullName), value)
         {
         }
 
