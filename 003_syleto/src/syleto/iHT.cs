@@ -25,11 +25,11 @@ namespace syleto
 			}
 		}
 
-		// the listener of a service process: it writes to the event log under the service's name
-		// and is added here as well
+		// the listener of a service process, named after the service: it writes to the process's
+		// standard output (which a service host may discard) and is added here as well
 		public static TraceListener E(string serviceName)
 		{
-			TraceListener listener = new EventLogTraceListener(serviceName);
+			TraceListener listener = new TextWriterTraceListener(Console.Out, serviceName);
 			V(listener);
 			return listener;
 		}
