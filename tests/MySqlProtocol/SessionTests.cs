@@ -39,6 +39,8 @@ namespace Tests.MySqlProtocol
             engine.qP("hr", "DSN=none", "DriverType=ODBC");
             engine.IX("test", "secret");
             engine.qt("sales", "test", 31);
+            engine.IX("reader", "");
+            engine.qt("sales", "reader", 24);
             engine.Mt();
             pump = new Thread(() => { while (running) engine.Mv(); }) { IsBackground = true };
             pump.Start();
@@ -316,6 +318,17 @@ namespace Tests.MySqlProtocol
                 byte[] row = client.Read();
                 Assert.Equal(new byte[] { 0, 0, 5, (byte)'t', (byte)'h', (byte)'r', (byte)'e', (byte)'e' }, row);
                 Assert.Equal(0xFE, client.Read()[0]);
+            }
+        }
+
+        [Fact]
+        public void AReadOnlyUserMaySelectButNotInsert()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("reader", "", "sales")[0]);
+                Assert.Equal(2, client.Query("SELECT id FROM items").Length);
+                Assert.Equal(1045, ErrorCode(client.Command(3, "INSERT INTO items (id, name) VALUES (9, 'nine')")));
             }
         }
 
