@@ -17,7 +17,7 @@ namespace dnZ
 		private static readonly Encoding latin1 = Encoding.GetEncoding(28591);
 		private static readonly Encoding ucs2 = new UnicodeEncoding(true, false);
 		// all known collations
-		public static readonly LvH[] I = new LvH[] {
+		private static readonly LvH[] all = new LvH[] {
 			new LvH(8, "latin1_swedish_ci", "latin1", "cp1252 West European", 1, 1, true, 1, latin1),
 			new LvH(47, "latin1_bin", "latin1", "cp1252 West European", 1, 1, false, 1, latin1),
 			new LvH(11, "ascii_general_ci", "ascii", "US ASCII", 1, 1, true, 1, latin1),
@@ -32,6 +32,8 @@ namespace dnZ
 			new LvH(35, "ucs2_general_ci", "ucs2", "UCS-2 Unicode", 2, 2, true, 1, ucs2),
 			new LvH(63, "binary", "binary", "Binary pseudo charset", 1, 1, true, 1, latin1)
 		};
+		// the character sets, each by its default collation
+		public static readonly LvH[] I = Array.FindAll(all, item => item.isDefault);
 		// attributes
 		private int id;
 		private string collation, charset, description;
@@ -65,7 +67,7 @@ namespace dnZ
 		///     Gets a collation by its name; null if unknown.
 		/// </summary>
 		public static LvH W(string collationName) {
-			foreach (LvH item in I) {
+			foreach (LvH item in all) {
 				if (string.Equals(item.collation, collationName, StringComparison.OrdinalIgnoreCase)) {
 					return item;
 				}
@@ -76,7 +78,7 @@ namespace dnZ
 		///     Gets a collation by its id; null if unknown.
 		/// </summary>
 		public static LvH J(int collationId) {
-			foreach (LvH item in I) {
+			foreach (LvH item in all) {
 				if (item.id == collationId) {
 					return item;
 				}
