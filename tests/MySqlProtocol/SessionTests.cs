@@ -295,6 +295,17 @@ namespace Tests.MySqlProtocol
         }
 
         [Fact]
+        public void DescribeListsTheColumnsOfATable()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", "sales")[0]);
+                var rows = client.Query("DESCRIBE items");
+                Assert.Equal(new[] { "id", "name" }, Array.ConvertAll(rows, row => row[0]));
+            }
+        }
+
+        [Fact]
         public void PreparedStatementAnswersBinaryRows()
         {
             using (var client = new Client(port))

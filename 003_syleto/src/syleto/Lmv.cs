@@ -1037,7 +1037,7 @@ namespace syleto {
             CA[] columns;
             try {
                 lock(driver) {
-                    columns = driver.qG(database, null, variableName);
+                    columns = driver.qG(null, null, variableName);
                 }
             }
             catch (Exception e) {
@@ -1070,7 +1070,7 @@ namespace syleto {
             CA[] columns;
             try {
                 lock(driver) {
-                    columns = driver.qG(database, null, name);
+                    columns = driver.qG(null, null, name);
                 }
             } catch (Exception e) {
                 throw new LC("Connection", dHQ.R(e));
@@ -1133,7 +1133,7 @@ namespace syleto {
             CA[] columns;
             lock(driver) {
                 try {
-                    columns = driver.qG(database, null, table);
+                    columns = driver.qG(null, null, table);
                 } catch (Exception e) {
                     throw new LC("Connection", d(), dHQ.R(e));
                 }
@@ -1430,7 +1430,7 @@ namespace syleto {
             CA[] columns;
             lock(driver) {
                 try {
-                    columns = driver.qG(database, null, name);
+                    columns = driver.qG(null, null, name);
                 } catch (Exception e) {
                     throw new LC("Connection", dHQ.R(e));
                 }
