@@ -7,7 +7,7 @@ namespace syleto {
     /// <summary>
     /// One TDS client connection of LSG. Received bytes are cut into packets, the packets of a
     /// message are joined (LCX), and each message is answered by its type: PRELOGIN, LOGIN7,
-    /// SQL batch, RPC and attention. Statements go to the handlers (LCm, LSZ, LCu, LCv, LSb)
+    /// SQL batch, RPC and attention. Statements go to the handlers (LCm, LSZ, LCu, LCv)
     /// through the session view LCN; what they send is gathered into packets of the negotiated
     /// size, and the last packet of the answer is marked as its end.
     /// </summary>
