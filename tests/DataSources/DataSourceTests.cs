@@ -98,6 +98,7 @@ namespace Tests.DataSources
                 CQ parameters = new CQ();
                 parameters.Add(new CH("1", 2));
                 Nv rows = dsn.qs(Qy.J("SELECT name FROM items WHERE id = ?"), parameters, 0);
+                Assert.Equal("name", rows.rt()[0].d());
                 Assert.True(rows.rM());
                 Assert.Equal("two", rows.wG(0, 16));
                 Assert.False(rows.rM());

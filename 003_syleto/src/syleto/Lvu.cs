@@ -1,5 +1,7 @@
 namespace syleto
 {
+    using System;
+    using System.Collections.Generic;
     using System.Runtime.InteropServices;
     using System.Text;
 
@@ -14,6 +16,9 @@ namespace syleto
 
         [DllImport("ODBCCP32.dll")]
         private static extern bool SQLSetConfigMode(ushort mode);
+
+        [DllImport("ODBCCP32.dll", CharSet = CharSet.Ansi)]
+        private static extern bool SQLConfigDataSource(IntPtr window, ushort request, string driver, byte[] attributes);
 
         [DllImport("ODBCCP32.dll", CharSet = CharSet.Ansi)]
         private static extern int SQLGetPrivateProfileString(string section, string entry, string defaultValue, byte[] buffer, int size, string file);
@@ -47,6 +52,53 @@ namespace syleto
             }
             value = Encoding.UTF8.GetString(buffer, 0, length).TrimEnd('\0');
             return length;
+        }
+    
+        /// <summary>
+        /// Asks the driver's setup to add or configure a DSN (request 1-3 user DSNs, 4-6 system
+        /// DSNs). The attributes ("DSN=name", more pairs after '\0') go as bytes ending in a
+        /// double '\0', so every pair arrives. Returns false when the driver refused.
+        /// </summary>
+        public static bool V(int request, string driver, string attributes)
+        {
+            byte[] list = Encoding.UTF8.GetBytes(attributes + "\0\0");
+            return SQLConfigDataSource(IntPtr.Zero, (ushort)request, driver, list);
+        }
+
+        /// <summary>
+        /// The DSNs of a config mode (0 user and system, 1 user, 2 system), each with its driver's
+        /// name, file and description.
+        /// </summary>
+        public static IList<Lvv> a(int mode)
+        {
+            List<Lvv> result = new List<Lvv>();
+            short previous = W();
+            try
+            {
+                R((short)mode);
+                string names;
+                V(2, null, null, "", out names, "ODBC.INI");
+                foreach (string name in names.Split('\0'))
+                {
+                    if (ib.TO(name) || name == "ODBC" || name == "ODBC Data Sources")
+                    {
+                        continue;
+                    }
+                    Lvv item = new Lvv();
+                    item.U = name;
+                    V(2, name, "Driver", "", out item.t, "ODBC.INI");
+                    V(2, name, "Description", "", out item.cwl, "ODBC.INI");
+                    string file;
+                    V(2, item.t, "Driver", "", out file, "ODBCINST.INI");
+                    item.cwk = ib.TO(file) ? item.t : file;
+                    result.Add(item);
+                }
+            }
+            finally
+            {
+                R(previous);
+            }
+            return result;
         }
     }
 }
