@@ -43,13 +43,14 @@ namespace Tests.Tds
                 General = new GeneralSettings { MaxConnections = 20, Timeout = 20, Proxy = new ProxySettings() } };
             config.Servers.Add(service);
             config.Users.Add(new UserEntry { Name = "alice", Password = "s3cret" });
+            config.Users.Add(new UserEntry { Name = "bob", Password = "b0b" });
             host.YZ(config, new DefaultTraceListener());
             Assert.True(host.BY(new List<string> { "tds1" }));
         }
 
-        public SqlConnection Open(string password)
+        public SqlConnection Open(string password, string user = "alice")
         {
-            SqlConnection connection = new SqlConnection("Server=127.0.0.1," + Port + ";Database=shop;User Id=alice;Password=" + password + ";Pooling=false;Connect Timeout=10");
+            SqlConnection connection = new SqlConnection("Server=127.0.0.1," + Port + ";Database=shop;User Id=" + user + ";Password=" + password + ";Pooling=false;Connect Timeout=10");
             connection.Open();
             return connection;
         }
@@ -79,6 +80,14 @@ namespace Tests.Tds
             }
             SqlException refused = Assert.Throws<SqlException>(() => service.Open("wrong").Dispose());
             Assert.Contains("Login failed for user 'alice'", refused.Message);
+        }
+
+        // bob is an account of the broker but has no privilege on the service: no database opens.
+        [Fact]
+        public void UserWithoutPrivilegeCannotOpenTheDatabase()
+        {
+            SqlException refused = Assert.Throws<SqlException>(() => service.Open("b0b", "bob").Dispose());
+            Assert.Contains("Cannot open database \"shop\"", refused.Message);
         }
 
         [Fact]
