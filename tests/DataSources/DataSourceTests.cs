@@ -103,6 +103,7 @@ namespace Tests.DataSources
                 Assert.Equal("two", rows.wG(0, 16));
                 Assert.False(rows.rM());
                 rows.rP();
+                Assert.Equal(new[] { "id", "name" }, Array.ConvertAll(dsn.qG(null, null, "items"), c => c.E()));
             }
             finally
             {

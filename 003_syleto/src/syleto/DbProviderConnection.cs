@@ -246,9 +246,23 @@ namespace syleto
             CA[] columns = new CA[0];
             if (this.connection != null)
             {
-                DataTable schemaTable = this.connection.GetSchema("Columns",
-                    new string[] { ib.Md(catalog), ib.Md(schema), ib.Md(table) });
-                columns = SchemaTableReader.ToColumns(schemaTable);
+                try
+                {
+                    DataTable schemaTable = this.connection.GetSchema("Columns",
+                        new string[] { ib.Md(catalog), ib.Md(schema), ib.Md(table) });
+                    columns = SchemaTableReader.ToColumns(schemaTable);
+                }
+                catch (Exception e) when (e is ArgumentException || e is NotSupportedException || e is NotImplementedException)
+                {
+                    // A provider without the Columns collection (ODBC under Mono) describes the
+                    // table through the schema of an empty result.
+                    DbCommand command = this.connection.CreateCommand();
+                    command.CommandText = "SELECT * FROM " + table + " WHERE 1=0";
+                    using (DbDataReader reader = command.ExecuteReader(CommandBehavior.KeyInfo))
+                    {
+                        columns = SchemaTableReader.ToResultColumns(reader.GetSchemaTable());
+                    }
+                }
             }
             return columns;
         }
