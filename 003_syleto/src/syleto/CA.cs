@@ -85,7 +85,7 @@ namespace syleto
         public bool Ld() { return this.key; }
         public bool LO() { return this.autoIncrement; }
         public string Lm() { return this.comment; }
-        public object Lg() { return this.extra; }
+        public string Lg() { return this.extra as string; }
         public object Lx() { return this.properties; }
     }
 }

@@ -4,11 +4,14 @@ namespace syleto
     /// An item of a select list: the table it names, the column or expression, and the name it is
     /// returned under.
     /// </summary>
-    internal class GO
+    internal class GO : Gp
     {
         private readonly string table;
         private readonly string name;
         private readonly string column;
+
+        // what the item stands for once a context has replaced it (i)
+        private Gp replacement;
 
         public GO(string table, string name, string column)
         {
@@ -35,9 +38,20 @@ namespace syleto
             return this.table ?? "";
         }
 
-        public virtual object IP()
+        public override object IP()
         {
             return this.MemberwiseClone();
+        }
+
+        // replaces what the item stands for (a typed column declaration, Hk)
+        public void i(Gp expression)
+        {
+            this.replacement = expression;
+        }
+
+        public Gp Ie()
+        {
+            return this.replacement;
         }
     }
 }

@@ -9,5 +9,20 @@ namespace syleto
         public const int EQU = 1;
 
         public const int LIKE = 2;
+
+        // <> or !=
+        public const int NE = 3;
+
+        // >
+        public const int H = 4;
+
+        // >=
+        public const int J = 5;
+
+        // <
+        public const int Q = 6;
+
+        // <=
+        public const int LE = 7;
     }
 }

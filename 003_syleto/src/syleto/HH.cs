@@ -3,18 +3,11 @@ namespace syleto
     /// <summary>
     /// A column named in a condition.
     /// </summary>
-    internal class HH : Gp
+    internal class HH : GO
     {
-        private readonly string name;
-
         public HH(string name)
+            : base(null, name, name)
         {
-            this.name = name;
-        }
-
-        public string V()
-        {
-            return this.name;
         }
     }
 }

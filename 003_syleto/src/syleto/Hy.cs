@@ -28,7 +28,14 @@ namespace syleto
             return this.column.V();
         }
 
-        public int i()
+        // the column compared
+        public Gp i()
+        {
+            return this.column;
+        }
+
+        // the operator (Gd)
+        public int d()
         {
             return this.op;
         }

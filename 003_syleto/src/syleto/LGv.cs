@@ -69,14 +69,14 @@ namespace syleto
             {
                 return false;
             }
-            if (comparison.i() == Gd.EQU && named)
+            if (comparison.d() == Gd.EQU && named)
             {
                 return string.Equals(value, pattern, StringComparison.OrdinalIgnoreCase);
             }
             return Like(value, pattern);
         }
 
-        private static bool Like(string value, string pattern)
+        internal static bool Like(string value, string pattern)
         {
             StringBuilder expression = new StringBuilder("^");
             for (int index = 0; index < pattern.Length; index++)

@@ -3,10 +3,10 @@ namespace syleto
     using System.Collections.Generic;
 
     /// <summary>
-    /// A SELECT: its select items and the first table after its FROM. The data source runs the
-    /// text as written.
+    /// A SELECT: its select items, the first table after its FROM, its WHERE condition and the
+    /// columns of its ORDER BY. The data source runs the text as written.
     /// </summary>
-    internal sealed class Qb : Gv
+    internal sealed class Qb : QE
     {
         private static readonly string[] Modifiers = new string[] { "DISTINCT", "ALL", "DISTINCTROW", "HIGH_PRIORITY", "STRAIGHT_JOIN", "SQL_CALC_FOUND_ROWS", "SQL_NO_CACHE", "SQL_CACHE", "SQL_SMALL_RESULT", "SQL_BIG_RESULT", "SQL_BUFFER_RESULT" };
 
@@ -78,6 +78,205 @@ namespace syleto
                 }
                 this.ReadTable(tokens);
             }
+            try
+            {
+                this.ReadClauses(list);
+            }
+            catch (LC)
+            {
+                // a condition or an order of another form: the data source reads the text itself
+                this.condition = null;
+                this.Order = new GC<GO>();
+                this.Descending = new List<bool>();
+            }
+        }
+
+        // the condition after WHERE
+        private HL condition;
+
+        // the columns after ORDER BY, and whether each one is descending
+        internal GC<GO> Order = new GC<GO>();
+
+        internal List<bool> Descending = new List<bool>();
+
+        public override HL Ik()
+        {
+            return this.condition;
+        }
+
+        // sets the condition
+        public void Ij(HL where)
+        {
+            this.condition = where;
+        }
+
+        private static bool IsClause(QQ token)
+        {
+            return token.a == SW.Word && (token.Equals("GROUP") || token.Equals("HAVING") || token.Equals("ORDER") || token.Equals("LIMIT") || token.Equals("UNION") || token.Equals("FOR") || token.Equals("PROCEDURE") || token.Equals("INTO"));
+        }
+
+        /// <summary>
+        /// Reads the WHERE condition (comparisons of a column with a value, joined by AND and OR,
+        /// in parentheses or not) and the ORDER BY columns (or positions) of the outer statement.
+        /// </summary>
+        private void ReadClauses(List<QQ> list)
+        {
+            int depth = 0;
+            for (int index = 0; index < list.Count; index++)
+            {
+                QQ token = list[index];
+                if (token.a == SW.Symbol && token.Y == "(")
+                {
+                    depth++;
+                }
+                else if (token.a == SW.Symbol && token.Y == ")")
+                {
+                    depth--;
+                }
+                else if (depth == 0 && token.a == SW.Word && token.Equals("WHERE"))
+                {
+                    int end = index + 1;
+                    int level = 0;
+                    while (end < list.Count && (level > 0 || !IsClause(list[end])))
+                    {
+                        if (list[end].a == SW.Symbol && list[end].Y == "(") level++;
+                        if (list[end].a == SW.Symbol && list[end].Y == ")") level--;
+                        end++;
+                    }
+                    int position = index + 1;
+                    this.condition = ReadCondition(list, ref position, end);
+                    if (position != end)
+                    {
+                        throw SyntaxError(list, position);
+                    }
+                    index = end - 1;
+                }
+                else if (depth == 0 && token.a == SW.Word && token.Equals("ORDER") && index + 1 < list.Count && list[index + 1].Equals("BY"))
+                {
+                    index += 2;
+                    while (index < list.Count && !IsClause(list[index]))
+                    {
+                        int start = index;
+                        while (index + 2 < list.Count && list[index + 1].a == SW.Symbol && list[index + 1].Y == ".")
+                        {
+                            index += 2;
+                        }
+                        string column = list[index].Y;
+                        index++;
+                        bool descending = false;
+                        if (index < list.Count && (list[index].Equals("ASC") || list[index].Equals("DESC")))
+                        {
+                            descending = list[index].Equals("DESC");
+                            index++;
+                        }
+                        this.Order.Add(new GO(null, column, column));
+                        this.Descending.Add(descending);
+                        if (index < list.Count && list[index].a == SW.Symbol && list[index].Y == ",")
+                        {
+                            index++;
+                        }
+                        else if (index < list.Count && !IsClause(list[index]))
+                        {
+                            throw SyntaxError(list, index);
+                        }
+                    }
+                    index--;
+                }
+            }
+        }
+
+        private static LC SyntaxError(List<QQ> list, int index)
+        {
+            return ResourceMessages.CreateError("sqlSyntaxException", "There is an error in the SQL syntax near '{0}'.", index < list.Count ? list[index].Y : "");
+        }
+
+        internal static HL ReadCondition(List<QQ> list, ref int index, int end)
+        {
+            HL left = ReadAnd(list, ref index, end);
+            while (index < end && (list[index].Equals("OR") || list[index].Equals("||")))
+            {
+                index++;
+                left = new Hi(left, (int)Hp.Or, ReadAnd(list, ref index, end));
+            }
+            return left;
+        }
+
+        private static HL ReadAnd(List<QQ> list, ref int index, int end)
+        {
+            HL left = ReadComparison(list, ref index, end);
+            while (index < end && (list[index].Equals("AND") || list[index].Equals("&&")))
+            {
+                index++;
+                left = new Hi(left, (int)Hp.And, ReadComparison(list, ref index, end));
+            }
+            return left;
+        }
+
+        private static HL ReadComparison(List<QQ> list, ref int index, int end)
+        {
+            if (index < end && list[index].a == SW.Symbol && list[index].Y == "(")
+            {
+                index++;
+                HL inner = ReadCondition(list, ref index, end);
+                if (index >= end || list[index].Y != ")")
+                {
+                    throw SyntaxError(list, index);
+                }
+                index++;
+                return inner;
+            }
+            if (index >= end || (list[index].a != SW.Word && list[index].a != SW.Quoted))
+            {
+                throw SyntaxError(list, index);
+            }
+            while (index + 2 < end && list[index + 1].a == SW.Symbol && list[index + 1].Y == ".")
+            {
+                index += 2;
+            }
+            HH column = new HH(list[index].Y);
+            index++;
+            int op;
+            if (index < end && list[index].a == SW.Word && list[index].Equals("LIKE"))
+            {
+                op = Gd.LIKE;
+            }
+            else if (index < end && list[index].a == SW.Symbol)
+            {
+                switch (list[index].Y)
+                {
+                    case "=": op = Gd.EQU; break;
+                    case "<>": case "!=": op = Gd.NE; break;
+                    case ">": op = Gd.H; break;
+                    case ">=": op = Gd.J; break;
+                    case "<": op = Gd.Q; break;
+                    case "<=": op = Gd.LE; break;
+                    default: throw SyntaxError(list, index);
+                }
+            }
+            else
+            {
+                throw SyntaxError(list, index);
+            }
+            index++;
+            if (index >= end)
+            {
+                throw SyntaxError(list, index);
+            }
+            QQ value = list[index];
+            index++;
+            if (value.a == SW.String || value.a == SW.Quoted)
+            {
+                return new Hy(column, op, new Sf(SE.NSTRING, value.Y));
+            }
+            if (value.a == SW.Number)
+            {
+                return new Hy(column, op, new Sf(SE.Integer, value.Y));
+            }
+            if (value.a == SW.Parameter)
+            {
+                return new Hy(column, op, new Sf(SE.Parameter, null));
+            }
+            throw SyntaxError(list, index - 1);
         }
 
         private Qb() : base(null)
@@ -152,6 +351,19 @@ namespace syleto
 
         public override void Ae(fT context)
         {
+            foreach (GO item in this.items)
+            {
+                context.Lw(item);
+            }
+            if (this.table != null)
+            {
+                context.Lw(this.table);
+            }
+            if (this.condition != null)
+            {
+                context.Lw(this.condition);
+            }
+            context.Lw(this);
         }
 
         public override object IP()
@@ -164,6 +376,10 @@ namespace syleto
         protected override void IL(Gv source)
         {
             base.IL(source);
+            Qb select = (Qb)source;
+            this.condition = select.condition;
+            this.Order = select.Order;
+            this.Descending = select.Descending;
         }
     }
 }

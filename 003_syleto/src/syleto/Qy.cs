@@ -42,6 +42,12 @@ namespace syleto
             return this.kind;
         }
 
+        // the statement as a query (SELECT); null when it is another kind
+        public QE d()
+        {
+            return this.statement as QE;
+        }
+
         // the statement as an INSERT, UPDATE or DELETE; null when it is another kind
         public HC ii()
         {
