@@ -16,7 +16,7 @@ namespace Tests.MySqlProtocol
         readonly syleto.LmH engine;
         readonly Thread pump;
         volatile bool running = true;
-        readonly int port;
+        internal readonly int port;
         const string Driver = "DriverType=ADO.NET;DriverName=Mono.Data.Sqlite";
         readonly string file = Path.Combine(Path.GetTempPath(), "mysql-" + Guid.NewGuid().ToString("N") + ".sqlite");
 
@@ -51,7 +51,7 @@ namespace Tests.MySqlProtocol
             File.Delete(file);
         }
 
-        sealed class Client : IDisposable
+        internal sealed class Client : IDisposable
         {
             readonly TcpClient tcp;
             readonly NetworkStream stream;
@@ -201,7 +201,7 @@ namespace Tests.MySqlProtocol
             }
         }
 
-        static string ErrorText(byte[] packet)
+        internal static string ErrorText(byte[] packet)
         {
             return packet[0] == 0xFF ? Encoding.UTF8.GetString(packet, 9, packet.Length - 9) : "";
         }

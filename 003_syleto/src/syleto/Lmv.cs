@@ -37,9 +37,7 @@ namespace syleto {
         private ClientInfo clientInfo;
         private SessionState session;
         private StatementCache statements;
-#if INFORMATION_SCHEMA
         private MySQL.Data.Client.MySQLInformationSchemaConnection systemDataSource;
-#endif
         private int threadId;
         private byte sequence;
         private dmZ inputBuffer;
@@ -71,9 +69,7 @@ namespace syleto {
             this.statements = new StatementCache();
             this.closed = false;
             this.hasSocket = (socket != null);
-#if INFORMATION_SCHEMA
             this.systemDataSource = null;
-#endif
         }
         public void a(LmG server) {
             this.connectedAt = this.lastActivity = LvJ.g();
@@ -635,9 +631,7 @@ namespace syleto {
             var db = this.FindDatabase(database);
             return this.multiServer.g(db);
         }
-        // The information_schema data source builds with INFORMATION_SCHEMA defined (issue 6, its engine).
         private LvL GetSystemDriver() {
-#if INFORMATION_SCHEMA
             if (this.systemDataSource == null) {
                 this.systemDataSource = new MySQL.Data.Client.MySQLInformationSchemaConnection();
                 try {
@@ -653,9 +647,6 @@ namespace syleto {
                 }
             }
             return this.systemDataSource;
-#else
-            throw new LC("acquireSystemDataSource", ResourceMessages.Format("The SQL statement '{0}' is not supported.", "INFORMATION_SCHEMA"));
-#endif
         }
         private LmQ FindDatabase(String name) {
             foreach(LmQ database__1 in this.u())

@@ -48,6 +48,25 @@ namespace syleto
             return this.statement as QE;
         }
 
+        /// <summary>
+        /// Adds conditions to the query's WHERE, each one joined with AND.
+        /// </summary>
+        public void Q(GE conditions)
+        {
+            Qb select = this.statement as Qb;
+            if (select == null)
+            {
+                return;
+            }
+            foreach (string text in conditions.V())
+            {
+                List<QQ> tokens = new QS(text).Tokens();
+                int position = 0;
+                HL condition = Qb.ReadCondition(tokens, ref position, tokens.Count);
+                select.Ij(select.Ik() == null ? condition : new Hi(select.Ik(), (int)Hp.And, condition));
+            }
+        }
+
         // the statement as an INSERT, UPDATE or DELETE; null when it is another kind
         public HC ii()
         {

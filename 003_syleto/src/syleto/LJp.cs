@@ -1,0 +1,20 @@
+namespace syleto
+{
+    /// <summary>
+    /// The engine options (V), by name (Cm); an option that is not set gives its default.
+    /// </summary>
+    internal sealed class LJp
+    {
+        public static readonly LJp V = new LJp();
+
+        private readonly dNk<string, string[]> values = new dNk<string, string[]>();
+
+        public string[] W(string name, string[] defaultValue)
+        {
+            lock (this.values)
+            {
+                return this.values.ContainsKey(name) ? this.values.W(name) : defaultValue;
+            }
+        }
+    }
+}
