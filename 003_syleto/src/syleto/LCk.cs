@@ -7,7 +7,7 @@ namespace syleto {
     /// <summary>
     /// One TDS client connection of LSG. Received bytes are cut into packets, the packets of a
     /// message are joined (LCX), and each message is answered by its type: PRELOGIN, LOGIN7,
-    /// SQL batch, RPC and attention. Statements go to the handlers (LCm, LSZ, LCu, LCv, LSb)
+    /// SQL batch, RPC and attention. Statements go to the handlers (LCm, LSZ, LCu, LCv)
     /// through the session view LCN; what they send is gathered into packets of the negotiated
     /// size, and the last packet of the answer is marked as its end.
     /// </summary>
@@ -37,8 +37,6 @@ namespace syleto {
 
         private long written;
 
-        private LCb cursors = new LCb();
-
         private dmi<string> prepared = new dmi<string>();
 
         public LCk(LSG owner, Socket socket, string key, LvE logger) : base(owner, socket, key, "TDS") {
@@ -62,10 +60,24 @@ namespace syleto {
         }
 
         /// <summary>
-        /// Sets the server process id the client is told in every packet header.
+        /// Sets the server process id the client is told in every packet header and as @@SPID;
+        /// the session's @@ variables are the server's with this @@SPID.
         /// </summary>
         public void b(short processId) {
             context.L = processId;
+            LCE system = new LCE();
+            dmv<LCf> variables = server.W().W().x();
+            try {
+                while (variables.MoveNext()) {
+                    LCf variable = variables.Current;
+                    system.u(variable.W(), variable.g());
+                    system.C(variable.W(), variable.b());
+                }
+            } finally {
+                ((IDisposable) variables).Dispose();
+            }
+            system.C("@@SPID", processId);
+            context.dcg = system;
         }
 
         /// <summary>
@@ -176,7 +188,6 @@ namespace syleto {
         }
 
         public override void AD(int code, string description) {
-            cursors.d();
             server.l(d(), code, description);
         }
 
@@ -350,14 +361,15 @@ namespace syleto {
             }
             if (statement is LHO || statement is LHu) {
                 new LCm(context).rj(view, query, null);
-            } else if (statement is Qb && statement.It() == null) {
-                if (CallsFunction((Qb) statement)) {
-                    new LSZ().rj(view, query, null);
-                } else {
-                    new LCm(context).rj(view, query, null);
-                }
+            } else if (statement is Qb && statement.It() == null && CallsFunction((Qb) statement)) {
+                new LSZ().rj(view, query, null);
+            } else if (statement is Qb && statement.It() == null && NamesVariable((Qb) statement)) {
+                new LCm(context).rj(view, query, null);
             } else if (statement is Qb) {
-                new LCu().rj(view, query, null);
+                // The sessions of a database share its connection: one statement at a time.
+                lock (H(R(query, false)) ?? (object) context) {
+                    new LCu().rj(view, query, null);
+                }
             } else {
                 ExecuteUpdate(query, statement);
             }
@@ -367,11 +379,26 @@ namespace syleto {
         }
 
         private static bool CallsFunction(Qb select) {
-            Gr<GO> items = select.Iv().C();
+            dmv<GO> items = select.Iv().C();
             try {
                 while (items.MoveNext()) {
                     GO item = items.Current;
                     if (item is Hm && LSJ.V(item.V())) {
+                        return true;
+                    }
+                }
+            } finally {
+                ((IDisposable) items).Dispose();
+            }
+            return false;
+        }
+
+        private static bool NamesVariable(Qb select) {
+            dmv<GO> items = select.Iv().C();
+            try {
+                while (items.MoveNext()) {
+                    string name = items.Current.V();
+                    if (name != null && name.StartsWith("@")) {
                         return true;
                     }
                 }
@@ -421,7 +448,7 @@ namespace syleto {
 
         /// <summary>
         /// RPC: the procedure by name or id, its parameters, then the call. sp_executesql,
-        /// sp_prepare, sp_execute, sp_prepexec, sp_unprepare and the server cursors are served.
+        /// sp_prepare, sp_execute, sp_prepexec and sp_unprepare are served.
         /// </summary>
         private void Rpc(byte[] data) {
             int start = SkipHeaders(data);
@@ -465,18 +492,6 @@ namespace syleto {
                     prepared[handle - 1] = null;
                 }
                 WriteProcedureEnd(null);
-            } else if (dmr.u(procedure, "sp_cursoropen")) {
-                LSb cursor = new LSb(view, parameters);
-                cursors.O(cursor);
-                cursor.u();
-            } else if (dmr.u(procedure, "sp_cursorfetch")) {
-                Cursor(parameters).i(parameters);
-            } else if (dmr.u(procedure, "sp_cursoroption")) {
-                Cursor(parameters).d(parameters);
-            } else if (dmr.u(procedure, "sp_cursor")) {
-                Cursor(parameters).N(parameters);
-            } else if (dmr.u(procedure, "sp_cursorclose")) {
-                Cursor(parameters).C();
             } else if (dmr.u(procedure, "sp_reset_connection")) {
                 WriteProcedureEnd(null);
             } else {
@@ -494,7 +509,8 @@ namespace syleto {
             }
             Qy query = Qy.i(sql, LSG.L);
             Gv statement = query.E();
-            if (statement is LHO || statement is LHu || statement is UseStatement || (statement is Qb && statement.It() == null)) {
+            bool answeredHere = statement is Qb && statement.It() == null && (CallsFunction((Qb) statement) || NamesVariable((Qb) statement));
+            if (statement is LHO || statement is LHu || statement is UseStatement || answeredHere) {
                 Execute(query);
                 WriteProcedureEnd(null);
                 return;
@@ -504,7 +520,9 @@ namespace syleto {
             if (database == null) {
                 throw new CodedReason(20, ib.dr("The database '{0}' doesn't exist.", name));
             }
-            new LCv(context, database).rj(view, query, arguments);
+            lock (database) {
+                new LCv(context, database).rj(view, query, arguments);
+            }
         }
 
         private int Prepare(string sql) {
@@ -518,14 +536,6 @@ namespace syleto {
                 throw new CodedReason(16, CommonResource.StatementNotPrepared);
             }
             return (string) prepared[index - 1];
-        }
-
-        private LSb Cursor(LQr[] parameters) {
-            LSb cursor = cursors.d(Convert.ToInt32(parameters[0].Y));
-            if (cursor == null) {
-                throw new CodedReason(16, CommonResource.InvalidDescriptor(Convert.ToInt64(parameters[0].Y)));
-            }
-            return cursor;
         }
 
         private static LQr[] Skip(LQr[] parameters, int count) {

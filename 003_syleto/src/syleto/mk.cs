@@ -1,14 +1,13 @@
-namespace syleto
-{
+namespace syleto {
+
     /// <summary>
-    /// Makes the rows the broker answers itself.
+    /// Makes the rows of named string values the broker fills itself (catalog rows, the variables
+    /// an expression sees).
     /// </summary>
-    internal static class mk
-    {
-        // a new empty row
-        public static duL S()
-        {
-            return new LmS();
+    internal sealed class mk {
+
+        public static duL S() {
+            return new LHW();
         }
     }
 }
