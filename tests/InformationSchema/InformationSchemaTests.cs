@@ -60,5 +60,24 @@ namespace Tests.InformationSchema
                 Assert.Contains("is not supported", SessionTests.ErrorText(reply));
             }
         }
+
+        [Fact]
+        public void TablesAreRestrictedByTableName()
+        {
+            using (var client = Login())
+            {
+                Assert.Empty(client.Query("SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = 'sales' AND TABLE_NAME = 'other'"));
+            }
+        }
+
+        [Fact]
+        public void AConditionOnAnotherColumnFiltersTheRows()
+        {
+            using (var client = Login())
+            {
+                var rows = client.Query("SELECT COLUMN_NAME FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = 'sales' AND ORDINAL_POSITION > 1");
+                Assert.Equal(new[] { new[] { "name" } }, rows);
+            }
+        }
     }
 }

@@ -44,12 +44,19 @@ namespace syleto
                     columns.AddRange(source);
                     continue;
                 }
-                GO column = Find(source, item.R());
+                GO column = null;
+                foreach (GO candidate in source)
+                {
+                    if (column == null && ib.dk(candidate.R(), item.R()))
+                    {
+                        column = candidate;
+                    }
+                }
                 if (column == null || item is Hm)
                 {
                     throw new LC("INFORMATION_SCHEMA", ResourceMessages.Format("Unknown column '{0}' in 'field list'.", item.R()));
                 }
-                CA declaration = ((Hk)column.Ie()).d();
+                CA declaration = uZ.Column(column);
                 GO named = new GO(null, item.V(), column.R());
                 named.i(new Hk(new CA(declaration.f(), declaration.T(), declaration.H(), declaration.N(), declaration.K(), item.V(),
                     declaration.O(), declaration.g(), declaration.x(), declaration.Lf(), declaration.LT(), declaration.LH(), declaration.LN(),

@@ -58,11 +58,17 @@ namespace syleto
             CA[] columns = new CA[items.Count];
             for (int index = 0; index < columns.Length; index++)
             {
-                Hk declaration = items[index].Ie() as Hk;
-                columns[index] = declaration != null ? declaration.d()
-                    : new CA(-1, "", "", "", "", items[index].V(), 16, 1024, 1024, 0, "VARCHAR", false, false, false, true, true, false, false, null, null, null);
+                columns[index] = Column(items[index]);
             }
             return columns;
+        }
+
+        // the descriptor of an item: its declaration, or text under its name when it has none
+        internal static CA Column(GO item)
+        {
+            Hk declaration = item.Ie() as Hk;
+            return declaration != null ? declaration.d()
+                : new CA(-1, "", "", "", "", item.V(), 16, 1024, 1024, 0, "VARCHAR", false, false, false, true, true, false, false, null, null, null);
         }
 
         public override int rv()

@@ -252,10 +252,10 @@ namespace MySQL.Data.Client
 					return Schemata();
 
 				if (ib.dk("TABLES", sTableName))
-					return Tables(sDatabaseName);
+					return Tables(sDatabaseName, FindRestriction(oQuery.d().Ik(), "TABLE_NAME"));
 
 				if (ib.dk("VIEWS", sTableName))
-					return Views(sDatabaseName);
+					return Views(sDatabaseName, FindRestriction(oQuery.d().Ik(), "TABLE_NAME"));
 
 				if (ib.dk("COLUMNS", sTableName))
 				{
@@ -377,7 +377,7 @@ namespace MySQL.Data.Client
 			return new uZ(aTable, oSelect, (NZ)null, (fv)null);
 		}
 
-        private Nv Tables(String aDatabaseName)
+        private Nv Tables(String aDatabaseName, String aTableName)
 		{
 			Gv oSelect = Select("TABLES", LGG.h);
 			diu<duL> aTable = new diu<duL>();
@@ -403,6 +403,8 @@ namespace MySQL.Data.Client
 					Cp[] oTables = oCatalog.Connection.Ir(null, null);
 					foreach (Cp oTable in oTables)
 					{
+						if (!ib.TO(aTableName) && !ib.dk(aTableName, oTable.d()))
+							continue;
 						duL aRow = MakeTableRow(oCatalog, "BASE TABLE", oTable);
 						aTable.Add(aRow);
 					}
@@ -411,6 +413,8 @@ namespace MySQL.Data.Client
 					oTables = oCatalog.Connection.IL(null, null);
 					foreach (Cp oTable in oTables)
 					{
+						if (!ib.TO(aTableName) && !ib.dk(aTableName, oTable.d()))
+							continue;
 						duL aRow = MakeTableRow(oCatalog, "VIEW", oTable);
 						aTable.Add(aRow);
 					}
@@ -419,7 +423,7 @@ namespace MySQL.Data.Client
 			return new uZ(aTable, oSelect, (NZ)null, (fv)null);
 		}
 
-		private Nv Views(String aDatabaseName)
+		private Nv Views(String aDatabaseName, String aTableName)
 		{
 			Gv oSelect = Select("VIEWS", LGG.F);
 			diu<duL> aTable = new diu<duL>();
@@ -445,6 +449,8 @@ namespace MySQL.Data.Client
 					Cp[] oTables = oCatalog.Connection.IL(null, null);
 					foreach (Cp oTable in oTables)
 					{
+						if (!ib.TO(aTableName) && !ib.dk(aTableName, oTable.d()))
+							continue;
 						duL aRow = MakeViewRow(oCatalog, oTable);
 						aTable.Add(aRow);
 					}
