@@ -85,6 +85,7 @@ namespace syleto
             catch (LC)
             {
                 // a condition or an order of another form: the data source reads the text itself
+                this.Unread = true;
                 this.condition = null;
                 this.Order = new GC<GO>();
                 this.Descending = new List<bool>();
@@ -98,6 +99,9 @@ namespace syleto
         internal GC<GO> Order = new GC<GO>();
 
         internal List<bool> Descending = new List<bool>();
+
+        // the WHERE or ORDER BY is of a form not read here
+        internal bool Unread;
 
         public override HL Ik()
         {
@@ -380,6 +384,7 @@ namespace syleto
             this.condition = select.condition;
             this.Order = select.Order;
             this.Descending = select.Descending;
+            this.Unread = select.Unread;
         }
     }
 }

@@ -5,7 +5,8 @@ namespace syleto
     /// <summary>
     /// Wraps a catalog connection and evaluates the client's SELECT over the rows it answers: the
     /// rows in the order of ORDER BY, at most maxRows of them (0 for all), with the columns the
-    /// select items ask for (* for all) under the names they give.
+    /// select items ask for (* for all) under the names they give. A WHERE or ORDER BY of a form
+    /// the SELECT could not read is not supported.
     /// </summary>
     internal sealed class XE : iC
     {
@@ -34,6 +35,10 @@ namespace syleto
             if (table == null || select == null)
             {
                 return result;
+            }
+            if (select is Qb && ((Qb)select).Unread)
+            {
+                throw new LC("INFORMATION_SCHEMA", ResourceMessages.Format("The SQL statement '{0}' is not supported.", catalog.W().p()));
             }
             GC<GO> source = table.Statement.Iv();
             GC<GO> columns = new GC<GO>();
