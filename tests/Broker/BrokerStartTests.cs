@@ -13,32 +13,32 @@ namespace Tests.Broker
     // (the Mono registry under MONO_REGISTRY_PATH) for one MySQL service on a free loopback port.
     public class BrokerStartTests
     {
-        static void Values(string dir, string values)
+        internal static void Values(string dir, string values)
         {
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "values.xml"), "<values>" + values + "</values>");
         }
 
-        static string Str(string name, string value) { return "<value name=\"" + name + "\" type=\"string\">" + value + "</value>"; }
-        static string Int(string name, int value) { return "<value name=\"" + name + "\" type=\"int\">" + value + "</value>"; }
+        internal static string Str(string name, string value) { return "<value name=\"" + name + "\" type=\"string\">" + value + "</value>"; }
+        internal static string Int(string name, int value) { return "<value name=\"" + name + "\" type=\"int\">" + value + "</value>"; }
 
-        // the settings tree of GAPS §3.2, with the log file in dir
-        static int Settings(string dir)
+        // the settings tree of GAPS §3.2, with the log file in dir (and more values of the root and of the service)
+        internal static int Settings(string dir, string general = "", string service = "", int ssl = 0)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             string config = Path.Combine(dir, "registry/LocalMachine/software/evdefen/evdefen sql broker/config");
-            Values(config, Int("RunAsService", 0) + Int("EnableLogs", 1) + Str("LogFile", Path.Combine(dir, "broker.log")) + Str("LogMode", "Info") + Str("LogRotation", "None"));
-            Values(config + "/services/demo", Str("Name", "demo") + Str("ServiceType", "MYSQL") + Str("LocalHost", "127.0.0.1") + Int("LocalPort", port) + Int("StartupType", 0) + Int("EnableSSL", 0) + Int("ExposeOnGateway", 0));
+            Values(config, Int("RunAsService", 0) + Int("EnableLogs", 1) + Str("LogFile", Path.Combine(dir, "broker.log")) + Str("LogMode", "Info") + Str("LogRotation", "None") + general);
+            Values(config + "/services/demo", Str("Name", "demo") + Str("ServiceType", "MYSQL") + Str("LocalHost", "127.0.0.1") + Int("LocalPort", port) + Int("StartupType", 0) + Int("EnableSSL", ssl) + Int("ExposeOnGateway", 0) + service);
             Values(config + "/services/demo/databases/db1", Str("Name", "db1") + Str("Driver", "DriverType=ADO.NET;DriverName=Mono.Data.Sqlite") + Str("ConnectionString", "Data Source=" + Path.Combine(dir, "db1.sqlite")));
             Values(config + "/services/demo/privileges", Str("test", "Full"));
             Values(config + "/users/test", Str("Name", "test") + Str("Password", "") + Int("IsAdministrator", 0));
             return port;
         }
 
-        static Process Start(string dir, string serviceName)
+        internal static Process Start(string dir, string serviceName)
         {
             var info = new ProcessStartInfo("mono-service", "--no-daemon -l:" + Path.Combine(dir, "broker.lock") + " -d:" + dir + " " + Path.Combine(AppContext.BaseDirectory, "SQLBroker.exe") + " --start-service " + serviceName)
             {
@@ -64,10 +64,10 @@ namespace Tests.Broker
             }
         }
 
-        // the log once it holds the text the given number of times (or after 30 s)
-        static string Log(string dir, string text, int times = 1)
+        // the log (broker.log or the given file) once it holds the text the given number of times (or after 30 s)
+        internal static string Log(string dir, string text, int times = 1, string name = "broker.log")
         {
-            string file = Path.Combine(dir, "broker.log");
+            string file = Path.Combine(dir, name);
             string log = "";
             for (int i = 0; i < 300; i++)
             {
@@ -78,13 +78,13 @@ namespace Tests.Broker
             return log;
         }
 
-        static void Terminate(Process process)
+        internal static void Terminate(Process process)
         {
             Process.Start("kill", "-TERM " + process.Id).WaitForExit();
             Assert.True(process.WaitForExit(30000), "the broker did not end on SIGTERM");
         }
 
-        static string TempDir()
+        internal static string TempDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), "broker-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);

@@ -56,9 +56,11 @@ namespace Tests.MySqlProtocol
         internal sealed class Client : IDisposable
         {
             readonly TcpClient tcp;
-            readonly NetworkStream stream;
+            // a NetworkStream, or the SslStream a test wraps it in
+            internal Stream stream;
             byte sequence;
             public byte[] Scramble;
+            public int Capabilities;
 
             public Client(int port)
             {
@@ -116,7 +118,7 @@ namespace Tests.MySqlProtocol
                 return Read();
             }
 
-            // greeting v10: protocol, version, thread id, scramble 8 + 12 bytes
+            // greeting v10: protocol, version, thread id, scramble 8 + 12 bytes; the lower capability flags
             public void ReadGreeting()
             {
                 byte[] g = Read();
@@ -124,6 +126,7 @@ namespace Tests.MySqlProtocol
                 int p = Array.IndexOf(g, (byte)0, 1) + 1 + 4;
                 var first = new byte[8];
                 Array.Copy(g, p, first, 0, 8);
+                Capabilities = g[p + 9] | g[p + 10] << 8;
                 p += 8 + 1 + 2 + 1 + 2 + 2 + 1 + 10;
                 Scramble = new byte[20];
                 Array.Copy(first, Scramble, 8);
@@ -133,6 +136,12 @@ namespace Tests.MySqlProtocol
             public byte[] Login(string user, string password, string database)
             {
                 ReadGreeting();
+                return Answer(user, password, database);
+            }
+
+            // HandshakeResponse41 to the greeting read, and the server's reply
+            public byte[] Answer(string user, string password, string database)
+            {
                 var m = new MemoryStream();
                 int caps = 1 | 512 | 32768 | 524288 | (database != null ? 8 : 0);
                 m.Write(BitConverter.GetBytes(caps), 0, 4);
