@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Text;
 using System.Threading;
 using Renci.SshNet;
@@ -24,6 +25,7 @@ namespace syleto {
 		private PrivateKeyFile key;
 		private string acceptedFingerprint;
 		private SshClient client;
+		private List<ForwardedPortRemote> forwards = new List<ForwardedPortRemote>();
 		private Dictionary<string, string> options = new Dictionary<string, string>();
 
 		public iGX() {
@@ -61,7 +63,7 @@ namespace syleto {
 			return port;
 		}
 
-		// the authentication: 2 password, 3 public key, 4 keyboard-interactive
+		// the authentication: 1 key and password, 2 password, 3 public key, 4 keyboard-interactive
 		public void i(int authMode) {
 			this.authMode = authMode;
 		}
@@ -100,9 +102,7 @@ namespace syleto {
 			this.host = host;
 			this.port = port;
 			List<AuthenticationMethod> methods = new List<AuthenticationMethod>();
-			if (authMode == 3 && key != null) {
-				methods.Add(new PrivateKeyAuthenticationMethod(user, key));
-			} else if (authMode == 4) {
+			if (authMode == 4) {
 				KeyboardInteractiveAuthenticationMethod interactive = new KeyboardInteractiveAuthenticationMethod(user);
 				interactive.AuthenticationPrompt += delegate(object sender, AuthenticationPromptEventArgs e) {
 					foreach (AuthenticationPrompt prompt in e.Prompts) {
@@ -110,8 +110,13 @@ namespace syleto {
 					}
 				};
 				methods.Add(interactive);
-			} else {
+			} else if (authMode != 3) {
 				methods.Add(new PasswordAuthenticationMethod(user, password ?? ""));
+			}
+			// a key that was set is offered with the password (1, multi-factor, and 2, which the
+			// gateway keeps while it sets the key) and alone with 3
+			if (key != null && authMode != 4) {
+				methods.Add(new PrivateKeyAuthenticationMethod(user, key));
 			}
 			ConnectionInfo info = new ConnectionInfo(host, port, user, methods.ToArray());
 			info.Timeout = TimeSpan.FromSeconds(timeout);
@@ -138,28 +143,70 @@ namespace syleto {
 		/// Forwards connections to port on the server (bound to bindAddress) to host:hostPort.
 		/// </summary>
 		public void p(string bindAddress, int port, string host, int hostPort) {
-			ForwardedPortRemote forward = new ForwardedPortRemote(bindAddress, (uint)port, host, (uint)hostPort);
+			forwards.Add(new ForwardedPortRemote(Address(bindAddress), (uint)port, Address(host), (uint)hostPort));
+			Forward(forwards[forwards.Count - 1]);
+		}
+
+		// an address such as 0.0.0.0 as it is (SSH.NET looks names up, and refuses that one)
+		private static IPAddress Address(string host) {
+			IPAddress address;
+			return IPAddress.TryParse(host, out address) ? address : Dns.GetHostAddresses(host)[0];
+		}
+
+		private void Forward(ForwardedPortRemote forward) {
 			client.AddForwardedPort(forward);
 			forward.Start();
 		}
 
-		// ends the forward of the server's port
+		// ends the forward of the server's port; a lost connection has ended it already
 		public void g(string bindAddress, int port) {
-			foreach (ForwardedPort forward in new List<ForwardedPort>(client.ForwardedPorts)) {
-				ForwardedPortRemote remote = forward as ForwardedPortRemote;
-				if (remote != null && remote.BoundPort == port) {
-					remote.Stop();
-					client.RemoveForwardedPort(remote);
+			foreach (ForwardedPortRemote forward in forwards.ToArray()) {
+				if (forward.BoundPort == port) {
+					forwards.Remove(forward);
+					if (client != null && client.IsConnected) {
+						forward.Stop();
+						client.RemoveForwardedPort(forward);
+					}
 				}
 			}
 		}
 
-		// waits for events; throws when the connection is lost
+		/// <summary>
+		/// Waits for events. A lost connection is made again with its forwards when the
+		/// "AutoReconnect" option is not 0, up to "MaxRetryCount" times (below 0: without end)
+		/// "RetryInterval" seconds apart; else, or when all fail, this throws.
+		/// </summary>
 		public void H() {
 			Thread.Sleep(500);
-			if (client != null && !client.IsConnected) {
-				throw new SshConnectionException(ResourceMessages.Format("The connection fails."));
+			if (client == null || client.IsConnected) {
+				return;
 			}
+			string text;
+			int retries = 0;
+			int interval = 0;
+			if (options.TryGetValue("AutoReconnect", out text) && text != "0") {
+				options.TryGetValue("MaxRetryCount", out text);
+				int.TryParse(text, out retries);
+				retries = retries < 0 ? int.MaxValue : retries;
+				options.TryGetValue("RetryInterval", out text);
+				int.TryParse(text, out interval);
+			}
+			for (int attempt = 1; attempt <= retries; attempt++) {
+				Thread.Sleep(interval * 1000);
+				try {
+					client.Dispose();
+					C(host, port);
+					foreach (ForwardedPortRemote forward in forwards.ToArray()) {
+						ForwardedPortRemote again = new ForwardedPortRemote(forward.BoundHostAddress, forward.BoundPort, forward.HostAddress, forward.Port);
+						forwards[forwards.IndexOf(forward)] = again;
+						Forward(again);
+					}
+					return;
+				} catch (Exception e) {
+					Yv(attempt, e.Message);
+				}
+			}
+			throw new SshConnectionException(ResourceMessages.Format("The connection fails."));
 		}
 
 		public void Dispose() {
