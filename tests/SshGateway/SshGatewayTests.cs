@@ -65,6 +65,12 @@ namespace Tests.SshGateway
             for (int i = 0; i < 100 && !Accepts(Port); i++) System.Threading.Thread.Sleep(100);
         }
 
+        // ends the sessions (sshd's children), as a lost connection does
+        public void DropSessions()
+        {
+            Process.Start("pkill", "-P " + sshd.Id).WaitForExit();
+        }
+
         public static bool Accepts(int port)
         {
             using (TcpClient client = new TcpClient())
@@ -103,14 +109,14 @@ namespace Tests.SshGateway
         }
 
         // starts the service "demo" exposed on the gateway's remotePort; the broker's log goes to log
-        iHJ Start(string fingerprint, int remotePort, Log log)
+        iHJ Start(string fingerprint, int remotePort, Log log, bool reconnect = false)
         {
             ServerEntry service = new ServerEntry { Name = "demo", Protocol = "MYSQL", Host = "127.0.0.1", Port = SshServer.FreePort(), ListenPort = remotePort, SecondFlag = true,
                 Mappings = new diu<MappingEntry>(), Rules = new diu<RuleEntry>(), Proxy = new ProxySettings() };
             service.Mappings.Add(new MappingEntry { Name = "db1", Source = Driver, Target = "Data Source=" + server.Dir + "/db1.sqlite" });
             service.Rules.Add(new RuleEntry { Pattern = "test", Limit = 31 });
             BrokerConfiguration config = new BrokerConfiguration { Servers = new diu<ServerEntry>(), Users = new diu<UserEntry>(),
-                Ssh = new SshSettings { Host = "127.0.0.1", Port = server.Port, AuthMode = 2, Timeout = 15, User = server.User, Password = server.Password, CertificateSubject = fingerprint, KeepAlive = 15, MaxRetries = -1 },
+                Ssh = new SshSettings { Host = "127.0.0.1", Port = server.Port, AuthMode = 2, Timeout = 15, User = server.User, Password = server.Password, CertificateSubject = fingerprint, Enabled = reconnect, KeepAlive = 1, MaxRetries = 3 },
                 General = new GeneralSettings { MaxConnections = 20, Timeout = 20, Proxy = new ProxySettings() } };
             config.Servers.Add(service);
             config.Users.Add(new UserEntry { Name = "test", Password = "secret" });
@@ -140,6 +146,28 @@ namespace Tests.SshGateway
                 host.Bc(new List<string> { "demo" });
             }
             Assert.False(SshServer.Accepts(remotePort), "the forward outlived the service");
+        }
+
+        [Fact]
+        public void TheGatewayReconnectsAsTheSettingsSay()
+        {
+            int remotePort = SshServer.FreePort();
+            Log log = new Log();
+            iHJ host = Start(server.Fingerprint, remotePort, log, true);
+            try
+            {
+                server.DropSessions();
+                for (int i = 0; i < 50 && SshServer.Accepts(remotePort); i++) System.Threading.Thread.Sleep(100);
+                for (int i = 0; i < 100 && !SshServer.Accepts(remotePort); i++) System.Threading.Thread.Sleep(100);
+                using (SessionTests.Client client = new SessionTests.Client(remotePort))
+                {
+                    Assert.True(client.Login("test", "secret", null)[0] == 0, log.Text.ToString());
+                }
+            }
+            finally
+            {
+                host.Bc(new List<string> { "demo" });
+            }
         }
 
         [Fact]
