@@ -159,10 +159,18 @@ namespace Tests.SshGateway
                 server.DropSessions();
                 for (int i = 0; i < 50 && SshServer.Accepts(remotePort); i++) System.Threading.Thread.Sleep(100);
                 for (int i = 0; i < 100 && !SshServer.Accepts(remotePort); i++) System.Threading.Thread.Sleep(100);
-                using (SessionTests.Client client = new SessionTests.Client(remotePort))
+                // sshd listens again a moment before the client's forward is back: such a connection
+                // is closed at once, so the login is tried again for a while.
+                byte[] reply = null;
+                for (int i = 0; i < 20 && reply == null; i++)
                 {
-                    Assert.True(client.Login("test", "secret", null)[0] == 0, log.Text.ToString());
+                    using (SessionTests.Client client = new SessionTests.Client(remotePort))
+                    {
+                        try { reply = client.Login("test", "secret", null); }
+                        catch (NullReferenceException) { System.Threading.Thread.Sleep(200); }
+                    }
                 }
+                Assert.True(reply != null && reply[0] == 0, log.Text.ToString());
             }
             finally
             {
