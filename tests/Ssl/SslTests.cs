@@ -26,13 +26,11 @@ namespace Tests.Ssl
             }
         }
 
-        // starts the service and waits until it listens
-        static Process Start(string dir)
+        // waits until the service listens
+        static void Started(string dir)
         {
-            Process broker = BrokerStartTests.Start(dir, "demo");
             string started = ResourceMessages.Format("The service '{0}' started successfully.", "demo");
             Assert.Contains(started, BrokerStartTests.Log(dir, started));
-            return broker;
         }
 
         [Fact]
@@ -52,10 +50,11 @@ namespace Tests.Ssl
             string certificate = BrokerStartTests.Str("SSLCertificateSubject", "*") + BrokerStartTests.Str("SSLCertificateStore", Path.Combine(dir, "broker.pfx"))
                 + BrokerStartTests.Str("SSLCertificatePassword", "") + BrokerStartTests.Str("SSLCertificateStoreType", "PFXFile");
             int port = BrokerStartTests.Settings(dir, certificate, "", 1);
-            using (Process broker = Start(dir))
+            using (Process broker = BrokerStartTests.Start(dir, "demo"))
             {
                 try
                 {
+                    Started(dir);
                     using (var client = new Client(port))
                     {
                         client.ReadGreeting();
@@ -85,10 +84,11 @@ namespace Tests.Ssl
         {
             string dir = BrokerStartTests.TempDir();
             int port = BrokerStartTests.Settings(dir, "", "", 1);
-            using (Process broker = Start(dir))
+            using (Process broker = BrokerStartTests.Start(dir, "demo"))
             {
                 try
                 {
+                    Started(dir);
                     using (var client = new Client(port))
                     {
                         client.ReadGreeting();
