@@ -2,11 +2,14 @@ namespace EvdeFen.SQLBroker
 {
     using syleto;
     using System;
+    using System.Diagnostics;
     using System.ServiceProcess;
 
     /// <summary>
     /// The command line: --start-service NAME runs the broker service NAME (under a service host
-    /// such as mono-service); --help prints the options.
+    /// such as mono-service); --help prints the options; --register-service, --service-starttype
+    /// and --unregister-service manage the broker's Windows services; --import-setting imports a
+    /// legacy .ini setting file.
     /// </summary>
     internal static class Program
     {
@@ -36,6 +39,44 @@ namespace EvdeFen.SQLBroker
                 SQLBrokerService service = new SQLBrokerService();
                 service.SetServiceName(serviceName);
                 ServiceBase.Run(service);
+            }
+
+            // --register-service installs the configured services that are not installed, and
+            // sets the start type of the others; --service-starttype gives the start type in place
+            // of each service's own
+            string startType = options.Find(CommandOptions.service_starttype);
+            if (options.Contains(CommandOptions.register_service) || startType != null)
+            {
+                iHT.V(new ConsoleTraceListener());
+                foreach (iHk server in iQd.i().C().a)
+                {
+                    int type = startType != null ? ServiceOperations.GetStartType(startType) : server.erm;
+                    if (options.Contains(CommandOptions.register_service) && !ServiceOperations.IsInstalled(ServiceOperations.GetWindowsServiceName(server.X)))
+                    {
+                        ServiceOperations.InstallService(server.X, ServiceOperations.GetStartTypeName(type));
+                    }
+                    else
+                    {
+                        ServiceOperations.SetWindowServiceStartType(server.X, type);
+                    }
+                }
+            }
+
+            // --unregister-service [NAME]: that service, or without a name every broker service
+            if (options.Contains(CommandOptions.unregister_service))
+            {
+                iHT.V(new ConsoleTraceListener());
+                string name = options.Find(CommandOptions.unregister_service);
+                foreach (string winService in name != null ? new string[] { ServiceOperations.GetWindowsServiceName(name) } : ServiceOperations.GetBrokerWinServices())
+                {
+                    ServiceOperations.StopAndDeleteWindowService(winService);
+                }
+            }
+
+            if (options.Contains(CommandOptions.import_setting))
+            {
+                iHT.V(new ConsoleTraceListener());
+                iQi.a(options.Find(CommandOptions.product_name), options.Find(CommandOptions.file_name));
             }
         }
 

@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using EvdeFen.SQLBroker;
+using Xunit;
+using syleto;
+using static Tests.ServiceManager.ServiceManagerTests;
+
+namespace Tests.ImportSetting
+{
+    // --import-setting: the old remoting service of a product, installed on the service manager
+    // stand-in, names the folder of its legacy .ini; the import writes it into the broker's settings
+    // and puts a broker service in place of the old one.
+    [Collection("service manager")]
+    public class ImportSettingTests
+    {
+        // the old MySQL remoting service of product Demo, its program in dir/remoting
+        static string OldService(string dir)
+        {
+            string remoting = Path.Combine(dir, "remoting");
+            Directory.CreateDirectory(remoting);
+            Directory.CreateDirectory(Path.Combine(dir, "services"));
+            File.WriteAllText(Path.Combine(dir, "services", "services"), "EvdeFen Demo MySQL Remoting\tEvdeFen Demo MySQL Remoting\tAuto\t\"" + Path.Combine(remoting, "remoting.exe") + "\" -f legacy.ini\n");
+            return remoting;
+        }
+
+        [Fact]
+        public void TheIniServiceDatabaseAndUserAreImportedAndServed()
+        {
+            string dir = Use();
+            int port = FreePort();
+            File.WriteAllText(Path.Combine(OldService(dir), "legacy.ini"), "[mysqld]\nport=" + port + "\nlogfile=" + Path.Combine(dir, "remoting.log") + "\n[users]\ntest=secret\n[databases]\ndb1=DSN=demo\n");
+
+            Run("--import-setting --product-name Demo --file-name legacy.ini");
+
+            BrokerConfiguration settings = iQd.i().C();
+            ServerEntry server = Assert.Single(settings.a);
+            Assert.Equal("EvdeFen Demo MySQL Remoting", server.X);
+            Assert.Equal("MYSQL", server.I);
+            Assert.Equal(port, server.U);
+            MappingEntry database = Assert.Single(server.L);
+            Assert.Equal("demo", database.B);
+            Assert.Equal("DSN=demo", database.x);
+            UserEntry user = Assert.Single(settings.C);
+            Assert.Equal("test", user.i);
+            Assert.Equal("secret", user.C);
+
+            string winService = ServiceOperations.GetWindowsServiceName("EvdeFen Demo MySQL Remoting");
+            Assert.False(ServiceOperations.IsInstalled("EvdeFen Demo MySQL Remoting"));
+            try
+            {
+                ServiceOperations.StartService(winService);
+                Assert.Equal(10, Greeting(port));
+            }
+            finally
+            {
+                ServiceOperations.StopAndDeleteWindowService(winService);
+            }
+        }
+
+        [Fact]
+        public void AMissingIniFileIsReported()
+        {
+            string dir = Use();
+            string ini = Path.Combine(OldService(dir), "legacy.ini");
+            Assert.Contains(ResourceMessages.Format("The file '{0}' does not exist.", ini), Run("--import-setting --product-name Demo --file-name legacy.ini"));
+            Assert.True(ServiceOperations.IsInstalled("EvdeFen Demo MySQL Remoting"));
+        }
+    }
+}
