@@ -16,7 +16,7 @@ namespace Tests.MySqlProtocol
         readonly syleto.LmH engine;
         readonly Thread pump;
         volatile bool running = true;
-        readonly int port;
+        internal readonly int port;
         const string Driver = "DriverType=ADO.NET;DriverName=Mono.Data.Sqlite";
         readonly string file = Path.Combine(Path.GetTempPath(), "mysql-" + Guid.NewGuid().ToString("N") + ".sqlite");
 
@@ -39,6 +39,8 @@ namespace Tests.MySqlProtocol
             engine.qP("hr", "DSN=none", "DriverType=ODBC");
             engine.IX("test", "secret");
             engine.qt("sales", "test", 31);
+            engine.IX("reader", "");
+            engine.qt("sales", "reader", 24);
             engine.Mt();
             pump = new Thread(() => { while (running) engine.Mv(); }) { IsBackground = true };
             pump.Start();
@@ -51,7 +53,7 @@ namespace Tests.MySqlProtocol
             File.Delete(file);
         }
 
-        sealed class Client : IDisposable
+        internal sealed class Client : IDisposable
         {
             readonly TcpClient tcp;
             readonly NetworkStream stream;
@@ -201,7 +203,7 @@ namespace Tests.MySqlProtocol
             }
         }
 
-        static string ErrorText(byte[] packet)
+        internal static string ErrorText(byte[] packet)
         {
             return packet[0] == 0xFF ? Encoding.UTF8.GetString(packet, 9, packet.Length - 9) : "";
         }
@@ -293,6 +295,17 @@ namespace Tests.MySqlProtocol
         }
 
         [Fact]
+        public void DescribeListsTheColumnsOfATable()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", "sales")[0]);
+                var rows = client.Query("DESCRIBE items");
+                Assert.Equal(new[] { "id", "name" }, Array.ConvertAll(rows, row => row[0]));
+            }
+        }
+
+        [Fact]
         public void PreparedStatementAnswersBinaryRows()
         {
             using (var client = new Client(port))
@@ -316,6 +329,17 @@ namespace Tests.MySqlProtocol
                 byte[] row = client.Read();
                 Assert.Equal(new byte[] { 0, 0, 5, (byte)'t', (byte)'h', (byte)'r', (byte)'e', (byte)'e' }, row);
                 Assert.Equal(0xFE, client.Read()[0]);
+            }
+        }
+
+        [Fact]
+        public void AReadOnlyUserMaySelectButNotInsert()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("reader", "", "sales")[0]);
+                Assert.Equal(2, client.Query("SELECT id FROM items").Length);
+                Assert.Equal(1045, ErrorCode(client.Command(3, "INSERT INTO items (id, name) VALUES (9, 'nine')")));
             }
         }
 
