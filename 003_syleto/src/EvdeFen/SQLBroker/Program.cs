@@ -60,6 +60,7 @@ namespace EvdeFen.SQLBroker
                         ServiceOperations.SetWindowServiceStartType(server.X, type);
                     }
                 }
+                return;
             }
 
             // --unregister-service [NAME]: that service, or without a name every broker service
@@ -71,12 +72,14 @@ namespace EvdeFen.SQLBroker
                 {
                     ServiceOperations.StopAndDeleteWindowService(winService);
                 }
+                return;
             }
 
             if (options.Contains(CommandOptions.import_setting))
             {
                 iHT.V(new ConsoleTraceListener());
                 iQi.a(options.Find(CommandOptions.product_name), options.Find(CommandOptions.file_name));
+                return;
             }
         }
 
