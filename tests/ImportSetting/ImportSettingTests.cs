@@ -11,8 +11,13 @@ namespace Tests.ImportSetting
     // stand-in, names the folder of its legacy .ini; the import writes it into the broker's settings
     // and puts a broker service in place of the old one.
     [Collection("service manager")]
-    public class ImportSettingTests
+    public class ImportSettingTests : IDisposable
     {
+        public void Dispose()
+        {
+            Restore();
+        }
+
         // the old MySQL remoting service of product Demo, its program in dir/remoting
         static string OldService(string dir)
         {

@@ -21,10 +21,10 @@ namespace Tests.ServiceManager
     }
 
     [Collection("service manager")]
-    public class ServiceManagerTests
+    public class ServiceManagerTests : IDisposable
     {
         // a folder for the settings tree (registry/) and the stand-in's files (services/), set in
-        // the environment
+        // the environment until the test ends (Restore)
         public static string Use()
         {
             string dir = Path.Combine(Path.GetTempPath(), "servicemanager-" + Guid.NewGuid().ToString("N"));
@@ -32,6 +32,17 @@ namespace Tests.ServiceManager
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(dir, "registry"));
             Environment.SetEnvironmentVariable("SQLBROKER_SERVICE_MANAGER_DIR", Path.Combine(dir, "services"));
             return dir;
+        }
+
+        public static void Restore()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", null);
+            Environment.SetEnvironmentVariable("SQLBROKER_SERVICE_MANAGER_DIR", null);
+        }
+
+        public void Dispose()
+        {
+            Restore();
         }
 
         public static int FreePort()
