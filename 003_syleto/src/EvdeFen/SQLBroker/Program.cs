@@ -68,9 +68,12 @@ namespace EvdeFen.SQLBroker
             {
                 iHT.V(new ConsoleTraceListener());
                 string name = options.Find(CommandOptions.unregister_service);
-                foreach (string winService in name != null ? new string[] { ServiceOperations.GetWindowsServiceName(name) } : ServiceOperations.GetBrokerWinServices())
+                foreach (string winService in ServiceOperations.GetBrokerWinServices())
                 {
-                    ServiceOperations.StopAndDeleteWindowService(winService);
+                    if (name == null || ib.dk(ServiceOperations.GetWindowsServiceName(name), winService))
+                    {
+                        ServiceOperations.StopAndDeleteWindowService(winService);
+                    }
                 }
                 return;
             }
