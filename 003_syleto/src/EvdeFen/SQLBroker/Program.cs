@@ -2,14 +2,11 @@ namespace EvdeFen.SQLBroker
 {
     using syleto;
     using System;
-    using System.Diagnostics;
     using System.ServiceProcess;
 
     /// <summary>
     /// The command line: --start-service NAME runs the broker service NAME (under a service host
-    /// such as mono-service); --help prints the options; --register-service, --service-starttype
-    /// and --unregister-service manage the broker's Windows services; --import-setting imports a
-    /// legacy .ini setting file.
+    /// such as mono-service); --help prints the options.
     /// </summary>
     internal static class Program
     {
@@ -39,6 +36,7 @@ namespace EvdeFen.SQLBroker
                 SQLBrokerService service = new SQLBrokerService();
                 service.SetServiceName(serviceName);
                 ServiceBase.Run(service);
+                return;
             }
 
             // --register-service installs the configured services that are not installed, and
@@ -47,7 +45,7 @@ namespace EvdeFen.SQLBroker
             string startType = options.Find(CommandOptions.service_starttype);
             if (options.Contains(CommandOptions.register_service) || startType != null)
             {
-                iHT.V(new ConsoleTraceListener());
+                iHT.V(new System.Diagnostics.ConsoleTraceListener());
                 foreach (iHk server in iQd.i().C().a)
                 {
                     int type = startType != null ? ServiceOperations.GetStartType(startType) : server.erm;
@@ -66,7 +64,7 @@ namespace EvdeFen.SQLBroker
             // --unregister-service [NAME]: that service, or without a name every broker service
             if (options.Contains(CommandOptions.unregister_service))
             {
-                iHT.V(new ConsoleTraceListener());
+                iHT.V(new System.Diagnostics.ConsoleTraceListener());
                 string name = options.Find(CommandOptions.unregister_service);
                 foreach (string winService in ServiceOperations.GetBrokerWinServices())
                 {
@@ -80,7 +78,7 @@ namespace EvdeFen.SQLBroker
 
             if (options.Contains(CommandOptions.import_setting))
             {
-                iHT.V(new ConsoleTraceListener());
+                iHT.V(new System.Diagnostics.ConsoleTraceListener());
                 iQi.a(options.Find(CommandOptions.product_name), options.Find(CommandOptions.file_name));
                 return;
             }
