@@ -101,9 +101,10 @@ namespace System.Management
             ManagementBaseObject result = new ManagementBaseObject();
             List<string[]> services = ServiceDatabase.Read();
             string name = (string)inParameters["Name"];
+            bool exists = ServiceDatabase.Find(name) != null;
             // 23: the service exists
-            result["ReturnValue"] = ServiceDatabase.Find(name) != null ? 23u : 0u;
-            if (ServiceDatabase.Find(name) == null)
+            result["ReturnValue"] = exists ? 23u : 0u;
+            if (!exists)
             {
                 services.Add(new string[] { name, (string)inParameters["DisplayName"], (string)inParameters["StartMode"], (string)inParameters["PathName"] });
                 ServiceDatabase.Write(services);
