@@ -21,7 +21,12 @@ namespace Tests.Tds
         private readonly string file = Path.Combine(Path.GetTempPath(), "tds-" + Guid.NewGuid().ToString("N") + ".sqlite");
         private readonly iHJ host = new iHJ();
 
-        public TdsService()
+        public TdsService() : this(null)
+        {
+        }
+
+        // with a certificate, the service offers TLS (EnableSSL)
+        internal TdsService(LNS certificate)
         {
             Lvi setup = new Lvi();
             setup.a(Driver, new LoggerFactory());
@@ -36,11 +41,11 @@ namespace Tests.Tds
             probe.Stop();
 
             ServerEntry service = new ServerEntry { Name = "tds1", Protocol = "TDS", Host = "127.0.0.1", Port = Port, ListenPort = Port,
-                Mappings = new diu<MappingEntry>(), Rules = new diu<RuleEntry>(), Proxy = new ProxySettings() };
+                Mappings = new diu<MappingEntry>(), Rules = new diu<RuleEntry>(), Proxy = new ProxySettings(), erk = certificate != null };
             service.Mappings.Add(new MappingEntry { Name = "shop", Source = Driver, Target = "Data Source=" + file });
             service.Rules.Add(new RuleEntry { Pattern = "alice", Filter = "tds1", Limit = 31 });
             BrokerConfiguration config = new BrokerConfiguration { Servers = new diu<ServerEntry>(), Users = new diu<UserEntry>(), Ssh = new SshSettings(),
-                General = new GeneralSettings { MaxConnections = 20, Timeout = 20, Proxy = new ProxySettings() } };
+                General = new GeneralSettings { MaxConnections = 20, Timeout = 20, Proxy = new ProxySettings(), erj = certificate } };
             config.Servers.Add(service);
             config.Users.Add(new UserEntry { Name = "alice", Password = "s3cret" });
             config.Users.Add(new UserEntry { Name = "bob", Password = "b0b" });
@@ -48,9 +53,9 @@ namespace Tests.Tds
             Assert.True(host.BY(new List<string> { "tds1" }));
         }
 
-        public SqlConnection Open(string password, string user = "alice")
+        public SqlConnection Open(string password, string user = "alice", string options = "")
         {
-            SqlConnection connection = new SqlConnection("Server=127.0.0.1," + Port + ";Database=shop;User Id=" + user + ";Password=" + password + ";Pooling=false;Connect Timeout=10");
+            SqlConnection connection = new SqlConnection("Server=127.0.0.1," + Port + ";Database=shop;User Id=" + user + ";Password=" + password + ";Pooling=false;Connect Timeout=10" + options);
             connection.Open();
             return connection;
         }

@@ -39,6 +39,8 @@ namespace syleto {
 
         private dmi<string> prepared = new dmi<string>();
 
+        private LCd security;
+
         public LCk(LSG owner, Socket socket, string key, LvE logger) : base(owner, socket, key, "TDS") {
             server = owner;
             log = logger;
@@ -149,10 +151,41 @@ namespace syleto {
             return name;
         }
 
+        /// <summary>
+        /// Sends bytes as one whole message of the given type (the TLS handshake of LCd).
+        /// </summary>
+        public void T(byte flags, short type, byte[] data) {
+            byte[] packet = new byte[data.Length + 8];
+            packet[0] = (byte) type;
+            packet[1] = 1;
+            packet[2] = (byte) (packet.Length >> 8);
+            packet[3] = (byte) packet.Length;
+            packet[4] = (byte) (context.L >> 8);
+            packet[5] = (byte) context.L;
+            packet[6] = 1;
+            Array.Copy(data, 0, packet, 8, data.Length);
+            d(packet, flags);
+        }
+
+        /// <summary>
+        /// While the login is encrypted, the TLS handshake comes in PRELOGIN packets and the
+        /// login itself as TLS records; what these decrypt to is read as packets again and the
+        /// rest of the connection is plain.
+        /// </summary>
         public override void AG(byte[] data, bool isReceived) {
             received.Write(data, 0, data.Length);
             while (true) {
                 byte[] buffer = received.ToArray();
+                if (security != null && buffer.Length > 0 && buffer[0] != 0x12) {
+                    received.SetLength(0);
+                    security.p(buffer);
+                    byte[] plain = security.i();
+                    if (plain != null) {
+                        security = null;
+                        AG(plain, isReceived);
+                    }
+                    return;
+                }
                 if (buffer.Length < 8) {
                     return;
                 }
@@ -178,6 +211,10 @@ namespace syleto {
                 received.Write(buffer, length, buffer.Length - length);
                 if (packet.Header.Type == 6) {
                     Attention();
+                    continue;
+                }
+                if (security != null && packet.Header.Type == 0x12) {
+                    security.p(packet.Data);
                     continue;
                 }
                 message.W(packet);
@@ -237,10 +274,13 @@ namespace syleto {
         }
 
         /// <summary>
-        /// PRELOGIN answer: the server version, no encryption, no instance, no MARS.
+        /// PRELOGIN answer: the server version, the encryption, no instance, no MARS. With a
+        /// certificate, a client that offers encryption (ENCRYPT_OFF) gets its login encrypted
+        /// (LCd); encryption of the whole connection is not supported.
         /// </summary>
         private void Prelogin(byte[] data) {
             LSS properties = server.J();
+            bool encrypt = server.oo() != null && ClientEncryption(data) == 0;
             LQd body = new LQd();
             LQd options = new LQd();
             int offset = 5 * 5 + 1;
@@ -253,10 +293,27 @@ namespace syleto {
             body.ss(options.y());
             body.sA(properties.b);
             body.sX(properties.U);
-            body.sq(2);
+            body.sq(encrypt ? 0 : 2);
             body.sq(0);
             body.sq(0);
             wA(4, body.y(), 1, false);
+            if (encrypt) {
+                security = new LCd(this, d(), log);
+                security.H(server.oo());
+            }
+        }
+
+        /// <summary>
+        /// The ENCRYPTION option of the client's PRELOGIN; 2 (not supported) when it is missing.
+        /// </summary>
+        private static int ClientEncryption(byte[] data) {
+            for (int index = 0; index + 4 < data.Length && data[index] != 0xFF; index += 5) {
+                int offset = data[index + 1] << 8 | data[index + 2];
+                if (data[index] == 1 && offset < data.Length) {
+                    return data[offset];
+                }
+            }
+            return 2;
         }
 
         private static int WriteOption(LQd options, int token, int offset, int length) {

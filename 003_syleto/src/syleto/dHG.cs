@@ -13,5 +13,13 @@ namespace syleto
 		{
 			return Encoding.UTF8.GetString(data);
 		}
+
+		// a copy of count bytes from offset
+		public static byte[] V(byte[] data, int offset, int count)
+		{
+			byte[] part = new byte[count];
+			Array.Copy(data, offset, part, 0, count);
+			return part;
+		}
 	}
 }
