@@ -15,7 +15,7 @@ namespace Tests.Ssl
     {
         const int ClientSsl = 2048;
 
-        static void Openssl(string dir, string arguments)
+        internal static void Openssl(string dir, string arguments)
         {
             var info = new ProcessStartInfo("openssl", arguments) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardError = true };
             using (Process process = Process.Start(info))

@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlClient;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -8,6 +7,7 @@ using System.Text;
 using System.Threading;
 using syleto;
 using Tests.Broker;
+using Tests.Ssl;
 using Xunit;
 
 namespace Tests.Tds
@@ -20,20 +20,9 @@ namespace Tests.Tds
         {
             string dir = BrokerStartTests.TempDir();
             // Mono reads only the legacy PKCS#12 encryption.
-            Openssl(dir, "req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 2 -subj /CN=localhost");
-            Openssl(dir, "pkcs12 -export -legacy -in cert.pem -inkey key.pem -out broker.pfx -passout pass:");
+            SslTests.Openssl(dir, "req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 2 -subj /CN=localhost");
+            SslTests.Openssl(dir, "pkcs12 -export -legacy -in cert.pem -inkey key.pem -out broker.pfx -passout pass:");
             return new LNS(2, Path.Combine(dir, "broker.pfx"), "", "*");
-        }
-
-        static void Openssl(string dir, string arguments)
-        {
-            var info = new ProcessStartInfo("openssl", arguments) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardError = true };
-            using (Process process = Process.Start(info))
-            {
-                string errors = process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                Assert.True(process.ExitCode == 0, errors);
-            }
         }
 
         // relays one connection from a port of its own to the service, keeping what the client sends
