@@ -87,5 +87,16 @@ namespace syleto
         public string Lm() { return this.comment; }
         public string Lg() { return this.extra as string; }
         public object Lx() { return this.properties; }
+
+        // a property of the column by name (the properties map); null when it has none
+        public string i(string name)
+        {
+            dmW map = this.properties as dmW;
+            object value = map == null || !map.ContainsKey(name) ? null : map.u(name);
+            return value == null ? null : value.ToString();
+        }
+
+        // the extra value as a list of values
+        public string[] fY() { return this.extra as string[]; }
     }
 }

@@ -318,13 +318,13 @@ namespace syleto
 			bool flag = this.V() > 0;
 			if (flag)
 			{
-				throw new LC("SqlException", AL.V("Invalid column index [{0}] for table '{1}'.", new object[]
+				throw new LC("SqlException", ResourceMessages.Format("Invalid column index [{0}] for table '{1}'.", new object[]
 				{
 					index,
 					this.y(0)
 				}));
 			}
-			throw new LC("SqlException", AL.V("Invalid column index [{0}]", new object[]
+			throw new LC("SqlException", ResourceMessages.Format("Invalid column index [{0}]", new object[]
 			{
 				index
 			}));
@@ -334,13 +334,13 @@ namespace syleto
 			bool flag = this.V() > 0;
 			if (flag)
 			{
-				throw new LC("SqlException", AL.V("Invalid column name '{0}' for table '{1}'.", new object[]
+				throw new LC("SqlException", ResourceMessages.Format("Invalid column name '{0}' for table '{1}'.", new object[]
 				{
 					name,
 					this.y(0)
 				}));
 			}
-			throw new LC("SqlException", AL.V("Invalid column name '{0}'.", new object[]
+			throw new LC("SqlException", ResourceMessages.Format("Invalid column name '{0}'.", new object[]
 			{
 				name
 			}));

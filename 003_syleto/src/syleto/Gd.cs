@@ -8,6 +8,8 @@ namespace syleto
         // equality; against the unnamed column of a listing it is the LIKE of a SHOW
         public const int EQU = 1;
 
+        public const int Equal = EQU;
+
         public const int LIKE = 2;
 
         // <> or !=

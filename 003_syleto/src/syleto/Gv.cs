@@ -45,6 +45,24 @@ namespace syleto
             }
         }
 
+        // a statement built in code: its columns with their values (HH) and its table
+        public void AZ(GC<GO> columns)
+        {
+            this.items = columns;
+            this.Write();
+        }
+
+        public void Ir(QG target)
+        {
+            this.table = target;
+            this.Write();
+        }
+
+        // writes the text of a statement built in code
+        protected virtual void Write()
+        {
+        }
+
         public string O()
         {
             return this.ara;

@@ -23,6 +23,28 @@ namespace syleto
         {
         }
 
+        // an INSERT built in code: its columns with their values (HH, AZ) and its table (Ir)
+        public HC(Xu factory) : base(factory)
+        {
+        }
+
+        // the text of a statement built in code
+        protected override void Write()
+        {
+            if (this.table == null)
+            {
+                return;
+            }
+            System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+            System.Collections.Generic.List<string> values = new System.Collections.Generic.List<string>();
+            foreach (GO item in this.items)
+            {
+                names.Add(item.V());
+                values.Add(((Sf)((HH)item).Value()).R());
+            }
+            this.Text = "INSERT INTO " + this.table.H() + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", values) + ")";
+        }
+
         public override void Ae(fT context)
         {
         }

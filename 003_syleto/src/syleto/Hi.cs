@@ -16,6 +16,11 @@ namespace syleto
             this.right = right;
         }
 
+        public Hi(Gp left, Hp op, Gp right)
+            : this(left, (int)op, right)
+        {
+        }
+
         public Gp i()
         {
             return this.left;

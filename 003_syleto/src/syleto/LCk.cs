@@ -41,6 +41,8 @@ namespace syleto {
 
         private LCd security;
 
+        private LCb cursors = new LCb();
+
         public LCk(LSG owner, Socket socket, string key, LvE logger) : base(owner, socket, key, "TDS") {
             server = owner;
             log = logger;
@@ -505,7 +507,7 @@ namespace syleto {
 
         /// <summary>
         /// RPC: the procedure by name or id, its parameters, then the call. sp_executesql,
-        /// sp_prepare, sp_execute, sp_prepexec and sp_unprepare are served.
+        /// sp_prepare, sp_execute, sp_prepexec, sp_unprepare and the server cursors (LSb) are served.
         /// </summary>
         private void Rpc(byte[] data) {
             int start = SkipHeaders(data);
@@ -549,6 +551,18 @@ namespace syleto {
                     prepared[handle - 1] = null;
                 }
                 WriteProcedureEnd(null);
+            } else if (dmr.u(procedure, "sp_cursoropen")) {
+                LSb cursor = new LSb(view, parameters);
+                cursor.u();
+                cursors.O(cursor);
+            } else if (dmr.u(procedure, "sp_cursorfetch")) {
+                Cursor(parameters).i(parameters);
+            } else if (dmr.u(procedure, "sp_cursoroption")) {
+                Cursor(parameters).d(parameters);
+            } else if (dmr.u(procedure, "sp_cursor")) {
+                Cursor(parameters).N(parameters);
+            } else if (dmr.u(procedure, "sp_cursorclose")) {
+                Cursor(parameters).C();
             } else if (dmr.u(procedure, "sp_reset_connection")) {
                 WriteProcedureEnd(null);
             } else {
@@ -580,6 +594,17 @@ namespace syleto {
             lock (database) {
                 new LCv(context, database).rj(view, query, arguments);
             }
+        }
+
+        /// <summary>
+        /// The open server cursor (LSb) that the first parameter names.
+        /// </summary>
+        private LSb Cursor(LQr[] parameters) {
+            LSb cursor = parameters.Length == 0 ? null : cursors.d(Convert.ToInt32(parameters[0].Y));
+            if (cursor == null) {
+                throw new CodedReason(16, "Parameters are invalid.");
+            }
+            return cursor;
         }
 
         private int Prepare(string sql) {

@@ -9,6 +9,9 @@ namespace syleto
         private readonly int type;
         private object value;
 
+        // the name of a named parameter (@name); null for a constant or a ? marker
+        private readonly string name;
+
         // where a marker stands in the statement text
         internal int Offset = -1;
 
@@ -21,6 +24,18 @@ namespace syleto
             this.value = value;
         }
 
+        // a named parameter, and one with its value
+        public Sf(string name)
+            : this(name, new Sy(SE.Parameter, null))
+        {
+        }
+
+        public Sf(string name, Sy value)
+            : this(value.b(), value.Value())
+        {
+            this.name = name;
+        }
+
         // the value
         public object Q()
         {
@@ -30,7 +45,7 @@ namespace syleto
         // the text the value stands for: ? for a marker
         public string R()
         {
-            return this.type == SE.Parameter ? "?" : (this.value == null ? null : this.value.ToString());
+            return this.name != null ? this.name : this.type == SE.Parameter ? "?" : (this.value == null ? null : this.value.ToString());
         }
 
         public int W()

@@ -23,6 +23,11 @@ namespace syleto {
         public Sy(int type, object data) : this(type, data, new string[0]) {
         }
 
+        // the value itself
+        internal object Value() {
+            return value;
+        }
+
         public static Sy l() {
             return new Sy(0, null);
         }

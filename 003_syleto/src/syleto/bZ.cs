@@ -131,5 +131,39 @@ namespace syleto
                 default: return null;
             }
         }
+
+        /// <summary>
+        /// The pseudo-column rules of a table: the rules of a list "table=column, ..." whose table
+        /// is the given one or *.
+        /// </summary>
+        public static diu<Wk> C(string source, string table)
+        {
+            diu<Wk> rules = new diu<Wk>();
+            foreach (string item in (source ?? "").Split(','))
+            {
+                string[] parts = item.Split('=');
+                if (parts.Length == 2 && (parts[0].Trim() == "*" || dmr.u(parts[0].Trim(), table)))
+                {
+                    rules.Add(new Wk(parts[1].Trim()));
+                }
+            }
+            return rules;
+        }
+
+        // whether the rules allow the column: one names it or *
+        public static bool Q(diu<Wk> rules, string column)
+        {
+            using (dmv<Wk> items = rules.x())
+            {
+                while (items.MoveNext())
+                {
+                    if (items.Current.Column == "*" || dmr.u(items.Current.Column, column))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
     }
 }
