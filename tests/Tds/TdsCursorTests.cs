@@ -1,3 +1,4 @@
+using System.Data.SqlClient;
 using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
@@ -84,7 +85,8 @@ namespace Tests.Tds
             return data.ToArray();
         }
 
-        // an RPC by procedure id with int parameters (null: an output without value) and texts
+        // an RPC by procedure id with int parameters (null: an output without value) and texts;
+        // a name given as "@name=" names the value after it
         static byte[] Rpc(int procedure, params object[] values)
         {
             MemoryStream data = new MemoryStream();
@@ -92,9 +94,17 @@ namespace Tests.Tds
             writer.Write((ushort)0xFFFF);
             writer.Write((ushort)procedure);
             writer.Write((ushort)0);
+            string name = "";
             foreach (object value in values)
             {
-                writer.Write((byte)0);
+                if (value is string && ((string)value).EndsWith("="))
+                {
+                    name = ((string)value).TrimEnd('=');
+                    continue;
+                }
+                writer.Write((byte)name.Length);
+                writer.Write(Encoding.Unicode.GetBytes(name));
+                name = "";
                 if (value is string)
                 {
                     byte[] text = Encoding.Unicode.GetBytes((string)value);
@@ -120,23 +130,52 @@ namespace Tests.Tds
             return Encoding.ASCII.GetString(answer).Replace("\0", "");
         }
 
+        // logs in and opens a cursor over the first two items; the cursor's id
+        static int Open(NetworkStream stream)
+        {
+            Assert.Contains("shop", Text(Exchange(stream, 0x10, Login())));
+            string open = Text(Exchange(stream, 3, Rpc(2, null, "SELECT id, name FROM items WHERE id <= 2", 8, 1, null)));
+            Assert.Contains("ROWSTAT", open);
+            Assert.DoesNotContain("ink", open);
+            // the id the service gave last (the test reads no RETURNVALUE token)
+            return (int)typeof(LSb).GetField("lastCursorId", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
         [Fact]
         public void ACursorOpensAndFetchesItsRows()
         {
             using (TcpClient client = new TcpClient("127.0.0.1", service.Port))
             {
                 NetworkStream stream = client.GetStream();
-                Assert.Contains("shop", Text(Exchange(stream, 0x10, Login())));
-                string open = Text(Exchange(stream, 3, Rpc(2, null, "SELECT id, name FROM items WHERE id <= 2", 8, 1, null)));
-                Assert.Contains("ROWSTAT", open);
-                Assert.DoesNotContain("ink", open);
-                // the id the service gave last (the test reads no RETURNVALUE token)
-                int id = (int)typeof(LSb).GetField("lastCursorId", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                int id = Open(stream);
                 // an absolute fetch (16) of up to 10 rows from row 1
                 string rows = Text(Exchange(stream, 3, Rpc(7, id, 16, 1, 10)));
                 Assert.Contains("pen", rows);
                 Assert.Contains("ink", rows);
                 Assert.DoesNotContain("Parameters are invalid", Text(Exchange(stream, 3, Rpc(9, id))));
+            }
+        }
+
+        // sp_cursor: an update at the position of row 2 (33) changes that row only (its key, the
+        // SQLite PRIMARY_KEY, makes the WHERE); it is sent when the cursor closes
+        [Fact]
+        public void APositionedUpdateChangesItsRowOnly()
+        {
+            using (TdsService own = new TdsService())
+            using (TcpClient client = new TcpClient("127.0.0.1", own.Port))
+            {
+                NetworkStream stream = client.GetStream();
+                int id = Open(stream);
+                Assert.Contains("ink", Text(Exchange(stream, 3, Rpc(1, id, 33, 2, "items", "@name=", "paper"))));
+                Exchange(stream, 3, Rpc(9, id));
+                client.Close();
+                using (SqlConnection connection = own.Open("s3cret"))
+                using (SqlCommand command = new SqlCommand("SELECT name FROM items WHERE id = 1", connection))
+                {
+                    Assert.Equal("pen", command.ExecuteScalar());
+                    command.CommandText = "SELECT name FROM items WHERE id = 2";
+                    Assert.Equal("paper", command.ExecuteScalar());
+                }
             }
         }
     }

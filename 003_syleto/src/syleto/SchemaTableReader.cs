@@ -73,10 +73,10 @@ namespace syleto
 				bool allowNull = (bool)GetValue(row, "AllowDBNull", false);
 				bool readOnly = (bool)GetValue(row, "IsReadOnly", false);
 				bool isKey = (bool)GetValue(row, "IsKey", false);
-				// Both the IsKey and the IS_KEY spellings are tried.
+				// The IsKey, IS_KEY and PRIMARY_KEY (SQLite) spellings are tried.
 				if (!isKey)
 				{
-					isKey = (bool)GetValue(row, "IS_KEY", false);
+					isKey = (bool)GetValue(row, "IS_KEY", false) || (bool)GetValue(row, "PRIMARY_KEY", false);
 				}
 				bool autoIncrement = (bool)GetValue(row, "IsAutoIncrement", false);
 				string comment = (string)GetValue(row, "COLUMN_COMMENT", "");
