@@ -13,14 +13,14 @@ namespace Tests.Broker
     // (the Mono registry under MONO_REGISTRY_PATH) for one MySQL service on a free loopback port.
     public class BrokerStartTests
     {
-        static void Values(string dir, string values)
+        internal static void Values(string dir, string values)
         {
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "values.xml"), "<values>" + values + "</values>");
         }
 
-        static string Str(string name, string value) { return "<value name=\"" + name + "\" type=\"string\">" + value + "</value>"; }
-        static string Int(string name, int value) { return "<value name=\"" + name + "\" type=\"int\">" + value + "</value>"; }
+        internal static string Str(string name, string value) { return "<value name=\"" + name + "\" type=\"string\">" + value + "</value>"; }
+        internal static string Int(string name, int value) { return "<value name=\"" + name + "\" type=\"int\">" + value + "</value>"; }
 
         // the settings tree of GAPS §3.2, with the log file in dir
         static int Settings(string dir)
@@ -65,7 +65,7 @@ namespace Tests.Broker
         }
 
         // the log once it holds the text the given number of times (or after 30 s)
-        static string Log(string dir, string text, int times = 1)
+        internal static string Log(string dir, string text, int times = 1)
         {
             string file = Path.Combine(dir, "broker.log");
             string log = "";
@@ -78,13 +78,13 @@ namespace Tests.Broker
             return log;
         }
 
-        static void Terminate(Process process)
+        internal static void Terminate(Process process)
         {
             Process.Start("kill", "-TERM " + process.Id).WaitForExit();
             Assert.True(process.WaitForExit(30000), "the broker did not end on SIGTERM");
         }
 
-        static string TempDir()
+        internal static string TempDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), "broker-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
