@@ -13,6 +13,18 @@ namespace ODataClient {
 			return columns.Length;
 		}
 
+		public int L() {
+			return GetCount();
+		}
+
+		public string M(int index) {
+			return GetName(index);
+		}
+
+		public ColumnInfo c(int index) {
+			return GetColumn(index);
+		}
+
 		public ColumnInfo GetColumn(int index) {
 			return columns[index];
 		}

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace ODataClient {
 	/// <summary>
@@ -7,6 +9,20 @@ namespace ODataClient {
 	/// for the request inputs (cookies, connection-local settings, row counts).
 	/// </summary>
 	internal class ConnectionHelper {
+		/// <summary>
+		/// What an operand of a condition is (BaseOperand.h).
+		/// </summary>
+		internal enum ValueKind {
+			Column,
+			DateTime,
+			Decimal,
+			Double,
+			Function,
+			Integer,
+			Pseudo,
+			String
+		}
+
 		/// <summary>
 		/// The listed table whose TableName (or real name) matches, ignoring case; null when none
 		/// does, or an error when required is set.
@@ -61,6 +77,56 @@ namespace ODataClient {
 
 		public static ColumnSet O(OperationContext context, string table) {
 			return new ColumnSet(c(context, table));
+		}
+
+		/// <summary>
+		/// The column of the set with the name, ignoring case; null when there is none.
+		/// </summary>
+		public static ColumnInfo V(string name, ColumnSet columns) {
+			return columns == null ? null : columns.Find(name);
+		}
+
+		/// <summary>
+		/// Fills an operand from a constant: its kind and text, and the values of an IN list.
+		/// </summary>
+		public static BaseOperand E(ConstantNode constant, BaseOperand operand) {
+			operand.h = constant.Kind;
+			operand.j = constant.A();
+			if (constant.GetValues().Count > 1) {
+				operand.B = new EntryCollection<string>();
+				foreach (string value in constant.GetValues()) {
+					operand.B.Add(value);
+				}
+			}
+			return operand;
+		}
+
+		/// <summary>
+		/// Fills an operand with the value of CURRENT_DATE or CURRENT_TIMESTAMP.
+		/// </summary>
+		public static BaseOperand z(ConstantFunctionNode function, BaseOperand operand) {
+			operand.h = ValueKind.DateTime;
+			operand.j = DateTime.Now.ToString(StringUtil.UK(function.R(), "CURRENT_DATE") ? "yyyy-MM-dd" : "yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture);
+			return operand;
+		}
+
+		/// <summary>
+		/// The names under which a SELECT returns the calls of a function (its alias, else the
+		/// function name), e.g. the count columns that take the service's row count.
+		/// </summary>
+		public static EntryCollection<string> F(string function, EntityType statement) {
+			EntryCollection<string> names = new EntryCollection<string>();
+			RequestContext2 select = statement as RequestContext2;
+			if (select != null) {
+				using (NodeEnumerator<SyntaxNode> items = select.gp().H()) {
+					while (items.MoveNext()) {
+						if (items.Current is FunctionCallNode && StringUtil.UK(items.Current.R(), function)) {
+							names.Add(StringUtil.UV(items.Current.Alias) ? items.Current.R() : items.Current.Alias);
+						}
+					}
+				}
+			}
+			return names;
 		}
 
 		/// <summary>
