@@ -16,6 +16,12 @@ namespace Tests.ODataClient
             this.server = server;
         }
 
+        // The operation registered under a key, made as the engine makes it.
+        internal static IOperation Operation(string key)
+        {
+            return (IOperation)System.Activator.CreateInstance(OperationRegistry.OperationTypes.c(key));
+        }
+
         static ParameterSet[] Run(string url, IOperation operation, ParameterSet inputs)
         {
             var connection = new ConnectionCore();
@@ -28,27 +34,27 @@ namespace Tests.ODataClient
         [Fact]
         public void TestConnectionSucceedsAgainstTheService()
         {
-            Run(server.BaseUrl, new TestConnectionOperation(), new ParameterSet());
+            Run(server.BaseUrl, Operation("MELMETRO.APISERVERADOOPS.TESTCONNECTION"), new ParameterSet());
         }
 
         [Fact]
         public void TestConnectionFailsOnAUrlThatAnswersNoOData()
         {
-            var error = Assert.Throws<ProviderException>(() => Run(server.BaseUrl.Replace("api.rsc", "nothing"), new TestConnectionOperation(), new ParameterSet()));
+            var error = Assert.Throws<ProviderException>(() => Run(server.BaseUrl.Replace("api.rsc", "nothing"), Operation("MELMETRO.APISERVERADOOPS.TESTCONNECTION"), new ParameterSet()));
             Assert.Contains("404", error.Message);
         }
 
         [Fact]
         public void AFailedRequestCarriesTheMessageOfTheODataErrorBody()
         {
-            var error = Assert.Throws<ProviderException>(() => Run(server.BaseUrl + "Customers?$top=x", new TestConnectionOperation(), new ParameterSet()));
+            var error = Assert.Throws<ProviderException>(() => Run(server.BaseUrl + "Customers?$top=x", Operation("MELMETRO.APISERVERADOOPS.TESTCONNECTION"), new ParameterSet()));
             Assert.Contains("Invalid value 'x' for $top query option found.", error.Message);
         }
 
         [Fact]
         public void TablesListsTheEntitySets()
         {
-            var rows = Run(server.BaseUrl, new ApiServerTablesCommand(), new ParameterSet());
+            var rows = Run(server.BaseUrl, Operation("MELMETRO.APISERVERADOOPS.LISTTABLES"), new ParameterSet());
             Assert.Equal(new[] { "Customers", "Orders" }, rows.Select(r => r.Get("TableName")));
             Assert.Equal(server.BaseUrl + "Orders", rows[1].Get("other:TableHref"));
             Assert.Equal("EntitySet", rows[1].Get("other:TableKind"));
@@ -60,7 +66,7 @@ namespace Tests.ODataClient
             var inputs = new ParameterSet();
             inputs.Set("tablename", "Orders");
             // The listing writes the columns of every entity set, each row with its TableName.
-            var rows = Run(server.BaseUrl, new ColumnsCommand(), inputs).Where(r => r.Get("TableName") == "Orders");
+            var rows = Run(server.BaseUrl, Operation("MELMETRO.APISERVERADOOPS.LISTCOLUMNS"), inputs).Where(r => r.Get("TableName") == "Orders");
             Assert.Equal(new[] { "Id:integer:True", "CustomerId:integer:False", "Item:string:False", "OrderedAt:datetime:False", "Quantity:double:False", "LinkedCustomer:string:False" },
                 rows.Select(r => r.Get("ColumnName") + ":" + r.Get("SystemDataType") + ":" + r.Get("IsKey")));
         }

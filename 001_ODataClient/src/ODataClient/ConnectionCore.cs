@@ -9,6 +9,7 @@ namespace ODataClient {
 	internal class ConnectionCore {
 		private Dictionary<string, string> settings = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		private object session = new object();
+		private IServiceClient client = null;
 
 		public string hb(string name) {
 			string value;
@@ -45,6 +46,20 @@ namespace ODataClient {
 
 		public void SetValue(string name, string value) {
 			Set(name, value);
+		}
+
+		/// <summary>
+		/// The connection's own tables (temporary tables, LastResultInfo), made on first use.
+		/// </summary>
+		public IServiceClient k() {
+			if (client == null) {
+				client = new SessionTables();
+			}
+			return client;
+		}
+
+		public IServiceClient GetServiceClient() {
+			return k();
 		}
 
 		/// <summary>

@@ -2,7 +2,8 @@ using System.Text;
 
 namespace ODataClient {
 	/// <summary>
-	/// A string builder: rp / Append add text, j / Length / GetLength give the length.
+	/// A string builder: rp / Append add text, j / Length / GetLength give the length, O / SetLength
+	/// cut it, i / LastIndexOf find text from the end.
 	/// </summary>
 	internal class InfoBuilder {
 		private StringBuilder text = new StringBuilder();
@@ -33,6 +34,10 @@ namespace ODataClient {
 			text.Length = length;
 		}
 
+		public void O(int length) {
+			SetLength(length);
+		}
+
 		public InfoBuilder Insert(int index, string value) {
 			text.Insert(index, value);
 			return this;
@@ -40,6 +45,10 @@ namespace ODataClient {
 
 		public int LastIndexOf(string value) {
 			return text.ToString().LastIndexOf(value, System.StringComparison.Ordinal);
+		}
+
+		public int i(string value) {
+			return LastIndexOf(value);
 		}
 
 		public override string ToString() {

@@ -34,8 +34,12 @@ namespace ODataClient {
 			return TU(name);
 		}
 
+		/// <summary>
+		/// An item the engine handed on ("connection"), else the input of that name.
+		/// </summary>
 		public object GetValue(string name) {
-			return inputs.GetValue(name);
+			object item = To(name);
+			return item != null ? item : inputs.GetValue(name);
 		}
 
 		public int TC(string name) {

@@ -69,9 +69,8 @@ namespace ODataClient {
 			return rY(name);
 		}
 
-		public object GetValue(string name) {
-			List<object> list;
-			return values.TryGetValue(name, out list) && list.Count > 0 ? list[0] : null;
+		public string GetValue(string name) {
+			return rY(name);
 		}
 
 		public string GetAt(string name, int index) {

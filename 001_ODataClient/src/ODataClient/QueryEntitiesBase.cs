@@ -6,7 +6,7 @@ namespace ODataClient {
     /// expansion), then turns each result row into output through HandleNextPage.
     /// </summary>
     internal class QueryEntitiesBase : ODataPayloadWriter, IOperation, IQueryCallback {
-        protected internal PagingContext PagingOptions = null;
+        protected internal QueryOptionsBuilder PagingOptions = null;
         protected internal string RequestUrl = "";
         protected internal string UrlType = "";
         protected internal string TableHref = "";
@@ -40,12 +40,12 @@ namespace ODataClient {
         public void ExecuteQuery(OperationContext context) 
         {
             // Created on first use. Date and GMT settings are reapplied on every call.
-            if (this.PagingOptions == null) { this.PagingOptions = new PagingContext(); }
-            this.PagingOptions.G(Connection.Q("UseGMT", false));
-            this.PagingOptions.N(Connection.Q("ConvertToGMT", false));
-            this.PagingOptions.t(GetDateFormat());
-            this.PagingOptions.x(GetDateTimeFormat());
-            this.PagingOptions.F(GetDateTimeOffsetFormat());
+            if (this.PagingOptions == null) { this.PagingOptions = new QueryOptionsBuilder(); }
+            this.PagingOptions.SetLowerCaseNames(Connection.Q("UseGMT", false));
+            this.PagingOptions.SetEscapeStrings(Connection.Q("ConvertToGMT", false));
+            this.PagingOptions.SetDateFormat(GetDateFormat());
+            this.PagingOptions.SetDateTimeFormat(GetDateTimeFormat());
+            this.PagingOptions.SetDateTimeOffsetFormat(GetDateTimeOffsetFormat());
 
             bool useKind = false;
             SqlParser query = (SqlParser)context.To("query");
@@ -73,7 +73,7 @@ namespace ODataClient {
             this.rowCount = 0;
             // 0 means no row limit. A limit is honoured only when paging is supported and the
             // query gives one.
-            maxResults = SupportsPaging && this.PagingOptions.L() && query.JJ().H() > -1 ? query.JJ().H() : 0;
+            maxResults = SupportsPaging && this.PagingOptions.IsFilterSupported() && query.JJ().H() > -1 ? query.JJ().H() : 0;
             int pageSize = -1;
             int skip = -1;
             if (!UseClientPaging) { UseClientPaging = Connection.Q("UseClientSidePaging", false); }
@@ -105,8 +105,8 @@ namespace ODataClient {
             } 
             else if (useKind) 
             {
-                this.PagingOptions.j(true);
-                this.PagingOptions.i(tableInfo.i("other:TableKind"));
+                this.PagingOptions.SetFlattenPaths(true);
+                this.PagingOptions.SetResourceKind(tableInfo.i("other:TableKind"));
                 Payload.Yv("navigationType", "navigation_set".Equals(tableInfo.i("other:TableKind")) ? "Collection" : "Entity");
                 Payload.Yv("parentType", StringUtil.UC(tableInfo.i("other:ParentIsSingle"), false) ? "Singleton" : "EntitySet");
                 // If every parent key is known, the parent is addressed directly. Otherwise parent
@@ -114,7 +114,7 @@ namespace ODataClient {
                 isEntityQuery = isExpandedQuery = TryExpandParent(context, Payload, tableInfo, tableColumns);
                 if (!(isExpandedQuery)) {
                     string th3 = tableInfo.i("other:TableHref");
-                    this.PagingOptions.c(StringSlicer.F(th3, (th3.LastIndexOf('/') + 1)));
+                    this.PagingOptions.SetBasePath(StringSlicer.F(th3, (th3.LastIndexOf('/') + 1)));
                     AddParentIds(tableColumns, Payload);
                 }
             }
@@ -197,17 +197,17 @@ namespace ODataClient {
                 Payload.Yv("keytypes", keytypes.ToString());
             }
 
-            this.PagingOptions.H(Connection.hb("CollectioFilterMode"));
-            this.PagingOptions.W(ConnectionHelper.O(context, ((EntityType)query.JJ()).j()));
-            this.PagingOptions.D(StringUtil.UI(Payload.rY("PseudoColumns"), ','));
-            this.PagingOptions.P("" + GetODataVersionNumber());
-            this.PagingOptions.M(query.JJ());
+            this.PagingOptions.SetAnyKeyword(Connection.hb("CollectioFilterMode"));
+            this.PagingOptions.SetEdmModel(ConnectionHelper.O(context, ((EntityType)query.JJ()).j()));
+            this.PagingOptions.SetExcludedProperties(StringUtil.UI(Payload.rY("PseudoColumns"), ','));
+            this.PagingOptions.SetOdataVersion("" + GetODataVersionNumber());
+            this.PagingOptions.Analyze(query.JJ());
 
             WriteElementMap(Payload, tableColumns, useKind);
 
             if (StringUtil.UV(Payload.rY("directurl")))
             {
-                string fields = this.PagingOptions.E();
+                string fields = this.PagingOptions.GetExpandClause();
                 if (maxResults > 0) {
                     // The row limit is capped at MaxTop when MaxTop is positive, e.g. limit 5000
                     // with MaxTop 1000 sends top 1000.
@@ -248,9 +248,9 @@ namespace ODataClient {
                 }
 
                 Payload.Yv("select", IncludeSelect ? fields : "");
-                Payload.Yv("orderby", HasOrderBy ? this.PagingOptions.x() : "");
-                Payload.Yv("count", this.PagingOptions.V());
-                Payload.Yv("filter", this.PagingOptions.P());
+                Payload.Yv("orderby", HasOrderBy ? this.PagingOptions.GetOrderBy() : "");
+                Payload.Yv("count", this.PagingOptions.GetInlineCountOption());
+                Payload.Yv("filter", this.PagingOptions.GetFilter());
             }
             if (!StringUtil.UV(context.TU("QueryOptions")))
             {
@@ -280,7 +280,7 @@ namespace ODataClient {
 
                     if (!isExpandedQuery)
                     {
-                        Payload.Yv("expand", this.PagingOptions.y());
+                        Payload.Yv("expand", this.PagingOptions.GetResourcePath());
                         navigationName = StringSlicer.F(tableHref, (tableHref.LastIndexOf('/') + 1));
                         Payload.Yv("pushonnavigation", navigationName);
                     }

@@ -19,9 +19,9 @@ namespace ODataClient {
 
 		public void DispatchQuery(OperationContext iContext) {
 			SqlParser _query = (SqlParser)iContext.GetItem("query");
-			// A missing source or one with a SELECT takes the batch path; any other source is
-			// written as a single update request.
-			bool _isBatch = _query.GetSource() == null || _query.GetSource().GetSelect() != null;
+			// A source with a SELECT takes the batch path; without one the update is written as a
+			// single request.
+			bool _isBatch = _query.GetSource() != null && _query.GetSource().GetSelect() != null;
 			if(!_isBatch){
 				WriteSingleton(iContext, RequestFields, new UpdateEntityCommand(), EntityName, "", ObjectType, "update");
 			}
@@ -100,7 +100,7 @@ namespace ODataClient {
 					else{
 						FieldEnumerator _keyNames = _keys.GetKeyEnumerator();
 						while(_keyNames.MoveNext()){
-							string _keyName = (string)_keyNames.Current();
+							string _keyName = (string)_keyNames.Current;
 							string _columnName = _keys.Get(_keyName);
 							_keyValue.Set(_columnName, _row.GetValue(_columnName));
 						}
@@ -137,12 +137,12 @@ namespace ODataClient {
 				_resultKeys[0] = "id";
 			}
 			else{
-				_resultColumns = new ColumnInfo[_keys.Count()];
-				_resultKeys = new string[_keys.Count()];
+				_resultColumns = new ColumnInfo[_keys.Count];
+				_resultKeys = new string[_keys.Count];
 				FieldEnumerator _keyNames = _keys.GetKeyEnumerator();
 				int _columnIndex = 0;
 				while(_keyNames.MoveNext()){
-					string _keyName = (string)_keyNames.Current();
+					string _keyName = (string)_keyNames.Current;
 					_resultKeys[_columnIndex] = _keyName;
 					_resultColumns[_columnIndex++] = new ColumnInfo(_keys.Get(_keyName), 16, 255);
 				}
