@@ -169,5 +169,51 @@ namespace ODataClient {
 				}
 			}
 		}
+
+		/// <summary>
+		/// The statement behaviour of a command behaviour: the flags as they stand
+		/// (CommandStatement.SchemaOnly asks for the columns without rows).
+		/// </summary>
+		public static int ToStatementBehavior(System.Data.CommandBehavior behavior) {
+			return (int)behavior;
+		}
+
+		/// <summary>
+		/// The DbType of a .NET type; Object for a type it has none for, and for null.
+		/// </summary>
+		public static System.Data.DbType ToDbType(System.Type type) {
+			if (type == null) {
+				return System.Data.DbType.Object;
+			}
+			switch (System.Type.GetTypeCode(type)) {
+				case System.TypeCode.Boolean: return System.Data.DbType.Boolean;
+				case System.TypeCode.Byte: return System.Data.DbType.Byte;
+				case System.TypeCode.SByte: return System.Data.DbType.SByte;
+				case System.TypeCode.Int16: return System.Data.DbType.Int16;
+				case System.TypeCode.UInt16: return System.Data.DbType.UInt16;
+				case System.TypeCode.Int32: return System.Data.DbType.Int32;
+				case System.TypeCode.UInt32: return System.Data.DbType.UInt32;
+				case System.TypeCode.Int64: return System.Data.DbType.Int64;
+				case System.TypeCode.UInt64: return System.Data.DbType.UInt64;
+				case System.TypeCode.Single: return System.Data.DbType.Single;
+				case System.TypeCode.Double: return System.Data.DbType.Double;
+				case System.TypeCode.Decimal: return System.Data.DbType.Decimal;
+				case System.TypeCode.DateTime: return System.Data.DbType.DateTime;
+				case System.TypeCode.String: return System.Data.DbType.String;
+			}
+			if (type == typeof(byte[])) {
+				return System.Data.DbType.Binary;
+			}
+			if (type == typeof(System.Guid)) {
+				return System.Data.DbType.Guid;
+			}
+			if (type == typeof(System.TimeSpan)) {
+				return System.Data.DbType.Time;
+			}
+			if (type == typeof(DateTimeValue)) {
+				return System.Data.DbType.DateTime;
+			}
+			return System.Data.DbType.Object;
+		}
 	}
 }

@@ -13,6 +13,28 @@ namespace ODataClient {
 		private bool parsed = false;
 		private bool withoutOffset = false;
 
+		public DateTimeValue() {
+		}
+
+		/// <summary>
+		/// A date-time parameter value, read as its ISO text without an offset.
+		/// </summary>
+		public DateTimeValue(DateTime input) {
+			setText(input.ToString("yyyy-MM-dd'T'HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture));
+			withoutOffset = true;
+		}
+
+		/// <summary>
+		/// A time parameter value, given in ticks (100 ns), read as its text "[d.]hh:mm:ss[.fffffff]".
+		/// </summary>
+		public DateTimeValue(long ticks) {
+			setText(new TimeSpan(ticks).ToString("c", CultureInfo.InvariantCulture));
+		}
+
+		public override string ToString() {
+			return text;
+		}
+
 		public DateTimeValue setText(string input) {
 			return setText(input, false);
 		}
