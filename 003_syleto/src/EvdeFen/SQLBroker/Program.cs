@@ -36,6 +36,51 @@ namespace EvdeFen.SQLBroker
                 SQLBrokerService service = new SQLBrokerService();
                 service.SetServiceName(serviceName);
                 ServiceBase.Run(service);
+                return;
+            }
+
+            // --register-service installs the configured services that are not installed, and
+            // sets the start type of the others; --service-starttype gives the start type in place
+            // of each service's own
+            string startType = options.Find(CommandOptions.service_starttype);
+            if (options.Contains(CommandOptions.register_service) || startType != null)
+            {
+                iHT.V(new System.Diagnostics.ConsoleTraceListener());
+                foreach (iHk server in iQd.i().C().a)
+                {
+                    int type = startType != null ? ServiceOperations.GetStartType(startType) : server.erm;
+                    if (options.Contains(CommandOptions.register_service) && !ServiceOperations.IsInstalled(ServiceOperations.GetWindowsServiceName(server.X)))
+                    {
+                        ServiceOperations.InstallService(server.X, ServiceOperations.GetStartTypeName(type));
+                    }
+                    else
+                    {
+                        ServiceOperations.SetWindowServiceStartType(server.X, type);
+                    }
+                }
+                return;
+            }
+
+            // --unregister-service [NAME]: that service, or without a name every broker service
+            if (options.Contains(CommandOptions.unregister_service))
+            {
+                iHT.V(new System.Diagnostics.ConsoleTraceListener());
+                string name = options.Find(CommandOptions.unregister_service);
+                foreach (string winService in ServiceOperations.GetBrokerWinServices())
+                {
+                    if (name == null || ib.dk(ServiceOperations.GetWindowsServiceName(name), winService))
+                    {
+                        ServiceOperations.StopAndDeleteWindowService(winService);
+                    }
+                }
+                return;
+            }
+
+            if (options.Contains(CommandOptions.import_setting))
+            {
+                iHT.V(new System.Diagnostics.ConsoleTraceListener());
+                iQi.a(options.Find(CommandOptions.product_name), options.Find(CommandOptions.file_name));
+                return;
             }
         }
 
