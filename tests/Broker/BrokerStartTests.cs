@@ -45,6 +45,8 @@ namespace Tests.Broker
                 UseShellExecute = false,
             };
             info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(dir, "registry");
+            // the system DSNs of unixODBC: dir/odbc.ini
+            info.EnvironmentVariables["ODBCSYSINI"] = dir;
             return Process.Start(info);
         }
 
