@@ -81,7 +81,7 @@ namespace Tests.ODataClient
             }
         }
 
-        [Fact(Skip = "the search operation (issue 9) does not yet write the row values")]
+        [Fact]
         public void BehindTheLicenceASelectStatementReturnsTheRows()
         {
             using (var connection = Open(server.BaseUrl))

@@ -50,9 +50,7 @@ namespace ODataClient {
 			ParameterSet inputs = new ParameterSet();
 			if (kind == "SELECT") {
 				ResultSet result = new ResultSet(-1);
-				foreach (ColumnInfo column in GetResultColumns()) {
-					result.AddColumn(column);
-				}
+				AddResultColumns(result);
 				// Each row of a page names the next page in rows@next ("rows so far|link"); the
 				// search is run again from there until a page names none.
 				string next = "";
@@ -198,22 +196,22 @@ namespace ODataClient {
 		/// (under its alias when it has one), for anything else a text column named by its alias
 		/// or its name.
 		/// </summary>
-		private List<ColumnInfo> GetResultColumns() {
+		private void AddResultColumns(ResultSet result) {
 			RequestContext2 select = query.GetSelect();
-			List<ColumnInfo> columns = new List<ColumnInfo>();
 			for (int i = 0; i < select.gp().F(); i++) {
 				SyntaxNode item = select.gp().s(i);
 				string name = StringUtil.UV(item.Alias) ? item.R() : item.Alias;
 				ColumnInfo column = item is Invocation ? FindColumn(select, item.R()) : null;
 				if (item is NullLiteralNode) {
-					columns.AddRange(GetTableColumns(select));
+					foreach (ColumnInfo tableColumn in GetTableColumns(select)) {
+						result.AddColumn(tableColumn);
+					}
 				} else if (column != null && StringUtil.UK(name, column.GetName())) {
-					columns.Add(column);
+					result.AddColumn(column);
 				} else {
-					columns.Add(new ColumnInfo(name, column == null ? 16 : column.GetDataType(), column == null ? 0 : column.B()));
+					result.AddColumn(new ColumnInfo(name, column == null ? 16 : column.GetDataType(), column == null ? 0 : column.B()), item.R());
 				}
 			}
-			return columns;
 		}
 
 		private ColumnInfo FindColumn(RequestContext2 select, string name) {

@@ -10,6 +10,7 @@ namespace ODataClient {
 	/// </summary>
 	internal class ResultSet {
 		private List<ColumnInfo> columns = new List<ColumnInfo>();
+		private List<string> sources = new List<string>();
 		private List<object[]> rows = new List<object[]>();
 		private int recordsAffected;
 		private ParameterSet outputs = new ParameterSet();
@@ -19,20 +20,40 @@ namespace ODataClient {
 		}
 
 		public void AddColumn(ColumnInfo column) {
-			columns.Add(column);
+			AddColumn(column, column.GetName());
 		}
 
 		/// <summary>
-		/// Adds a row from the values of an output row, by column name, each converted to the
+		/// A column whose values the rows hold under another name (a column under an alias).
+		/// </summary>
+		public void AddColumn(ColumnInfo column, string source) {
+			columns.Add(column);
+			sources.Add(source);
+		}
+
+		/// <summary>
+		/// Adds a row from the values of an output row, by column name (or the name the column is
+		/// read from), each converted to the
 		/// column's type; a missing or empty value is DBNull.
 		/// </summary>
 		public void AddRow(ParameterSet row) {
 			object[] values = new object[columns.Count];
 			for (int i = 0; i < values.Length; i++) {
-				object value = row.GetValue(columns[i].GetName());
+				object value = GetValue(row, columns[i].GetName()) ?? GetValue(row, sources[i]);
 				values[i] = value == null || (value is string && ((string)value).Length == 0 && GetColumnType(i) != typeof(string)) ? DBNull.Value : Convert(value, GetColumnType(i));
 			}
 			rows.Add(values);
+		}
+
+		/// <summary>
+		/// A value set on the row, or, in a row that holds a table (the values as they were read,
+		/// found through its column index), the value at the column's position.
+		/// </summary>
+		private static object GetValue(ParameterSet row, string name) {
+			if (row.Count(name) == 0 && row.HasTable() && row.GetColumnIndex().ContainsKey(name)) {
+				return row.GetRowValues().Get(System.Convert.ToInt32(row.GetColumnIndex().Get(name)));
+			}
+			return row.Count(name) == 0 ? null : row.GetValue(name);
 		}
 
 		public int GetColumnCount() {
