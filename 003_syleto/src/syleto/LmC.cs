@@ -111,7 +111,7 @@ namespace syleto
 		/// </summary>
 		public LmZ V(int index) {
 			if (index <= -1 || index >= l()) {
-				throw new LmA(3, LvZ.b("The index '{0}' is out of range.", new object[] { index }));
+				throw new LmA(3, ResourceMessages.Format("The index '{0}' is out of range.", new object[] { index }));
 			}
 			return columns[index];
 		}
@@ -131,16 +131,16 @@ namespace syleto
 		}
 		private string ReadStreamValue(int column) {
 			if (!this.R()) {
-				throw new LmA(3, LvZ.b("The stream mode is expected.", new object[0]));
+				throw new LmA(3, ResourceMessages.Format("The stream mode is expected.", new object[0]));
 			}
 			if (column < -1 || column >= l()) {
-				throw new LmA(3, LvZ.b("The index '{0}' is out of range.", new object[] { column }));
+				throw new LmA(3, ResourceMessages.Format("The index '{0}' is out of range.", new object[] { column }));
 			}
 			try {
 				LmZ field = columns[column];
 				int type = field.y();
 				// Column types 7, 10, 11 and 12 are formatted as dates. Other types are read as
-				// text, falling back to the object's ToString, and then passed to LGd.p with the
+				// text, falling back to the object's ToString, and then passed to SqlTypeConverter.NormalizeValue with the
 				// column type.
 				switch (type) {
 				case 7:
@@ -157,7 +157,7 @@ namespace syleto
 					} catch (Exception) {
 						text = ToText(ReadObject(reader, column), null);
 					}
-					return LGd.p(field.y(), text);
+					return SqlTypeConverter.NormalizeValue(field.y(), text);
 				}
 				}
 			} catch (Exception) {
@@ -172,10 +172,10 @@ namespace syleto
 		/// </remarks>
 		private string ReadRowValue(int row, int column, bool convert) {
 			if (row < -1 || row >= this.b()) {
-				throw new LmA(3, LvZ.b("The index '{0}' is out of range.", new object[] { row }));
+				throw new LmA(3, ResourceMessages.Format("The index '{0}' is out of range.", new object[] { row }));
 			}
 			if (column < -1 || column >= l()) {
-				throw new LmA(3, LvZ.b("The index '{0}' is out of range.", new object[] { column }));
+				throw new LmA(3, ResourceMessages.Format("The index '{0}' is out of range.", new object[] { column }));
 			}
 			// Values are looked up in the row item by the column's name g(), not by position.
 			duL item = (duL)rows.W(row);
@@ -186,7 +186,7 @@ namespace syleto
 			try {
 				string value = item.FX(field.g());
 				if (convert) {
-					return LGd.p(field.y(), value);
+					return SqlTypeConverter.NormalizeValue(field.y(), value);
 				}
 				return value;
 			} catch (LC) {

@@ -252,10 +252,10 @@ namespace MySQL.Data.Client
 					return Schemata();
 
 				if (ib.dk("TABLES", sTableName))
-					return Tables(sDatabaseName);
+					return Tables(sDatabaseName, FindRestriction(oQuery.d().Ik(), "TABLE_NAME"));
 
 				if (ib.dk("VIEWS", sTableName))
-					return Views(sDatabaseName);
+					return Views(sDatabaseName, FindRestriction(oQuery.d().Ik(), "TABLE_NAME"));
 
 				if (ib.dk("COLUMNS", sTableName))
 				{
@@ -303,7 +303,7 @@ namespace MySQL.Data.Client
 			}
 			// This line is reached for an unknown table name and also when the query has no such
 			// part. If oQuery is null, oQuery.p() throws instead of reporting the statement.
-			throw new LC("INFORMATION_SCHEMA", LvZ.b("The SQL statement '{0}' is not supported.", new object[] { oQuery.p() }));
+			throw new LC("INFORMATION_SCHEMA", ResourceMessages.Format("The SQL statement '{0}' is not supported.", new object[] { oQuery.p() }));
 		}
 
 		public void qq() {}
@@ -377,7 +377,7 @@ namespace MySQL.Data.Client
 			return new uZ(aTable, oSelect, (NZ)null, (fv)null);
 		}
 
-        private Nv Tables(String aDatabaseName)
+        private Nv Tables(String aDatabaseName, String aTableName)
 		{
 			Gv oSelect = Select("TABLES", LGG.h);
 			diu<duL> aTable = new diu<duL>();
@@ -403,6 +403,8 @@ namespace MySQL.Data.Client
 					Cp[] oTables = oCatalog.Connection.Ir(null, null);
 					foreach (Cp oTable in oTables)
 					{
+						if (!ib.TO(aTableName) && !ib.dk(aTableName, oTable.d()))
+							continue;
 						duL aRow = MakeTableRow(oCatalog, "BASE TABLE", oTable);
 						aTable.Add(aRow);
 					}
@@ -411,6 +413,8 @@ namespace MySQL.Data.Client
 					oTables = oCatalog.Connection.IL(null, null);
 					foreach (Cp oTable in oTables)
 					{
+						if (!ib.TO(aTableName) && !ib.dk(aTableName, oTable.d()))
+							continue;
 						duL aRow = MakeTableRow(oCatalog, "VIEW", oTable);
 						aTable.Add(aRow);
 					}
@@ -419,7 +423,7 @@ namespace MySQL.Data.Client
 			return new uZ(aTable, oSelect, (NZ)null, (fv)null);
 		}
 
-		private Nv Views(String aDatabaseName)
+		private Nv Views(String aDatabaseName, String aTableName)
 		{
 			Gv oSelect = Select("VIEWS", LGG.F);
 			diu<duL> aTable = new diu<duL>();
@@ -445,6 +449,8 @@ namespace MySQL.Data.Client
 					Cp[] oTables = oCatalog.Connection.IL(null, null);
 					foreach (Cp oTable in oTables)
 					{
+						if (!ib.TO(aTableName) && !ib.dk(aTableName, oTable.d()))
+							continue;
 						duL aRow = MakeViewRow(oCatalog, oTable);
 						aTable.Add(aRow);
 					}
@@ -632,7 +638,7 @@ namespace MySQL.Data.Client
 
             int DataType = aDeclaration.O();
 			int[] aSettings = new int[2];
-            String sType = LGd.a(DataType, aSettings);
+            String sType = SqlTypeConverter.GetColumnType(DataType, aSettings);
             aRow.Ar("DATA_TYPE", sType);
 
             int length = aDeclaration.g();
@@ -648,7 +654,7 @@ namespace MySQL.Data.Client
 			aRow.Ar("CHARACTER_SET_NAME", "utf8");
 			aRow.Ar("COLLATION_NAME", "utf8_general_ci");
 
-            aRow.Ar("COLUMN_TYPE", LGd.T(DataType, length, false));
+            aRow.Ar("COLUMN_TYPE", SqlTypeConverter.GetColumnDefinition(DataType, length, false));
 
 			if (aDeclaration.Ld())
 				aRow.Ar("COLUMN_KEY", "PRI");
