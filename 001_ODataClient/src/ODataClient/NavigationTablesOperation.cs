@@ -50,7 +50,7 @@ namespace ODataClient {
 				foreach (EntityNameComparer table in container.EntitySetList) {
 
 					// for each tables navigation properties, list them as a table
-					foreach (AssociationDefinition navigationProperty in table.Type.NavigationProperties) {
+					foreach (AssociationDefinition navigationProperty in table.Type.Associations) {
 
 						string navPropName = table.Name + "_" + navigationProperty.Name;
 						Context.Set("TableName", TruncateForUrl(UseSimpleNames ? StringUtil.SimpleTableName(navPropName) : navPropName));

@@ -48,6 +48,9 @@ namespace SQLBroker {
         }
     }
     
+    // A copy of BrokerException, token for token but for the name: the class is built once, as
+    // BrokerException.
+#if false
     internal class BrokerFaultException : System.SystemException {
         
         [System.Security.Permissions.SecurityPermissionAttribute(System.Security.Permissions.SecurityAction.Demand, SerializationFormatter=true)]
@@ -85,4 +88,5 @@ namespace SQLBroker {
             }
         }
     }
+#endif
 }
