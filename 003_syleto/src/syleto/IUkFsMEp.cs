@@ -4,6 +4,9 @@ namespace syleto
 {
     internal class ColumnNameComparer : EH<duL>
     {
+        public ColumnNameComparer() : base(new duL[0])
+        {
+        }
         /// <summary>
         /// Orders two rows by their "ColumnName" values using string CompareTo. A null row on
         /// either side counts as equal, so nulls are never ordered.
