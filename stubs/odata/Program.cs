@@ -35,6 +35,8 @@ app.Use((context, next) =>
     string method = context.Request.Headers["x-http-method"];
     if (HttpMethods.IsPost(context.Request.Method) && !string.IsNullOrEmpty(method))
         context.Request.Method = method.Equals("MERGE", StringComparison.OrdinalIgnoreCase) ? "PATCH" : method.ToUpperInvariant();
+    // A single key may come named, Customers(Id=4); the routes take it as Customers(4).
+    context.Request.Path = System.Text.RegularExpressions.Regex.Replace(context.Request.Path.Value ?? "", @"\(\w+=([^,=()]+)\)", "($1)");
     return next();
 });
 app.UseRouting();

@@ -53,12 +53,80 @@ namespace Tests.ODataClient
             return set;
         }
 
-        [Fact]
-        public void Explore()
+        // A column of an output row; rows read from a feed hold their columns as a table.
+        static string Cell(ParameterSet row, string name)
         {
+            return row.JI().ContainsKey(name) ? "" + row.Jv().Get((int)row.JI().Get(name)) : row.Get(name);
+        }
+
+        [Fact]
+        public void SelectWithWhereOrderByAndLimitFollowsTheNextPageLink()
+        {
+            // Pages hold 2 rows, so the third row comes from the page the first page's link names.
             var rows = Select("SELECT Id, Item FROM Orders WHERE Quantity > 1 ORDER BY Quantity DESC LIMIT 3");
-            foreach (var r in rows)
-                { var idx = r.JI(); var names = new List<string>(); var e = idx.W(); while (e.JS()) names.Add((string)e.JK()); System.Console.WriteLine(string.Join(";", names.Select(n => n + "=" + r.Jv().Get((int)idx.Get(n))))); }
+            Assert.Equal(new[] { "1", "2", "4" }, rows.Select(r => Cell(r, "Id")));
+            Assert.Contains("$skiptoken=", rows[1].Get("rows@next"));
+        }
+
+        [Fact]
+        public void AWhereTheServerCannotFilterIsLeftToTheCallerWithItsLimit()
+        {
+            // LIKE with a pattern is not sent as a filter; the service then gets no $top either, so
+            // the caller can still find the matching row among all of them.
+            var names = Select("SELECT Id, Name FROM Customers WHERE Name LIKE 'B%' LIMIT 1").Select(r => Cell(r, "Name")).ToList();
+            Assert.Contains("Alfa Trading", names);
+            Assert.Contains("Berg Tools", names);
+        }
+
+        [Fact]
+        public void InsertCreatesTheEntityAndReturnsItsKey()
+        {
+            var row = Run("EXECUTEINSERT", "INSERT INTO Customers (Name, Balance) VALUES (@name, @balance)", Values("Name", "Delta Mills", "Balance", "10.5")).Single();
+            var found = Select("SELECT Id, Name, Balance FROM Customers WHERE Id = " + Cell(row, "Id")).Single();
+            Assert.Equal("Delta Mills", Cell(found, "Name"));
+            Assert.Equal("10.5", Cell(found, "Balance"));
+        }
+
+        [Fact]
+        public void UpdateAndDeleteChangeAndRemoveTheEntity()
+        {
+            string id = Cell(Run("EXECUTEINSERT", "INSERT INTO Customers (Name) VALUES (@name)", Values("Name", "Echo")).Single(), "Id");
+            Run("EXECUTEUPDATE", "UPDATE Customers SET Name = @name WHERE Id = @id", Values("Id", id, "Name", "Echo Works"));
+            Assert.Equal("Echo Works", Cell(Select("SELECT Name FROM Customers WHERE Id = " + id).Single(), "Name"));
+            Run("EXECUTEDELETE", "DELETE FROM Customers WHERE Id = @id", Values("Id", id));
+            Assert.Empty(Select("SELECT Name FROM Customers WHERE Id = " + id));
+        }
+
+        [Fact]
+        public void AnInsertOfSeveralRowsGoesAsOneBatch()
+        {
+            // The rows come from a table of the connection; each row's outcome goes to LastResultInfo.
+            var client = connection.GetServiceClient();
+            client.Use("Orders#TEMP");
+            client.CreateTable(new ColumnInfo[0]);
+            client.Insert("Orders#TEMP", Values("CustomerId", "2", "Item", "Saw", "Quantity", "1", "OrderedAt", "2020-01-01T00:00:00Z"));
+            client.Insert("Orders#TEMP", Values("CustomerId", "3", "Item", "Salt", "Quantity", "3", "OrderedAt", "2020-01-01T00:00:00Z"));
+            Run("EXECUTEINSERT", "INSERT INTO Orders (CustomerId, Item, Quantity, OrderedAt) SELECT CustomerId, Item, Quantity, OrderedAt FROM [Orders#TEMP]", null);
+            Assert.Equal(new[] { "True", "True" }, client.Query("SELECT Success FROM LastResultInfo").Select(r => r.Get("Success")));
+            Assert.Equal(new[] { "2" }, Select("SELECT CustomerId FROM Orders WHERE Item = 'Saw'").Select(r => Cell(r, "CustomerId")));
+        }
+
+        [Fact]
+        public void AnUnknownColumnGivesTheServiceError()
+        {
+            var error = Assert.Throws<ProviderException>(() => Select("SELECT Id, Nome FROM Customers"));
+            Assert.Contains("Could not find a property named 'Nome'", error.Message);
+        }
+
+        [Fact]
+        public void ColumnLookupsOfTwoThreadsBothFinish()
+        {
+            // The metadata cache is locked per lookup; a lock that is never released stops the
+            // second thread.
+            Select("SELECT Id FROM Orders WHERE Id = 1");
+            var other = new System.Threading.Thread(() => Select("SELECT Id FROM Orders WHERE Id = 1"));
+            other.Start();
+            Assert.True(other.Join(30000));
         }
     }
 }

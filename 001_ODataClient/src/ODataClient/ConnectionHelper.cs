@@ -130,9 +130,12 @@ namespace ODataClient {
 		}
 
 		/// <summary>
-		/// Writes the row count under each count column of the output row.
+		/// Writes the row count under each count column of the output row (none when null).
 		/// </summary>
 		public static void SetRowCount(EntryCollection<string> countColumns, string count, ParameterSet output) {
+			if (countColumns == null) {
+				return;
+			}
 			foreach (string column in countColumns) {
 				output.Set(column, count);
 			}

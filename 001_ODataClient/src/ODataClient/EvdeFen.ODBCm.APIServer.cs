@@ -39,7 +39,7 @@ namespace ODataClient
         }
         finally
         {
-          flag = !lockTaken;
+          flag = lockTaken;
           proceed = flag;
           if (proceed)
           {
@@ -66,7 +66,7 @@ namespace ODataClient
       }
       finally
       {
-        flag = !cacheLockTaken;
+        flag = cacheLockTaken;
         proceed = flag;
         if (proceed)
         {

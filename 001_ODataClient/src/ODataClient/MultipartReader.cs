@@ -3,8 +3,9 @@ using System.Collections.Generic;
 namespace ODataClient {
 	/// <summary>
 	/// Splits a multipart/mixed $batch response into its parts: E sets the text, y splits it, c gives
-	/// the number of parts and x a part (its headers, a blank line, its content). A part that is
-	/// itself multipart (a changeset) is split into its own parts.
+	/// the number of parts and x a part (its headers, a blank line, its content); of a part that holds
+	/// an HTTP response (application/http) x gives that response: status line, headers, blank line,
+	/// body. A part that is itself multipart (a changeset) is split into its own parts.
 	/// </summary>
 	internal class MultipartReader {
 		private string text = "";
@@ -43,6 +44,8 @@ namespace ODataClient {
 				string headers = headerEnd < 0 ? part : part.Substring(0, headerEnd);
 				if (headers.ToLowerInvariant().Contains("multipart/mixed") && headerEnd >= 0) {
 					Split(part.Substring(headerEnd + 4));
+				} else if (headers.ToLowerInvariant().Contains("application/http") && headerEnd >= 0) {
+					parts.Add(part.Substring(headerEnd + 4));
 				} else {
 					parts.Add(part);
 				}

@@ -15,14 +15,24 @@ namespace ODataClient {
 		private NameValueList columnIndex = null;
 		private ObjectList rowValues = null;
 
+		/// <summary>
+		/// Sets the value of a name; a name ending in '#' ("propertyname#") adds one more value to
+		/// the name without it.
+		/// </summary>
 		public void Yv(string name, object value) {
+			bool append = name.EndsWith("#");
+			if (append) {
+				name = name.Substring(0, name.Length - 1);
+			}
 			List<object> list;
 			if (!values.TryGetValue(name, out list)) {
 				list = new List<object>();
 				values[name] = list;
 				names.Add(name);
 			}
-			list.Clear();
+			if (!append) {
+				list.Clear();
+			}
 			list.Add(value);
 		}
 

@@ -202,6 +202,8 @@ namespace ODataClient {
             this.PagingOptions.SetExcludedProperties(StringUtil.UI(Payload.rY("PseudoColumns"), ','));
             this.PagingOptions.SetOdataVersion("" + GetODataVersionNumber());
             this.PagingOptions.Analyze(query.JJ());
+            // The limit is left to the caller when part of the WHERE must be checked locally.
+            if (!this.PagingOptions.IsFilterSupported()) { maxResults = 0; }
 
             WriteElementMap(Payload, tableColumns, useKind);
 
