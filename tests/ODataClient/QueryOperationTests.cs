@@ -79,6 +79,13 @@ namespace Tests.ODataClient
         }
 
         [Fact]
+        public void ACountAloneAsksTheServiceForTheCount()
+        {
+            // SELECT COUNT(*) alone reads {set}/$count; the number comes back under the item's name.
+            Assert.Equal("3", Run("EXECUTESEARCH", "SELECT COUNT(*) AS n FROM Orders WHERE Quantity > 10", null).Single().Get("n"));
+        }
+
+        [Fact]
         public void InsertCreatesTheEntityAndReturnsItsKey()
         {
             var row = Run("EXECUTEINSERT", "INSERT INTO Customers (Name, Balance) VALUES (@name, @balance)", Values("Name", "Delta Mills", "Balance", "10.5")).Single();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Globalization;
 
 namespace ODataClient {
@@ -127,6 +128,42 @@ namespace ODataClient {
 				}
 			}
 			return names;
+		}
+
+		/// <summary>
+		/// The DbType of a .NET type (Object for one it does not name).
+		/// </summary>
+		public static DbType ToDbType(Type type) {
+			if (type == typeof(byte[])) {
+				return DbType.Binary;
+			}
+			if (type == typeof(Guid)) {
+				return DbType.Guid;
+			}
+			if (type == typeof(DateTimeOffset)) {
+				return DbType.DateTimeOffset;
+			}
+			if (type == typeof(TimeSpan)) {
+				return DbType.Time;
+			}
+			switch (Type.GetTypeCode(type)) {
+				case TypeCode.String: return DbType.String;
+				case TypeCode.Char: return DbType.StringFixedLength;
+				case TypeCode.Boolean: return DbType.Boolean;
+				case TypeCode.Byte: return DbType.Byte;
+				case TypeCode.SByte: return DbType.SByte;
+				case TypeCode.Int16: return DbType.Int16;
+				case TypeCode.Int32: return DbType.Int32;
+				case TypeCode.Int64: return DbType.Int64;
+				case TypeCode.UInt16: return DbType.UInt16;
+				case TypeCode.UInt32: return DbType.UInt32;
+				case TypeCode.UInt64: return DbType.UInt64;
+				case TypeCode.Single: return DbType.Single;
+				case TypeCode.Double: return DbType.Double;
+				case TypeCode.Decimal: return DbType.Decimal;
+				case TypeCode.DateTime: return DbType.DateTime;
+				default: return DbType.Object;
+			}
 		}
 
 		/// <summary>

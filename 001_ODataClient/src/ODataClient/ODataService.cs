@@ -154,7 +154,7 @@ namespace ODataClient
 				flag = (!StringUtil.UV(count) && count.ToLower().Equals("countonly"));
 				if (flag)
 				{
-					Context.rC().Yv("count", request.M());
+					Context.rC().Yv("odata:count", request.M());
 					Context.rX();
 				}
 			}

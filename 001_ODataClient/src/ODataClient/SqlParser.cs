@@ -249,6 +249,9 @@ namespace ODataClient {
 			if (not) {
 				throw reader.Error();
 			}
+			if (left is FunctionCallNode && !reader.IsComparison()) {
+				return left;
+			}
 			FilterOperator op;
 			if (reader.Accept("=")) {
 				op = FilterOperator.Eq;
@@ -268,6 +271,8 @@ namespace ODataClient {
 			return new BinaryOperatorNode(left, op, ReadOperand(reader));
 		}
 
+		// predicate := ( condition ) | operand [NOT] LIKE operand | operand [NOT] IN (constants)
+		//            | operand comparison operand | function call
 		// operand := string | number | parameter | NULL | CURRENT_DATE | CURRENT_TIMESTAMP
 		//          | name(arguments) | [qualifier.]column
 		private static ExpressionNode ReadOperand(Reader reader) {
@@ -481,6 +486,11 @@ namespace ODataClient {
 				if (!Accept(symbol)) {
 					throw Error();
 				}
+			}
+
+			public bool IsComparison() {
+				string symbol = Peek().Type == TokenType.Symbol ? Peek().Text : "";
+				return symbol == "=" || symbol == "<>" || symbol == "!=" || symbol == "<" || symbol == "<=" || symbol == ">" || symbol == ">=";
 			}
 
 			public bool IsWord(string word) {

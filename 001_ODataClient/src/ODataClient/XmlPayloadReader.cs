@@ -68,7 +68,8 @@ namespace ODataClient {
 		public void x() {
 			string text = pending.ToString();
 			pending.Length = 0;
-			if (text.Trim().Length == 0) {
+			// A body that is no markup, such as the number a $count request returns, holds no rows.
+			if (!text.TrimStart().StartsWith("<")) {
 				return;
 			}
 			List<string> paths = nestedPaths.Count > 0 ? nestedPaths : rowPaths;
