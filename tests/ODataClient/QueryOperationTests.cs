@@ -86,6 +86,13 @@ namespace Tests.ODataClient
         }
 
         [Fact]
+        public void QueryOptionsGoIntoTheRequestWhole()
+        {
+            // Of the QueryOptions input only a leading '&' is dropped.
+            Assert.Equal(new[] { "3" }, Run("EXECUTESEARCH", "SELECT Id FROM Customers", Values("QueryOptions", "&$filter=Id%20eq%203")).Select(r => Cell(r, "Id")));
+        }
+
+        [Fact]
         public void InsertCreatesTheEntityAndReturnsItsKey()
         {
             var row = Run("EXECUTEINSERT", "INSERT INTO Customers (Name, Balance) VALUES (@name, @balance)", Values("Name", "Delta Mills", "Balance", "10.5")).Single();

@@ -1059,7 +1059,7 @@ namespace ODataClient
 							flag = customOptions.StartsWith("&");
 							if (flag)
 							{
-								customOptions = StringSlicer.A(customOptions, 1, customOptions.Length - 1);
+								customOptions = StringSlicer.A(customOptions, 1, customOptions.Length);
 							}
 							query += customOptions;
 						}
