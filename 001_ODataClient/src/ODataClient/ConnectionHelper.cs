@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Globalization;
 
 namespace ODataClient {
@@ -131,42 +130,6 @@ namespace ODataClient {
 		}
 
 		/// <summary>
-		/// The DbType of a .NET type (Object for one it does not name).
-		/// </summary>
-		public static DbType ToDbType(Type type) {
-			if (type == typeof(byte[])) {
-				return DbType.Binary;
-			}
-			if (type == typeof(Guid)) {
-				return DbType.Guid;
-			}
-			if (type == typeof(DateTimeOffset)) {
-				return DbType.DateTimeOffset;
-			}
-			if (type == typeof(TimeSpan)) {
-				return DbType.Time;
-			}
-			switch (Type.GetTypeCode(type)) {
-				case TypeCode.String: return DbType.String;
-				case TypeCode.Char: return DbType.StringFixedLength;
-				case TypeCode.Boolean: return DbType.Boolean;
-				case TypeCode.Byte: return DbType.Byte;
-				case TypeCode.SByte: return DbType.SByte;
-				case TypeCode.Int16: return DbType.Int16;
-				case TypeCode.Int32: return DbType.Int32;
-				case TypeCode.Int64: return DbType.Int64;
-				case TypeCode.UInt16: return DbType.UInt16;
-				case TypeCode.UInt32: return DbType.UInt32;
-				case TypeCode.UInt64: return DbType.UInt64;
-				case TypeCode.Single: return DbType.Single;
-				case TypeCode.Double: return DbType.Double;
-				case TypeCode.Decimal: return DbType.Decimal;
-				case TypeCode.DateTime: return DbType.DateTime;
-				default: return DbType.Object;
-			}
-		}
-
-		/// <summary>
 		/// Writes the row count under each count column of the output row (none when null).
 		/// </summary>
 		public static void SetRowCount(EntryCollection<string> countColumns, string count, ParameterSet output) {
@@ -208,6 +171,52 @@ namespace ODataClient {
 					parameters.Set(name, settings.GetString(name));
 				}
 			}
+		}
+
+		/// <summary>
+		/// The statement behaviour of a command behaviour: the flags as they stand
+		/// (CommandStatement.SchemaOnly asks for the columns without rows).
+		/// </summary>
+		public static int ToStatementBehavior(System.Data.CommandBehavior behavior) {
+			return (int)behavior;
+		}
+
+		/// <summary>
+		/// The DbType of a .NET type; Object for a type it has none for, and for null.
+		/// </summary>
+		public static System.Data.DbType ToDbType(System.Type type) {
+			if (type == null) {
+				return System.Data.DbType.Object;
+			}
+			switch (System.Type.GetTypeCode(type)) {
+				case System.TypeCode.Boolean: return System.Data.DbType.Boolean;
+				case System.TypeCode.Byte: return System.Data.DbType.Byte;
+				case System.TypeCode.SByte: return System.Data.DbType.SByte;
+				case System.TypeCode.Int16: return System.Data.DbType.Int16;
+				case System.TypeCode.UInt16: return System.Data.DbType.UInt16;
+				case System.TypeCode.Int32: return System.Data.DbType.Int32;
+				case System.TypeCode.UInt32: return System.Data.DbType.UInt32;
+				case System.TypeCode.Int64: return System.Data.DbType.Int64;
+				case System.TypeCode.UInt64: return System.Data.DbType.UInt64;
+				case System.TypeCode.Single: return System.Data.DbType.Single;
+				case System.TypeCode.Double: return System.Data.DbType.Double;
+				case System.TypeCode.Decimal: return System.Data.DbType.Decimal;
+				case System.TypeCode.DateTime: return System.Data.DbType.DateTime;
+				case System.TypeCode.String: return System.Data.DbType.String;
+			}
+			if (type == typeof(byte[])) {
+				return System.Data.DbType.Binary;
+			}
+			if (type == typeof(System.Guid)) {
+				return System.Data.DbType.Guid;
+			}
+			if (type == typeof(System.TimeSpan)) {
+				return System.Data.DbType.Time;
+			}
+			if (type == typeof(DateTimeValue)) {
+				return System.Data.DbType.DateTime;
+			}
+			return System.Data.DbType.Object;
 		}
 	}
 }

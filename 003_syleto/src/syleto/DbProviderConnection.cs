@@ -61,7 +61,7 @@ namespace syleto
             }
             else
             {
-                throw iGT.a("The DbProviderFactory can't be instantiated with {0}, {1}.", name, new object[] { settings });
+                throw ResourceMessages.CreateError("The DbProviderFactory can't be instantiated with {0}, {1}.", name, new object[] { settings });
             }
         }
 
@@ -214,6 +214,12 @@ namespace syleto
                 // is left open.
                 DataTable schemaTable = this.connection.GetSchema("Tables", new string[] {ib.Md(catalog), ib.Md(schema),
 							null, "BASE TABLE" });
+                // Providers that name base tables "TABLE" (SQLite among them) list none under
+                // "BASE TABLE"; they are asked again under their own name.
+                if (schemaTable.Rows.Count == 0)
+                {
+                    schemaTable = this.connection.GetSchema("Tables", new string[] { ib.Md(catalog), ib.Md(schema), null, "TABLE" });
+                }
                 tables = SchemaTableReader.ToTables(schemaTable, "TABLE");
             }
             return tables;
@@ -240,9 +246,23 @@ namespace syleto
             CA[] columns = new CA[0];
             if (this.connection != null)
             {
-                DataTable schemaTable = this.connection.GetSchema("Columns",
-                    new string[] { ib.Md(catalog), ib.Md(schema), ib.Md(table) });
-                columns = SchemaTableReader.ToColumns(schemaTable);
+                try
+                {
+                    DataTable schemaTable = this.connection.GetSchema("Columns",
+                        new string[] { ib.Md(catalog), ib.Md(schema), ib.Md(table) });
+                    columns = SchemaTableReader.ToColumns(schemaTable);
+                }
+                catch (Exception e) when (e is ArgumentException || e is NotSupportedException || e is NotImplementedException)
+                {
+                    // A provider without the Columns collection (ODBC under Mono) describes the
+                    // table through the schema of an empty result.
+                    DbCommand command = this.connection.CreateCommand();
+                    command.CommandText = "SELECT * FROM " + table + " WHERE 1=0";
+                    using (DbDataReader reader = command.ExecuteReader(CommandBehavior.KeyInfo))
+                    {
+                        columns = SchemaTableReader.ToResultColumns(reader.GetSchemaTable());
+                    }
+                }
             }
             return columns;
         }
@@ -275,12 +295,12 @@ namespace syleto
 
             if (parameters != null)
             {
-                Gr<CH> items = parameters.C();
+                dmv<CH> items = parameters.C();
                 try
                 {
                     while (items.MoveNext())
                     {
-                        CH item = items.get_Current();
+                        CH item = items.Current;
                         ParameterDirection direction = ParameterDirection.Input;
                         // Direction codes outside 0 to 2 keep the Input default.
                         switch (item.a())

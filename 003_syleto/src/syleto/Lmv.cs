@@ -37,7 +37,7 @@ namespace syleto {
         private ClientInfo clientInfo;
         private SessionState session;
         private StatementCache statements;
-        private LGH systemDataSource;
+        private MySQL.Data.Client.MySQLInformationSchemaConnection systemDataSource;
         private int threadId;
         private byte sequence;
         private dmZ inputBuffer;
@@ -151,20 +151,20 @@ namespace syleto {
                     if (CheckPassword(db.c, password, scramble)) {
                         this.session.User = db.J();
                         isAccessGranted = true;
-                        if (this.log != null) this.log.qM(LogInfo, this.d(), LvZ.b("User {0} connected from {1}:{2}.", userName, dW(), String.Concat(this.du())));
+                        if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("User {0} connected from {1}:{2}.", userName, dW(), String.Concat(this.du())));
                     }
                 } catch (Exception _e1) {
                     exception = dHQ.R(_e1);
                 }
             }
             if (!isAccessGranted) {
-                throw new LC("Connection", LvZ.b("Access denied for user '{0}'@'{1}'.{2}", userName, dW(), exception));
+                throw new LC("Connection", ResourceMessages.Format("Access denied for user '{0}'@'{1}'.{2}", userName, dW(), exception));
             }
         }
         public Lvp C(int flags, string db, string table) {
             LmQ database = this.FindDatabase(db);
             if ((database.W(this.session.User.cyh) & flags) == 0) {
-                return Lvp.r.i(LvZ.b("Access denied for user '{0}'@'{1}'.{2}", this.session.User.cyh, this.session.User.U, "The user does not have the permission."));
+                return Lvp.r.i(ResourceMessages.Format("Access denied for user '{0}'@'{1}'.{2}", this.session.User.cyh, this.session.User.U, "The user does not have the permission."));
             }
             return null;
         }
@@ -260,17 +260,17 @@ namespace syleto {
                         if (item is LmT) {
                             LmT stat = (LmT) item;
                             stream.ss(LGu.C(tick[0], stat.i(), stat.V(), stat.y(), stat.Q(), more, encoding));
-                            if (this.log != null) this.log.qM(LogInfo, this.d(), LvZ.b("The {0} successful: {1} results ({2} ms).", "OK Packet", 0, time));
+                            if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "OK Packet", 0, time));
                         } else if (item is Lmp) {
                             Lmp eof = (Lmp) item;
                             stream.ss(LGu.C(tick[0], eof.b(), eof.N(), more));
-                            if (this.log != null) this.log.qM(LogInfo, this.d(), LvZ.b("The {0} successful: {1} results ({2} ms).", "EOF Packet", 0, time));
+                            if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "EOF Packet", 0, time));
                         } else if (item is LmC) {
                             LmC data = (LmC) item;
                             String database = GetDatabaseName(null);
                             try {
                                 int count = this.WriteResultSet(stream, tick, database, data, more, encoding);
-                                if (this.log != null) this.log.qM(LogInfo, this.d(), LvZ.b("The {0} successful: {1} results ({2} ms).", "Data Result Packet", count, time));
+                                if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Data Result Packet", count, time));
                             }
                             finally {
                                 data.C();
@@ -278,13 +278,13 @@ namespace syleto {
                         } else if (item is LmJ) {
                             LmJ fields = (LmJ) item;
                             stream.ss(LGu.Q(tick[0], fields, more, encoding));
-                            if (this.log != null) this.log.qM(LogInfo, this.d(), LvZ.b("The {0} successful: {1} results ({2} ms).", "Field Result Packet", 0, time));
+                            if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Field Result Packet", 0, time));
                         } else if (item is Lvp) {
                             stream.ss(LGu.T(tick[0], (Lvp) item, encoding));
-                            if (this.log != null) this.log.qM(LogError, this.d(), LvZ.b("The {0} successful: {1} results ({2} ms).", "Error Packet", 0, time));
+                            if (this.log != null) this.log.qM(LogError, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Error Packet", 0, time));
                         } else if (item is Lmr) {
                             stream.ss(LGu.p(tick[0], (Lmr) item, more, encoding));
-                            if (this.log != null) this.log.qM(LogInfo, this.d(), LvZ.b("The {0} successful: {1} results ({2} ms).", "Prepared OK Packet", 0, time));
+                            if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Prepared OK Packet", 0, time));
                         }
                         tick[0] = (byte)(tick[0] + 1);
                     }
@@ -337,7 +337,7 @@ namespace syleto {
                     case ComSetOption:
                         return SetOption();
                     default:
-                        return Lvp.T.i(LvZ.b("The command '{0}' is not supported.", command));
+                        return Lvp.T.i(ResourceMessages.Format("The command '{0}' is not supported.", command));
                 }
             } catch (Exception e) {
                 if (log != null) log.qM(LogError, this.d(), dHQ.R(e));
@@ -356,11 +356,11 @@ namespace syleto {
                 settings.T(LHi.i, String.Concat(maximumPacketSize));
                 int localeIndex = stream.sv();
                 LvH locale = LvH.J(localeIndex);
-                if (locale == null) throw new LC("Connection", LvZ.b("The protocol version must greater than 4.1."));
+                if (locale == null) throw new LC("Connection", ResourceMessages.Format("The protocol version must greater than 4.1."));
                 settings.T(LHi.c, locale.R());
                 settings.T(LHi.E, locale.R());
                 stream.DZ(23);
-                if (!stream.st() && (this.clientInfo.Flags & 2048) > 0) throw new LC("Connection", LvZ.b("Invalid handshake authentication packet."));
+                if (!stream.st() && (this.clientInfo.Flags & 2048) > 0) throw new LC("Connection", ResourceMessages.Format("Invalid handshake authentication packet."));
                 this.clientInfo.UserName = LGu.N(stream, locale.Q(), locale.f());
                 int length = (int) LGu.C(stream);
                 byte[] authResponse = stream.DZ(length);
@@ -394,11 +394,11 @@ namespace syleto {
                         this.session.Database = this.FindDatabase(promotion);
                     }
                 }
-                if ((this.clientInfo.Flags & 512) == 0) throw new LC("Connection", LvZ.b("The protocol version must greater than 4.1."));
+                if ((this.clientInfo.Flags & 512) == 0) throw new LC("Connection", ResourceMessages.Format("The protocol version must greater than 4.1."));
                 return null;
             }
             catch (IOException) {
-                throw new LC("Connection", LvZ.b("Invalid handshake authentication packet."));
+                throw new LC("Connection", ResourceMessages.Format("Invalid handshake authentication packet."));
             }
         }
         private Encoding GetClientEncoding() {
@@ -481,14 +481,14 @@ namespace syleto {
                         }
                         return buffer = this.BuildResponse(this.sequence, packet, encoding);
                     } catch (LmA e) {
-                        if (log != null) log.qM(LogError, this.d(), LvZ.b("The query failed: '{0}'.", dHQ.R(e)));
+                        if (log != null) log.qM(LogError, this.d(), ResourceMessages.Format("The query failed: '{0}'.", dHQ.R(e)));
                         rlt = Lvp.p.i(dHQ.R(e));
                     }
                 }
                 if (rlt == null) {
                     buffer = LGu.T(this.sequence, Lvp.p, encoding);
                     if (log != null) {
-                        log.qM(LogError, this.d(), LvZ.b("Unknown command."));
+                        log.qM(LogError, this.d(), ResourceMessages.Format("Unknown command."));
                     }
                 } else {
                     buffer = LGu.T(this.sequence, rlt, encoding);
@@ -595,7 +595,7 @@ namespace syleto {
         private int WriteResultSet(Lup stream, byte[] tick, string database, LmC data, bool more, Encoding encoding) {
             int packetsSent = 0;
             if (data == null) {
-                throw new LC("Protocol", LvZ.b("The data packet cannot be null."));
+                throw new LC("Protocol", ResourceMessages.Format("The data packet cannot be null."));
             }
             try {
                 stream.ss(LGu.H(tick[0]++, data.l(), null));
@@ -624,7 +624,7 @@ namespace syleto {
                 return packetsSent;
             }
             catch (Exception) {
-                throw new LC("Protocol", LvZ.b("Error creating EOF packet."));
+                throw new LC("Protocol", ResourceMessages.Format("Error creating EOF packet."));
             }
         }
         private LvL GetDriver(string database) {
@@ -633,7 +633,7 @@ namespace syleto {
         }
         private LvL GetSystemDriver() {
             if (this.systemDataSource == null) {
-                this.systemDataSource = new LGH();
+                this.systemDataSource = new MySQL.Data.Client.MySQLInformationSchemaConnection();
                 try {
                     this.systemDataSource.MG();
                 } catch (Exception e) {
@@ -642,7 +642,7 @@ namespace syleto {
                 foreach(LmQ database in this.u()) {
                     LvL driver = this.GetDriver(database.a);
                     if (driver != null) {
-                        this.systemDataSource.R(database, driver);
+                        this.systemDataSource.Set(database, driver);
                     }
                 }
             }
@@ -653,7 +653,7 @@ namespace syleto {
             if (ib.dk(database__1.a, name)) {
                 return database__1;
             }
-            throw new LC("Connection", LvZ.b("Unknown database '{0}'.", name));
+            throw new LC("Connection", ResourceMessages.Format("Unknown database '{0}'.", name));
         }
         private object Quit() {
             this.dA();
@@ -664,13 +664,13 @@ namespace syleto {
             var error = this.C(16, database, null);
             if (error != null) return error;
             this.session.Database = this.FindDatabase(database);
-            return new LmT(0, 0, 0, LvZ.b("Database Changed."));
+            return new LmT(0, 0, 0, ResourceMessages.Format("Database Changed."));
         }
 
         private object ExecuteQuery(string sql, CQ message) {
             Qy[] query;
             try {
-                query = Qy.V(sql, LGi.W());
+                query = Qy.V(sql, SqlStatementFactory.GetInstance());
             } catch (Exception e) {
                 throw new LC("Connection", dHQ.R(e));
             }
@@ -695,17 +695,17 @@ namespace syleto {
                     } else if (declaration is Hb) {
                         int result = this.ExecuteUpdate(line, message);
                         return new LmT(result, 0, 0, "");
-                    } else if (declaration is LGy) return this.Acknowledge((LGy) declaration);
+                    } else if (declaration is TransactionStatement) return this.Acknowledge((TransactionStatement) declaration);
                     else if (declaration is GQ) return this.CallProcedure(line);
-                    else if (declaration is LGA) return this.Describe((LGA) declaration);
+                    else if (declaration is DescribeStatement) return this.Describe((DescribeStatement) declaration);
                     else if (declaration is LGb) return this.Show(line);
-                    else if (declaration is LGX) return this.SetVariables((LGX) declaration);
+                    else if (declaration is SetStatement) return this.SetVariables((SetStatement) declaration);
                     else if (declaration is LGW) {
                         LGW def = (LGW) declaration;
                         return this.SelectVariable(def.a(), def.x());
                     } else if (declaration is LGE) return this.Grant((LGE) declaration);
-                    else if (declaration is LGf) {
-                        string database = ((LGf) declaration).V();
+                    else if (declaration is UseStatement) {
+                        string database = ((UseStatement) declaration).GetDatabaseName();
                         return this.UseDatabase(database);
                     }
                     return new LmT();
@@ -713,7 +713,7 @@ namespace syleto {
                 catch (LC e) {
                     if (log != null) {
                         dmO blindness = new dmO();
-                        blindness.Uj(LvZ.b("Failure executing the SQL statement '{0}'.", line.p())).Uj("\r\n");
+                        blindness.Uj(ResourceMessages.Format("Failure executing the SQL statement '{0}'.", line.p())).Uj("\r\n");
                         blindness.Uj(dHQ.R(e));
                         log.qM(LogInfo, this.d(), blindness.ToString());
                     }
@@ -724,7 +724,7 @@ namespace syleto {
         }
 
         private Lvp CheckStatementPermission(Gv declaration) {
-            if (declaration is Qb && LGL.b(declaration) != null) return null;
+            if (declaration is Qb && SqlFunctionDetector.FindSpecialFunction(declaration) != null) return null;
             string database = GetDatabaseName(declaration);
             if (declaration is Qb && ib.dk(database, "INFORMATION_SCHEMA")) return null;
             return this.C(GetRequiredPermission(declaration), database, declaration.O());
@@ -740,7 +740,7 @@ namespace syleto {
             try {
                 decl = Qy.J(sql);
             } catch (Exception) {
-                return Lvp.H.i(LvZ.b("There is an error in the SQL syntax; check the manual that corresponds to your '{0}' for the right syntax for SQL '{1}'", LvC.L, sql));
+                return Lvp.H.i(ResourceMessages.Format("There is an error in the SQL syntax; check the manual that corresponds to your '{0}' for the right syntax for SQL '{1}'", LvC.L, sql));
             }
             Gv command = decl.E();
             int type = GetRequiredPermission(command);
@@ -761,7 +761,7 @@ namespace syleto {
         }
         private object ExecuteStatement(long handle, byte[] value) {
             PreparedStatement stmt = this.statements.Get(handle);
-            if (stmt == null) throw new LC("Connection", LvZ.b("No prepared SQL statement."));
+            if (stmt == null) throw new LC("Connection", ResourceMessages.Format("No prepared SQL statement."));
             Lur reader = new Lur(value);
             int count = stmt.Parameters.Length;
             Encoding encoding = this.GetClientEncoding();
@@ -784,7 +784,7 @@ namespace syleto {
                         ++i) {
                         bool short_ = (unmodifiable[i / 8] & 1 << i % 8) > 0;
                         if (stmt.Values[i] == null) {
-                            reg[i] = short_ ? null : LGd.V(typeToMethod[i], reader, encoding);
+                            reg[i] = short_ ? null : SqlTypeConverter.ReadValue(typeToMethod[i], reader, encoding);
                         }
                     }
                 }
@@ -821,7 +821,7 @@ namespace syleto {
         }
         private object AppendLongData(long handle, int pos, byte[] add) {
             PreparedStatement stmt = this.statements.Get(handle);
-            if (stmt == null) throw new LC("Connection", LvZ.b("No prepared SQL statement."));
+            if (stmt == null) throw new LC("Connection", ResourceMessages.Format("No prepared SQL statement."));
             if (pos > -1 && pos < stmt.Parameters.Length && add != null) {
                 dmZ container = new dmZ();
                 try {
@@ -847,7 +847,7 @@ namespace syleto {
         }
         private object ResetStatement(long handle) {
             PreparedStatement stmt = this.statements.Get(handle);
-            if (stmt == null) throw new LC("Connection", LvZ.b("No prepared SQL statement."));
+            if (stmt == null) throw new LC("Connection", ResourceMessages.Format("No prepared SQL statement."));
             stmt.Values = new object[stmt.Parameters.Length];
             var result = new LmT();
             return result;
@@ -856,11 +856,11 @@ namespace syleto {
             var eof = new Lmp(0, 0);
             return eof;
         }
-        private object Acknowledge(LGy use) {
+        private object Acknowledge(TransactionStatement use) {
             var result = new LmT();
             return result;
         }
-        private object Describe(LGA show) {
+        private object Describe(DescribeStatement show) {
             LmZ[] descs = LGG.J(false);
             string database = GetDatabaseName(show);
             string type = show.O();
@@ -947,7 +947,7 @@ namespace syleto {
                     return data;
                 }
             }
-            throw new LC("Connection", LvZ.b("The SQL statement '{0}' is not supported.", command.p()));
+            throw new LC("Connection", ResourceMessages.Format("The SQL statement '{0}' is not supported.", command.p()));
         }
         private LmC ShowCharacterSets(HL result) {
             LmZ[] descs = LGG.g;
@@ -1028,7 +1028,7 @@ namespace syleto {
             CA[] columns;
             try {
                 lock(driver) {
-                    columns = driver.qG(database, null, variableName);
+                    columns = driver.qG(null, null, variableName);
                 }
             }
             catch (Exception e) {
@@ -1038,7 +1038,7 @@ namespace syleto {
             foreach(CA column in columns) {
                 LmS column_record = new LmS();
                 column_record.Ar("FIELD", column.E());
-                column_record.Ar("TYPE", LGd.a(column.O(), new int[2]));
+                column_record.Ar("TYPE", SqlTypeConverter.GetColumnType(column.O(), new int[2]));
                 column_record.Ar("NULL", column.LJ() ? "YES" : "NO");
                 column_record.Ar("KEY", column.Ld() ? "PRI" : "");
                 column_record.Ar("DEFAULT", (string) null);
@@ -1061,7 +1061,7 @@ namespace syleto {
             CA[] columns;
             try {
                 lock(driver) {
-                    columns = driver.qG(database, null, name);
+                    columns = driver.qG(null, null, name);
                 }
             } catch (Exception e) {
                 throw new LC("Connection", dHQ.R(e));
@@ -1079,7 +1079,7 @@ namespace syleto {
                 if (isKey && length > 255) {
                     length = 255;
                 }
-                string dataType = LGd.T(size, length, true);
+                string dataType = SqlTypeConverter.GetColumnDefinition(size, length, true);
                 string nullable = column.LJ() ? "" : "NOT NULL";
                 if (defs.a() > headerLength) {
                     defs.Uj(",");
@@ -1124,7 +1124,7 @@ namespace syleto {
             CA[] columns;
             lock(driver) {
                 try {
-                    columns = driver.qG(database, null, table);
+                    columns = driver.qG(null, null, table);
                 } catch (Exception e) {
                     throw new LC("Connection", d(), dHQ.R(e));
                 }
@@ -1261,13 +1261,13 @@ namespace syleto {
             var data = new LmC("", descs, records);
             return data;
         }
-        private object SetVariables(LGX set) {
+        private object SetVariables(SetStatement set) {
             for (int i = 0;
-                i < set.C();
+                i < set.GetCount();
                 i++) {
-                string type = set.C(i);
-                string name = set.E(i);
-                string value = set.f(i);
+                string type = set.GetScope(i);
+                string name = set.GetName(i);
+                string value = set.GetValue(i);
                 LHi self = this.server.W(type);
                 if (type == "@") {
                     self.T(name, value);
@@ -1289,7 +1289,7 @@ namespace syleto {
                     if (self.d(name)) {
                         self.T(name, value);
                     } else {
-                        throw new LC("Connection", LvZ.b("The variable '{0}' cannot be found.", name));
+                        throw new LC("Connection", ResourceMessages.Format("The variable '{0}' cannot be found.", name));
                     }
                 }
             }
@@ -1298,27 +1298,27 @@ namespace syleto {
         }
         private LmC SelectFunction(string name) {
             LmZ[] data;
-            if (name == null) throw new LC("Connection", LvZ.b("The function name cannot be null."));
-            if (ib.dk(LGL.A, name)) {
+            if (name == null) throw new LC("Connection", ResourceMessages.Format("The function name cannot be null."));
+            if (ib.dk(SqlFunctionDetector.ConnectionIdFunction, name)) {
                 data = LGG.w;
             } else {
                 data = LGG.i(name);
             }
             string record = null;
-            if (dmr.u(name, LGL.A)) {
+            if (dmr.u(name, SqlFunctionDetector.ConnectionIdFunction)) {
                 record = d();
-            } else if (dmr.u(name, LGL.W)) {
+            } else if (dmr.u(name, SqlFunctionDetector.CurrentUserFunction)) {
                 record = (session.User == null) ? "" : session.User.cyh;
-            } else if (dmr.u(name, LGL.u)) {
+            } else if (dmr.u(name, SqlFunctionDetector.DatabaseFunction)) {
                 record = (session.Database == null) ? "NULL" : session.Database.a;
-            } else if (dmr.u(name, LGL.s)) {
+            } else if (dmr.u(name, SqlFunctionDetector.TimeDiffFunction)) {
                 var difference = DateTime.Now - DateTime.UtcNow;
                 record = string.Format("{0:00}:{1:00}:{2:00}", difference.Hours, difference.Minutes, difference.Seconds);
-            } else if (dmr.u(name, LGL.n)) {
+            } else if (dmr.u(name, SqlFunctionDetector.VersionFunction)) {
                 record = server.I.O(LHi.s);
-            } else if (dmr.u(name, LGL.O) || dmr.u(name, LGL.j)) {
+            } else if (dmr.u(name, SqlFunctionDetector.ScopeIdentityFunction) || dmr.u(name, SqlFunctionDetector.LastInsertIdFunction)) {
                 record = server.t.O("last_insert_id");
-            } else if (dmr.u(name, LGL.cxw)) {
+            } else if (dmr.u(name, SqlFunctionDetector.UserFunction)) {
                 record = session.User.cyh + "@" + session.User.U;
             }
             if (record != null) {
@@ -1421,7 +1421,7 @@ namespace syleto {
             CA[] columns;
             lock(driver) {
                 try {
-                    columns = driver.qG(database, null, name);
+                    columns = driver.qG(null, null, name);
                 } catch (Exception e) {
                     throw new LC("Connection", dHQ.R(e));
                 }
@@ -1435,9 +1435,9 @@ namespace syleto {
                 record.Ar("DataType", String.Concat(column.O()));
                 record.Ar("ColumnSize", String.Concat(column.g()));
                 record.Ar("IsKey", String.Concat(column.Ld()));
-                record.Ar("MySqlDataType", LGd.T(column.O(), column.g(), true));
+                record.Ar("MySqlDataType", SqlTypeConverter.GetColumnDefinition(column.O(), column.g(), true));
                 record.Ar("FIELD", column.E());
-                record.Ar("TYPE", LGd.T(column.O(), column.g(), true));
+                record.Ar("TYPE", SqlTypeConverter.GetColumnDefinition(column.O(), column.g(), true));
                 record.Ar("NULL", column.LJ() ? "YES" : "NO");
                 record.Ar("KEY", column.Ld() ? "PRI" : "NO");
                 record.Ar("DEFAULT", "NULL");
@@ -1450,7 +1450,7 @@ namespace syleto {
             return records;
         }
         private int ExecuteUpdate(Qy command, CQ parameters) {
-            if (command.E() == null) throw new LC("Connection", LvZ.b("The SQL text cannot be null."));
+            if (command.E() == null) throw new LC("Connection", ResourceMessages.Format("The SQL text cannot be null."));
             var statement = command.E();
             string database = GetDatabaseName(statement);
             var driver = this.GetDriver(database);
@@ -1464,7 +1464,7 @@ namespace syleto {
             }
         }
         private LmC ExecuteSelect(Qy command, CQ message) {
-            String datatype = LGL.b(command.E());
+            String datatype = SqlFunctionDetector.FindSpecialFunction(command.E());
             if (datatype != null) {
                 var set = SelectFunction(datatype);
                 return set;
@@ -1508,7 +1508,7 @@ namespace syleto {
                     if (args.m() > 0) {
                         if (arguments == null || arguments.d() < args.m()) {
                             string name = args.Yr(arguments == null ? 0 : arguments.d()).d();
-                            throw new LC("Connection", LvZ.b("The parameter '{0}' could not be found.", name));
+                            throw new LC("Connection", ResourceMessages.Format("The parameter '{0}' could not be found.", name));
                         }
                     }
                     CQ list = new CQ();
