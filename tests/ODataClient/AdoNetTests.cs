@@ -72,6 +72,32 @@ namespace Tests.ODataClient
         }
 
         [Fact]
+        public void ColumnsCanBeListedOnOneThreadWhileAnotherLives()
+        {
+            // The metadata reader locks its shared caches; a lock kept by the first thread, which
+            // stays alive, would leave the second waiting for ever.
+            using (var connection = Open(server.BaseUrl))
+            using (var listed = new System.Threading.ManualResetEvent(false))
+            using (var end = new System.Threading.ManualResetEvent(false))
+            {
+                var first = new System.Threading.Thread(() => { connection.GetSchema("Columns"); listed.Set(); end.WaitOne(); });
+                first.Start();
+                try
+                {
+                    Assert.True(listed.WaitOne(30000));
+                    var second = new System.Threading.Thread(() => connection.GetSchema("Columns"));
+                    second.IsBackground = true;
+                    second.Start();
+                    Assert.True(second.Join(30000));
+                }
+                finally
+                {
+                    end.Set();
+                }
+            }
+        }
+
+        [Fact]
         public void ExecuteReaderThrowsTheLicenceException()
         {
             using (var connection = Open(server.BaseUrl))

@@ -120,21 +120,32 @@ namespace ODataClient {
 				AddColumns(table, new string[] { "TABLE_CATALOG", "TABLE_SCHEMA", "TABLE_NAME", "COLUMN_NAME", "DATA_TYPE", "COLUMN_COMMENT" }, typeof(string));
 				AddColumns(table, new string[] { "ORDINAL_POSITION", "CHARACTER_MAXIMUM_LENGTH", "NUMERIC_PRECISION", "NUMERIC_SCALE" }, typeof(int));
 				AddColumns(table, new string[] { "AllowDBNull", "IsReadOnly", "IsKey", "IsAutoIncrement" }, typeof(bool));
-				ParameterSet inputs = new ParameterSet();
+				// The listing is asked table by table; without a table restriction, for every table
+				// LISTTABLES gives.
+				System.Collections.Generic.List<string> tableNames = new System.Collections.Generic.List<string>();
 				if (given[2] != null) {
-					inputs.Set("tablename", given[2]);
-				}
-				int position = 0;
-				string lastTable = null;
-				foreach (ParameterSet row in RunOperation("MELMETRO.APISERVERADOOPS.LISTCOLUMNS", inputs, null)) {
-					ColumnInfo column = new ColumnInfo(row);
-					if ((given[2] != null && !StringUtil.UK(given[2], column.GetTableName())) || (given[3] != null && !StringUtil.UK(given[3], column.GetName()))) {
-						continue;
+					tableNames.Add(given[2]);
+				} else {
+					foreach (ParameterSet row in RunOperation("MELMETRO.APISERVERADOOPS.LISTTABLES", new ParameterSet(), null)) {
+						tableNames.Add(row.Get("TableName"));
 					}
-					position = column.GetTableName() == lastTable ? position + 1 : 1;
-					lastTable = column.GetTableName();
-					table.Rows.Add(GetDatabase(), "", column.GetTableName(), column.GetName(), row.Get("SystemDataType"), column.lW(),
-						position, column.B(), 0, 0, StringUtil.UC(column.lA(), true), column.lc(), column.IsKey(), false);
+				}
+				foreach (string tableName in tableNames) {
+					ParameterSet inputs = new ParameterSet();
+					inputs.Set("tablename", tableName);
+					int position = 0;
+					foreach (ParameterSet row in RunOperation("MELMETRO.APISERVERADOOPS.LISTCOLUMNS", inputs, null)) {
+						ColumnInfo column = new ColumnInfo(row);
+						if (!StringUtil.UK(tableName, column.GetTableName())) {
+							continue;
+						}
+						position++;
+						if (given[3] != null && !StringUtil.UK(given[3], column.GetName())) {
+							continue;
+						}
+						table.Rows.Add(GetDatabase(), "", column.GetTableName(), column.GetName(), row.Get("SystemDataType"), column.lW(),
+							position, column.B(), 0, 0, StringUtil.UC(column.lA(), true), column.lc(), column.IsKey(), false);
+					}
 				}
 			} else if (StringUtil.UK(collection, SchemaCollections.Procedures)) {
 				AddColumns(table, new string[] { "SPECIFIC_CATALOG", "SPECIFIC_SCHEMA", "SPECIFIC_NAME", "ROUTINE_TYPE" }, typeof(string));
