@@ -11,21 +11,18 @@ namespace ODataClient {
 	/// EXECUTEINSERT, UPDATE: EXECUTEUPDATE, DELETE: EXECUTEDELETE) with the connection's
 	/// settings. The values an INSERT or UPDATE sets, and the column = value conditions of an
 	/// UPDATE or DELETE (which name the entity), are the operation's inputs by column name. A
-	/// SELECT gives its rows, page after page, with the columns it names (all the table's for *), typed by the
-	/// column listing (LISTCOLUMNS); the other statements give the number of entities written.
+	/// SELECT gives its rows, page after page, with the columns it names (all the table's for *),
+	/// typed by the column listing (LISTCOLUMNS); the other statements give the number of entities
+	/// written. The command type does not change how the text is read: it is parsed as SQL.
 	/// </summary>
 	internal class CommandStatement {
 		private ProviderConnectionBase connection;
-		private int commandType;
-		private string text;
 		private int behavior = 0;
 		private SqlParser query;
 		private ColumnInfo[] tableColumns = null;
 
 		public CommandStatement(ProviderConnectionBase connection, int commandType, string text) {
 			this.connection = connection;
-			this.commandType = commandType;
-			this.text = text;
 			query = SqlParser.Parse(text);
 		}
 
