@@ -154,7 +154,7 @@ namespace ODataClient
 				flag = (!StringUtil.UV(count) && count.ToLower().Equals("countonly"));
 				if (flag)
 				{
-					Context.rC().Yv("count", request.M());
+					Context.rC().Yv("odata:count", request.M());
 					Context.rX();
 				}
 			}
@@ -1059,7 +1059,7 @@ namespace ODataClient
 							flag = customOptions.StartsWith("&");
 							if (flag)
 							{
-								customOptions = StringSlicer.A(customOptions, 1, customOptions.Length - 1);
+								customOptions = StringSlicer.A(customOptions, 1, customOptions.Length);
 							}
 							query += customOptions;
 						}
