@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace ODataClient {
 	/// <summary>
@@ -7,6 +9,20 @@ namespace ODataClient {
 	/// for the request inputs (cookies, connection-local settings, row counts).
 	/// </summary>
 	internal class ConnectionHelper {
+		/// <summary>
+		/// What an operand of a condition is (BaseOperand.h).
+		/// </summary>
+		internal enum ValueKind {
+			Column,
+			DateTime,
+			Decimal,
+			Double,
+			Function,
+			Integer,
+			Pseudo,
+			String
+		}
+
 		/// <summary>
 		/// The listed table whose TableName (or real name) matches, ignoring case; null when none
 		/// does, or an error when required is set.
@@ -64,9 +80,62 @@ namespace ODataClient {
 		}
 
 		/// <summary>
-		/// Writes the row count under each count column of the output row.
+		/// The column of the set with the name, ignoring case; null when there is none.
+		/// </summary>
+		public static ColumnInfo V(string name, ColumnSet columns) {
+			return columns == null ? null : columns.Find(name);
+		}
+
+		/// <summary>
+		/// Fills an operand from a constant: its kind and text, and the values of an IN list.
+		/// </summary>
+		public static BaseOperand E(ConstantNode constant, BaseOperand operand) {
+			operand.h = constant.Kind;
+			operand.j = constant.A();
+			if (constant.GetValues().Count > 1) {
+				operand.B = new EntryCollection<string>();
+				foreach (string value in constant.GetValues()) {
+					operand.B.Add(value);
+				}
+			}
+			return operand;
+		}
+
+		/// <summary>
+		/// Fills an operand with the value of CURRENT_DATE or CURRENT_TIMESTAMP.
+		/// </summary>
+		public static BaseOperand z(ConstantFunctionNode function, BaseOperand operand) {
+			operand.h = ValueKind.DateTime;
+			operand.j = DateTime.Now.ToString(StringUtil.UK(function.R(), "CURRENT_DATE") ? "yyyy-MM-dd" : "yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture);
+			return operand;
+		}
+
+		/// <summary>
+		/// The names under which a SELECT returns the calls of a function (its alias, else the
+		/// function name), e.g. the count columns that take the service's row count.
+		/// </summary>
+		public static EntryCollection<string> F(string function, EntityType statement) {
+			EntryCollection<string> names = new EntryCollection<string>();
+			RequestContext2 select = statement as RequestContext2;
+			if (select != null) {
+				using (NodeEnumerator<SyntaxNode> items = select.gp().H()) {
+					while (items.MoveNext()) {
+						if (items.Current is FunctionCallNode && StringUtil.UK(items.Current.R(), function)) {
+							names.Add(StringUtil.UV(items.Current.Alias) ? items.Current.R() : items.Current.Alias);
+						}
+					}
+				}
+			}
+			return names;
+		}
+
+		/// <summary>
+		/// Writes the row count under each count column of the output row (none when null).
 		/// </summary>
 		public static void SetRowCount(EntryCollection<string> countColumns, string count, ParameterSet output) {
+			if (countColumns == null) {
+				return;
+			}
 			foreach (string column in countColumns) {
 				output.Set(column, count);
 			}
@@ -102,6 +171,52 @@ namespace ODataClient {
 					parameters.Set(name, settings.GetString(name));
 				}
 			}
+		}
+
+		/// <summary>
+		/// The statement behaviour of a command behaviour: the flags as they stand
+		/// (CommandStatement.SchemaOnly asks for the columns without rows).
+		/// </summary>
+		public static int ToStatementBehavior(System.Data.CommandBehavior behavior) {
+			return (int)behavior;
+		}
+
+		/// <summary>
+		/// The DbType of a .NET type; Object for a type it has none for, and for null.
+		/// </summary>
+		public static System.Data.DbType ToDbType(System.Type type) {
+			if (type == null) {
+				return System.Data.DbType.Object;
+			}
+			switch (System.Type.GetTypeCode(type)) {
+				case System.TypeCode.Boolean: return System.Data.DbType.Boolean;
+				case System.TypeCode.Byte: return System.Data.DbType.Byte;
+				case System.TypeCode.SByte: return System.Data.DbType.SByte;
+				case System.TypeCode.Int16: return System.Data.DbType.Int16;
+				case System.TypeCode.UInt16: return System.Data.DbType.UInt16;
+				case System.TypeCode.Int32: return System.Data.DbType.Int32;
+				case System.TypeCode.UInt32: return System.Data.DbType.UInt32;
+				case System.TypeCode.Int64: return System.Data.DbType.Int64;
+				case System.TypeCode.UInt64: return System.Data.DbType.UInt64;
+				case System.TypeCode.Single: return System.Data.DbType.Single;
+				case System.TypeCode.Double: return System.Data.DbType.Double;
+				case System.TypeCode.Decimal: return System.Data.DbType.Decimal;
+				case System.TypeCode.DateTime: return System.Data.DbType.DateTime;
+				case System.TypeCode.String: return System.Data.DbType.String;
+			}
+			if (type == typeof(byte[])) {
+				return System.Data.DbType.Binary;
+			}
+			if (type == typeof(System.Guid)) {
+				return System.Data.DbType.Guid;
+			}
+			if (type == typeof(System.TimeSpan)) {
+				return System.Data.DbType.Time;
+			}
+			if (type == typeof(DateTimeValue)) {
+				return System.Data.DbType.DateTime;
+			}
+			return System.Data.DbType.Object;
 		}
 	}
 }
