@@ -15,6 +15,12 @@ namespace syleto
             return new AJ();
         }
 
+        // the writer for a data source's SQL dialect; the text is written as the client wrote it
+        public static AJ C(string dialect)
+        {
+            return new AJ();
+        }
+
         // the default settings
         public Gb i()
         {

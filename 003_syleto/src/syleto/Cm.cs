@@ -1,11 +1,11 @@
 namespace syleto
 {
     /// <summary>
-    /// The names of the engine options (LJp.V).
+    /// The engine options (LJp.V), named by their names or numbered.
     /// </summary>
-    internal static class Cm
+    internal enum Cm
     {
         // conditions added to every INFORMATION_SCHEMA query
-        public const string InformationSchema = "InformationSchema";
+        InformationSchema
     }
 }

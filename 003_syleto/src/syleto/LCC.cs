@@ -349,7 +349,7 @@ namespace syleto
           // Load returns only columns that are required or carry a reference, and it throws if a
           // reference has no '.'. A malformed reference in any scanned table fails the whole
           // request.
-          bk tableColumns = LCC.ReferenceColumns.Load(connection, tableName);
+          ES tableColumns = LCC.ReferenceColumns.Load(connection, tableName);
           for (int columnIndex = 0; columnIndex < tableColumns.V(); columnIndex++)
           {
             CA column = ((EH<CA>)tableColumns).p(columnIndex);
@@ -473,7 +473,7 @@ namespace syleto
         dmL rows = new dmL();
         // The table is looked up by name alone, with no catalog or schema, so the schema argument
         // has no effect.
-        bk tableColumns = LCC.ReferenceColumns.Load(connection, foreignTableName);
+        ES tableColumns = LCC.ReferenceColumns.Load(connection, foreignTableName);
         for (int index = 0; index < ((EH<CA>)tableColumns).V(); index++)
         {
           CA column = ((EH<CA>)tableColumns).p(index);
@@ -599,7 +599,7 @@ namespace syleto
         for (int index = 0; index < allTables.u(); index++)
         {
           string tableName = allTables.a(index).d();
-          bk tableColumns = LCC.ReferenceColumns.Load(connection, tableName);
+          ES tableColumns = LCC.ReferenceColumns.Load(connection, tableName);
           for (int columnIndex = 0; columnIndex < ((EH<CA>)tableColumns).V(); columnIndex++)
           {
             CA column = ((EH<CA>)tableColumns).p(columnIndex);
@@ -1012,7 +1012,7 @@ namespace syleto
     /// is read but not used, and every argument from index 2 on becomes a named value passed to the
     /// statement. With no arguments at all it returns an empty rowset instead of failing.
     /// </summary>
-    public static LSA N(LCQ session, LvL connection, LQr[] parameters, long handle)
+    public static LSA N(LSE session, LvL connection, LQr[] parameters, long handle)
     {
       string sql;
       Qy statement;
@@ -1077,7 +1077,7 @@ namespace syleto
     private static dmL BuildColumnRows(string tableName, string catalogName, string schemaName, LvL connection, LQN settings)
     {
       dmL rows = new dmL();
-      ES columns = new ES(connection.qG(catalogName, schemaName, tableName));
+      ES columns = new ES(connection.qG(null, schemaName, tableName));
       for (int index = 0; index < columns.V(); index++)
       {
         CA column = columns.a(index);
@@ -1543,7 +1543,7 @@ namespace syleto
     /// </summary>
     private static class ReferenceColumns
     {
-      public static bk Load(LvL connection, string tableName)
+      public static ES Load(LvL connection, string tableName)
       {
         // Looked up by table name only, with no catalog or schema, so tables with the same name in
         // different schemas cannot be told apart.
@@ -1559,14 +1559,14 @@ namespace syleto
           // and ends the whole foreign key request.
           if (hasReference && reference.IndexOf('.') == -1)
           {
-            throw AL.i("ConnectionException", "Reference [{0}] does not contain table name and column name.", new object[] { reference });
+            throw ResourceMessages.CreateError("ConnectionException", "Reference [{0}] does not contain table name and column name.", new object[] { reference });
           }
           if (isRequired || hasReference)
           {
             result.Add(column);
           }
         }
-        return new bk(result.R(typeof(CA)));
+        return new ES(result.R(typeof(CA)));
       }
     }
   }

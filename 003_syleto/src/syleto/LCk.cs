@@ -507,7 +507,8 @@ namespace syleto {
 
         /// <summary>
         /// RPC: the procedure by name or id, its parameters, then the call. sp_executesql,
-        /// sp_prepare, sp_execute, sp_prepexec, sp_unprepare and the server cursors (LSb) are served.
+        /// sp_prepare, sp_execute, sp_prepexec, sp_unprepare, the server cursors (LSb) and the
+        /// catalog procedures (LCC) are served.
         /// </summary>
         private void Rpc(byte[] data) {
             int start = SkipHeaders(data);
@@ -566,8 +567,58 @@ namespace syleto {
             } else if (dmr.u(procedure, "sp_reset_connection")) {
                 WriteProcedureEnd(null);
             } else {
-                throw new CodedReason(16, CommonResource.ProcedureNotFound(procedure));
+                LSA rowset;
+                lock (H(null) ?? (object) context) {
+                    rowset = Catalog(procedure, parameters);
+                }
+                if (rowset == null) {
+                    throw new CodedReason(16, CommonResource.ProcedureNotFound(procedure));
+                }
+                new LSZ().V(view, rowset, new LQd(), false);
+                WriteProcedureEnd(null);
             }
+        }
+
+        /// <summary>
+        /// The schema rowsets of the current database that ODBC and OLE DB clients ask for by
+        /// procedure name (LCC); null for any other procedure.
+        /// </summary>
+        private LSA Catalog(string procedure, LQr[] parameters) {
+            LvL database = H(null);
+            QG catalog = new QG(context.s, null, null);
+            DateTime now = DateTime.Now;
+            if (dmr.u(procedure, LCC.dcn)) {
+                return LCC.i(database, parameters, now, catalog);
+            } else if (dmr.u(procedure, LCC.n)) {
+                return LCC.a(database, parameters, now, catalog);
+            } else if (dmr.u(procedure, LCC.t)) {
+                return LCC.O(database, parameters, now, catalog);
+            } else if (dmr.u(procedure, LCC.S)) {
+                return LCC.i(database, parameters, catalog);
+            } else if (dmr.u(procedure, LCC.q) || dmr.u(procedure, LCC.Y)) {
+                return LCC.E(database, parameters, catalog);
+            } else if (dmr.u(procedure, LCC.m) || dmr.u(procedure, LCC.dcr)) {
+                return LCC.p(database, parameters, catalog);
+            } else if (dmr.u(procedure, LCC.nr) || dmr.u(procedure, LCC.nn)) {
+                return LCC.i(context.u);
+            } else if (dmr.u(procedure, LCC.nI) || dmr.u(procedure, LCC.nV)) {
+                return LCC.d(database, parameters, catalog, dmr.u(procedure, LCC.nV));
+            } else if (dmr.u(procedure, LCC.nS)) {
+                return LCC.i();
+            } else if (dmr.u(procedure, LCC.nC)) {
+                return LCC.E();
+            } else if (dmr.u(procedure, LCC.nO)) {
+                return LCC.E(database, context.I, parameters, catalog);
+            } else if (dmr.u(procedure, LCC.nq)) {
+                return LCC.p(database, context.I, parameters, catalog);
+            } else if (dmr.u(procedure, LCC.nY)) {
+                return LCC.J();
+            } else if (dmr.u(procedure, LCC.nD)) {
+                return LCC.E(parameters);
+            } else if (dmr.u(procedure, LCC.nx)) {
+                return LCC.W();
+            }
+            return null;
         }
 
         /// <summary>

@@ -9,11 +9,17 @@ namespace syleto
 
         private readonly dNk<string, string[]> values = new dNk<string, string[]>();
 
-        public string[] W(string name, string[] defaultValue)
+        public string W(Cm option)
+        {
+            string[] value = this.W(option, null);
+            return value == null ? null : value[0];
+        }
+
+        public string[] W(Cm name, string[] defaultValue)
         {
             lock (this.values)
             {
-                return this.values.ContainsKey(name) ? this.values.W(name) : defaultValue;
+                return this.values.ContainsKey(name.ToString()) ? this.values.W(name.ToString()) : defaultValue;
             }
         }
     }

@@ -1,33 +1,32 @@
 namespace syleto
 {
     /// <summary>
-    /// A set of tables and views gathered from several listings, in the order added.
+    /// A set of tables and views gathered from several listings, in the order added, named by
+    /// table name.
     /// </summary>
-    internal class mX
+    internal class mX : EH<Cp>
     {
-        private readonly diu<Cp> items = new diu<Cp>();
-
-        public mX()
+        public mX() : base(new Cp[0])
         {
         }
 
-        public mX(Cp[] tables)
+        public mX(Cp[] tables) : base(tables ?? new Cp[0])
         {
-            if (tables != null)
-            {
-                this.items.AddRange(tables);
-            }
         }
 
-        // add every item of another set
-        public void C(mX other)
+        public Cp i(int index)
         {
-            this.items.AddRange(other.items);
+            return this.p(index);
         }
 
-        public diu<Cp> l()
+        public override int wk(Cp first, Cp second)
         {
-            return this.items;
+            return this.Q(first.d(), second.d());
+        }
+
+        protected internal override string LA(Cp table)
+        {
+            return table.d();
         }
     }
 }
