@@ -87,7 +87,7 @@ namespace syleto
                     Lvv item = new Lvv();
                     item.U = name;
                     V(2, name, "Driver", "", out item.t, "ODBC.INI");
-                    V(2, name, "Description", "", out item.cwl, "ODBC.INI");
+                    item.cwl = result.Count;
                     string file;
                     V(2, item.t, "Driver", "", out file, "ODBCINST.INI");
                     item.cwk = ib.TO(file) ? item.t : file;

@@ -3,13 +3,13 @@ namespace syleto
     using System;
 
     /// <summary>
-    /// A DSN: its name (U), description (cwl), driver name (t) and driver file (cwk).
+    /// A DSN: its name (U), its place in the list (cwl), driver name (t) and driver file (cwk).
     /// </summary>
     internal class Lvv
     {
         public string U;
 
-        public string cwl;
+        public int cwl;
 
         public string t;
 

@@ -1579,7 +1579,7 @@ namespace syleto
 			{
 				while (services.MoveNext())
 				{
-					ListViewItem serviceItem = CreateServiceItem(services.get_Current());
+					ListViewItem serviceItem = CreateServiceItem(services.Current);
 					lvServices.Items.Add(serviceItem);
 					if (firstService == null)
 					{
@@ -1597,7 +1597,7 @@ namespace syleto
 			{
 				while (users.MoveNext())
 				{
-					ListViewItem userItem = CreateUserItem(users.get_Current());
+					ListViewItem userItem = CreateUserItem(users.Current);
 					lvUsers.Items.Add(userItem);
 					if (firstUser == null)
 					{
@@ -2060,7 +2060,7 @@ namespace syleto
 			iQk dialog = new iQk();
 			if (restrictedEdit)
 			{
-				dialog.m(0);
+				dialog.V = 0;
 			}
 			iHk defaultService = CreateDefaultService();
 			dialog.R(defaultService);
@@ -2098,7 +2098,7 @@ namespace syleto
 			iQk dialog = new iQk();
 			if (restrictedEdit)
 			{
-				dialog.m(0);
+				dialog.V = 0;
 			}
 			dialog.R(current);
 			if (dialog.J(ValidateEditedServiceName) == DialogResult.OK)
@@ -2196,11 +2196,11 @@ namespace syleto
 			iQX dialog = new iQX();
 			iHL defaultUser = CreateDefaultUser();
 			iHN[] permissions = GetAllServicePermissions();
-			dialog.z(defaultUser, permissions);
-			if (dialog.i(ValidateNewUserName) == DialogResult.OK)
+			dialog.SetCaptions(defaultUser, permissions);
+			if (dialog.Add(ValidateNewUserName) == DialogResult.OK)
 			{
-				iHL user = dialog.b();
-				SetUserPermissions(user.i, dialog.W());
+				iHL user = dialog.GetUser();
+				SetUserPermissions(user.i, dialog.GetPermissions());
 				ListViewItem listViewItem = CreateUserItem(user);
 				lvUsers.Items.Add(listViewItem);
 				if (lvUsers.Items.Count > 0 && lvUsers.SelectedItems.Count == 0)
@@ -2237,13 +2237,13 @@ namespace syleto
 				}
 			}
 			iQX dialog = new iQX();
-			dialog.z(user, allPermissions);
-			if (dialog.N(ValidateEditedUserName) == DialogResult.OK)
+			dialog.SetCaptions(user, allPermissions);
+			if (dialog.Edit(ValidateEditedUserName) == DialogResult.OK)
 			{
 				// The dialog's user replaces the row's Tag. Permissions are then rewritten under
 				// the possibly new name.
-				iHL editedUser = (iHL)(listViewItem.Tag = dialog.b());
-				SetUserPermissions(editedUser.i, dialog.W());
+				iHL editedUser = (iHL)(listViewItem.Tag = dialog.GetUser());
+				SetUserPermissions(editedUser.i, dialog.GetPermissions());
 				OnSettingsChanged(sender, e);
 			}
 			lvUsers.Refresh();
@@ -2771,7 +2771,7 @@ namespace syleto
 				{
 					while (permissions.MoveNext())
 					{
-						iHN permission = permissions.get_Current();
+						iHN permission = permissions.Current;
 						if (string.Equals(service.X, permission.F, StringComparison.CurrentCultureIgnoreCase) && string.Equals(permission.P, userName, StringComparison.CurrentCultureIgnoreCase))
 						{
 							list.Add(permission);
@@ -2816,7 +2816,7 @@ namespace syleto
 				{
 					while (permissions.MoveNext())
 					{
-						iHN permission = permissions.get_Current();
+						iHN permission = permissions.Current;
 						if (string.Equals(permission.P, userName, StringComparison.CurrentCultureIgnoreCase))
 						{
 							list.Add(permission);
@@ -2932,7 +2932,7 @@ namespace syleto
 			{
 				while (services.MoveNext())
 				{
-					iHk service = services.get_Current();
+					iHk service = services.Current;
 					if (service.erm == 0)
 					{
 						list.Add(service.X);
@@ -3441,7 +3441,7 @@ namespace syleto
 					{
 						while (services.MoveNext())
 						{
-							iHk service = services.get_Current();
+							iHk service = services.Current;
 							list.Add(service.X);
 							int startType = ServiceOperations.GetWindowsServiceStartType(service.X);
 							if (startType != -1 && startType != service.erm)

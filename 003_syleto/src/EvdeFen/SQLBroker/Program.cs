@@ -3,10 +3,12 @@ namespace EvdeFen.SQLBroker
     using syleto;
     using System;
     using System.ServiceProcess;
+    using System.Threading;
+    using System.Windows.Forms;
 
     /// <summary>
     /// The command line: --start-service NAME runs the broker service NAME (under a service host
-    /// such as mono-service); --help prints the options.
+    /// such as mono-service); --help prints the options; no option opens the admin window.
     /// </summary>
     internal static class Program
     {
@@ -36,6 +38,19 @@ namespace EvdeFen.SQLBroker
                 SQLBrokerService service = new SQLBrokerService();
                 service.SetServiceName(serviceName);
                 ServiceBase.Run(service);
+                return;
+            }
+
+            // no option: the admin window, one at a time
+            bool created;
+            using (Mutex mutex = new Mutex(true, ServerConst.SERVER_METUX_NAME, out created))
+            {
+                if (created)
+                {
+                    iQN window = new iQN();
+                    window.Q();
+                    Application.Run(window);
+                }
             }
         }
 
