@@ -51,7 +51,7 @@ namespace Tests.MySqlProtocol
             File.Delete(file);
         }
 
-        sealed class Client : IDisposable
+        internal sealed class Client : IDisposable
         {
             readonly TcpClient tcp;
             readonly NetworkStream stream;

@@ -211,7 +211,7 @@ namespace syleto
 		{
 			/// <summary>
 			/// Column 1 lists services for the user. When P is set, every service is listed.
-			/// Otherwise only levels above 0 are listed, and level 8 gets a read-only suffix.
+			/// Otherwise only levels above 0 are listed, and the read-only level gets a suffix.
 			/// </summary>
 			protected override void DrawSubItemContent(DrawListViewSubItemEventArgs e, Color color)
 			{
@@ -249,7 +249,7 @@ namespace syleto
 									stringBuilder.Append(", ");
 								}
 								stringBuilder.Append(permission.F);
-								if (permission.I == 8)
+								if (permission.I == iHO.ReadOnly)
 								{
 									stringBuilder.Append("(Readonly)");
 								}
