@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -22,13 +23,14 @@ namespace Tests.AdminWindow
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "admin-" + Guid.NewGuid().ToString("N"));
         public readonly int Port = FreePort();
         internal iQN Form;
+        public string Errors = "";
         readonly Process xvfb;
+        readonly Thread ui;
 
         public AdminWindow()
         {
-            int display = Enumerable.Range(80, 100).First(n => !File.Exists("/tmp/.X11-unix/X" + n) && !File.Exists("/tmp/.X" + n + "-lock"));
-            xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -screen 0 1024x768x24 -nolisten tcp") { UseShellExecute = false });
-            for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + display); i++) Thread.Sleep(100);
+            xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 1024x768x24 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
+            string display = xvfb.StandardOutput.ReadLine();
             Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Dir, "registry"));
 
@@ -48,10 +50,11 @@ namespace Tests.AdminWindow
 
             var ready = new ManualResetEvent(false);
             Exception failure = null;
-            var ui = new Thread(() =>
+            ui = new Thread(() =>
             {
                 try
                 {
+                    Application.ThreadException += (s, e) => Errors += e.Exception + "\n";
                     Form = new iQN();
                     Form.Q();
                     Form.Load += (s, e) => ready.Set();
@@ -130,17 +133,42 @@ namespace Tests.AdminWindow
             Form.EndInvoke(call);
         }
 
+        // Starts the window's handler on its thread and returns at once (it may open dialogs).
+        public IAsyncResult Begin(string name)
+        {
+            MethodInfo handler = typeof(iQN).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance);
+            return Form.BeginInvoke((Action)(() => handler.Invoke(Form, new object[] { Form, EventArgs.Empty })));
+        }
+
+        // Runs the action on the window's thread later, so a dialog it opens does not block the test.
+        public void Later(Action action)
+        {
+            Form.BeginInvoke(action);
+        }
+
+        // the open dialog of the given type (MessageBoxForm for a message box)
+        public Form Dialog(string type)
+        {
+            Form dialog = null;
+            for (int i = 0; i < 300 && dialog == null; i++, Thread.Sleep(100))
+            {
+                dialog = OnUi(() => Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == type && f.Visible));
+            }
+            // a form turns visible while it is being shown; its Load (which attaches its handlers) comes after
+            Thread.Sleep(500);
+            Assert.True(dialog != null, "no " + type + " opened: " + string.Join(", ", OnUi(() => Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + "/" + f.Visible + "/" + f.Text).ToArray())) + Errors);
+            return dialog;
+        }
+
         public void Dispose()
         {
-            try
+            // every window closed and the loop ended before the display goes
+            Form.Invoke((Action)(() =>
             {
-                Handler("OnStopClick");
-                OnUi(() => { Form.Dispose(); return 0; });
-            }
-            finally
-            {
-                xvfb.Kill();
-            }
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray()) form.Dispose();
+                Application.ExitThread();
+            }));
+            if (ui.Join(10000)) xvfb.Kill();
         }
     }
 
@@ -266,6 +294,81 @@ namespace Tests.AdminWindow
             });
             Assert.False(applies);
             Assert.DoesNotContain("", window.Rows("Ad"));
+        }
+
+        static Button ButtonOf(Form form, string text)
+        {
+            return form.Controls.Cast<Control>().Concat(form.Controls.Find("publicKeyTab", true).SelectMany(tab => tab.Controls.Cast<Control>())).OfType<Button>().First(button => button.Text.Replace("&", "") == text);
+        }
+
+        static string SshKeygen(string arguments)
+        {
+            var info = new ProcessStartInfo("ssh-keygen", arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (Process process = Process.Start(info))
+            {
+                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                Assert.True(process.ExitCode == 0, output);
+                return output;
+            }
+        }
+
+        [Fact]
+        public void ACertificateCreatedInThePickerLandsInItsPfxFileAndShowsItsPublicKey()
+        {
+            string pfx = Path.Combine(window.Dir, "server.pfx");
+            IAsyncResult select = window.Begin("OnSelectCertificateClick");
+            Form picker = window.Dialog("iQO");
+            window.Later(() =>
+            {
+                picker.Controls.OfType<TextBox>().ElementAt(0).Text = pfx;
+                picker.Controls.OfType<TextBox>().ElementAt(1).Text = "pfx-secret";
+                ButtonOf(picker, "Create...").PerformClick();
+            });
+            Form create = window.Dialog("CreateCertificateForm");
+            // no common name: refused with a message, the form stays open
+            window.Later(() =>
+            {
+                Find(create, "organizationTextBox").Text = "Example";
+                ((ComboBox)Find(create, "keySizeComboBox")).SelectedItem = "1024";
+                ButtonOf(create, "Create").PerformClick();
+            });
+            Form refusal = window.Dialog("MessageBoxForm");
+            window.Later(() => ButtonOf(refusal, "OK").PerformClick());
+            Assert.True(Wait(() => window.OnUi(() => !refusal.Visible)));
+            // the refused click's handler ends (DialogResult None) before the next click
+            Thread.Sleep(500);
+            Assert.True(window.OnUi(() => create.Visible));
+            window.OnUi(() =>
+            {
+                Find(create, "commonNameTextBox").Text = "broker.example";
+                ButtonOf(create, "Create").PerformClick();
+                return 0;
+            });
+            Assert.True(Wait(() => File.Exists(pfx)), "no PFX file");
+            X509Certificate2 loaded = new LNS(2, pfx, "pfx-secret", "*").Certificate();
+            Assert.Contains("CN=broker.example", loaded.Subject);
+            Assert.True(loaded.HasPrivateKey);
+
+            window.Later(() => ButtonOf(picker, "Public Key...").PerformClick());
+            Form publicKey = window.Dialog("PublicKeyForm");
+            string[] shown = window.OnUi(() => new[] { "SSH2 Public Key", "OpenSSH Public Key", "X.509 Public Key" }.Select(format =>
+            {
+                ComboBox formats = (ComboBox)Find(publicKey, "formatComboBox");
+                formats.SelectedIndex = formats.Items.IndexOf(format);
+                return Find(publicKey, "publicKeyTextBox").Text;
+            }).ToArray());
+            // cancelled, so the window's settings stay as the other tests expect them
+            window.OnUi(() => { publicKey.Close(); ButtonOf(picker, "Cancel").PerformClick(); return 0; });
+            window.Form.EndInvoke(select);
+
+            string openSsh = Path.Combine(window.Dir, "pubkey.pub");
+            File.WriteAllText(openSsh, shown[1]);
+            Assert.Contains("1024 ", SshKeygen("-l -f " + openSsh));
+            string ssh2 = Path.Combine(window.Dir, "pubkey2.pub");
+            File.WriteAllText(ssh2, shown[0]);
+            Assert.StartsWith(shown[1], SshKeygen("-i -m RFC4716 -f " + ssh2));
+            Assert.Equal(loaded.RawData, Convert.FromBase64String(shown[2].Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "")));
         }
     }
 }

@@ -7,8 +7,9 @@ namespace syleto
 
     /// <summary>
     /// Picks a certificate: its store type (user or machine store, PFX file), the store (a store
-    /// name or a file), the password and the subject ("*" takes the first). J() hands the choice
-    /// back, null when the store is left empty.
+    /// name or a file), the password and the subject ("*" takes the first); or creates a
+    /// self-signed one into a PFX file; shows its public key. J() hands the choice back, null when
+    /// the store is left empty.
     /// </summary>
     internal class iQO : Form
     {
@@ -25,6 +26,8 @@ namespace syleto
         private TextBox passwordTextBox = new TextBox();
         private Label subjectLabel = new Label();
         private TextBox subjectTextBox = new TextBox();
+        private Button createButton = new Button();
+        private Button publicKeyButton = new Button();
         private Button okButton = new Button();
         private Button cancelButton = new Button();
 
@@ -62,6 +65,14 @@ namespace syleto
             this.subjectLabel.Size = new Size(90, 15);
             this.subjectTextBox.Location = new Point(110, 93);
             this.subjectTextBox.Size = new Size(316, 20);
+            this.createButton.Text = "Create...";
+            this.createButton.Location = new Point(12, 128);
+            this.createButton.Size = new Size(90, 23);
+            this.createButton.Click += this.OnCreateClick;
+            this.publicKeyButton.Text = "Public Key...";
+            this.publicKeyButton.Location = new Point(108, 128);
+            this.publicKeyButton.Size = new Size(90, 23);
+            this.publicKeyButton.Click += this.OnPublicKeyClick;
             this.okButton.Text = "OK";
             this.okButton.DialogResult = DialogResult.OK;
             this.okButton.Location = new Point(270, 128);
@@ -70,7 +81,7 @@ namespace syleto
             this.cancelButton.DialogResult = DialogResult.Cancel;
             this.cancelButton.Location = new Point(351, 128);
             this.cancelButton.Size = new Size(75, 23);
-            this.Controls.AddRange(new Control[] { this.storeTypeLabel, this.storeTypeComboBox, this.storeLabel, this.storeTextBox, this.browseButton, this.passwordLabel, this.passwordTextBox, this.subjectLabel, this.subjectTextBox, this.okButton, this.cancelButton });
+            this.Controls.AddRange(new Control[] { this.storeTypeLabel, this.storeTypeComboBox, this.storeLabel, this.storeTextBox, this.browseButton, this.passwordLabel, this.passwordTextBox, this.subjectLabel, this.subjectTextBox, this.createButton, this.publicKeyButton, this.okButton, this.cancelButton });
             this.AcceptButton = this.okButton;
             this.CancelButton = this.cancelButton;
             this.ClientSize = new Size(440, 163);
@@ -119,6 +130,53 @@ namespace syleto
                     this.storeTextBox.Text = dialog.FileName;
                     this.storeTypeComboBox.SelectedIndex = Array.IndexOf(StoreTypes, 2);
                 }
+            }
+        }
+
+        /// <summary>
+        /// A self-signed certificate made with CreateCertificateForm goes with its key into the
+        /// PFX file in the store box (asked for when there is none), under the password given.
+        /// </summary>
+        private void OnCreateClick(object sender, EventArgs e)
+        {
+            using (CreateCertificateForm form = new CreateCertificateForm())
+            {
+                if (form.ShowDialog(this) != DialogResult.OK || form.Certificate == null)
+                {
+                    return;
+                }
+                string file = this.storeTextBox.Text;
+                if (StoreTypes[Math.Max(this.storeTypeComboBox.SelectedIndex, 0)] != 2 || string.IsNullOrEmpty(file))
+                {
+                    using (SaveFileDialog dialog = new SaveFileDialog())
+                    {
+                        dialog.Filter = "PFX Files (*.pfx)|*.pfx|All Files (*.*)|*.*";
+                        if (dialog.ShowDialog(this) != DialogResult.OK)
+                        {
+                            return;
+                        }
+                        file = dialog.FileName;
+                    }
+                }
+                form.Certificate.Save(file, this.passwordTextBox.Text);
+                this.storeTypeComboBox.SelectedIndex = Array.IndexOf(StoreTypes, 2);
+                this.storeTextBox.Text = file;
+                this.subjectTextBox.Text = form.Certificate.Ax();
+            }
+        }
+
+        private void OnPublicKeyClick(object sender, EventArgs e)
+        {
+            try
+            {
+                using (PublicKeyForm form = new PublicKeyForm(this.J()))
+                {
+                    form.ShowDialog(this);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 

@@ -156,8 +156,8 @@ namespace syleto
 					flag = (certificate.Am() == 2);
 					if (flag)
 					{
-						openSshKey = "ssh-dsa ";
-						keyBlob.oB("");
+						openSshKey = "ssh-dss ";
+						keyBlob.oB("ssh-dss");
 						LWf dsaKey = (LWf)certificate.sW();
 						keyBlob.oo(dsaKey.sU().sc().i());
 						keyBlob.oo(dsaKey.sU().sX().i());
@@ -192,7 +192,8 @@ namespace syleto
 					MessageBox.Show(this, "The public key was saved successfully.", "Public Key");
 				}
 			};
-			formatComboBox.TextChanged += delegate(object sender, EventArgs args)
+			// SelectedIndexChanged: Mono's drop-down list raises no TextChanged
+			formatComboBox.SelectedIndexChanged += delegate(object sender, EventArgs args)
 			{
 				bool flag2 = formatComboBox.Text.Equals("OpenSSH Public Key", StringComparison.InvariantCultureIgnoreCase);
 				if (flag2)
@@ -359,6 +360,7 @@ namespace syleto
 			{
 				lbW.d("CSP=\"Microsoft Strong Cryptographic Provider\"");
 			}
+			lbW.d("KeySize=" + keySizeComboBox.SelectedItem);
 			lbW.d("CertSignatureAlgorithm=" + signatureAlgorithmComboBox.SelectedItem);
 			lbW.b((string)signatureAlgorithmComboBox.SelectedItem);
 			StringBuilder stringBuilder = new StringBuilder();
@@ -387,6 +389,9 @@ namespace syleto
 				try
 				{
 					certificate = CreateCertificate();
+					// set here, not on the button: under Mono a button's DialogResult closes the
+					// dialog before its Click handler can keep it open
+					DialogResult = DialogResult.OK;
 				}
 				catch (Exception ex)
 				{
@@ -525,7 +530,6 @@ namespace syleto
 			this.signatureAlgorithmLabel.Size = new Size(101, 13);
 			this.signatureAlgorithmLabel.TabIndex = 0;
 			this.signatureAlgorithmLabel.Text = "Signature Algorithm:";
-			this.createButton.DialogResult = DialogResult.OK;
 			this.createButton.Location = new Point(185, 326);
 			this.createButton.Name = "createButton";
 			this.createButton.Size = new Size(75, 23);
