@@ -33,6 +33,7 @@ namespace Tests.AdminWindow
             string display = xvfb.StandardOutput.ReadLine();
             Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Dir, "registry"));
+            FreshStore();
 
             const string driver = "DriverType=ADO.NET;DriverName=Mono.Data.Sqlite";
             string file = Path.Combine(Dir, "db1.sqlite");
@@ -169,9 +170,28 @@ namespace Tests.AdminWindow
                 Application.ExitThread();
             }));
             if (ui.Join(10000)) xvfb.Kill();
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", null);
+            FreshStore();
+        }
+
+        // The settings store (iQd.i()) is one per process and keeps the registry key it opened
+        // first, and Mono's registry keeps the MONO_REGISTRY_PATH it saw first; the other tests of
+        // this collection read settings trees of their own in this process.
+        static void FreshStore()
+        {
+            Type keys = typeof(object).Assembly.GetType("Microsoft.Win32.KeyHandler");
+            lock (keys)
+            {
+                keys.GetField("machine_store", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                ((System.Collections.Hashtable)keys.GetField("key_to_handler", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+                ((System.Collections.Hashtable)keys.GetField("dir_to_handler", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            }
+            typeof(iQd).GetField("configStore", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
     }
 
+    // in the collection that sets MONO_REGISTRY_PATH in this process, so never beside those tests
+    [Collection("service manager")]
     public class AdminWindowTests : IClassFixture<AdminWindow>
     {
         readonly AdminWindow window;
@@ -216,13 +236,15 @@ namespace Tests.AdminWindow
             Assert.Contains("test", window.Rows("Ad"));
         }
 
-        [Fact(Skip = "Save ends in ServiceOperations.GetBrokerWinServices, which throws under Mono until the svc stand-in lands")]
+        [Fact]
         public void AUserAddedReadOnlyAndSavedIsReadByTheBrokersNextStart()
         {
             window.Handler("OnAddUserClick", dialog =>
             {
                 ((TextBox)Find(dialog, "d")).Text = "reader";
                 ((TextBox)Find(dialog, "R")).Text = "pw";
+                // a new user starts as an administrator, who has every service in full
+                ((CheckBox)Find(dialog, "K")).Checked = false;
                 ListViewItem demo = ((ListView)Find(dialog, "p")).Items.Cast<ListViewItem>().First(item => item.Text == "demo");
                 // what a click in the Readonly column does (iQX.PermissionListView.OnPermissionClick)
                 ((RuleEntry)demo.Tag).I = iHO.ReadOnly;
@@ -270,7 +292,7 @@ namespace Tests.AdminWindow
             Assert.True(Wait(() => !Connects(window.Port)), "the port is still open");
         }
 
-        [Fact(Skip = "Save ends in ServiceOperations.GetBrokerWinServices, which throws under Mono until the svc stand-in lands")]
+        [Fact]
         public void ADeletedServiceIsGoneFromTheSettingsOnceSaved()
         {
             string old = Path.Combine(window.Dir, "registry/LocalMachine/software/evdefen/evdefen sql broker/config/services/old");
