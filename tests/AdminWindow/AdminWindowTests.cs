@@ -5,7 +5,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
+using Tests.Broker;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -22,6 +24,7 @@ namespace Tests.AdminWindow
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "admin-" + Guid.NewGuid().ToString("N"));
         public readonly int Port = FreePort();
+        public readonly int SecurePort = FreePort();
         internal iQN Form;
         public string Errors = "";
         readonly Process xvfb;
@@ -30,6 +33,8 @@ namespace Tests.AdminWindow
         public AdminWindow()
         {
             xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 1024x768x24 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
+            // ended with the tests, also when a failed test left a dialog open
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (!xvfb.HasExited) xvfb.Kill(); };
             string display = xvfb.StandardOutput.ReadLine();
             Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Dir, "registry"));
@@ -43,6 +48,9 @@ namespace Tests.AdminWindow
             Values(config + "/services/demo/databases/db1", Str("Name", "db1") + Str("Driver", driver) + Str("ConnectionString", "Data Source=" + file));
             Values(config + "/services/demo/privileges", Str("test", "Full"));
             Values(config + "/services/old", Str("Name", "old") + Str("ServiceType", "MYSQL") + Str("LocalHost", "127.0.0.1") + Int("LocalPort", FreePort()) + Int("StartupType", 1) + Int("EnableSSL", 0) + Int("ExposeOnGateway", 0));
+            Values(config + "/services/secure", Str("Name", "secure") + Str("ServiceType", "MYSQL") + Str("LocalHost", "127.0.0.1") + Int("LocalPort", SecurePort) + Int("StartupType", 1) + Int("EnableSSL", 1) + Int("ExposeOnGateway", 0));
+            Values(config + "/services/secure/databases/db1", Str("Name", "db1") + Str("Driver", driver) + Str("ConnectionString", "Data Source=" + file));
+            Values(config + "/services/secure/privileges", Str("test", "Full"));
             Values(config + "/users/test", Str("Name", "test") + Str("Password", "") + Int("IsAdministrator", 0));
             var drivers = new Lvi();
             drivers.a(driver, new LoggerFactory());
@@ -112,6 +120,14 @@ namespace Tests.AdminWindow
         {
             OnUi(() => ((TabControl)Form.Controls.Find("m", true)[0]).SelectedTab = (TabPage)List(list).Parent.Parent);
             OnUi(() => List(list).Items.Cast<ListViewItem>().First(item => item.SubItems[list == "AJ" ? 1 : 0].Text == text).Selected = true);
+        }
+
+        // the broker's service under mono-service, over this settings tree
+        public Process Broker(string service)
+        {
+            var info = new ProcessStartInfo("mono-service", "--no-daemon -l:" + Path.Combine(Dir, service + ".lock") + " -d:" + Dir + " " + Path.Combine(AppContext.BaseDirectory, "SQLBroker.exe") + " --start-service " + service) { UseShellExecute = false };
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Dir, "registry");
+            return Process.Start(info);
         }
 
         // Runs the window's handler on its thread; a dialog it opens is handed to onDialog there.
@@ -255,9 +271,7 @@ namespace Tests.AdminWindow
 
             string users = Path.Combine(window.Dir, "registry/LocalMachine/software/evdefen/evdefen sql broker/config/users/reader/values.xml");
             Assert.True(Wait(() => File.Exists(users)), "the user was not written");
-            var info = new ProcessStartInfo("mono-service", "--no-daemon -l:" + Path.Combine(window.Dir, "broker.lock") + " -d:" + window.Dir + " " + Path.Combine(AppContext.BaseDirectory, "SQLBroker.exe") + " --start-service demo") { UseShellExecute = false };
-            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(window.Dir, "registry");
-            using (Process broker = Process.Start(info))
+            using (Process broker = window.Broker("demo"))
             {
                 try
                 {
@@ -271,8 +285,7 @@ namespace Tests.AdminWindow
                 }
                 finally
                 {
-                    Process.Start("kill", "-TERM " + broker.Id).WaitForExit();
-                    broker.WaitForExit(30000);
+                    BrokerStartTests.Terminate(broker);
                 }
             }
         }
@@ -367,7 +380,8 @@ namespace Tests.AdminWindow
                 ButtonOf(create, "Create").PerformClick();
                 return 0;
             });
-            Assert.True(Wait(() => File.Exists(pfx)), "no PFX file");
+            // the picker takes the new certificate's subject once its PFX file is written
+            Assert.True(Wait(() => window.OnUi(() => picker.Controls.OfType<TextBox>().ElementAt(2).Text).Contains("CN=broker.example")), "no certificate");
             X509Certificate2 loaded = new LNS(2, pfx, "pfx-secret", "*").Certificate();
             Assert.Contains("CN=broker.example", loaded.Subject);
             Assert.True(loaded.HasPrivateKey);
@@ -380,9 +394,10 @@ namespace Tests.AdminWindow
                 formats.SelectedIndex = formats.Items.IndexOf(format);
                 return Find(publicKey, "publicKeyTextBox").Text;
             }).ToArray());
-            // cancelled, so the window's settings stay as the other tests expect them
-            window.OnUi(() => { publicKey.Close(); ButtonOf(picker, "Cancel").PerformClick(); return 0; });
+            window.OnUi(() => { publicKey.Close(); ButtonOf(picker, "OK").PerformClick(); return 0; });
             window.Form.EndInvoke(select);
+            Assert.Contains("CN=broker.example", window.OnUi(() => Find(window.Form, "sz").Text));
+            window.Handler("OnSaveClick");
 
             string openSsh = Path.Combine(window.Dir, "pubkey.pub");
             File.WriteAllText(openSsh, shown[1]);
@@ -391,6 +406,42 @@ namespace Tests.AdminWindow
             File.WriteAllText(ssh2, shown[0]);
             Assert.StartsWith(shown[1], SshKeygen("-i -m RFC4716 -f " + ssh2));
             Assert.Equal(loaded.RawData, Convert.FromBase64String(shown[2].Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "")));
+
+            // the broker's next start serves the service "secure" over SSL with it (once the
+            // registry has written the settings out)
+            string general = Path.Combine(window.Dir, "registry/LocalMachine/software/evdefen/evdefen sql broker/config/values.xml");
+            Assert.True(Wait(() => File.ReadAllText(general).Contains("SSLCertificateStore")), "the certificate was not written");
+            using (Process broker = window.Broker("secure"))
+            {
+                try
+                {
+                    string started = ResourceMessages.Format("The service '{0}' started successfully.", "secure");
+                    Assert.Contains(started, BrokerStartTests.Log(window.Dir, started));
+                    using (var client = new Client(window.SecurePort))
+                    {
+                        client.ReadGreeting();
+                        Assert.True((client.Capabilities & 2048) != 0, "the greeting offers no SSL");
+                        // SSL request: the flags with CLIENT_SSL (2048), the maximum packet size, the character set
+                        var request = new byte[32];
+                        BitConverter.GetBytes(1 | 512 | 2048 | 32768 | 524288).CopyTo(request, 0);
+                        BitConverter.GetBytes(16777216).CopyTo(request, 4);
+                        request[8] = 33;
+                        client.Write(request);
+                        // a ClientHello that arrives together with the request stalls the server's
+                        // handshake now and then (reported); this test is about the certificate
+                        Thread.Sleep(300);
+                        var ssl = new SslStream(client.stream, false, (sender, certificate, chain, errors) => true);
+                        ssl.AuthenticateAsClient("broker.example");
+                        Assert.Equal(loaded.RawData, ssl.RemoteCertificate.GetRawCertData());
+                        client.stream = ssl;
+                        Assert.Equal(0x00, client.Answer("test", "", "db1")[0]);
+                    }
+                }
+                finally
+                {
+                    BrokerStartTests.Terminate(broker);
+                }
+            }
         }
     }
 }
