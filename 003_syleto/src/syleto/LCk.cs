@@ -39,6 +39,10 @@ namespace syleto {
 
         private dmi<string> prepared = new dmi<string>();
 
+        private LCd security;
+
+        private LCb cursors = new LCb();
+
         public LCk(LSG owner, Socket socket, string key, LvE logger) : base(owner, socket, key, "TDS") {
             server = owner;
             log = logger;
@@ -149,10 +153,41 @@ namespace syleto {
             return name;
         }
 
+        /// <summary>
+        /// Sends bytes as one whole message of the given type (the TLS handshake of LCd).
+        /// </summary>
+        public void T(byte flags, short type, byte[] data) {
+            byte[] packet = new byte[data.Length + 8];
+            packet[0] = (byte) type;
+            packet[1] = 1;
+            packet[2] = (byte) (packet.Length >> 8);
+            packet[3] = (byte) packet.Length;
+            packet[4] = (byte) (context.L >> 8);
+            packet[5] = (byte) context.L;
+            packet[6] = 1;
+            Array.Copy(data, 0, packet, 8, data.Length);
+            d(packet, flags);
+        }
+
+        /// <summary>
+        /// While the login is encrypted, the TLS handshake comes in PRELOGIN packets and the
+        /// login itself as TLS records; what these decrypt to is read as packets again and the
+        /// rest of the connection is plain.
+        /// </summary>
         public override void AG(byte[] data, bool isReceived) {
             received.Write(data, 0, data.Length);
             while (true) {
                 byte[] buffer = received.ToArray();
+                if (security != null && buffer.Length > 0 && buffer[0] != 0x12) {
+                    received.SetLength(0);
+                    security.p(buffer);
+                    byte[] plain = security.i();
+                    if (plain != null) {
+                        security = null;
+                        AG(plain, isReceived);
+                    }
+                    return;
+                }
                 if (buffer.Length < 8) {
                     return;
                 }
@@ -178,6 +213,10 @@ namespace syleto {
                 received.Write(buffer, length, buffer.Length - length);
                 if (packet.Header.Type == 6) {
                     Attention();
+                    continue;
+                }
+                if (security != null && packet.Header.Type == 0x12) {
+                    security.p(packet.Data);
                     continue;
                 }
                 message.W(packet);
@@ -237,10 +276,13 @@ namespace syleto {
         }
 
         /// <summary>
-        /// PRELOGIN answer: the server version, no encryption, no instance, no MARS.
+        /// PRELOGIN answer: the server version, the encryption, no instance, no MARS. With a
+        /// certificate, a client that offers encryption (ENCRYPT_OFF) gets its login encrypted
+        /// (LCd); encryption of the whole connection is not supported.
         /// </summary>
         private void Prelogin(byte[] data) {
             LSS properties = server.J();
+            bool encrypt = server.oo() != null && ClientEncryption(data) == 0;
             LQd body = new LQd();
             LQd options = new LQd();
             int offset = 5 * 5 + 1;
@@ -253,10 +295,27 @@ namespace syleto {
             body.ss(options.y());
             body.sA(properties.b);
             body.sX(properties.U);
-            body.sq(2);
+            body.sq(encrypt ? 0 : 2);
             body.sq(0);
             body.sq(0);
             wA(4, body.y(), 1, false);
+            if (encrypt) {
+                security = new LCd(this, d(), log);
+                security.H(server.oo());
+            }
+        }
+
+        /// <summary>
+        /// The ENCRYPTION option of the client's PRELOGIN; 2 (not supported) when it is missing.
+        /// </summary>
+        private static int ClientEncryption(byte[] data) {
+            for (int index = 0; index + 4 < data.Length && data[index] != 0xFF; index += 5) {
+                int offset = data[index + 1] << 8 | data[index + 2];
+                if (data[index] == 1 && offset < data.Length) {
+                    return data[offset];
+                }
+            }
+            return 2;
         }
 
         private static int WriteOption(LQd options, int token, int offset, int length) {
@@ -448,7 +507,8 @@ namespace syleto {
 
         /// <summary>
         /// RPC: the procedure by name or id, its parameters, then the call. sp_executesql,
-        /// sp_prepare, sp_execute, sp_prepexec and sp_unprepare are served.
+        /// sp_prepare, sp_execute, sp_prepexec, sp_unprepare, the server cursors (LSb) and the
+        /// catalog procedures (LCC) are served.
         /// </summary>
         private void Rpc(byte[] data) {
             int start = SkipHeaders(data);
@@ -492,11 +552,73 @@ namespace syleto {
                     prepared[handle - 1] = null;
                 }
                 WriteProcedureEnd(null);
+            } else if (dmr.u(procedure, "sp_cursoropen")) {
+                LSb cursor = new LSb(view, parameters);
+                cursor.u();
+                cursors.O(cursor);
+            } else if (dmr.u(procedure, "sp_cursorfetch")) {
+                Cursor(parameters).i(parameters);
+            } else if (dmr.u(procedure, "sp_cursoroption")) {
+                Cursor(parameters).d(parameters);
+            } else if (dmr.u(procedure, "sp_cursor")) {
+                Cursor(parameters).N(parameters);
+            } else if (dmr.u(procedure, "sp_cursorclose")) {
+                Cursor(parameters).C();
             } else if (dmr.u(procedure, "sp_reset_connection")) {
                 WriteProcedureEnd(null);
             } else {
-                throw new CodedReason(16, CommonResource.ProcedureNotFound(procedure));
+                LSA rowset;
+                lock (H(null) ?? (object) context) {
+                    rowset = Catalog(procedure, parameters);
+                }
+                if (rowset == null) {
+                    throw new CodedReason(16, CommonResource.ProcedureNotFound(procedure));
+                }
+                new LSZ().V(view, rowset, new LQd(), false);
+                WriteProcedureEnd(null);
             }
+        }
+
+        /// <summary>
+        /// The schema rowsets of the current database that ODBC and OLE DB clients ask for by
+        /// procedure name (LCC); null for any other procedure.
+        /// </summary>
+        private LSA Catalog(string procedure, LQr[] parameters) {
+            LvL database = H(null);
+            QG catalog = new QG(context.s, null, null);
+            DateTime now = DateTime.Now;
+            if (dmr.u(procedure, LCC.dcn)) {
+                return LCC.i(database, parameters, now, catalog);
+            } else if (dmr.u(procedure, LCC.n)) {
+                return LCC.a(database, parameters, now, catalog);
+            } else if (dmr.u(procedure, LCC.t)) {
+                return LCC.O(database, parameters, now, catalog);
+            } else if (dmr.u(procedure, LCC.S)) {
+                return LCC.i(database, parameters, catalog);
+            } else if (dmr.u(procedure, LCC.q) || dmr.u(procedure, LCC.Y)) {
+                return LCC.E(database, parameters, catalog);
+            } else if (dmr.u(procedure, LCC.m) || dmr.u(procedure, LCC.dcr)) {
+                return LCC.p(database, parameters, catalog);
+            } else if (dmr.u(procedure, LCC.nr) || dmr.u(procedure, LCC.nn)) {
+                return LCC.i(context.u);
+            } else if (dmr.u(procedure, LCC.nI) || dmr.u(procedure, LCC.nV)) {
+                return LCC.d(database, parameters, catalog, dmr.u(procedure, LCC.nV));
+            } else if (dmr.u(procedure, LCC.nS)) {
+                return LCC.i();
+            } else if (dmr.u(procedure, LCC.nC)) {
+                return LCC.E();
+            } else if (dmr.u(procedure, LCC.nO)) {
+                return LCC.E(database, context.I, parameters, catalog);
+            } else if (dmr.u(procedure, LCC.nq)) {
+                return LCC.p(database, context.I, parameters, catalog);
+            } else if (dmr.u(procedure, LCC.nY)) {
+                return LCC.J();
+            } else if (dmr.u(procedure, LCC.nD)) {
+                return LCC.E(parameters);
+            } else if (dmr.u(procedure, LCC.nx)) {
+                return LCC.W();
+            }
+            return null;
         }
 
         /// <summary>
@@ -523,6 +645,17 @@ namespace syleto {
             lock (database) {
                 new LCv(context, database).rj(view, query, arguments);
             }
+        }
+
+        /// <summary>
+        /// The open server cursor (LSb) that the first parameter names.
+        /// </summary>
+        private LSb Cursor(LQr[] parameters) {
+            LSb cursor = parameters.Length == 0 ? null : cursors.d(Convert.ToInt32(parameters[0].Y));
+            if (cursor == null) {
+                throw new CodedReason(16, "Parameters are invalid.");
+            }
+            return cursor;
         }
 
         private int Prepare(string sql) {

@@ -42,5 +42,13 @@ namespace syleto
 			text.Append(line).Append(" END ").Append(label).Append(' ').Append(line).Append("\r\n");
 			return Encoding.ASCII.GetBytes(text.ToString());
 		}
+
+		// a copy of count bytes from offset
+		public static byte[] V(byte[] data, int offset, int count)
+		{
+			byte[] part = new byte[count];
+			Array.Copy(data, offset, part, 0, count);
+			return part;
+		}
 	}
 }
