@@ -427,9 +427,6 @@ namespace Tests.AdminWindow
                         BitConverter.GetBytes(16777216).CopyTo(request, 4);
                         request[8] = 33;
                         client.Write(request);
-                        // a ClientHello that arrives together with the request stalls the server's
-                        // handshake now and then (reported); this test is about the certificate
-                        Thread.Sleep(300);
                         var ssl = new SslStream(client.stream, false, (sender, certificate, chain, errors) => true);
                         ssl.AuthenticateAsClient("broker.example");
                         Assert.Equal(loaded.RawData, ssl.RemoteCertificate.GetRawCertData());

@@ -64,6 +64,8 @@ namespace Tests.Ssl
                         BitConverter.GetBytes(1 | 512 | 32768 | 524288 | ClientSsl).CopyTo(request, 0);
                         BitConverter.GetBytes(16777216).CopyTo(request, 4);
                         request[8] = 33;
+                        // as real clients do, the request goes out in one write with the ClientHello
+                        client.stream = new BufferedStream(client.stream);
                         client.Write(request);
                         var ssl = new SslStream(client.stream, false, (sender, cert, chain, errors) => true);
                         ssl.AuthenticateAsClient("localhost");

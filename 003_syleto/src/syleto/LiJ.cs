@@ -92,10 +92,69 @@ namespace syleto
 		/// </summary>
 		public void dL()
 		{
-			SslStream ssl = new SslStream(stream, false);
+			dL(null);
+		}
+
+		// the same, where the client's first TLS bytes already came with the data received before
+		public void dL(byte[] pending)
+		{
+			SslStream ssl = new SslStream(pending == null || pending.Length == 0 ? stream : new PendingStream(pending, stream), false);
 			ssl.AuthenticateAsServer(owner.oo().Certificate(), owner.authenticateClients, false);
 			stream = ssl;
 			Ao(0, remoteHost);
+		}
+
+		// reads the bytes already received first, then the connection
+		private sealed class PendingStream : Stream
+		{
+			private readonly byte[] pending;
+			private int position;
+			private readonly Stream inner;
+
+			public PendingStream(byte[] pending, Stream inner)
+			{
+				this.pending = pending;
+				this.inner = inner;
+			}
+
+			public override int Read(byte[] buffer, int offset, int count)
+			{
+				if (position < pending.Length)
+				{
+					int n = Math.Min(count, pending.Length - position);
+					Array.Copy(pending, position, buffer, offset, n);
+					position += n;
+					return n;
+				}
+				return inner.Read(buffer, offset, count);
+			}
+
+			public override void Write(byte[] buffer, int offset, int count)
+			{
+				inner.Write(buffer, offset, count);
+			}
+
+			public override void Flush()
+			{
+				inner.Flush();
+			}
+
+			protected override void Dispose(bool disposing)
+			{
+				if (disposing)
+				{
+					inner.Dispose();
+				}
+				base.Dispose(disposing);
+			}
+
+			public override bool CanRead { get { return true; } }
+			public override bool CanSeek { get { return false; } }
+			public override bool CanWrite { get { return true; } }
+			public override long Length { get { throw new NotSupportedException(); } }
+			public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+			public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
+			public override void SetLength(long value) { throw new NotSupportedException(); }
 		}
 
 		// the remote address

@@ -567,7 +567,10 @@ namespace syleto {
             if (this.server.M && this.sslRequested && this.sslState == SslNone) {
                 this.sslState = SslStarting;
                 try {
-                    this.dL();
+                    // bytes after the SSL request are the client's first TLS bytes
+                    byte[] pending = this.inputBuffer != null ? this.inputBuffer.b() : null;
+                    this.AppendInput(new byte[0], true);
+                    this.dL(pending);
                 }
                 catch (Exception e) {
                     if (log != null) log.qM(LogError, this.d(), dHQ.R(e));
