@@ -815,7 +815,9 @@ namespace syleto {
             var message = new CQ();
             for (int i = 0;
                 i < count;
-                ++i) message.Add(new CH(String.Concat(i + 1), reg[i]));
+                ++i) message.Add(new CH(null, reg[i]));
+            Gv declaration = stmt.Query.E();
+            if (declaration is HC || declaration is QJ || declaration is Hb) return new LmT(this.ExecuteUpdate(stmt.Query, message), 0, 0, "");
             LmC result = this.ExecuteSelect(stmt.Query, message);
             if (result != null) {
                 result.i(true);
