@@ -36,6 +36,7 @@ BOOL INSTAPI ConfigDSN(HWND hwndParent, WORD fRequest, LPCSTR lpszDriver, LPCSTR
 {
     char dsn[256] = "";
     char path[1024] = "";
+    char keys[256] = "";
     LPCSTR pair;
     if (lpszAttributes == NULL)
         return FALSE;
@@ -52,7 +53,9 @@ BOOL INSTAPI ConfigDSN(HWND hwndParent, WORD fRequest, LPCSTR lpszDriver, LPCSTR
     {
     case ODBC_ADD_DSN:
     case ODBC_CONFIG_DSN:
-        if (!SQLWriteDSNToIni(dsn, lpszDriver))
+        /* SQLWriteDSNToIni removes the section first: a DSN that is configured keeps its other keys */
+        if ((fRequest == ODBC_ADD_DSN || SQLGetPrivateProfileString(dsn, NULL, "", keys, sizeof(keys), "ODBC.INI") == 0)
+            && !SQLWriteDSNToIni(dsn, lpszDriver))
             return FALSE;
         SQLGetPrivateProfileString(lpszDriver, "Driver", "", path, sizeof(path), "ODBCINST.INI");
         if (path[0] != '\0')

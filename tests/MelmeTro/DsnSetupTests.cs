@@ -10,11 +10,12 @@ namespace Tests.MelmeTro
     {
         static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
 
-        static string Run(string odbcSysIni)
+        static string Run(string odbcSysIni, string userDsns = null)
         {
             string dir = Path.Combine(Path.GetTempPath(), "melmetro-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string userIni = Path.Combine(dir, "odbc.ini");
+            if (userDsns != null) File.WriteAllText(userIni, userDsns);
             var info = new ProcessStartInfo("xvfb-run", "-a mono " + Path.Combine(AppContext.BaseDirectory, "MelmeTro.exe"))
             {
                 UseShellExecute = false,
@@ -37,6 +38,16 @@ namespace Tests.MelmeTro
             Assert.Contains("[CData APIServer Source]", ini);
             Assert.Contains("Driver=" + Path.Combine(Root, "stubs/odbc/out/CData.ODBC.APIServer.dll"), ini);
             Assert.Contains("PLAT=AUTO", ini);
+        }
+
+        // a configure request keeps the keys that it is not given
+        [Fact]
+        public void AnExistingDsnKeepsItsUrlAndGainsThePlatform()
+        {
+            string ini = Run(Path.Combine(Root, "stubs/odbc/out"), "[CData APIServer Source]\nDriver=old\nUrl=http://127.0.0.1:8081/api.rsc/\n");
+            Assert.Contains("Url=http://127.0.0.1:8081/api.rsc/", ini);
+            Assert.Contains("PLAT=AUTO", ini);
+            Assert.Contains("Driver=" + Path.Combine(Root, "stubs/odbc/out/CData.ODBC.APIServer.dll"), ini);
         }
 
         [Fact]

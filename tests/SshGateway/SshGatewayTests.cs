@@ -126,6 +126,22 @@ namespace Tests.SshGateway
             return host;
         }
 
+        // sshd listens on the forwarded port a moment before the broker's forward answers: such a
+        // connection is closed at once, so the login is tried again for a while.
+        static byte[] Login(int remotePort)
+        {
+            byte[] reply = null;
+            for (int i = 0; i < 20 && reply == null; i++)
+            {
+                using (SessionTests.Client client = new SessionTests.Client(remotePort))
+                {
+                    try { reply = client.Login("test", "secret", null); }
+                    catch (NullReferenceException) { System.Threading.Thread.Sleep(200); }
+                }
+            }
+            return reply;
+        }
+
         [Fact]
         public void TheGatewayForwardsTheServersPortToTheMySqlService()
         {
@@ -135,11 +151,8 @@ namespace Tests.SshGateway
             try
             {
                 Assert.True(SshServer.Accepts(remotePort), log.Text.ToString());
-                using (SessionTests.Client client = new SessionTests.Client(remotePort))
-                {
-                    byte[] reply = client.Login("test", "secret", null);
-                    Assert.True(reply[0] == 0, log.Text.ToString());
-                }
+                byte[] reply = Login(remotePort);
+                Assert.True(reply != null && reply[0] == 0, log.Text.ToString());
             }
             finally
             {
@@ -159,17 +172,7 @@ namespace Tests.SshGateway
                 server.DropSessions();
                 for (int i = 0; i < 50 && SshServer.Accepts(remotePort); i++) System.Threading.Thread.Sleep(100);
                 for (int i = 0; i < 100 && !SshServer.Accepts(remotePort); i++) System.Threading.Thread.Sleep(100);
-                // sshd listens again a moment before the client's forward is back: such a connection
-                // is closed at once, so the login is tried again for a while.
-                byte[] reply = null;
-                for (int i = 0; i < 20 && reply == null; i++)
-                {
-                    using (SessionTests.Client client = new SessionTests.Client(remotePort))
-                    {
-                        try { reply = client.Login("test", "secret", null); }
-                        catch (NullReferenceException) { System.Threading.Thread.Sleep(200); }
-                    }
-                }
+                byte[] reply = Login(remotePort);
                 Assert.True(reply != null && reply[0] == 0, log.Text.ToString());
             }
             finally
