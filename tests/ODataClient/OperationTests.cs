@@ -22,10 +22,11 @@ namespace Tests.ODataClient
             return (IOperation)System.Activator.CreateInstance(OperationRegistry.OperationTypes.c(key));
         }
 
-        static ParameterSet[] Run(string url, IOperation operation, ParameterSet inputs)
+        static ParameterSet[] Run(string url, IOperation operation, ParameterSet inputs, string pseudocolumns = "")
         {
             var connection = new ConnectionCore();
             connection.Set("Url", url);
+            connection.Set("pseudocolumns", pseudocolumns);
             var items = new KeyedTypeMap<string, object>();
             items.u("connection", connection);
             return new OperationContext(new ParameterSet(), items).ExecuteOperation(operation, inputs);
@@ -69,6 +70,15 @@ namespace Tests.ODataClient
             var rows = Run(server.BaseUrl, Operation("MELMETRO.APISERVERADOOPS.LISTCOLUMNS"), inputs).Where(r => r.Get("TableName") == "Orders");
             Assert.Equal(new[] { "Id:integer:True", "CustomerId:integer:False", "Item:string:False", "OrderedAt:datetime:False", "Quantity:double:False", "LinkedCustomer:string:False" },
                 rows.Select(r => r.Get("ColumnName") + ":" + r.Get("SystemDataType") + ":" + r.Get("IsKey")));
+        }
+
+        [Fact]
+        public void PseudoColumnsNamedInTheSettingFollowTheColumnsOfEachTable()
+        {
+            var inputs = new ParameterSet();
+            inputs.Set("tablename", "Orders");
+            var rows = Run(server.BaseUrl, Operation("MELMETRO.APISERVERADOOPS.LISTCOLUMNS"), inputs, "Tag").Where(r => r.Get("ColumnName") == "Tag");
+            Assert.Equal(new[] { "Customers:True", "Orders:True" }, rows.Select(r => r.Get("TableName") + ":" + r.Get("ispseudocolumn")));
         }
     }
 }

@@ -193,9 +193,12 @@ namespace ODataClient {
                         table = TruncateForUrl(useSimpleNames ? StringUtil.ToSimpleName(table) : table);
 
                         EntryCollection<ColumnDescriptor> columns = new EntryCollection<ColumnDescriptor>();
-                        // The linked type is looked up from the link's Value. It is used without a
-                        // null check.
+                        // The linked type is looked up from the link's Value. A link whose type
+                        // cannot be found is skipped.
                         EntityTypeDefinition linkedType = FindEntityType(schema, association, entitySet.Type.Namespace);
+                        if (linkedType == null) {
+                            continue;
+                        }
                         foreach (PropertyDef property in linkedType.Members) {
                             AddColumnEntries(columns, schema, entitySet.Name, linkedType, property, "", "", true, table);
                         }
@@ -528,7 +531,8 @@ namespace ODataClient {
                         } else {
                             var col = CreatePseudoColumn( values[i], entityName, schemaNamespace);
                             col.Description = "The pseudo-column " + values[i] +" available for inputs only.";
-                            col.Note = table;
+                            col.IsPseudoColumn = true;
+                            col.Constraints = col.Note = table;
                             WriteColumnMetadata(col);
                         }
                     }
