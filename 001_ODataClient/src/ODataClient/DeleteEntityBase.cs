@@ -110,7 +110,7 @@ namespace ODataClient {
                 }
 
                 ObjectList sentRows = new ObjectList();
-                if (inputRows.Length > 0)
+                if (inputRows != null && inputRows.Length > 0)
                 {
                     for (int rowI = 0; rowI < inputRows.Length; rowI++)
                     {
@@ -186,7 +186,7 @@ namespace ODataClient {
                     while (keys.JS())
                     {
                         string key = (string)keys.JK();
-                        outNames[i] = key;
+                        outNames[i] = (string)keyColumns.rp(key);
                         outCols[i++] = new ColumnInfo((string)keyColumns.rp(key), 16, 255);
                     }
                 }
