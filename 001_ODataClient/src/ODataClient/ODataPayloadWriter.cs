@@ -393,7 +393,7 @@ namespace ODataClient
                         if (part.IndexOf('=') > -1)
                         {
                             string name = StringSlicer.Substring(part, 0, part.IndexOf('='));
-                            string value = StringSlicer.Substring(part, part.IndexOf('=') + 1, part.Length - 1);
+                            string value = StringSlicer.Substring(part, part.IndexOf('=') + 1, part.Length);
                             ColumnInfo column = null;
                             // The part name is looked up as a column name first. After that, the
                             // first column whose internal name starts with it is used.
@@ -769,7 +769,10 @@ namespace ODataClient
                     // back into SortOrder.
                     if (!(navigation.SortOrder.ToLower().IndexOf("http://") == 0) && !(navigation.SortOrder.ToLower().IndexOf("https://") == 0))
                     {
-                        navigation.SortOrder = this.BuildEntityId(navigation, navigation.Constraints, this.GetODataVersionNumber(), navigation.SortOrder);
+                        KeyedTypeMap<string, ColumnInfo> navigationKeys = new KeyedTypeMap<string, ColumnInfo>();
+                        this.AddPrimaryKey(navigationKeys, navigation.Name, navigation.NavigationEntitySet);
+                        ColumnDescriptor keyColumn = new ColumnDescriptor(navigationKeys.Get(navigation.Name));
+                        navigation.SortOrder = this.BuildEntityId(keyColumn, navigation.NavigationEntitySet, this.GetODataVersionNumber(), navigation.SortOrder);
                     }
                     entry.Set("id", navigation.SortOrder);
                 }
@@ -875,12 +878,12 @@ namespace ODataClient
                         {
                             string localName = StringSlicer.Substring(columnName, typeNamespace.Length);
                             copy.ColumnName = StringSlicer.Substring(localName, localName.IndexOf(".") + 1);
-                            parent.Name = StringSlicer.Substring(localName, 0, localName.IndexOf("."));
+                            parent.ColumnName = StringSlicer.Substring(localName, 0, localName.IndexOf("."));
                         }
                         else
                         {
                             copy.ColumnName = StringSlicer.Substring(columnName, columnName.IndexOf(".") + 1);
-                            parent.Name = StringSlicer.Substring(columnName, 0, columnName.IndexOf("."));
+                            parent.ColumnName = StringSlicer.Substring(columnName, 0, columnName.IndexOf("."));
                         }
                         if (result.ContainsKey(parent.ColumnName))
                         {
