@@ -256,7 +256,7 @@ namespace ODataClient {
             }
             if (!StringUtil.UV(context.TU("QueryOptions")))
             {
-                Payload.Yv("customqueryoptions", Payload.rY("QueryOptions"));
+                Payload.Yv("customqueryoptions", context.TU("QueryOptions"));
             }
 
             // An explicit TableHref is used only when no id, direct or next link already fixed the
