@@ -40,6 +40,9 @@ namespace Tests.ODataClient
             Assert.Equal("a;b\"c", builder.Password);
             Assert.True(builder.Readonly);
             Assert.Equal("password=\"a;b\"\"c\";readonly=True;url=http://127.0.0.1:1/api.rsc/;user=ann", builder.ConnectionString);
+            // a new string replaces the old one whole
+            builder.ConnectionString = "Url=http://127.0.0.1:2/api.rsc/";
+            Assert.Equal("url=http://127.0.0.1:2/api.rsc/", builder.ConnectionString);
         }
 
         [Fact]

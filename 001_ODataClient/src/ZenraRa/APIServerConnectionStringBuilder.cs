@@ -989,6 +989,7 @@ public class APIServerConnectionStringBuilder : DbConnectionStringBuilder {
   /// are repeated in Remove, so any change to a default must be made in all three places.
   /// </summary>
   public override void Clear() {
+    base.Clear();
     _AuthScheme = "NONE";
     _AuthToken = "";
     _AutoCache = false;
