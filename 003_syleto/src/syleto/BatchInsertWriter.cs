@@ -91,6 +91,7 @@ namespace syleto
         public void AD()
         {
             this.rows.Clear();
+            this.rows.Columns.Clear();
             this.adapter.InsertCommand.CommandText = null;
             this.adapter.InsertCommand.Parameters.Clear();
         }
