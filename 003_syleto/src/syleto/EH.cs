@@ -27,6 +27,7 @@ namespace syleto
 		public void E()
 		{
 			this.alt.C(new Comparison<TItem>(this.wk));
+			this.H();
 		}
 		public void J(int mode, string pattern)
 		{
