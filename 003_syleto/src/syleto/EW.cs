@@ -46,12 +46,13 @@ namespace syleto
 					{
 						diu<mG> groups = mG.i(sync);
 						int groupIndex = 0;
+						int firstStatement = 0;
 						while (groupIndex < groups.m())
 						{
 							mG group = groups.Yr(groupIndex);
 							// The temporary table is named after the group's first statement, with
 							// "#Temp" appended, and is dropped after the group's final statement.
-							string tempTable = sync.W(groupIndex).I + "#Temp";
+							string tempTable = sync.W(firstStatement).I + "#Temp";
 							int statementIndex = 0;
 							while (statementIndex < group.A.m())
 							{
@@ -83,6 +84,7 @@ namespace syleto
 								finalSql = fv.a().eM(Qy.J(finalSql).E());
 							}
 							affected += this.ExecuteAndDropTemp(finalSql, this.U, tempTable);
+							firstStatement += group.A.m();
 							groupIndex++;
 						}
 					}
