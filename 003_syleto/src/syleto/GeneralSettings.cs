@@ -35,7 +35,7 @@ namespace syleto {
 			if ( Timeout!=d.Timeout ) {
 				return false;
 			}
-			if ( !(Proxy==null) && !Proxy.Equals(d.Proxy) ) {
+			if ( (Proxy==null) ? (d.Proxy!=null) : !Proxy.Equals(d.Proxy) ) {
 				return false;
 			}
 			// Certificates match when both are null, or both are set and their se() values are
