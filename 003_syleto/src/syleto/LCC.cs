@@ -148,14 +148,16 @@ namespace syleto
           foreach (CC item in schemas)
           {
             schema = item;
-            // When the caller gave a schema, that name is written into every row, even rows for
-            // tables read from a different schema. Only an empty schema argument makes each row
-            // carry its own schema's name.
+            // When the caller gave a schema, only that schema is visited and its name is written
+            // into each row. An empty schema argument visits every schema, and each row carries
+            // its own schema's name.
             currentSchema = schemaName;
             if (ib.TO(currentSchema))
             {
               currentSchema = schema.C();
             }
+            if (!ib.dk(currentSchema, schema.C()))
+              continue;
             // A failure while reading one schema is caught and the loop moves on, so one bad
             // schema does not lose the rows of the others. The exception is kept in error but
             // never rethrown.
@@ -203,6 +205,8 @@ namespace syleto
             {
               currentSchema = schema.C();
             }
+            if (!ib.dk(currentSchema, schema.C()))
+              continue;
             // This lookup and the filter are outside the inner try, so a failure here escapes to
             // the outer catch and fails the whole request, not just this schema.
             tables = new mX(connection.Ir(null, currentSchema));
@@ -231,6 +235,8 @@ namespace syleto
             {
               currentSchema = viewSchema.C();
             }
+            if (!ib.dk(currentSchema, viewSchema.C()))
+              continue;
             views = new mX(connection.IL(null, currentSchema));
             if (pattern.k != 0)
             {
@@ -503,10 +509,9 @@ namespace syleto
             row.Add((object)foreignKeyName);
             row.Add((object)3);
             string referencedTable = column.i(rn);
-            // The filter on the primary table only applies when a primary catalog was given.
-            // Without a catalog every reference from the table is returned, even if a primary
-            // table name was passed.
-            if (ib.TO(primaryCatalogName))
+            // The filter on the primary table only applies when a primary table name was given.
+            // Without one every reference from the table is returned.
+            if (ib.TO(primaryTableName))
             {
               rows.Add((object)row);
             }
@@ -767,7 +772,7 @@ namespace syleto
             {
               currentSchema = schema.C();
             }
-            // Unlike BuildTableRowset, a given schema limits which schemas are visited. ib.dk
+            // As in BuildTableRowset, a given schema limits which schemas are visited. ib.dk
             // decides the match; schemas it rejects are skipped entirely.
             if (!ib.dk(currentSchema, schema.C()))
               continue;
@@ -990,12 +995,13 @@ namespace syleto
         {
           string tableName = tables.p(index).d();
           string currentSchema = schemaName;
-          // A given schema is written into every row and is also passed to the column lookup for
-          // every table, not only tables in that schema.
+          // A given schema keeps only the tables in that schema, as in BuildTableRowset.
           if (ib.TO(currentSchema))
           {
             currentSchema = tables.p(index).C();
           }
+          if (!ib.dk(currentSchema, tables.p(index).C()))
+            continue;
           rows.O(BuildColumnRows(tableName, catalog.C(), currentSchema, connection, settings));
         }
       }
