@@ -135,7 +135,7 @@ namespace syleto {
                     try {
                         while (iterator.MoveNext()) {
                             LCf local = iterator.Current;
-                            values.Ar(local.W(), ib.p((string) local.b(), ""));
+                            values.Ar(local.W(), ib.p(Convert.ToString(local.b(), System.Globalization.CultureInfo.InvariantCulture), ""));
                         }
                     } finally {
                         if (iterator != null) {
