@@ -412,7 +412,7 @@ namespace syleto {
                 // The prefix covers the date-time bytes plus a two-byte offset, so 2 is
                 // subtracted; a prefix of 2 therefore also yields null.
                 int length = reader.sv() - 2;
-                if (length == 0) {
+                if (length == 0 || length == -2) {
                     return null;
                 }
                 if (length == 6) {
@@ -477,9 +477,16 @@ namespace syleto {
                         && header[4] == 255 && header[5] == 255 && header[6] == 255 && header[7] == 255) {
                         return null;
                     }
-                    // Only one chunk is read after the header.
-                    int chunkLength = reader.sB();
-                    return reader.DZ(chunkLength);
+                    // Chunks are read after the header until the zero-length terminator.
+                    LuO stream = new LuO();
+                    while (true) {
+                        long chunkLength = Cq(reader);
+                        if (chunkLength == 0L) {
+                            break;
+                        }
+                        stream.ss(reader.DZ((int)chunkLength));
+                    }
+                    return stream.MF();
                 }
                 int length = reader.sk();
                 // In the two-byte length form, 65535 is the NULL marker, so a value can never
