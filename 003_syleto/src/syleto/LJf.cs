@@ -80,7 +80,7 @@ namespace syleto
 			0
 		}, k = new object[]
 		{
-			"date",
+			"time",
 			41,
 			41,
 			1,
@@ -97,7 +97,7 @@ namespace syleto
 			0
 		}, a = new object[]
 		{
-			"date",
+			"datetime2",
 			42,
 			42,
 			1,
