@@ -157,7 +157,8 @@ namespace Tests.Tds
         }
 
         // sp_cursor: an update at the position of row 2 (33) changes that row only (its key, the
-        // SQLite PRIMARY_KEY, makes the WHERE); it is sent when the cursor closes
+        // SQLite PRIMARY_KEY, makes the WHERE); it is sent when the cursor closes. The row read
+        // ahead into the cache is not sent to the client: the reply is the update's alone
         [Fact]
         public void APositionedUpdateChangesItsRowOnly()
         {
@@ -166,7 +167,7 @@ namespace Tests.Tds
             {
                 NetworkStream stream = client.GetStream();
                 int id = Open(stream);
-                Assert.Contains("ink", Text(Exchange(stream, 3, Rpc(1, id, 33, 2, "items", "@name=", "paper"))));
+                Assert.DoesNotContain("ink", Text(Exchange(stream, 3, Rpc(1, id, 33, 2, "items", "@name=", "paper"))));
                 Exchange(stream, 3, Rpc(9, id));
                 client.Close();
                 using (SqlConnection connection = own.Open("s3cret"))

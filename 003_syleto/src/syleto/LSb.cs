@@ -295,7 +295,10 @@ namespace syleto
                     {
                         if (rowNumber >= rowCache.Count())
                         {
-                            FetchRows(rowNumber, 1);
+                            while (rowCache.Count() < rowNumber && reader.rM())
+                            {
+                                rowCache.Add(reader);
+                            }
                         }
                         locator = rowCache.GetLocator(rowNumber - 1);
                     }
