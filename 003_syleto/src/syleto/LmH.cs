@@ -138,8 +138,8 @@ namespace syleto {
 		}
 		/// <summary>
 		/// Reading an option returns its current value as text, while setting one returns an empty
-		/// string. Setting RequireSSL passes null to oA whatever value is given. Unknown names go
-		/// to the base class.
+		/// string. Setting RequireSSL to false passes null to oA, while true keeps the current
+		/// certificate. Unknown names go to the base class.
 		/// </summary>
 		protected internal override string Ur(dHm option) {
 			if (option.R("InternalDataTrace")) {
@@ -156,7 +156,9 @@ namespace syleto {
 				if (option.W()) {
 					return (oo() != null).ToString();
 				}
-				oA(null);
+				if (!option.H()) {
+					oA(null);
+				}
 			} else if (option.R("EnableGrant")) {
 				if (option.W()) {
 					return enableGrant.ToString();
