@@ -43,6 +43,15 @@ namespace syleto {
 			}
 			return true;
 		}
+		public override int GetHashCode() {
+			unchecked {
+				int h = 17;
+				h = h * 31 + (Name == null ? 0 : Name.GetHashCode());
+				h = h * 31 + (Source == null ? 0 : Source.GetHashCode());
+				h = h * 31 + (Target == null ? 0 : Target.GetHashCode());
+				return h;
+			}
+		}
 		}
 
 }
