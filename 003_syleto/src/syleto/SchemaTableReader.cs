@@ -12,7 +12,8 @@ namespace syleto
     {
 		/// <summary>
 		/// The value is used only when its runtime type equals the type of the default. For
-		/// example, a long NUMERIC_PRECISION with a default of 0 yields 0. A null default accepts
+		/// example, a string NUMERIC_PRECISION with a default of 0 yields 0; byte, short and long
+		/// values are converted when the default is an int. A null default accepts
 		/// any non-null type. A missing column is caught and also yields the default.
 		/// </summary>
 		private static object GetValue(DataRow row, string column, object defaultValue)
@@ -25,6 +26,10 @@ namespace syleto
 				if (value != null && value != (object)DBNull.Value && (defaultValue == null || value.GetType() == defaultValue.GetType()))
 				{
 					result = value;
+				}
+				else if (value != null && value != (object)DBNull.Value && defaultValue is int && (value is byte || value is short || value is long))
+				{
+					result = Convert.ToInt32(value);
 				}
 			}
 			catch
@@ -216,9 +221,9 @@ namespace syleto
 				string fullName = string.Concat(parts);
 				int typeCode = bZ.R(dataType);
 				string typeName = bZ.Q(typeCode);
-				// Length is replaced by precision only when the length is null. Otherwise it is
-				// set to null, which discards a length that was present.
-				length = length == null && precision != null ? precision : null;
+				// Length is replaced by precision only when the length is missing. A length that
+				// is present is kept.
+				length = length != null && length != (object)DBNull.Value ? length : (precision != (object)DBNull.Value ? precision : null);
 				string lengthText = length != null ? length.ToString() : null;
 				string scaleText = scale != null ? scale.ToString() : null;
 				int[] sizes = Luf.u(typeCode, lengthText, scaleText);
