@@ -264,6 +264,9 @@ namespace Tests.MySqlProtocol
                 Assert.Equal(0x00, client.Login("test", "secret", null)[0]);
                 Assert.Equal(0x00, client.Command(3, "SET NAMES latin1")[0]);
                 Assert.Equal("latin1", client.Query("SELECT @@character_set_client")[0][0]);
+                // the assignment after the charset is kept
+                Assert.Equal(0x00, client.Command(3, "SET NAMES latin1, character_set_client = cp1250")[0]);
+                Assert.Equal("cp1250", client.Query("SELECT @@character_set_client")[0][0]);
             }
         }
 

@@ -120,13 +120,13 @@ namespace syleto
 								name = "NAMES";
 								SQ.E(this, tokens);
 								// Example: "NAMES utf8 COLLATE utf8_bin" gives value
-								// "utf8.utf8_bin". The token after the charset is consumed even
-								// when it is not COLLATE.
+								// "utf8.utf8_bin". The token after the charset is consumed only
+								// when it is COLLATE.
 								string charset = tokens.y().Y;
-								token = tokens.y().Y;
-								matches = dmr.u(token, "COLLATE");
+								matches = !tokens.i() && dmr.u(tokens.V().Y, "COLLATE");
 								if (matches)
 								{
+									tokens.y();
 									SQ.E(this, tokens);
 									string collation = tokens.y().Y;
 									value = charset + "." + collation;
