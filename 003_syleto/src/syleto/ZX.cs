@@ -281,7 +281,7 @@ namespace syleto
             while (i < tbl_obj.V())
             {
                 CA colmn = tbl_obj.a(i);
-                bool excluded = !ib.TO(colmn.i("ISPSEUDOCOLUMN")) && !colmn.i("ISPSEUDOCOLUMN").ToLower().Equals("true");
+                bool excluded = !ib.TO(colmn.i("ISPSEUDOCOLUMN")) && colmn.i("ISPSEUDOCOLUMN").ToLower().Equals("true");
                 if (colmn.Ld())
                 {
                     pkColmns.Add(new HH(colmn.E()));
