@@ -38,6 +38,7 @@ namespace syleto
                 if (OO.i(this.SQLMgr, BackupTableInfo))
                 {
                     m();
+                    OpenConnection();
                 }
                 this.SQLMgr.R(OperationType(false), false);
                 this.SQLMgr.p();
