@@ -36,10 +36,13 @@ namespace syleto
 				}
 				// a is true when the lock is free: the first caller claims it at once, and later
 				// callers wait for a pulse.
-				if (@object.a)
+				lock (@object)
 				{
-					@object.a = false;
-					return;
+					if (@object.a)
+					{
+						@object.a = false;
+						return;
+					}
 				}
 			}
 			finally
@@ -52,9 +55,14 @@ namespace syleto
 			{
 				try
 				{
-					// The result of Wait is ignored, so after a timeout the caller proceeds
-					// without holding the lock; only an exception raises ZG.
-					WaitForPulse(@object, AcquireLockTimeoutInMS);
+					// The waiter claims the lock once it is free; a timeout without the lock
+					// becoming free raises ZG.
+					while (!@object.a)
+					{
+						if (!System.Threading.Monitor.Wait(@object, AcquireLockTimeoutInMS) && !@object.a)
+							throw new ZG("Replicate is busy.");
+					}
+					@object.a = false;
 				}
 				catch (System.Exception ex)
 				{
