@@ -172,6 +172,7 @@ namespace syleto
 
             public void Stop()
             {
+                Thread worker;
                 lock (syncRoot)
                 {
                     // Stop does nothing on a server that is already stopped, so calling it again,
@@ -185,6 +186,13 @@ namespace syleto
                     // lock.
                     engine.ov();
                     isStarted = false;
+                    worker = _thread;
+                }
+
+                // Wait for the worker thread to leave Run, unless Stop is called from it.
+                if (worker != null && worker != Thread.CurrentThread)
+                {
+                    worker.Join();
                 }
             }
 
