@@ -745,6 +745,7 @@ using System.Reflection;
 		d("Invoking rollbackTransaction. SQL: ", aij);
 		if (transaction != null) {
 			transaction.Rollback();
+			transaction = null;
 		}
 	}
 
@@ -1351,11 +1352,11 @@ using System.Reflection;
 	/// <returns>A result set, or null if there is nothing to read.</returns>
 	private     Nv UpdateLastResultSet ( CT query, CQ param )  {
 		d("Invoking updateLastResultSet. ", aij);
-		// The target table is taken from the result structure. This assumes E() is non-null, which
-		// holds for the result-returning kinds tested in X.
-		QG datast = query.W().E().It();
+		// The target table is taken from the result structure. When E() is null there is no target
+		// table, and no identity column is looked up.
+		QG datast = (query.W().E() == null) ? null : query.W().E().It();
 		if (query.W().ii() != null) {
-			CA[] columns = I(datast.C(), datast.b(), datast.H());
+			CA[] columns = (datast == null) ? null : I(datast.C(), datast.b(), datast.H());
 			String identityColumnName = null;
 			for (int i = 0; (columns != null) && (i < columns.Length); i++) {
 				if (columns[i].LO()) {
