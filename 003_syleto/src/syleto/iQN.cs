@@ -1444,7 +1444,7 @@ namespace syleto
 		/// </summary>
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
-			if (keyData == (Keys.S | Keys.Control))
+			if (keyData == (Keys.S | Keys.Control) && settingsChanged)
 			{
 				OnSaveClick(this, new EventArgs());
 			}
@@ -2120,7 +2120,7 @@ namespace syleto
 					}
 					if (!string.Equals(oldName, entry.Service.X))
 					{
-						renamedServices.Add(oldName, entry.Service.X);
+						renamedServices[oldName] = entry.Service.X;
 					}
 					lvServices.Refresh();
 					UpdateToolbarButtons();
@@ -2142,7 +2142,7 @@ namespace syleto
 				OnSettingsChanged(sender, e);
 				lvServices.Refresh();
 				UpdateToolbarButtons();
-				renamedServices.Add(entry.Service.X, null);
+				renamedServices[entry.Service.X] = null;
 			}
 		}
 
