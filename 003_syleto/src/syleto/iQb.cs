@@ -74,7 +74,7 @@ namespace syleto
 
                     // The first poll runs after 1 s and then every 250 ms on a pool thread, while
                     // this thread blocks until the callback signals.
-                    this.timer = new Timer(new TimerCallback(this.OnTimerDelegate), mre, 1000, 250);
+                    this.timer = new Timer(new TimerCallback(this.OnTimerLocked), mre, 1000, 250);
                     this.mre.WaitOne();
 
                     // 1 means every service reached the target; 2 means the 7 s limit passed.
@@ -109,7 +109,7 @@ namespace syleto
                     this.handled = 0;
                     this.serviceList = new List<string>(services);
 
-                    this.timer = new Timer(new TimerCallback(this.OnTimerDelegate), mre, 1000, 250);
+                    this.timer = new Timer(new TimerCallback(this.OnTimerLocked), mre, 1000, 250);
                     this.mre.WaitOne();
 
                     return this.handled == 1;
@@ -136,6 +136,15 @@ namespace syleto
             }
 
             return result;
+        }
+
+        // runs one timer tick at a time so overlapping ticks do not share the list.
+        private void OnTimerLocked(object state)
+        {
+            lock (this.timerLock)
+            {
+                this.OnTimerDelegate(state);
+            }
         }
 
         // called by the timer to determine when every service has reached the expected status,
@@ -256,6 +265,9 @@ namespace syleto
 
         // lock for the start/stop calls.
         private object syncLock = new object();
+
+        // lock for the timer callbacks.
+        private object timerLock = new object();
 
         // when the last timestamp was stored.
         private DateTime stopwatchTime;
