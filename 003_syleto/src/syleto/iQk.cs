@@ -684,7 +684,11 @@ namespace syleto
         {
             if (this.tdsRadioButton.Checked)
             {
-                this.savedOptionChecked = this.optionCheckBox.Checked;
+                if (this.optionCheckBox.Enabled)
+                {
+                    this.savedOptionChecked = this.optionCheckBox.Checked;
+                }
+
                 this.optionCheckBox.Checked = true;
                 this.optionCheckBox.Enabled = false;
                 // Setting the port raises OnPortChanged. The radio buttons have already flipped,
