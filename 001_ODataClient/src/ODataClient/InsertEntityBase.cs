@@ -82,7 +82,7 @@ namespace ODataClient {
                 throw new ProviderException(ExceptionHelper.N(ex));
             }
 
-            if (inputRows.Length > 0) 
+            if (inputRows != null && inputRows.Length > 0) 
             {
                 // Field names are taken from the first row only, so every row is expected to have
                 // the same fields.
