@@ -22,7 +22,7 @@ namespace Tests.Broker
         internal static string Str(string name, string value) { return "<value name=\"" + name + "\" type=\"string\">" + value + "</value>"; }
         internal static string Int(string name, int value) { return "<value name=\"" + name + "\" type=\"int\">" + value + "</value>"; }
 
-        // the settings tree of GAPS §3.2, with the log file in dir (and more values of the root and of the service)
+        // the settings tree that the README starts the broker with, with the log file in dir (and more values of the root and of the service)
         internal static int Settings(string dir, string general = "", string service = "", int ssl = 0)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
