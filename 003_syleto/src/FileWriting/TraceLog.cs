@@ -1,4 +1,3 @@
-global using iHb = FileWriting.TraceLog;
 using System;
 using System.Diagnostics;
 

@@ -1,4 +1,3 @@
-global using iGO = syleto.BrokerConfiguration;
 using System;
 using syleto;
 

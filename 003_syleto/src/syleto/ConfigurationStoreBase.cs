@@ -1,4 +1,3 @@
-global using iHE = syleto.ConfigurationStoreBase;
 using System;
 using syleto;
 

@@ -1,4 +1,3 @@
-global using iGZ = syleto.GeneralSettings;
 using System;
 using syleto;
 

@@ -20,8 +20,8 @@ namespace syleto
     {
         private string user = null;
         private string password = null;
-        private iHd pluginConfig;
-        private iHk serverConfig = null;
+        private SshSettings pluginConfig;
+        private ServerEntry serverConfig = null;
 
         /// <summary>
         /// Import configuration data from old ini file.
@@ -32,12 +32,12 @@ namespace syleto
             // The import builds a configuration holding exactly one account and one server, along
             // with the plugin settings. Configure then replaces every account and server currently
             // held by the server.
-            iGO config = new iGO();
-            config.P = new iGZ();
-            config.a = new diu<iHk>();
-            config.C = new diu<iHL>();
+            BrokerConfiguration config = new BrokerConfiguration();
+            config.P = new GeneralSettings();
+            config.a = new diu<ServerEntry>();
+            config.C = new diu<UserEntry>();
 
-            iHL account = new iHL();
+            UserEntry account = new UserEntry();
             account.i = user;
             account.C = password;
             config.C.Add(account);

@@ -1,4 +1,3 @@
-global using iHu = syleto.LogTraceListener;
 using syleto;
 using System.Diagnostics;
 

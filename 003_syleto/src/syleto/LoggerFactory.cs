@@ -1,4 +1,3 @@
-global using iHv = syleto.LoggerFactory;
 using syleto;
 
 namespace syleto {	

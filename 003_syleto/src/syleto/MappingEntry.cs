@@ -1,4 +1,3 @@
-global using iHi = syleto.MappingEntry;
 using System;
 using syleto;
 

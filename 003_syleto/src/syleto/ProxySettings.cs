@@ -1,4 +1,3 @@
-global using iHy = syleto.ProxySettings;
 using System;
 using syleto;
 

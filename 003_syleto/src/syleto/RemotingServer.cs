@@ -6,6 +6,7 @@ using System.Resources;
 using System.Diagnostics;
 using System.Threading;
 using EvdeFen.SQLBroker; // ServerConst
+using FileWriting;
 
 namespace syleto
 {
@@ -113,24 +114,24 @@ namespace syleto
         private diu<RemotingServer.ServerState> servers = new diu<RemotingServer.ServerState>();
         private diu<RemotingServer.Account> accounts = new diu<RemotingServer.Account>();
         private object syncRoot = new object();
-        private iHA gateway;
-        private iHb logger;
+        private SshGateway gateway;
+        private TraceLog logger;
         private System.Diagnostics.TraceListener listener;
-        private iGZ context;
-        private iHd pluginConfig;
+        private GeneralSettings context;
+        private SshSettings pluginConfig;
 
         /// <summary>
         /// Defines the state of a SQL Broker service.
         /// </summary>
         private sealed class ServerState
         {
-            public iHk config;
+            public ServerEntry config;
             public RemotingServer.ChannelSettings channel;
             public LvW serviceClient;
             public LvX engine;
 
             public string name;
-            public iHb logger;
+            public TraceLog logger;
 
             private bool isStarted;
             private Thread _thread;
@@ -236,31 +237,31 @@ namespace syleto
         /// </summary>
         private static class Factory
         {
-            public static iHb GetLogger(iHy logFile, string sourceName, string logName)
+            public static TraceLog GetLogger(ProxySettings logFile, string sourceName, string logName)
             {
-                iHb l;
+                TraceLog l;
 
                 // A log file is used only when its enabling flag is set. Otherwise the logger is
                 // created with the source name alone.
                 if (logFile.k)
                 {
-                    l = new iHb(sourceName, logFile.ern);
-                    System.Diagnostics.TraceListener listener = new iHu(logName,
+                    l = new TraceLog(sourceName, logFile.ern);
+                    System.Diagnostics.TraceListener listener = new LogTraceListener(logName,
                             logFile.A, logFile.N);
 
                     l.O(listener);
                 }
                 else
                 {
-                    l = new iHb(sourceName);
+                    l = new TraceLog(sourceName);
                 }
 
                 return l;
             }
 
-            public static iHA CreateGateway(iHd pluginConfig, iHb logger, diu<RemotingServer.ServerState> servers)
+            public static SshGateway CreateGateway(SshSettings pluginConfig, TraceLog logger, diu<RemotingServer.ServerState> servers)
             {
-                iHA gatewayEngine = new iHA(logger);
+                SshGateway gatewayEngine = new SshGateway(logger);
 
                 gatewayEngine.C(pluginConfig.C);
                 gatewayEngine.f(pluginConfig.Y);
@@ -291,13 +292,13 @@ namespace syleto
                 return gatewayEngine;
             }
 
-            public static LvX CreateEngine(RemotingServer.ServerState server, iGZ context, diu<RemotingServer.Account> accounts, iHb logger)
+            public static LvX CreateEngine(RemotingServer.ServerState server, GeneralSettings context, diu<RemotingServer.Account> accounts, TraceLog logger)
             {
                 LvX result;
                 LvW serviceClient = new ServiceEventLogger(server.name, logger);
                 server.serviceClient = serviceClient;
 
-                iHk config = server.config;
+                ServerEntry config = server.config;
 
                 if (ib.dk("TDS", config.I))
                 {
@@ -319,9 +320,9 @@ namespace syleto
 
                 for (int i = 0; i < config.L.m(); i++)
                 {
-                    iHi r = config.L.Yr(i);
+                    MappingEntry r = config.L.Yr(i);
 
-                    Lvb handler = new iHv();
+                    Lvb handler = new LoggerFactory();
                     result.IU(r.D, handler);
                     result.qP(r.W(), r.x, r.D);
 
@@ -355,12 +356,12 @@ namespace syleto
                         }
                     }
 
-                    dmv<iHN> infoEnumerator = server.config.u.x();
+                    dmv<RuleEntry> infoEnumerator = server.config.u.x();
                     try
                     {
                         while (infoEnumerator.MoveNext())
                         {
-                            iHN ci = infoEnumerator.Current;
+                            RuleEntry ci = infoEnumerator.Current;
                             if (!fCached.Contains(ci.P) && ci.I > 0)
                                 result.qt(r.W(), ci.P, ci.I);
                         }
@@ -576,7 +577,7 @@ namespace syleto
         /// </summary>
         /// <param name="config"></param>
         /// <param name="listener"></param>
-        public void Configure(iGO config, System.Diagnostics.TraceListener listener)
+        public void Configure(BrokerConfiguration config, System.Diagnostics.TraceListener listener)
         {
             this.listener = listener;
 
@@ -611,12 +612,12 @@ namespace syleto
             accounts.Clear();
             if (null != config.C)
             {
-                dmv<iHL> Ei = config.C.x();
+                dmv<UserEntry> Ei = config.C.x();
                 try
                 {
                     while (Ei.MoveNext())
                     {
-                        iHL user = Ei.Current;
+                        UserEntry user = Ei.Current;
                         this.AddAccount(user);
                     }
                 }
@@ -640,12 +641,12 @@ namespace syleto
             if (null != config.a)
             {
 
-                dmv<iHk> Ei = config.a.x();
+                dmv<ServerEntry> Ei = config.a.x();
                 try
                 {
                     while (Ei.MoveNext())
                     {
-                        iHk s = Ei.Current;
+                        ServerEntry s = Ei.Current;
                         this.AddServer(s);
                     }
                 }
@@ -659,7 +660,7 @@ namespace syleto
             }
         }
 
-        private void AddServer(iHk config)
+        private void AddServer(ServerEntry config)
         {
             lock (syncRoot)
             {
@@ -698,7 +699,7 @@ namespace syleto
             }
         }
 
-        private void SetContext(iGZ context)
+        private void SetContext(GeneralSettings context)
         {
             this.context = context;
             // The main logger is created again each time the context is set. The listener is
@@ -712,12 +713,12 @@ namespace syleto
             }
         }
 
-        private void SetPluginConfig(iHd config)
+        private void SetPluginConfig(SshSettings config)
         {
             pluginConfig = config;
         }
 
-        private void AddAccount(iHL config)
+        private void AddAccount(UserEntry config)
         {
             lock (syncRoot)
             {

@@ -1,4 +1,3 @@
-global using iHN = syleto.RuleEntry;
 using System;
 using syleto;
 

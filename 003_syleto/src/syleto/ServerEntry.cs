@@ -1,4 +1,3 @@
-global using iHk = syleto.ServerEntry;
 using System;
 using syleto;
 

@@ -1,12 +1,12 @@
-global using iHA = syleto.SshGateway;
 using System;
 using System.Threading;
+using FileWriting;
 using syleto;
 
 namespace syleto {	
 		internal sealed class SshGateway : iGX {
 		private Thread eventThread;
-		private readonly iHb logger;
+		private readonly TraceLog logger;
 		private bool running;
 		private diu<ForwardEntry> forwards = new diu<ForwardEntry>();
 		private object syncRoot = new object();
@@ -15,7 +15,7 @@ namespace syleto {
 		/// </summary>
 		private static string bindAddress = "0.0.0.0";
 		
-		protected internal SshGateway(iHb c) {
+		protected internal SshGateway(TraceLog c) {
 			logger = c;
 			running = false;
 		}
@@ -114,19 +114,19 @@ namespace syleto {
 			base.w(c,e,h,n,o,q,s);
 		}
 		public override void YP(int c, string e) {
-			iHb n = logger;
+			TraceLog n = logger;
 			int o = 2;
 			string q = "";
 			n.qM(o,q,"SSH Gateway Event(fireConnected): Status Code "+""+c+", Description "+""+e);
 		}
 		public override void rt(string c, int e, string h) {
-			iHb o = logger;
+			TraceLog o = logger;
 			int q = 2;
 			string s = "";
 			o.qM(q,s,"SSH Gateway Event(fireConnectionStatus): Status Code "+""+e+", Description"+""+h);
 		}
 		public override void Yt(int c, string e) {
-			iHb n = logger;
+			TraceLog n = logger;
 			int o = 2;
 			string q = "";
 			n.qM(o,q,"SSH Gateway Event(fireDisconnected): Status Code "+""+c+", Description "+""+e);
@@ -135,7 +135,7 @@ namespace syleto {
 		/// Errors are logged at level 0, while the other gateway events use level 2.
 		/// </summary>
 		public override void Yv(int c, string e) {
-			iHb n = logger;
+			TraceLog n = logger;
 			int o = 0;
 			string q = "";
 			n.qM(o,q,"SSH Gateway Event(fireError): Status Code "+""+c+", Description "+""+e);

@@ -1,4 +1,3 @@
-global using iHd = syleto.SshSettings;
 using System;
 using syleto;
 

@@ -1,4 +1,3 @@
-global using iHL = syleto.UserEntry;
 using System;
 using syleto;
 

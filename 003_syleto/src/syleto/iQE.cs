@@ -9,7 +9,7 @@ namespace syleto
     /// Users and Gateway subkeys. Every read and write goes through helpers that report failures
     /// via d and carry on, so one bad value never aborts the rest.
     /// </summary>
-    internal class iQE : iHE
+    internal class iQE : ConfigurationStoreBase
     {
         /// <summary>
         /// Used for both encrypting and decrypting stored passwords; changing it makes every
@@ -32,7 +32,7 @@ namespace syleto
             this.reopenPending = true;
         }
 
-        public override void Write(iGO settings)
+        public override void Write(BrokerConfiguration settings)
         {
             // Saving needs a writable root key, which may be created here if it does not exist
             // yet.
@@ -51,11 +51,11 @@ namespace syleto
             // configured service that is not yet installed.
             if (settings.P.a)
             {
-                using (dmv<iHk> serviceEnumerator = settings.a.x())
+                using (dmv<ServerEntry> serviceEnumerator = settings.a.x())
                 {
                     while (serviceEnumerator.MoveNext())
                     {
-                        iHk service = serviceEnumerator.Current;
+                        ServerEntry service = serviceEnumerator.Current;
                         if (!ServiceOperations.IsInstalled(ServiceOperations.GetWindowsServiceName(service.X)))
                         {
                             ServiceOperations.InstallService(service.X, ServiceOperations.GetStartTypeName(service.erm));
@@ -65,9 +65,9 @@ namespace syleto
             }
         }
 
-        public override iGZ ReadGeneral()
+        public override GeneralSettings ReadGeneral()
         {
-            iGZ settings = base.ReadGeneral();
+            GeneralSettings settings = base.ReadGeneral();
             if (this.rootKey == null)
             {
                 return settings;
@@ -103,9 +103,9 @@ namespace syleto
             return settings;
         }
 
-        public override diu<iHk> ReadServers()
+        public override diu<ServerEntry> ReadServers()
         {
-            diu<iHk> services = base.ReadServers();
+            diu<ServerEntry> services = base.ReadServers();
             if (this.rootKey == null)
             {
                 return services;
@@ -122,7 +122,7 @@ namespace syleto
                     {
                         // Each service starts from a fresh default object, so absent values keep
                         // defaults rather than leaking from the previous service.
-                        iHk service = this.Q();
+                        ServerEntry service = this.Q();
                         string text = this.ReadString("Service", serviceKey, "Name");
                         if (text != null)
                         {
@@ -182,7 +182,7 @@ namespace syleto
                             {
                                 foreach (string databaseKeyName in databasesKey.GetSubKeyNames())
                                 {
-                                    iHi database = this.l();
+                                    MappingEntry database = this.l();
                                     using (RegistryKey databaseKey = databasesKey.OpenSubKey(databaseKeyName))
                                     {
                                         // The subkey name is the default name; a Name value inside
@@ -202,9 +202,9 @@ namespace syleto
                                 // the user and the data the parsed privilege text.
                                 foreach (string privilegeName in privilegesKey.GetValueNames())
                                 {
-                                    iHN privilege = this.b();
+                                    RuleEntry privilege = this.b();
                                     string value = Convert.ToString(privilegesKey.GetValue(privilegeName));
-                                    privilege.I = iHE.T(value);
+                                    privilege.I = ConfigurationStoreBase.T(value);
                                     privilege.P = privilegeName;
                                     // Each privilege records the owning service's final name, so
                                     // it is set after Name has been resolved.
@@ -221,9 +221,9 @@ namespace syleto
             return services;
         }
 
-        public override diu<iHL> ReadUsers()
+        public override diu<UserEntry> ReadUsers()
         {
-            diu<iHL> users = base.ReadUsers();
+            diu<UserEntry> users = base.ReadUsers();
             if (this.rootKey == null)
             {
                 return users;
@@ -236,7 +236,7 @@ namespace syleto
                     {
                         using (RegistryKey userKey = usersKey.OpenSubKey(userKeyName))
                         {
-                            iHL user = this.p();
+                            UserEntry user = this.p();
                             user.i = userKeyName;
                             this.ReadUser(userKey, user);
                             users.Add(user);
@@ -247,9 +247,9 @@ namespace syleto
             return users;
         }
 
-        public override iHd ReadSsh()
+        public override SshSettings ReadSsh()
         {
-            iHd gateway = base.ReadSsh();
+            SshSettings gateway = base.ReadSsh();
             if (this.rootKey == null)
             {
                 return gateway;
@@ -271,7 +271,7 @@ namespace syleto
                     text = this.ReadString("Gateway", gatewayKey, "AuthMode");
                     if (text != null)
                     {
-                        gateway.L = iHE.d(text);
+                        gateway.L = ConfigurationStoreBase.d(text);
                     }
                     number = this.ReadInt("Gateway", gatewayKey, "Timeout");
                     if (number.HasValue)
@@ -329,7 +329,7 @@ namespace syleto
             return gateway;
         }
 
-        public override void WriteGeneral(iGZ authSettings)
+        public override void WriteGeneral(GeneralSettings authSettings)
         {
             base.WriteGeneral(authSettings);
             this.EnsureRootKey();
@@ -348,7 +348,7 @@ namespace syleto
             this.WriteLogSettings("Advanced", this.rootKey, authSettings.P);
         }
 
-        public override void WriteServers(diu<iHk> services)
+        public override void WriteServers(diu<ServerEntry> services)
         {
             base.WriteServers(services);
             this.EnsureRootKey();
@@ -362,11 +362,11 @@ namespace syleto
                 {
                     return;
                 }
-                using (dmv<iHk> serviceEnumerator = services.x())
+                using (dmv<ServerEntry> serviceEnumerator = services.x())
                 {
                     while (serviceEnumerator.MoveNext())
                     {
-                        iHk service = serviceEnumerator.Current;
+                        ServerEntry service = serviceEnumerator.Current;
                         using (RegistryKey serviceKey = this.OpenOrCreateSubKey(servicesKey, service.X))
                         {
                             if (serviceKey == null)
@@ -390,11 +390,11 @@ namespace syleto
                             {
                                 if (databasesKey != null)
                                 {
-                                    using (dmv<iHi> databaseEnumerator = service.L.x())
+                                    using (dmv<MappingEntry> databaseEnumerator = service.L.x())
                                     {
                                         while (databaseEnumerator.MoveNext())
                                         {
-                                            iHi database = databaseEnumerator.Current;
+                                            MappingEntry database = databaseEnumerator.Current;
                                             using (RegistryKey databaseKey = this.OpenOrCreateSubKey(databasesKey, database.B))
                                             {
                                                 if (databaseKey != null)
@@ -416,14 +416,14 @@ namespace syleto
                             {
                                 if (privilegesKey != null)
                                 {
-                                    using (dmv<iHN> privilegeEnumerator = service.u.x())
+                                    using (dmv<RuleEntry> privilegeEnumerator = service.u.x())
                                     {
                                         while (privilegeEnumerator.MoveNext())
                                         {
-                                            iHN privilege = privilegeEnumerator.Current;
+                                            RuleEntry privilege = privilegeEnumerator.Current;
                                             // Null privilege text is skipped by WriteString,
                                             // leaving no value for that user.
-                                            this.WriteString("Priveleges", privilegesKey, privilege.P, iHE.b(privilege.I));
+                                            this.WriteString("Priveleges", privilegesKey, privilege.P, ConfigurationStoreBase.b(privilege.I));
                                         }
                                     }
                                 }
@@ -435,7 +435,7 @@ namespace syleto
             }
         }
 
-        public override void WriteUsers(diu<iHL> users)
+        public override void WriteUsers(diu<UserEntry> users)
         {
             base.WriteUsers(users);
             this.EnsureRootKey();
@@ -445,11 +445,11 @@ namespace syleto
             }
             using (RegistryKey usersKey = this.OpenOrCreateSubKey(this.rootKey, "Users"))
             {
-                using (dmv<iHL> userEnumerator = users.x())
+                using (dmv<UserEntry> userEnumerator = users.x())
                 {
                     while (userEnumerator.MoveNext())
                     {
-                        iHL user = userEnumerator.Current;
+                        UserEntry user = userEnumerator.Current;
                         // Users key may be null when creation failed; OpenOrCreateSubKey will then
                         // throw on null parent inside its own catch and return null.
                         using (RegistryKey userKey = this.OpenOrCreateSubKey(usersKey, user.i))
@@ -466,7 +466,7 @@ namespace syleto
             }
         }
 
-        public override void WriteSsh(iHd settings)
+        public override void WriteSsh(SshSettings settings)
         {
             base.WriteSsh(settings);
             this.EnsureRootKey();
@@ -480,7 +480,7 @@ namespace syleto
                 // helper and be reported individually.
                 this.WriteString("Gateway", gatewayKey, "Host", settings.C);
                 this.WriteInt("Gateway", gatewayKey, "Port", settings.Y);
-                this.WriteString("Gateway", gatewayKey, "AuthMode", iHE.u(settings.L));
+                this.WriteString("Gateway", gatewayKey, "AuthMode", ConfigurationStoreBase.u(settings.L));
                 this.WriteInt("Gateway", gatewayKey, "Timeout", settings.f);
                 this.WriteString("Gateway", gatewayKey, "Username", settings.b);
                 this.WriteEncrypted("Gateway", gatewayKey, "Password", settings.H);
@@ -492,7 +492,7 @@ namespace syleto
             }
         }
 
-        private void ReadDatabase(RegistryKey rk, iHi db)
+        private void ReadDatabase(RegistryKey rk, MappingEntry db)
         {
             string text = this.ReadString("Database", rk, "Name");
             if (text != null)
@@ -516,7 +516,7 @@ namespace syleto
             }
         }
 
-        private void ReadUser(RegistryKey rk, iHL user)
+        private void ReadUser(RegistryKey rk, UserEntry user)
         {
             string text = this.ReadString("User", rk, "Name");
             if (text != null)
@@ -536,7 +536,7 @@ namespace syleto
             }
         }
 
-        private void ReadLogSettings(string errorSection, RegistryKey rk, iHy logger)
+        private void ReadLogSettings(string errorSection, RegistryKey rk, ProxySettings logger)
         {
             bool? flag = this.ReadBool(errorSection, rk, "EnableLogs");
             if (flag.HasValue)
@@ -551,21 +551,21 @@ namespace syleto
             text = this.ReadString(errorSection, rk, "LogMode");
             if (text != null)
             {
-                logger.ern = iHE.K(text);
+                logger.ern = ConfigurationStoreBase.K(text);
             }
             text = this.ReadString(errorSection, rk, "LogRotation");
             if (text != null)
             {
-                logger.N = iHE.g(text);
+                logger.N = ConfigurationStoreBase.g(text);
             }
         }
 
-        private void WriteLogSettings(string errorSection, RegistryKey rk, iHy logger)
+        private void WriteLogSettings(string errorSection, RegistryKey rk, ProxySettings logger)
         {
             this.WriteBool(errorSection, rk, "EnableLogs", logger.k);
             this.WriteString(errorSection, rk, "LogFile", logger.A);
-            this.WriteString(errorSection, rk, "LogMode", iHE.x(logger.ern));
-            this.WriteString(errorSection, rk, "LogRotation", iHE.y(logger.N));
+            this.WriteString(errorSection, rk, "LogMode", ConfigurationStoreBase.x(logger.ern));
+            this.WriteString(errorSection, rk, "LogRotation", ConfigurationStoreBase.y(logger.N));
         }
 
         /// <summary>
@@ -581,7 +581,7 @@ namespace syleto
             string text = this.ReadString(sectionName, rk, certType + "CertificateStoreType");
             if (text != null)
             {
-                storeType = iHE.l(text);
+                storeType = ConfigurationStoreBase.l(text);
             }
             if (string.IsNullOrEmpty(store))
             {
@@ -613,7 +613,7 @@ namespace syleto
                 subject = certSetting.Ax();
                 store = dHG.z(certSetting.y());
                 password = certSetting.T();
-                storeType = iHE.m(certSetting.b());
+                storeType = ConfigurationStoreBase.m(certSetting.b());
             }
             this.WriteString(sectionName, rk, certType + "CertificateSubject", subject);
             this.WriteString(sectionName, rk, certType + "CertificateStore", store);

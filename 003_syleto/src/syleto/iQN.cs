@@ -90,7 +90,7 @@ namespace syleto
 			protected override void DrawSubItemContent(DrawListViewSubItemEventArgs e, Color color)
 			{
 				ServiceEntry entry = (ServiceEntry)e.Item.Tag;
-				iHk service = entry.Service;
+				ServerEntry service = entry.Service;
 				string text = "";
 				Color textColor = color;
 				switch (e.ColumnIndex)
@@ -215,7 +215,7 @@ namespace syleto
 			/// </summary>
 			protected override void DrawSubItemContent(DrawListViewSubItemEventArgs e, Color color)
 			{
-				iHL user = (iHL)e.Item.Tag;
+				UserEntry user = (UserEntry)e.Item.Tag;
 				string text = "";
 				switch (e.ColumnIndex)
 				{
@@ -227,8 +227,8 @@ namespace syleto
 					StringBuilder stringBuilder = new StringBuilder();
 					if (user.P)
 					{
-						iHN[] permissions = owner.GetAllServicePermissions();
-						foreach (iHN permission in permissions)
+						RuleEntry[] permissions = owner.GetAllServicePermissions();
+						foreach (RuleEntry permission in permissions)
 						{
 							if (stringBuilder.Length > 0)
 							{
@@ -239,8 +239,8 @@ namespace syleto
 					}
 					else
 					{
-						iHN[] permissions = owner.GetUserPermissions(user.i);
-						foreach (iHN permission in permissions)
+						RuleEntry[] permissions = owner.GetUserPermissions(user.i);
+						foreach (RuleEntry permission in permissions)
 						{
 							if (permission.I > 0)
 							{
@@ -301,7 +301,7 @@ namespace syleto
 		/// </summary>
 		private sealed class ServiceEntry
 		{
-			public iHk Service;
+			public ServerEntry Service;
 
 			public iQf State;
 
@@ -1378,7 +1378,7 @@ namespace syleto
 		{
 			traceListener = new iQA();
 			iHT.V(traceListener);
-			iGO settings = iQd.i().C();
+			BrokerConfiguration settings = iQd.i().C();
 			iHT.b(iQd.i());
 			if (settings.P.a)
 			{
@@ -1465,7 +1465,7 @@ namespace syleto
 			base.WndProc(ref m);
 		}
 
-		private static ListViewItem CreateServiceItem(iHk service)
+		private static ListViewItem CreateServiceItem(ServerEntry service)
 		{
 			ListViewItem listViewItem = new ListViewItem(new string[6]
 			{
@@ -1486,7 +1486,7 @@ namespace syleto
 			return result;
 		}
 
-		private static ListViewItem CreateUserItem(iHL user)
+		private static ListViewItem CreateUserItem(UserEntry user)
 		{
 			ListViewItem listViewItem = new ListViewItem(new string[2]
 			{
@@ -1569,13 +1569,13 @@ namespace syleto
 		/// falls back to Password. Null certificates clear both the text and the Tag, since Tag is
 		/// what CollectSettings saves.
 		/// </summary>
-		private void LoadSettings(iGO settings)
+		private void LoadSettings(BrokerConfiguration settings)
 		{
 			cbWindowsService.Checked = settings.P.a;
 			restrictedEdit = settings.P.x;
 			lvServices.Items.Clear();
 			ListViewItem firstService = null;
-			using (dmv<iHk> services = settings.a.x())
+			using (dmv<ServerEntry> services = settings.a.x())
 			{
 				while (services.MoveNext())
 				{
@@ -1593,7 +1593,7 @@ namespace syleto
 			}
 			lvUsers.Items.Clear();
 			ListViewItem firstUser = null;
-			using (dmv<iHL> users = settings.C.x())
+			using (dmv<UserEntry> users = settings.C.x())
 			{
 				while (users.MoveNext())
 				{
@@ -1666,22 +1666,22 @@ namespace syleto
 		/// Builds a new settings object from the controls. Service and user objects are taken from
 		/// the row Tags as they are. Certificates come from the text box Tags, not their text.
 		/// </summary>
-		private iGO CollectSettings()
+		private BrokerConfiguration CollectSettings()
 		{
-			iGO settings = new iGO();
-			settings.a = new diu<iHk>();
+			BrokerConfiguration settings = new BrokerConfiguration();
+			settings.a = new diu<ServerEntry>();
 			foreach (ListViewItem item in lvServices.Items)
 			{
-				iHk service = ((ServiceEntry)item.Tag).Service;
+				ServerEntry service = ((ServiceEntry)item.Tag).Service;
 				settings.a.Add(service);
 			}
-			settings.C = new diu<iHL>();
+			settings.C = new diu<UserEntry>();
 			foreach (ListViewItem item2 in lvUsers.Items)
 			{
-				iHL user = (iHL)item2.Tag;
+				UserEntry user = (UserEntry)item2.Tag;
 				settings.C.Add(user);
 			}
-			settings.M = new iHd();
+			settings.M = new SshSettings();
 			settings.M.C = tbSshHost.Text;
 			settings.M.Y = Convert.ToInt32(nudSshPort.Value);
 			if (cbAuthMethod.SelectedItem != null)
@@ -1700,9 +1700,9 @@ namespace syleto
 			settings.M.V = cbAutoReconnect.Checked;
 			settings.M.U = Convert.ToInt32(nudReconnectInterval.Value);
 			settings.M.r = Convert.ToInt32(nudReconnectAttempts.Value);
-			settings.P = new iGZ();
+			settings.P = new GeneralSettings();
 			settings.P.a = cbWindowsService.Checked;
-			settings.P.P = new iHy();
+			settings.P.P = new ProxySettings();
 			settings.P.P.k = otherSettings.m();
 			settings.P.P.A = otherSettings.y();
 			settings.P.P.ern = otherSettings.E();
@@ -1711,7 +1711,7 @@ namespace syleto
 			settings.P.V = Convert.ToInt32(nudAdditional2.Value);
 			settings.P.x = restrictedEdit;
 			settings.P.erj = (LNS)tbCertificate.Tag;
-			iGO result = settings;
+			BrokerConfiguration result = settings;
 			return result;
 		}
 
@@ -1913,7 +1913,7 @@ namespace syleto
 			if (ShowMessage(this, ResourceMessages.Format("Are you sure you want to exit?"), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, DialogResult.Yes))
 			{
 				settingsChanged = false;
-				iGO settings = iQd.i().C();
+				BrokerConfiguration settings = iQd.i().C();
 				iHT.b(iQd.i());
 				if (settings == null || settings.P.a)
 				{
@@ -2062,11 +2062,11 @@ namespace syleto
 			{
 				dialog.V = 0;
 			}
-			iHk defaultService = CreateDefaultService();
+			ServerEntry defaultService = CreateDefaultService();
 			dialog.R(defaultService);
 			if (dialog.x(ValidateNewServiceName) == DialogResult.OK)
 			{
-				iHk service = dialog.UV();
+				ServerEntry service = dialog.UV();
 				ListViewItem listViewItem = CreateServiceItem(service);
 				lvServices.Items.Add(listViewItem);
 				listViewItem.Selected = true;
@@ -2094,7 +2094,7 @@ namespace syleto
 			{
 				return;
 			}
-			iHk current = entry.Service;
+			ServerEntry current = entry.Service;
 			iQk dialog = new iQk();
 			if (restrictedEdit)
 			{
@@ -2104,7 +2104,7 @@ namespace syleto
 			if (dialog.J(ValidateEditedServiceName) == DialogResult.OK)
 			{
 				string oldName = entry.Service.X;
-				iHk service = dialog.UV();
+				ServerEntry service = dialog.UV();
 				if (!entry.Service.Equals(service))
 				{
 					entry.Service = service;
@@ -2194,12 +2194,12 @@ namespace syleto
 		private void OnAddUserClick(object sender, EventArgs e)
 		{
 			iQX dialog = new iQX();
-			iHL defaultUser = CreateDefaultUser();
-			iHN[] permissions = GetAllServicePermissions();
+			UserEntry defaultUser = CreateDefaultUser();
+			RuleEntry[] permissions = GetAllServicePermissions();
 			dialog.SetCaptions(defaultUser, permissions);
 			if (dialog.Add(ValidateNewUserName) == DialogResult.OK)
 			{
-				iHL user = dialog.GetUser();
+				UserEntry user = dialog.GetUser();
 				SetUserPermissions(user.i, dialog.GetPermissions());
 				ListViewItem listViewItem = CreateUserItem(user);
 				lvUsers.Items.Add(listViewItem);
@@ -2223,12 +2223,12 @@ namespace syleto
 				return;
 			}
 			ListViewItem listViewItem = lvUsers.SelectedItems[0];
-			iHL user = (iHL)listViewItem.Tag;
-			iHN[] allPermissions = GetAllServicePermissions();
-			iHN[] userPermissions = GetUserPermissions(user.i);
-			foreach (iHN permission in allPermissions)
+			UserEntry user = (UserEntry)listViewItem.Tag;
+			RuleEntry[] allPermissions = GetAllServicePermissions();
+			RuleEntry[] userPermissions = GetUserPermissions(user.i);
+			foreach (RuleEntry permission in allPermissions)
 			{
-				foreach (iHN granted in userPermissions)
+				foreach (RuleEntry granted in userPermissions)
 				{
 					if (string.Equals(permission.P, granted.P, StringComparison.CurrentCultureIgnoreCase) || string.Equals(permission.F, granted.F, StringComparison.CurrentCultureIgnoreCase))
 					{
@@ -2242,7 +2242,7 @@ namespace syleto
 			{
 				// The dialog's user replaces the row's Tag. Permissions are then rewritten under
 				// the possibly new name.
-				iHL editedUser = (iHL)(listViewItem.Tag = dialog.GetUser());
+				UserEntry editedUser = (UserEntry)(listViewItem.Tag = dialog.GetUser());
 				SetUserPermissions(editedUser.i, dialog.GetPermissions());
 				OnSettingsChanged(sender, e);
 			}
@@ -2253,7 +2253,7 @@ namespace syleto
 		{
 			if (lvUsers.SelectedItems.Count > 0)
 			{
-				iHL user = (iHL)lvUsers.SelectedItems[0].Tag;
+				UserEntry user = (UserEntry)lvUsers.SelectedItems[0].Tag;
 				if (MessageBox.Show(this, ResourceMessages.Format("Delete the user '{0}'.\r\nAre you sure?", user.i), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
 				{
 					RemoveSelectedItem(lvUsers);
@@ -2272,7 +2272,7 @@ namespace syleto
 			string name = (string)sender;
 			foreach (ListViewItem item in lvServices.Items)
 			{
-				iHk service = ((ServiceEntry)item.Tag).Service;
+				ServerEntry service = ((ServiceEntry)item.Tag).Service;
 				if (string.Equals(name, service.X, StringComparison.CurrentCultureIgnoreCase))
 				{
 					e.Cancel = true;
@@ -2297,7 +2297,7 @@ namespace syleto
 			{
 				if (!object.ReferenceEquals(item, selectedItem))
 				{
-					iHk service = ((ServiceEntry)item.Tag).Service;
+					ServerEntry service = ((ServiceEntry)item.Tag).Service;
 					if (string.Equals(name, service.X, StringComparison.CurrentCultureIgnoreCase))
 					{
 						e.Cancel = true;
@@ -2312,7 +2312,7 @@ namespace syleto
 			string name = (string)sender;
 			foreach (ListViewItem item in lvUsers.Items)
 			{
-				iHL user = (iHL)item.Tag;
+				UserEntry user = (UserEntry)item.Tag;
 				if (string.Equals(name, user.i, StringComparison.CurrentCultureIgnoreCase))
 				{
 					e.Cancel = true;
@@ -2336,7 +2336,7 @@ namespace syleto
 			{
 				if (!object.ReferenceEquals(item, selectedItem))
 				{
-					iHL user = (iHL)item.Tag;
+					UserEntry user = (UserEntry)item.Tag;
 					if (string.Equals(name, user.i, StringComparison.CurrentCultureIgnoreCase))
 					{
 						e.Cancel = true;
@@ -2703,19 +2703,19 @@ namespace syleto
 		/// A new service defaults to a TDS service on localhost:1433, Automatic start, with no SSH
 		/// tunnel.
 		/// </summary>
-		private iHk CreateDefaultService()
+		private ServerEntry CreateDefaultService()
 		{
-			iHk result = new iHk
+			ServerEntry result = new ServerEntry
 			{
-				L = new diu<iHi>(),
-				u = new diu<iHN>(),
+				L = new diu<MappingEntry>(),
+				u = new diu<RuleEntry>(),
 				erk = true,
 				erl = false,
 				c = "localhost",
 				U = 1433,
 				I = "TDS",
 				erm = 0,
-				k = new iHy()
+				k = new ProxySettings()
 			};
 			result.k.A = null;
 			result.k.ern = 0;
@@ -2726,9 +2726,9 @@ namespace syleto
 		/// <summary>
 		/// A new user starts with empty name and P set, so they are shown as having every service.
 		/// </summary>
-		private iHL CreateDefaultUser()
+		private UserEntry CreateDefaultUser()
 		{
-			iHL result = new iHL
+			UserEntry result = new UserEntry
 			{
 				i = "",
 				C = "",
@@ -2741,13 +2741,13 @@ namespace syleto
 		/// One entry per service with no user and level 0. Callers fill in levels, so a new array
 		/// is built each call.
 		/// </summary>
-		private iHN[] GetAllServicePermissions()
+		private RuleEntry[] GetAllServicePermissions()
 		{
-			List<iHN> list = new List<iHN>();
+			List<RuleEntry> list = new List<RuleEntry>();
 			foreach (ListViewItem item in lvServices.Items)
 			{
-				iHk service = ((ServiceEntry)item.Tag).Service;
-				list.Add(new iHN
+				ServerEntry service = ((ServiceEntry)item.Tag).Service;
+				list.Add(new RuleEntry
 				{
 					F = service.X,
 					P = null,
@@ -2761,17 +2761,17 @@ namespace syleto
 		/// Returns the stored permission objects themselves, not copies, for every service whose
 		/// list has an entry for this service name and user, ignoring case.
 		/// </summary>
-		private iHN[] GetUserPermissions(string userName)
+		private RuleEntry[] GetUserPermissions(string userName)
 		{
-			List<iHN> list = new List<iHN>();
+			List<RuleEntry> list = new List<RuleEntry>();
 			foreach (ListViewItem item in lvServices.Items)
 			{
-				iHk service = ((ServiceEntry)item.Tag).Service;
-				using (dmv<iHN> permissions = service.u.x())
+				ServerEntry service = ((ServiceEntry)item.Tag).Service;
+				using (dmv<RuleEntry> permissions = service.u.x())
 				{
 					while (permissions.MoveNext())
 					{
-						iHN permission = permissions.Current;
+						RuleEntry permission = permissions.Current;
 						if (string.Equals(service.X, permission.F, StringComparison.CurrentCultureIgnoreCase) && string.Equals(permission.P, userName, StringComparison.CurrentCultureIgnoreCase))
 						{
 							list.Add(permission);
@@ -2786,13 +2786,13 @@ namespace syleto
 		/// Drops every permission the user had, then adds only the entries whose service name and
 		/// user name both match a listed service. Others are ignored.
 		/// </summary>
-		private void SetUserPermissions(string userName, iHN[] permissions)
+		private void SetUserPermissions(string userName, RuleEntry[] permissions)
 		{
 			RemoveUserPermissions(userName);
 			foreach (ListViewItem item in lvServices.Items)
 			{
-				iHk service = ((ServiceEntry)item.Tag).Service;
-				foreach (iHN permission in permissions)
+				ServerEntry service = ((ServiceEntry)item.Tag).Service;
+				foreach (RuleEntry permission in permissions)
 				{
 					if (string.Equals(service.X, permission.F, StringComparison.CurrentCultureIgnoreCase) && string.Equals(permission.P, userName, StringComparison.CurrentCultureIgnoreCase))
 					{
@@ -2810,20 +2810,20 @@ namespace syleto
 		{
 			foreach (ListViewItem item in lvServices.Items)
 			{
-				iHk service = ((ServiceEntry)item.Tag).Service;
-				List<iHN> list = new List<iHN>();
-				using (dmv<iHN> permissions = service.u.x())
+				ServerEntry service = ((ServiceEntry)item.Tag).Service;
+				List<RuleEntry> list = new List<RuleEntry>();
+				using (dmv<RuleEntry> permissions = service.u.x())
 				{
 					while (permissions.MoveNext())
 					{
-						iHN permission = permissions.Current;
+						RuleEntry permission = permissions.Current;
 						if (string.Equals(permission.P, userName, StringComparison.CurrentCultureIgnoreCase))
 						{
 							list.Add(permission);
 						}
 					}
 				}
-				foreach (iHN permission in list)
+				foreach (RuleEntry permission in list)
 				{
 					service.u.Remove(permission);
 				}
@@ -2925,14 +2925,14 @@ namespace syleto
 			}
 		}
 
-		private List<string> GetAutomaticServices(iGO settings)
+		private List<string> GetAutomaticServices(BrokerConfiguration settings)
 		{
 			List<string> list = new List<string>();
-			using (dmv<iHk> services = settings.a.x())
+			using (dmv<ServerEntry> services = settings.a.x())
 			{
 				while (services.MoveNext())
 				{
-					iHk service = services.Current;
+					ServerEntry service = services.Current;
 					if (service.erm == 0)
 					{
 						list.Add(service.X);
@@ -2971,7 +2971,7 @@ namespace syleto
 					iHT.H(ResourceMessages.Format("Saving settings failed."));
 				}
 			}
-			iGO settings = iQd.i().C();
+			BrokerConfiguration settings = iQd.i().C();
 			iHT.b(iQd.i());
 			if (string.IsNullOrEmpty(serviceName))
 			{
@@ -3306,7 +3306,7 @@ namespace syleto
 		/// Replaces the controller when the service mode checkbox was toggled. A full reload from
 		/// saved settings happens only once after each successful save, then the flag is cleared.
 		/// </summary>
-		private void ReloadSettings(iGO settings)
+		private void ReloadSettings(BrokerConfiguration settings)
 		{
 			if (serviceModeChanged)
 			{
@@ -3432,16 +3432,16 @@ namespace syleto
 		{
 			if (settingsChanged)
 			{
-				iGO settings = CollectSettings();
+				BrokerConfiguration settings = CollectSettings();
 				iQd.i().Bw(settings);
 				List<string> list = new List<string>();
 				if (settings.P.a)
 				{
-					using (dmv<iHk> services = settings.a.x())
+					using (dmv<ServerEntry> services = settings.a.x())
 					{
 						while (services.MoveNext())
 						{
-							iHk service = services.Current;
+							ServerEntry service = services.Current;
 							list.Add(service.X);
 							int startType = ServiceOperations.GetWindowsServiceStartType(service.X);
 							if (startType != -1 && startType != service.erm)

@@ -231,10 +231,10 @@ namespace syleto
         }
 
         // retrieve the user details
-        internal iHL GetUser()
+        internal UserEntry GetUser()
         {
             // The password is returned as typed; an empty box yields an empty string, not null.
-            return new iHL
+            return new UserEntry
             {
                 i = txtUsername.Text,
                 C = txtPassword.Text,
@@ -243,15 +243,15 @@ namespace syleto
         }
 
         // get the selected permissions
-        internal iHN[] GetPermissions()
+        internal RuleEntry[] GetPermissions()
         {
-            List<iHN> list = new List<iHN>();
+            List<RuleEntry> list = new List<RuleEntry>();
             foreach (ListViewItem item in lstPermissions.Items)
             {
-                // Each row's Tag must hold an iHN, as set by SetCaptions; any other Tag makes this
+                // Each row's Tag must hold an RuleEntry, as set by SetCaptions; any other Tag makes this
                 // cast throw.
-                iHN old = (iHN)item.Tag;
-                iHN newPermission = new iHN();
+                RuleEntry old = (RuleEntry)item.Tag;
+                RuleEntry newPermission = new RuleEntry();
                 // The user name is taken from the text box, so a renamed user gets permissions
                 // under the new name rather than the old one.
                 newPermission.P = txtUsername.Text;
@@ -266,13 +266,13 @@ namespace syleto
         }
 
         // set the control values.
-        internal void SetCaptions(iHL user, iHN[] permissions)
+        internal void SetCaptions(UserEntry user, RuleEntry[] permissions)
         {
             txtUsername.Text = user.i;
             txtPassword.Text = user.C;
             chkDisable.Checked = user.P;
 
-            foreach (iHN permission in permissions)
+            foreach (RuleEntry permission in permissions)
             {
                 // The three empty subitems exist only so the hit test and owner draw have cells
                 // for the Full, ReadOnly and None columns.
@@ -450,7 +450,7 @@ namespace syleto
                 if (hi != null && hi.Item != null && hi.SubItem != null)
                 {
                     ListViewItem item = hi.Item;
-                    iHN current = (iHN)item.Tag;
+                    RuleEntry current = (RuleEntry)item.Tag;
                     // Column 0 is the service name and falls through the switch, so clicking it
                     // changes nothing.
                     int columnIndex = hi.Item.SubItems.IndexOf(hi.SubItem);
@@ -519,7 +519,7 @@ namespace syleto
                     ListViewItem item = e.Item;
                     if (item != null)
                     {
-                        iHN cp = (iHN)item.Tag;
+                        RuleEntry cp = (RuleEntry)item.Tag;
                         if (cp.I == iHO.Full)
                         {
                             full = true;

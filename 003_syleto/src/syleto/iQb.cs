@@ -18,13 +18,13 @@ namespace syleto
         }
 
         // we cache all the configured service names on initialization.
-        public void Initialize(iGO settings, TraceListener log)
+        public void Initialize(BrokerConfiguration settings, TraceListener log)
         {
             this.setting = settings;
             this.cacheStatuses = new List<string>();
             // Only the service names are cached; Running checks these names and never looks up the
             // settings again.
-            dmv<iHk> endpoints = settings.a.x();
+            dmv<ServerEntry> endpoints = settings.a.x();
             try
             {
                 while (endpoints.MoveNext())
@@ -215,12 +215,12 @@ namespace syleto
                 string startType = null;
                 if (setting != null)
                 {
-                    dmv<iHk> endpoints = setting.a.x();
+                    dmv<ServerEntry> endpoints = setting.a.x();
                     try
                     {
                         while (endpoints.MoveNext())
                         {
-                            iHk endpoint = endpoints.Current;
+                            ServerEntry endpoint = endpoints.Current;
                             // The configured endpoint whose name matches the service supplies the
                             // start type.
                             if (ib.dk(service, endpoint.X))
@@ -246,7 +246,7 @@ namespace syleto
         private List<string> cacheStatuses;
 
         // setting
-        private iGO setting;
+        private BrokerConfiguration setting;
 
         // the most recently read status of a service.
         private ServiceControllerStatus lastStatus;
@@ -276,7 +276,7 @@ namespace syleto
         private int handled = 0;
 
         // the names the callers use
-        void iHC.YZ(iGO settings, TraceListener log) { this.Initialize(settings, log); }
+        void iHC.YZ(BrokerConfiguration settings, TraceListener log) { this.Initialize(settings, log); }
         bool iHC.BI(string service) { return this.Has(service); }
         bool iHC.BY(IList<string> services) { return this.Start(services); }
         bool iHC.Bc(IList<string> services) { return this.Stop(services); }

@@ -14,7 +14,7 @@ namespace syleto {
 		/// Lazily creates one shared store under HKLM for broker configuration. There is no
 		/// locking, so the first concurrent calls could each create an instance.
 		/// </summary>
-		public static iHE i()
+		public static ConfigurationStoreBase i()
 		{
 			if (configStore == null) {
 				configStore = new iQE(Registry.LocalMachine, @"SOFTWARE\EvdeFen\EvdeFen SQL Broker\Config");
@@ -185,9 +185,9 @@ namespace syleto {
 				iHT.H(ResourceMessages.Format("The file '{0}' does not exist.", config));
 			} else {
 				LegacyConfigStore store = new LegacyConfigStore(im.u(config), serviceName);
-				diu<iHk> servers = store.Br();
-				diu<iHL> users = store.BL();
-				iGZ settings = store.BI();
+				diu<ServerEntry> servers = store.Br();
+				diu<UserEntry> users = store.BL();
+				GeneralSettings settings = store.BI();
 				// Settings are read in full first and then written into the shared registry store,
 				// and only after that are the old services replaced.
 				store.Bq(servers);
@@ -266,7 +266,7 @@ namespace syleto {
 			public int StartType;
 		}
 
-		private sealed class LegacyConfigStore : iHE {
+		private sealed class LegacyConfigStore : ConfigurationStoreBase {
 			private static readonly string MySqlSection = "mysqld";
 			private static readonly string TdsSection = "tdsd";
 			private static readonly string UsersSection = "users";
@@ -279,7 +279,7 @@ namespace syleto {
 			private static readonly string SslCertKey = "ssl-cert";
 
 			private readonly im config;
-			private readonly iHE store;
+			private readonly ConfigurationStoreBase store;
 			private readonly string driverName;
 			public LegacyConfigStore(im config, string driverName)
 			{
@@ -288,14 +288,14 @@ namespace syleto {
 				this.config = config;
 			}
 
-			public override diu<iHk> ReadServers()
+			public override diu<ServerEntry> ReadServers()
 			{
-				diu<iHk> list = new diu<iHk>();
+				diu<ServerEntry> list = new diu<ServerEntry>();
 				if (this.config.V(MySqlSection)) {
-					iHk server = new iHk();
-					server.L = new diu<iHi>();
-					server.u = new diu<iHN>();
-					server.k = new iHy();
+					ServerEntry server = new ServerEntry();
+					server.L = new diu<MappingEntry>();
+					server.u = new diu<RuleEntry>();
+					server.k = new ProxySettings();
 					server.k.k = true;
 					server.X = string.Format(iQi.MySqlServiceNameFormat, this.driverName);
 					server.c = "localhost";
@@ -306,7 +306,7 @@ namespace syleto {
 					ReadAccessRules(this.config, server.u);
 					// Every access rule read from the shared acl section is tagged with this
 					// server's name, so both servers get a copy of the same rules.
-					using (dmv<iHN> rules = server.u.x()) {
+					using (dmv<RuleEntry> rules = server.u.x()) {
 						while (rules.MoveNext()) {
 							rules.Current.F = server.X;
 						}
@@ -314,10 +314,10 @@ namespace syleto {
 					list.Add(server);
 				}
 				if (this.config.V(TdsSection)) {
-					iHk server = new iHk();
-					server.L = new diu<iHi>();
-					server.u = new diu<iHN>();
-					server.k = new iHy();
+					ServerEntry server = new ServerEntry();
+					server.L = new diu<MappingEntry>();
+					server.u = new diu<RuleEntry>();
+					server.k = new ProxySettings();
 					server.k.k = true;
 					server.X = string.Format(iQi.TdsServiceNameFormat, this.driverName);
 					server.c = "localhost";
@@ -327,7 +327,7 @@ namespace syleto {
 					ReadServerSettings(this.config, server, TdsSection);
 					ReadDatabases(this.config, server.L);
 					ReadAccessRules(this.config, server.u);
-					using (dmv<iHN> rules = server.u.x()) {
+					using (dmv<RuleEntry> rules = server.u.x()) {
 						while (rules.MoveNext()) {
 							rules.Current.F = server.X;
 						}
@@ -337,7 +337,7 @@ namespace syleto {
 				return list;
 			}
 
-			private static void ReadAccessRules(im config, diu<iHN> rules)
+			private static void ReadAccessRules(im config, diu<RuleEntry> rules)
 			{
 				if (!config.V(AclSection)) {
 					return;
@@ -347,7 +347,7 @@ namespace syleto {
 					// its own rule with I = 31.
 					string[] array = ib.db(config.R(AclSection, text), ",");
 					foreach (string it in array) {
-						iHN rule = new iHN();
+						RuleEntry rule = new RuleEntry();
 						rule.I = 31;
 						rule.P = it;
 						rules.Add(rule);
@@ -355,13 +355,13 @@ namespace syleto {
 				}
 			}
 
-			private static void ReadDatabases(im config, diu<iHi> databases)
+			private static void ReadDatabases(im config, diu<MappingEntry> databases)
 			{
 				if (!config.V(DatabasesSection)) {
 					return;
 				}
 				foreach (string text in config.d(DatabasesSection)) {
-					iHi database = new iHi();
+					MappingEntry database = new MappingEntry();
 					database.D = "DriverType=ODBC;Platform=64";
 					string connectionString = config.R(DatabasesSection, text);
 					database.x = connectionString;
@@ -378,7 +378,7 @@ namespace syleto {
 				}
 			}
 
-			private static void ReadServerSettings(im config, iHk server, string section)
+			private static void ReadServerSettings(im config, ServerEntry server, string section)
 			{
 				if (!ib.TO(config.R(section, PortKey))) {
 					// int.Parse throws on non-numeric text, which aborts the whole migration in O.
@@ -396,9 +396,9 @@ namespace syleto {
 				}
 			}
 
-			public override iGZ ReadGeneral()
+			public override GeneralSettings ReadGeneral()
 			{
-				iGZ settings = new iGZ();
+				GeneralSettings settings = new GeneralSettings();
 				settings.a = true;
 				settings.J = 20;
 				settings.V = 5;
@@ -410,7 +410,7 @@ namespace syleto {
 					certificate = new LNS(2, "SQLBroker.pfx", "test", "*");
 				}
 				settings.erj = certificate;
-				settings.P = new iHy();
+				settings.P = new ProxySettings();
 				settings.P.k = false;
 				settings.P.A = "";
 				settings.P.ern = 0;
@@ -418,12 +418,12 @@ namespace syleto {
 				return settings;
 			}
 
-			public override diu<iHL> ReadUsers()
+			public override diu<UserEntry> ReadUsers()
 			{
-				diu<iHL> list = new diu<iHL>();
+				diu<UserEntry> list = new diu<UserEntry>();
 				if (this.config.V(UsersSection)) {
 					foreach (string text in this.config.d(UsersSection)) {
-						iHL user = new iHL();
+						UserEntry user = new UserEntry();
 						user.P = true;
 						user.i = text.Trim();
 						user.C = this.config.R(UsersSection, text);
@@ -433,17 +433,17 @@ namespace syleto {
 				return list;
 			}
 
-			public override void WriteServers(diu<iHk> servers)
+			public override void WriteServers(diu<ServerEntry> servers)
 			{
 				this.store.Bq(servers);
 			}
 
-			public override void WriteUsers(diu<iHL> users)
+			public override void WriteUsers(diu<UserEntry> users)
 			{
 				this.store.Br(users);
 			}
 
-			public override void WriteGeneral(iGZ settings)
+			public override void WriteGeneral(GeneralSettings settings)
 			{
 				this.store.BA(settings);
 			}

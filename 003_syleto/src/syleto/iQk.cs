@@ -29,7 +29,7 @@ namespace syleto
         System.Windows.Forms.Label startupTypeLabel;
         System.Windows.Forms.RadioButton tdsRadioButton;
         System.Windows.Forms.RadioButton mySqlRadioButton;
-        iHk currentService;
+        ServerEntry currentService;
         System.Windows.Forms.Button configureButton;
         CancelEventHandler serviceNameValidating;
 
@@ -398,7 +398,7 @@ namespace syleto
         /// first data source in L is matched, by name and driver type, ignoring case. If nothing
         /// matches, no item is selected, and validation will later ask for one.
         /// </summary>
-        internal void R(iHk service)
+        internal void R(ServerEntry service)
         {
             this.LoadItems();
 
@@ -406,7 +406,7 @@ namespace syleto
 
             if (service.L.Count > 0)
             {
-                iHi source = service.L[0];
+                MappingEntry source = service.L[0];
 
                 foreach (DataSourceItem item in this.dataSourceComboBox.Items)
                 {
@@ -469,18 +469,18 @@ namespace syleto
         /// and both U and i get the same port value. Data source and startup type are left unset
         /// when nothing is selected.
         /// </summary>
-        internal iHk UV()
+        internal ServerEntry UV()
         {
-            iHk service = new iHk();
+            ServerEntry service = new ServerEntry();
             service.X = this.serviceNameTextBox.Text;
-            service.L = new diu<iHi>();
-            service.u = new diu<iHN>();
+            service.L = new diu<MappingEntry>();
+            service.u = new diu<RuleEntry>();
 
             iQk.DataSourceItem item = this.dataSourceComboBox.SelectedItem as iQk.DataSourceItem;
 
             if (item != null)
             {
-                iHi source = new iHi();
+                MappingEntry source = new MappingEntry();
                 source.B = item.Name;
                 source.D = item.DriverType;
                 source.x = item.ConnectionString;
@@ -501,7 +501,7 @@ namespace syleto
             // The NumericUpDown bounds of 1 to 65535 keep this conversion within int range.
             service.U = Convert.ToInt32(this.portNumericUpDown.Value);
             service.i = Convert.ToInt32(this.portNumericUpDown.Value);
-            service.k = new iHy();
+            service.k = new ProxySettings();
             service.k.k = this.accountControl.m();
             service.k.A = this.accountControl.y();
             service.k.ern = this.accountControl.E();

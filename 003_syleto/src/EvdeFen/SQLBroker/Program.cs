@@ -48,7 +48,7 @@ namespace EvdeFen.SQLBroker
             if (options.Contains(CommandOptions.register_service) || startType != null)
             {
                 iHT.V(new System.Diagnostics.ConsoleTraceListener());
-                foreach (iHk server in iQd.i().C().a)
+                foreach (ServerEntry server in iQd.i().C().a)
                 {
                     int type = startType != null ? ServiceOperations.GetStartType(startType) : server.erm;
                     if (options.Contains(CommandOptions.register_service) && !ServiceOperations.IsInstalled(ServiceOperations.GetWindowsServiceName(server.X)))

@@ -11,7 +11,7 @@ namespace EvdeFen.SQLBroker
     public class SQLBrokerService : ServiceBase
     {
         private iHC _serviceWorker;
-        private iGO _settings;
+        private BrokerConfiguration _settings;
         private string _serviceName;
 
         public SQLBrokerService()
