@@ -263,7 +263,7 @@ namespace Tests.AdminWindow
                 ((CheckBox)Find(dialog, "K")).Checked = false;
                 ListViewItem demo = ((ListView)Find(dialog, "p")).Items.Cast<ListViewItem>().First(item => item.Text == "demo");
                 // what a click in the Readonly column does (iQX.PermissionListView.OnPermissionClick)
-                ((RuleEntry)demo.Tag).I = iHO.ReadOnly;
+                ((RuleEntry)demo.Tag).Limit = iHO.ReadOnly;
                 ((Button)Find(dialog, "H")).PerformClick();
             });
             Assert.Contains("reader", window.Rows("Ad"));
@@ -314,7 +314,7 @@ namespace Tests.AdminWindow
             Assert.DoesNotContain("old", window.Rows("AJ"));
             window.Handler("OnSaveClick");
             Assert.True(Wait(() => !Directory.Exists(old)), "the service is still in the registry");
-            Assert.Contains("demo", iQd.i().C().a.Select(service => service.X).ToArray());
+            Assert.Contains("demo", iQd.i().C().Servers.Select(service => service.Name).ToArray());
         }
 
         [Fact]

@@ -38,16 +38,16 @@ namespace Tests.ImportSetting
             Run("--import-setting --product-name Demo --file-name legacy.ini");
 
             BrokerConfiguration settings = iQd.i().C();
-            ServerEntry server = Assert.Single(settings.a);
-            Assert.Equal("EvdeFen Demo MySQL Remoting", server.X);
-            Assert.Equal("MYSQL", server.I);
-            Assert.Equal(port, server.U);
-            MappingEntry database = Assert.Single(server.L);
-            Assert.Equal("demo", database.B);
-            Assert.Equal("DSN=demo", database.x);
-            UserEntry user = Assert.Single(settings.C);
-            Assert.Equal("test", user.i);
-            Assert.Equal("secret", user.C);
+            ServerEntry server = Assert.Single(settings.Servers);
+            Assert.Equal("EvdeFen Demo MySQL Remoting", server.Name);
+            Assert.Equal("MYSQL", server.Protocol);
+            Assert.Equal(port, server.Port);
+            MappingEntry database = Assert.Single(server.Mappings);
+            Assert.Equal("demo", database.Name);
+            Assert.Equal("DSN=demo", database.Target);
+            UserEntry user = Assert.Single(settings.Users);
+            Assert.Equal("test", user.Name);
+            Assert.Equal("secret", user.Password);
 
             string winService = ServiceOperations.GetWindowsServiceName("EvdeFen Demo MySQL Remoting");
             Assert.False(ServiceOperations.IsInstalled("EvdeFen Demo MySQL Remoting"));

@@ -41,11 +41,11 @@ namespace Tests.Tds
             probe.Stop();
 
             ServerEntry service = new ServerEntry { Name = "tds1", Protocol = "TDS", Host = "127.0.0.1", Port = Port, ListenPort = Port,
-                Mappings = new diu<MappingEntry>(), Rules = new diu<RuleEntry>(), Proxy = new ProxySettings(), erk = certificate != null };
+                Mappings = new diu<MappingEntry>(), Rules = new diu<RuleEntry>(), Proxy = new ProxySettings(), FirstFlag = certificate != null };
             service.Mappings.Add(new MappingEntry { Name = "shop", Source = Driver, Target = "Data Source=" + file });
             service.Rules.Add(new RuleEntry { Pattern = "alice", Filter = "tds1", Limit = 31 });
             BrokerConfiguration config = new BrokerConfiguration { Servers = new diu<ServerEntry>(), Users = new diu<UserEntry>(), Ssh = new SshSettings(),
-                General = new GeneralSettings { MaxConnections = 20, Timeout = 20, Proxy = new ProxySettings(), erj = certificate } };
+                General = new GeneralSettings { MaxConnections = 20, Timeout = 20, Proxy = new ProxySettings(), Certificate = certificate } };
             config.Servers.Add(service);
             config.Users.Add(new UserEntry { Name = "alice", Password = "s3cret" });
             config.Users.Add(new UserEntry { Name = "bob", Password = "b0b" });

@@ -7,11 +7,6 @@ namespace syleto {
 		public SshSettings Ssh;
 		public diu<UserEntry> Users;
 		public GeneralSettings General;
-		// the names the callers use
-		public diu<ServerEntry> a { get { return Servers; } set { Servers = value; } }
-		public diu<UserEntry> C { get { return Users; } set { Users = value; } }
-		public SshSettings M { get { return Ssh; } set { Ssh = value; } }
-		public GeneralSettings P { get { return General; } set { General = value; } }
 		
 		/// <summary>
 		/// Equal only when SSH settings, general settings and both lists match; list order is

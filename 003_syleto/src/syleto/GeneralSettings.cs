@@ -9,13 +9,6 @@ namespace syleto {
 		public bool Verbose;
 		public ProxySettings Proxy;
 		internal LNS Certificate;
-		// the names the callers use
-		public bool a { get { return Enabled; } set { Enabled = value; } }
-		public int J { get { return MaxConnections; } set { MaxConnections = value; } }
-		public int V { get { return Timeout; } set { Timeout = value; } }
-		public bool x { get { return Verbose; } set { Verbose = value; } }
-		public ProxySettings P { get { return Proxy; } set { Proxy = value; } }
-		internal LNS erj { get { return Certificate; } set { Certificate = value; } }
 		
 		public override bool Equals(object c) {
 			GeneralSettings d;

@@ -33,17 +33,17 @@ namespace syleto
             // with the plugin settings. Configure then replaces every account and server currently
             // held by the server.
             BrokerConfiguration config = new BrokerConfiguration();
-            config.P = new GeneralSettings();
-            config.a = new diu<ServerEntry>();
-            config.C = new diu<UserEntry>();
+            config.General = new GeneralSettings();
+            config.Servers = new diu<ServerEntry>();
+            config.Users = new diu<UserEntry>();
 
             UserEntry account = new UserEntry();
-            account.i = user;
-            account.C = password;
-            config.C.Add(account);
+            account.Name = user;
+            account.Password = password;
+            config.Users.Add(account);
 
-            config.M = pluginConfig;
-            config.a.Add(serverConfig);
+            config.Ssh = pluginConfig;
+            config.Servers.Add(serverConfig);
 
             // A null listener means no trace listener is attached to the loggers that Configure
             // creates.

@@ -7,11 +7,6 @@ namespace syleto {
 		public string Alias;
 		public string Source;
 		public string Target;
-		// the names the callers use
-		public string B { get { return Name; } set { Name = value; } }
-		public string o { get { return Alias; } set { Alias = value; } }
-		public string D { get { return Source; } set { Source = value; } }
-		public string x { get { return Target; } set { Target = value; } }
 		public string W() {
 			return GetDisplayName();
 		}

@@ -7,11 +7,6 @@ namespace syleto {
 		public string Address;
 		public int Port;
 		public int Mode;
-		// the names the callers use
-		public bool k { get { return Enabled; } set { Enabled = value; } }
-		public string A { get { return Address; } set { Address = value; } }
-		public int ern { get { return Port; } set { Port = value; } }
-		public int N { get { return Mode; } set { Mode = value; } }
 		
 		/// <summary>
 		/// Address, enabled flag, port and mode must all match; a null address equals only a null

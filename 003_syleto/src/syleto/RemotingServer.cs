@@ -243,11 +243,11 @@ namespace syleto
 
                 // A log file is used only when its enabling flag is set. Otherwise the logger is
                 // created with the source name alone.
-                if (logFile.k)
+                if (logFile.Enabled)
                 {
-                    l = new TraceLog(sourceName, logFile.ern);
+                    l = new TraceLog(sourceName, logFile.Port);
                     System.Diagnostics.TraceListener listener = new LogTraceListener(logName,
-                            logFile.A, logFile.N);
+                            logFile.Address, logFile.Mode);
 
                     l.O(listener);
                 }
@@ -263,20 +263,20 @@ namespace syleto
             {
                 SshGateway gatewayEngine = new SshGateway(logger);
 
-                gatewayEngine.C(pluginConfig.C);
-                gatewayEngine.f(pluginConfig.Y);
-                gatewayEngine.W(pluginConfig.b);
-                gatewayEngine.E(pluginConfig.H);
-                gatewayEngine.O(pluginConfig.f);
+                gatewayEngine.C(pluginConfig.Host);
+                gatewayEngine.f(pluginConfig.Port);
+                gatewayEngine.W(pluginConfig.User);
+                gatewayEngine.E(pluginConfig.Password);
+                gatewayEngine.O(pluginConfig.Timeout);
 
                 // When the flag is set, auto-reconnect is configured with the retry count and
                 // interval from the plugin settings; otherwise auto-reconnect is set to 0.
-                if (pluginConfig.V)
+                if (pluginConfig.Enabled)
                 {
                     gatewayEngine.p("DefaultChannelIdleTimeout=1200");
                     gatewayEngine.p("AutoReconnect=2");
-                    gatewayEngine.p("MaxRetryCount=" + pluginConfig.r);
-                    gatewayEngine.p("RetryInterval=" + pluginConfig.U);
+                    gatewayEngine.p("MaxRetryCount=" + pluginConfig.MaxRetries);
+                    gatewayEngine.p("RetryInterval=" + pluginConfig.KeepAlive);
                 }
                 else
                 {
@@ -284,10 +284,10 @@ namespace syleto
                 }
 
                 // This call is skipped when the value is null and when L is 2 or 5.
-                if (pluginConfig.u != null && pluginConfig.L != 2 && pluginConfig.L != 5)
-                    gatewayEngine.a(pluginConfig.u.b(), pluginConfig.u.y(), pluginConfig.u.T(), pluginConfig.u.Ax());
+                if (pluginConfig.Certificate != null && pluginConfig.AuthMode != 2 && pluginConfig.AuthMode != 5)
+                    gatewayEngine.a(pluginConfig.Certificate.b(), pluginConfig.Certificate.y(), pluginConfig.Certificate.T(), pluginConfig.Certificate.Ax());
 
-                gatewayEngine.d(pluginConfig.l);
+                gatewayEngine.d(pluginConfig.CertificateSubject);
 
                 return gatewayEngine;
             }
@@ -300,7 +300,7 @@ namespace syleto
 
                 ServerEntry config = server.config;
 
-                if (ib.dk("TDS", config.I))
+                if (ib.dk("TDS", config.Protocol))
                 {
                     result = new LSG(server.serviceClient);
                 }
@@ -311,20 +311,20 @@ namespace syleto
 
                 result.sP(server.serviceClient);
                 result.se(logger);
-                result.sv(config.c);
-                result.IF("ListeningPort", config.U);
+                result.sv(config.Host);
+                result.IF("ListeningPort", config.Port);
                 // Converts minutes to milliseconds; for example, 20 minutes gives 20 * 60 * 1000 =
                 // 1,200,000 ms.
-                result.IF("KeepAliveTime", context.J * 60 * 1000); // minutes to ms
-                result.IF("MaxConnections", context.V);
+                result.IF("KeepAliveTime", context.MaxConnections * 60 * 1000); // minutes to ms
+                result.IF("MaxConnections", context.Timeout);
 
-                for (int i = 0; i < config.L.m(); i++)
+                for (int i = 0; i < config.Mappings.m(); i++)
                 {
-                    MappingEntry r = config.L.Yr(i);
+                    MappingEntry r = config.Mappings.Yr(i);
 
                     Lvb handler = new LoggerFactory();
-                    result.IU(r.D, handler);
-                    result.qP(r.W(), r.x, r.D);
+                    result.IU(r.Source, handler);
+                    result.qP(r.W(), r.Target, r.Source);
 
                     // Holds the accounts whose createMetaViews flag is set. These accounts get a
                     // fixed value of 31 below and are excluded from the per-entry values that come
@@ -356,14 +356,14 @@ namespace syleto
                         }
                     }
 
-                    dmv<RuleEntry> infoEnumerator = server.config.u.x();
+                    dmv<RuleEntry> infoEnumerator = server.config.Rules.x();
                     try
                     {
                         while (infoEnumerator.MoveNext())
                         {
                             RuleEntry ci = infoEnumerator.Current;
-                            if (!fCached.Contains(ci.P) && ci.I > 0)
-                                result.qt(r.W(), ci.P, ci.I);
+                            if (!fCached.Contains(ci.Pattern) && ci.Limit > 0)
+                                result.qt(r.W(), ci.Pattern, ci.Limit);
                         }
                     }
                     finally
@@ -392,9 +392,9 @@ namespace syleto
                         }
                     }
 
-                    if (context.erj != null && config.erk)
+                    if (context.Certificate != null && config.FirstFlag)
                     {
-                        result.oA(context.erj);
+                        result.oA(context.Certificate);
                     }
                 }
 
@@ -433,7 +433,7 @@ namespace syleto
 
                 // If the gateway is not running, it is started before the channel is registered. A
                 // failure to register is logged, and the engine is still started afterwards.
-                if (server.config.erl)
+                if (server.config.SecondFlag)
                 {
                     if ((null == gateway) || !gateway.J())
                     {
@@ -442,7 +442,7 @@ namespace syleto
 
                     try
                     {
-                        gateway.g(server.config.i, server.config.c, server.config.U);
+                        gateway.g(server.config.ListenPort, server.config.Host, server.config.Port);
                     }
                     catch (Exception mse)
                     {
@@ -497,11 +497,11 @@ namespace syleto
 
                 // The channel is removed from the gateway only when the gateway exists and is
                 // running. The message logged here reuses the text for a failed start.
-                if (server.config.erl && gateway != null && gateway.J())
+                if (server.config.SecondFlag && gateway != null && gateway.J())
                 {
                     try
                     {
-                        gateway.C(server.config.i);
+                        gateway.C(server.config.ListenPort);
                     }
                     catch (Exception Ce)
                     {
@@ -534,7 +534,7 @@ namespace syleto
                 gateway.m();
 
                 // Checks each link for null first, since context may not be set yet.
-                if (context != null && context.P != null && context.P.k && context.P.ern == 3)
+                if (context != null && context.Proxy != null && context.Proxy.Enabled && context.Proxy.Port == 3)
                 {
                     gateway.u(true);
                 }
@@ -603,16 +603,16 @@ namespace syleto
             }
 
             // Initialize the context.
-            if (null != config.P)
+            if (null != config.General)
             {
-                this.SetContext(config.P);
+                this.SetContext(config.General);
             }
 
             // Initialize the accounts.
             accounts.Clear();
-            if (null != config.C)
+            if (null != config.Users)
             {
-                dmv<UserEntry> Ei = config.C.x();
+                dmv<UserEntry> Ei = config.Users.x();
                 try
                 {
                     while (Ei.MoveNext())
@@ -631,17 +631,17 @@ namespace syleto
             }
 
             // Initialize the plugin configuration.
-            if (config.M != null)
+            if (config.Ssh != null)
             {
-                this.SetPluginConfig(config.M);
+                this.SetPluginConfig(config.Ssh);
             }
 
             // Initialize the servers.
             servers.Clear();
-            if (null != config.a)
+            if (null != config.Servers)
             {
 
-                dmv<ServerEntry> Ei = config.a.x();
+                dmv<ServerEntry> Ei = config.Servers.x();
                 try
                 {
                     while (Ei.MoveNext())
@@ -667,23 +667,23 @@ namespace syleto
                 ServerState server = new ServerState();
 
                 server.config = config;
-                server.name = config.X;
+                server.name = config.Name;
 
-                if (config.erl)
+                if (config.SecondFlag)
                 {
                     ChannelSettings channel = new ChannelSettings();
-                    channel.channelId = config.i;
-                    channel.host = config.c;
-                    channel.port = config.U;
+                    channel.channelId = config.ListenPort;
+                    channel.host = config.Host;
+                    channel.port = config.Port;
 
                     server.channel = channel;
                 }
 
                 // A server with its own log file gets a separate logger; otherwise it shares the
                 // main logger. For this reason SetContext has to run before AddServer.
-                if (server.config.k.k)
+                if (server.config.Proxy.Enabled)
                 {
-                    server.logger = Factory.GetLogger(server.config.k, server.name, server.name);
+                    server.logger = Factory.GetLogger(server.config.Proxy, server.name, server.name);
 
                     if (listener != null)
                     {
@@ -704,7 +704,7 @@ namespace syleto
             this.context = context;
             // The main logger is created again each time the context is set. The listener is
             // attached only when one was passed to Configure.
-            logger = Factory.GetLogger(this.context.P, ServerConst.SERVER_NAME, ServerConst.SERVER_NAME);
+            logger = Factory.GetLogger(this.context.Proxy, ServerConst.SERVER_NAME, ServerConst.SERVER_NAME);
 
             // Attach the trace listener if any.
             if (listener != null)
@@ -723,9 +723,9 @@ namespace syleto
             lock (syncRoot)
             {
                 Account account = new Account();
-                account.account = config.i;
-                account.password = config.C;
-                account.createMetaViews = config.P;
+                account.account = config.Name;
+                account.password = config.Password;
+                account.createMetaViews = config.Enabled;
 
                 accounts.Add(account);
             }
@@ -746,7 +746,7 @@ namespace syleto
                 {
                     ServerState rs = server.Current;
                     // The loop does not stop at the first match; it checks every server.
-                    if (rs.IsStarted() && rs.config.erl)
+                    if (rs.IsStarted() && rs.config.SecondFlag)
                     {
                         result = true;
                     }

@@ -6,10 +6,6 @@ namespace syleto {
 		public string Pattern;
 		public string Filter;
 		public int Limit;
-		// the names the callers use
-		public string P { get { return Pattern; } set { Pattern = value; } }
-		public string F { get { return Filter; } set { Filter = value; } }
-		public int I { get { return Limit; } set { Limit = value; } }
 		
 		/// <summary>
 		/// Pattern, filter and limit must all match; null strings are equal only to null.

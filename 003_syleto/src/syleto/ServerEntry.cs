@@ -14,18 +14,6 @@ namespace syleto {
 		public ProxySettings Proxy;
 		public diu<RuleEntry> Rules;
 		public int Mode;
-		// the names the callers use
-		public string X { get { return Name; } set { Name = value; } }
-		public string c { get { return Host; } set { Host = value; } }
-		public int U { get { return Port; } set { Port = value; } }
-		public int i { get { return ListenPort; } set { ListenPort = value; } }
-		public string I { get { return Protocol; } set { Protocol = value; } }
-		public int erm { get { return Mode; } set { Mode = value; } }
-		public bool erk { get { return FirstFlag; } set { FirstFlag = value; } }
-		public bool erl { get { return SecondFlag; } set { SecondFlag = value; } }
-		public diu<MappingEntry> L { get { return Mappings; } set { Mappings = value; } }
-		public diu<RuleEntry> u { get { return Rules; } set { Rules = value; } }
-		public ProxySettings k { get { return Proxy; } set { Proxy = value; } }
 		
 		/// <summary>
 		/// Every field takes part. The mapping and rule lists are compared regardless of order.

@@ -14,18 +14,6 @@ namespace syleto {
 		public bool Enabled;
 		public int KeepAlive;
 		public int MaxRetries;
-		// the names the callers use
-		public string C { get { return Host; } set { Host = value; } }
-		public int Y { get { return Port; } set { Port = value; } }
-		public int L { get { return AuthMode; } set { AuthMode = value; } }
-		public int f { get { return Timeout; } set { Timeout = value; } }
-		public string b { get { return User; } set { User = value; } }
-		public string H { get { return Password; } set { Password = value; } }
-		internal LNS u { get { return Certificate; } set { Certificate = value; } }
-		public string l { get { return CertificateSubject; } set { CertificateSubject = value; } }
-		public bool V { get { return Enabled; } set { Enabled = value; } }
-		public int U { get { return KeepAlive; } set { KeepAlive = value; } }
-		public int r { get { return MaxRetries; } set { MaxRetries = value; } }
 		
 		public override bool Equals(object a) {
 			SshSettings c;

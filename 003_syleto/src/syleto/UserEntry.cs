@@ -6,10 +6,6 @@ namespace syleto {
 		public string Name;
 		public string Password;
 		public bool Enabled;
-		// the names the callers use
-		public string i { get { return Name; } set { Name = value; } }
-		public string C { get { return Password; } set { Password = value; } }
-		public bool P { get { return Enabled; } set { Enabled = value; } }
 		
 		/// <summary>
 		/// Name, password and enabled state must all match; null strings are equal only to null.

@@ -49,16 +49,16 @@ namespace syleto
             base.Write(settings);
             // Only when running as a service are missing Windows services installed, one per
             // configured service that is not yet installed.
-            if (settings.P.a)
+            if (settings.General.Enabled)
             {
-                using (dmv<ServerEntry> serviceEnumerator = settings.a.x())
+                using (dmv<ServerEntry> serviceEnumerator = settings.Servers.x())
                 {
                     while (serviceEnumerator.MoveNext())
                     {
                         ServerEntry service = serviceEnumerator.Current;
-                        if (!ServiceOperations.IsInstalled(ServiceOperations.GetWindowsServiceName(service.X)))
+                        if (!ServiceOperations.IsInstalled(ServiceOperations.GetWindowsServiceName(service.Name)))
                         {
-                            ServiceOperations.InstallService(service.X, ServiceOperations.GetStartTypeName(service.erm));
+                            ServiceOperations.InstallService(service.Name, ServiceOperations.GetStartTypeName(service.Mode));
                         }
                     }
                 }
@@ -77,29 +77,29 @@ namespace syleto
             bool? flag = this.ReadBool("Advanced", this.rootKey, "RunAsService");
             if (flag.HasValue)
             {
-                settings.a = flag.Value;
+                settings.Enabled = flag.Value;
             }
             int? number = this.ReadInt("Advanced", this.rootKey, "IdleConnectionTimeout");
             if (number.HasValue)
             {
-                settings.J = number.Value;
+                settings.MaxConnections = number.Value;
             }
             number = this.ReadInt("Advanced", this.rootKey, "MaxConnections");
             if (number.HasValue)
             {
-                settings.V = number.Value;
+                settings.Timeout = number.Value;
             }
             flag = this.ReadBool("Advanced", this.rootKey, "AllowAllDrivers");
             if (flag.HasValue)
             {
-                settings.x = flag.Value;
+                settings.Verbose = flag.Value;
             }
             LNS certificate = this.ReadCertificate("Advanced", this.rootKey, "SSL");
             if (certificate != null)
             {
-                settings.erj = certificate;
+                settings.Certificate = certificate;
             }
-            this.ReadLogSettings("Advanced", this.rootKey, settings.P);
+            this.ReadLogSettings("Advanced", this.rootKey, settings.Proxy);
             return settings;
         }
 
@@ -126,55 +126,55 @@ namespace syleto
                         string text = this.ReadString("Service", serviceKey, "Name");
                         if (text != null)
                         {
-                            service.X = text;
+                            service.Name = text;
                         }
                         else
                         {
                             // Without a Name value the subkey name is used, which matches how the
                             // writer names the key after the service.
-                            service.X = serviceKeyName;
+                            service.Name = serviceKeyName;
                         }
                         int? number = this.ReadInt("Service", serviceKey, "StartupType");
                         if (number.HasValue)
                         {
-                            service.erm = number.Value;
+                            service.Mode = number.Value;
                         }
                         text = this.ReadString("Service", serviceKey, "ServiceType");
                         if (text != null)
                         {
-                            service.I = text;
+                            service.Protocol = text;
                         }
                         text = this.ReadString("Service", serviceKey, "LocalHost");
                         if (text != null)
                         {
-                            service.c = text;
+                            service.Host = text;
                         }
                         number = this.ReadInt("Service", serviceKey, "LocalPort");
                         if (number.HasValue)
                         {
-                            service.U = number.Value;
+                            service.Port = number.Value;
                         }
                         number = this.ReadInt("Service", serviceKey, "RemoteListeningPort");
                         if (number.HasValue)
                         {
-                            service.i = number.Value;
+                            service.ListenPort = number.Value;
                         }
                         else
                         {
                             // A missing remote port means it equals the local port; the writer
                             // omits the value in that case, so this restores it. Example:
                             // LocalPort 5000 with no RemoteListeningPort gives 5000 for both.
-                            service.i = service.U;
+                            service.ListenPort = service.Port;
                         }
                         bool? flag = this.ReadBool("Service", serviceKey, "EnableSSL");
                         if (flag.HasValue)
                         {
-                            service.erk = flag.Value;
+                            service.FirstFlag = flag.Value;
                         }
                         flag = this.ReadBool("Service", serviceKey, "ExposeOnGateway");
                         if (flag.HasValue)
                         {
-                            service.erl = flag.Value;
+                            service.SecondFlag = flag.Value;
                         }
                         using (RegistryKey databasesKey = serviceKey.OpenSubKey("Databases"))
                         {
@@ -187,10 +187,10 @@ namespace syleto
                                     {
                                         // The subkey name is the default name; a Name value inside
                                         // the key overrides it in ReadDatabase.
-                                        database.B = databaseKeyName;
+                                        database.Name = databaseKeyName;
                                         this.ReadDatabase(databaseKey, database);
                                     }
-                                    service.L.Add(database);
+                                    service.Mappings.Add(database);
                                 }
                             }
                         }
@@ -204,16 +204,16 @@ namespace syleto
                                 {
                                     RuleEntry privilege = this.b();
                                     string value = Convert.ToString(privilegesKey.GetValue(privilegeName));
-                                    privilege.I = ConfigurationStoreBase.T(value);
-                                    privilege.P = privilegeName;
+                                    privilege.Limit = ConfigurationStoreBase.T(value);
+                                    privilege.Pattern = privilegeName;
                                     // Each privilege records the owning service's final name, so
                                     // it is set after Name has been resolved.
-                                    privilege.F = service.X;
-                                    service.u.Add(privilege);
+                                    privilege.Filter = service.Name;
+                                    service.Rules.Add(privilege);
                                 }
                             }
                         }
-                        this.ReadLogSettings("Service", serviceKey, service.k);
+                        this.ReadLogSettings("Service", serviceKey, service.Proxy);
                         services.Add(service);
                     }
                 }
@@ -237,7 +237,7 @@ namespace syleto
                         using (RegistryKey userKey = usersKey.OpenSubKey(userKeyName))
                         {
                             UserEntry user = this.p();
-                            user.i = userKeyName;
+                            user.Name = userKeyName;
                             this.ReadUser(userKey, user);
                             users.Add(user);
                         }
@@ -261,68 +261,68 @@ namespace syleto
                     string text = this.ReadString("Gateway", gatewayKey, "Host");
                     if (text != null)
                     {
-                        gateway.C = text;
+                        gateway.Host = text;
                     }
                     int? number = this.ReadInt("Gateway", gatewayKey, "Port");
                     if (number.HasValue)
                     {
-                        gateway.Y = number.Value;
+                        gateway.Port = number.Value;
                     }
                     text = this.ReadString("Gateway", gatewayKey, "AuthMode");
                     if (text != null)
                     {
-                        gateway.L = ConfigurationStoreBase.d(text);
+                        gateway.AuthMode = ConfigurationStoreBase.d(text);
                     }
                     number = this.ReadInt("Gateway", gatewayKey, "Timeout");
                     if (number.HasValue)
                     {
-                        gateway.f = number.Value;
+                        gateway.Timeout = number.Value;
                     }
                     text = this.ReadString("Gateway", gatewayKey, "Username");
                     if (text != null)
                     {
-                        gateway.b = text;
+                        gateway.User = text;
                     }
                     text = this.ReadEncrypted("Gateway", gatewayKey, "Password");
                     if (text != null)
                     {
-                        gateway.H = text;
+                        gateway.Password = text;
                     }
                     // The gateway certificate uses unprefixed value names such as
                     // CertificateStore, while Advanced uses SSLCertificateStore.
                     LNS certificate = this.ReadCertificate("Gateway", gatewayKey, "");
                     if (certificate != null)
                     {
-                        gateway.u = certificate;
+                        gateway.Certificate = certificate;
                     }
                     text = this.ReadString("Gateway", gatewayKey, "ServerFingerprint");
                     if (text != null)
                     {
                         // With auth mode 3 and no certificate the stored fingerprint is ignored
                         // and reported rather than applied.
-                        if (gateway.L == 3 && certificate == null)
+                        if (gateway.AuthMode == 3 && certificate == null)
                         {
                             this.d("Gateway", "ServerFingerprint", new Exception("The serverFingerprint is set to empty, because the certification is empty when authenticating with certification."));
                         }
                         else
                         {
-                            gateway.l = text;
+                            gateway.CertificateSubject = text;
                         }
                     }
                     bool? flag = this.ReadBool("Gateway", gatewayKey, "AutoReconnect");
                     if (flag.HasValue)
                     {
-                        gateway.V = flag.Value;
+                        gateway.Enabled = flag.Value;
                     }
                     number = this.ReadInt("Gateway", gatewayKey, "ReconnectInterval");
                     if (number.HasValue)
                     {
-                        gateway.U = number.Value;
+                        gateway.KeepAlive = number.Value;
                     }
                     number = this.ReadInt("Gateway", gatewayKey, "ReconnectCount");
                     if (number.HasValue)
                     {
-                        gateway.r = number.Value;
+                        gateway.MaxRetries = number.Value;
                     }
                 }
             }
@@ -340,12 +340,12 @@ namespace syleto
             // Advanced values live directly on the root key, so every root value is cleared first
             // to drop settings no longer written.
             this.DeleteValues("Advanced", this.rootKey);
-            this.WriteBool("Advanced", this.rootKey, "RunAsService", authSettings.a);
-            this.WriteInt("Advanced", this.rootKey, "IdleConnectionTimeout", authSettings.J);
-            this.WriteInt("Advanced", this.rootKey, "MaxConnections", authSettings.V);
-            this.WriteBool("Advanced", this.rootKey, "AllowAllDrivers", authSettings.x);
-            this.WriteCertificate("Advanced", this.rootKey, "SSL", authSettings.erj);
-            this.WriteLogSettings("Advanced", this.rootKey, authSettings.P);
+            this.WriteBool("Advanced", this.rootKey, "RunAsService", authSettings.Enabled);
+            this.WriteInt("Advanced", this.rootKey, "IdleConnectionTimeout", authSettings.MaxConnections);
+            this.WriteInt("Advanced", this.rootKey, "MaxConnections", authSettings.Timeout);
+            this.WriteBool("Advanced", this.rootKey, "AllowAllDrivers", authSettings.Verbose);
+            this.WriteCertificate("Advanced", this.rootKey, "SSL", authSettings.Certificate);
+            this.WriteLogSettings("Advanced", this.rootKey, authSettings.Proxy);
         }
 
         public override void WriteServers(diu<ServerEntry> services)
@@ -367,44 +367,44 @@ namespace syleto
                     while (serviceEnumerator.MoveNext())
                     {
                         ServerEntry service = serviceEnumerator.Current;
-                        using (RegistryKey serviceKey = this.OpenOrCreateSubKey(servicesKey, service.X))
+                        using (RegistryKey serviceKey = this.OpenOrCreateSubKey(servicesKey, service.Name))
                         {
                             if (serviceKey == null)
                             {
                                 continue;
                             }
-                            this.WriteString("Services", serviceKey, "Name", service.X);
-                            this.WriteInt("Services", serviceKey, "StartupType", service.erm);
-                            this.WriteString("Services", serviceKey, "ServiceType", service.I);
-                            this.WriteString("Services", serviceKey, "LocalHost", service.c);
-                            this.WriteInt("Services", serviceKey, "LocalPort", service.U);
+                            this.WriteString("Services", serviceKey, "Name", service.Name);
+                            this.WriteInt("Services", serviceKey, "StartupType", service.Mode);
+                            this.WriteString("Services", serviceKey, "ServiceType", service.Protocol);
+                            this.WriteString("Services", serviceKey, "LocalHost", service.Host);
+                            this.WriteInt("Services", serviceKey, "LocalPort", service.Port);
                             // The remote port is written only when it differs from the local one;
                             // the reader falls back to the local port when it is absent.
-                            if (service.i != service.U)
+                            if (service.ListenPort != service.Port)
                             {
-                                this.WriteInt("Services", serviceKey, "RemoteListeningPort", service.i);
+                                this.WriteInt("Services", serviceKey, "RemoteListeningPort", service.ListenPort);
                             }
-                            this.WriteBool("Services", serviceKey, "EnableSSL", service.erk);
-                            this.WriteBool("Services", serviceKey, "ExposeOnGateway", service.erl);
+                            this.WriteBool("Services", serviceKey, "EnableSSL", service.FirstFlag);
+                            this.WriteBool("Services", serviceKey, "ExposeOnGateway", service.SecondFlag);
                             using (RegistryKey databasesKey = this.OpenOrCreateSubKey(serviceKey, "Databases"))
                             {
                                 if (databasesKey != null)
                                 {
-                                    using (dmv<MappingEntry> databaseEnumerator = service.L.x())
+                                    using (dmv<MappingEntry> databaseEnumerator = service.Mappings.x())
                                     {
                                         while (databaseEnumerator.MoveNext())
                                         {
                                             MappingEntry database = databaseEnumerator.Current;
-                                            using (RegistryKey databaseKey = this.OpenOrCreateSubKey(databasesKey, database.B))
+                                            using (RegistryKey databaseKey = this.OpenOrCreateSubKey(databasesKey, database.Name))
                                             {
                                                 if (databaseKey != null)
                                                 {
-                                                    this.WriteString("Databases", databaseKey, "Name", database.B);
-                                                    this.WriteString("Databases", databaseKey, "Driver", database.D);
-                                                    this.WriteString("Databases", databaseKey, "ConnectionString", database.x);
-                                                    if (!ib.TO(database.o))
+                                                    this.WriteString("Databases", databaseKey, "Name", database.Name);
+                                                    this.WriteString("Databases", databaseKey, "Driver", database.Source);
+                                                    this.WriteString("Databases", databaseKey, "ConnectionString", database.Target);
+                                                    if (!ib.TO(database.Alias))
                                                     {
-                                                        this.WriteString("Databases", databaseKey, "Alias", database.o);
+                                                        this.WriteString("Databases", databaseKey, "Alias", database.Alias);
                                                     }
                                                 }
                                             }
@@ -416,19 +416,19 @@ namespace syleto
                             {
                                 if (privilegesKey != null)
                                 {
-                                    using (dmv<RuleEntry> privilegeEnumerator = service.u.x())
+                                    using (dmv<RuleEntry> privilegeEnumerator = service.Rules.x())
                                     {
                                         while (privilegeEnumerator.MoveNext())
                                         {
                                             RuleEntry privilege = privilegeEnumerator.Current;
                                             // Null privilege text is skipped by WriteString,
                                             // leaving no value for that user.
-                                            this.WriteString("Priveleges", privilegesKey, privilege.P, ConfigurationStoreBase.b(privilege.I));
+                                            this.WriteString("Priveleges", privilegesKey, privilege.Pattern, ConfigurationStoreBase.b(privilege.Limit));
                                         }
                                     }
                                 }
                             }
-                            this.WriteLogSettings("Services", serviceKey, service.k);
+                            this.WriteLogSettings("Services", serviceKey, service.Proxy);
                         }
                     }
                 }
@@ -452,13 +452,13 @@ namespace syleto
                         UserEntry user = userEnumerator.Current;
                         // Users key may be null when creation failed; OpenOrCreateSubKey will then
                         // throw on null parent inside its own catch and return null.
-                        using (RegistryKey userKey = this.OpenOrCreateSubKey(usersKey, user.i))
+                        using (RegistryKey userKey = this.OpenOrCreateSubKey(usersKey, user.Name))
                         {
                             if (userKey != null)
                             {
-                                this.WriteString("Users", userKey, "Name", user.i);
-                                this.WriteEncrypted("Users", userKey, "Password", user.C);
-                                this.WriteBool("Users", userKey, "IsAdministrator", user.P);
+                                this.WriteString("Users", userKey, "Name", user.Name);
+                                this.WriteEncrypted("Users", userKey, "Password", user.Password);
+                                this.WriteBool("Users", userKey, "IsAdministrator", user.Enabled);
                             }
                         }
                     }
@@ -478,17 +478,17 @@ namespace syleto
             {
                 // Gateway key is not null-checked; a null key makes each write fail inside its
                 // helper and be reported individually.
-                this.WriteString("Gateway", gatewayKey, "Host", settings.C);
-                this.WriteInt("Gateway", gatewayKey, "Port", settings.Y);
-                this.WriteString("Gateway", gatewayKey, "AuthMode", ConfigurationStoreBase.u(settings.L));
-                this.WriteInt("Gateway", gatewayKey, "Timeout", settings.f);
-                this.WriteString("Gateway", gatewayKey, "Username", settings.b);
-                this.WriteEncrypted("Gateway", gatewayKey, "Password", settings.H);
-                this.WriteCertificate("Gateway", gatewayKey, "", settings.u);
-                this.WriteString("Gateway", gatewayKey, "ServerFingerprint", settings.l);
-                this.WriteBool("Gateway", gatewayKey, "AutoReconnect", settings.V);
-                this.WriteInt("Gateway", gatewayKey, "ReconnectInterval", settings.U);
-                this.WriteInt("Gateway", gatewayKey, "ReconnectCount", settings.r);
+                this.WriteString("Gateway", gatewayKey, "Host", settings.Host);
+                this.WriteInt("Gateway", gatewayKey, "Port", settings.Port);
+                this.WriteString("Gateway", gatewayKey, "AuthMode", ConfigurationStoreBase.u(settings.AuthMode));
+                this.WriteInt("Gateway", gatewayKey, "Timeout", settings.Timeout);
+                this.WriteString("Gateway", gatewayKey, "Username", settings.User);
+                this.WriteEncrypted("Gateway", gatewayKey, "Password", settings.Password);
+                this.WriteCertificate("Gateway", gatewayKey, "", settings.Certificate);
+                this.WriteString("Gateway", gatewayKey, "ServerFingerprint", settings.CertificateSubject);
+                this.WriteBool("Gateway", gatewayKey, "AutoReconnect", settings.Enabled);
+                this.WriteInt("Gateway", gatewayKey, "ReconnectInterval", settings.KeepAlive);
+                this.WriteInt("Gateway", gatewayKey, "ReconnectCount", settings.MaxRetries);
             }
         }
 
@@ -497,22 +497,22 @@ namespace syleto
             string text = this.ReadString("Database", rk, "Name");
             if (text != null)
             {
-                db.B = text;
+                db.Name = text;
             }
             text = this.ReadString("Database", rk, "Driver");
             if (text != null)
             {
-                db.D = text;
+                db.Source = text;
             }
             text = this.ReadString("Database", rk, "ConnectionString");
             if (text != null)
             {
-                db.x = text;
+                db.Target = text;
             }
             text = this.ReadString("Database", rk, "Alias");
             if (text != null)
             {
-                db.o = text;
+                db.Alias = text;
             }
         }
 
@@ -521,18 +521,18 @@ namespace syleto
             string text = this.ReadString("User", rk, "Name");
             if (text != null)
             {
-                user.i = text;
+                user.Name = text;
             }
             text = this.ReadEncrypted("User", rk, "Password");
             if (text != null)
             {
-                user.C = text;
+                user.Password = text;
             }
             // Read errors here are reported under the Database section.
             bool? flag = this.ReadBool("Database", rk, "IsAdministrator");
             if (flag.HasValue)
             {
-                user.P = flag.Value;
+                user.Enabled = flag.Value;
             }
         }
 
@@ -541,31 +541,31 @@ namespace syleto
             bool? flag = this.ReadBool(errorSection, rk, "EnableLogs");
             if (flag.HasValue)
             {
-                logger.k = flag.Value;
+                logger.Enabled = flag.Value;
             }
             string text = this.ReadString(errorSection, rk, "LogFile");
             if (text != null)
             {
-                logger.A = text;
+                logger.Address = text;
             }
             text = this.ReadString(errorSection, rk, "LogMode");
             if (text != null)
             {
-                logger.ern = ConfigurationStoreBase.K(text);
+                logger.Port = ConfigurationStoreBase.K(text);
             }
             text = this.ReadString(errorSection, rk, "LogRotation");
             if (text != null)
             {
-                logger.N = ConfigurationStoreBase.g(text);
+                logger.Mode = ConfigurationStoreBase.g(text);
             }
         }
 
         private void WriteLogSettings(string errorSection, RegistryKey rk, ProxySettings logger)
         {
-            this.WriteBool(errorSection, rk, "EnableLogs", logger.k);
-            this.WriteString(errorSection, rk, "LogFile", logger.A);
-            this.WriteString(errorSection, rk, "LogMode", ConfigurationStoreBase.x(logger.ern));
-            this.WriteString(errorSection, rk, "LogRotation", ConfigurationStoreBase.y(logger.N));
+            this.WriteBool(errorSection, rk, "EnableLogs", logger.Enabled);
+            this.WriteString(errorSection, rk, "LogFile", logger.Address);
+            this.WriteString(errorSection, rk, "LogMode", ConfigurationStoreBase.x(logger.Port));
+            this.WriteString(errorSection, rk, "LogRotation", ConfigurationStoreBase.y(logger.Mode));
         }
 
         /// <summary>

@@ -96,13 +96,13 @@ namespace syleto
 				switch (e.ColumnIndex)
 				{
 				case 1:
-					text = service.X;
+					text = service.Name;
 					break;
 				case 2:
-					text = service.I;
+					text = service.Protocol;
 					break;
 				case 3:
-					text = string.Concat(service.U);
+					text = string.Concat(service.Port);
 					if (entry.PortConflict == 1)
 					{
 						textColor = Color.Red;
@@ -115,22 +115,22 @@ namespace syleto
 					{
 						host = "Unspecified";
 					}
-					text = (service.erl ? string.Format("{0}:{1}", host, service.i) : "");
+					text = (service.SecondFlag ? string.Format("{0}:{1}", host, service.ListenPort) : "");
 					break;
 				}
 				case 0:
 					DrawStateImage(e.Graphics, e.Bounds, entry.State);
 					break;
 				case 5:
-					if (entry.Service.erm == 0)
+					if (entry.Service.Mode == 0)
 					{
 						text = "Automatic";
 					}
-					else if (entry.Service.erm == 1)
+					else if (entry.Service.Mode == 1)
 					{
 						text = "Manual";
 					}
-					else if (entry.Service.erm == 2)
+					else if (entry.Service.Mode == 2)
 					{
 						text = "Disabled";
 					}
@@ -220,12 +220,12 @@ namespace syleto
 				switch (e.ColumnIndex)
 				{
 				case 0:
-					text = user.i;
+					text = user.Name;
 					break;
 				case 1:
 				{
 					StringBuilder stringBuilder = new StringBuilder();
-					if (user.P)
+					if (user.Enabled)
 					{
 						RuleEntry[] permissions = owner.GetAllServicePermissions();
 						foreach (RuleEntry permission in permissions)
@@ -234,22 +234,22 @@ namespace syleto
 							{
 								stringBuilder.Append(", ");
 							}
-							stringBuilder.Append(permission.F);
+							stringBuilder.Append(permission.Filter);
 						}
 					}
 					else
 					{
-						RuleEntry[] permissions = owner.GetUserPermissions(user.i);
+						RuleEntry[] permissions = owner.GetUserPermissions(user.Name);
 						foreach (RuleEntry permission in permissions)
 						{
-							if (permission.I > 0)
+							if (permission.Limit > 0)
 							{
 								if (stringBuilder.Length > 0)
 								{
 									stringBuilder.Append(", ");
 								}
-								stringBuilder.Append(permission.F);
-								if (permission.I == iHO.ReadOnly)
+								stringBuilder.Append(permission.Filter);
+								if (permission.Limit == iHO.ReadOnly)
 								{
 									stringBuilder.Append("(Readonly)");
 								}
@@ -1380,7 +1380,7 @@ namespace syleto
 			iHT.V(traceListener);
 			BrokerConfiguration settings = iQd.i().C();
 			iHT.b(iQd.i());
-			if (settings.P.a)
+			if (settings.General.Enabled)
 			{
 				serviceController = new iQb();
 			}
@@ -1470,11 +1470,11 @@ namespace syleto
 			ListViewItem listViewItem = new ListViewItem(new string[6]
 			{
 				"",
-				service.X,
-				service.I,
-				string.Concat(service.U),
-				string.Concat(service.i),
-				string.Concat(service.erm)
+				service.Name,
+				service.Protocol,
+				string.Concat(service.Port),
+				string.Concat(service.ListenPort),
+				string.Concat(service.Mode)
 			});
 			ServiceEntry tag = new ServiceEntry
 			{
@@ -1490,7 +1490,7 @@ namespace syleto
 		{
 			ListViewItem listViewItem = new ListViewItem(new string[2]
 			{
-				user.i,
+				user.Name,
 				""
 			});
 			listViewItem.Tag = user;
@@ -1571,11 +1571,11 @@ namespace syleto
 		/// </summary>
 		private void LoadSettings(BrokerConfiguration settings)
 		{
-			cbWindowsService.Checked = settings.P.a;
-			restrictedEdit = settings.P.x;
+			cbWindowsService.Checked = settings.General.Enabled;
+			restrictedEdit = settings.General.Verbose;
 			lvServices.Items.Clear();
 			ListViewItem firstService = null;
-			using (dmv<ServerEntry> services = settings.a.x())
+			using (dmv<ServerEntry> services = settings.Servers.x())
 			{
 				while (services.MoveNext())
 				{
@@ -1593,7 +1593,7 @@ namespace syleto
 			}
 			lvUsers.Items.Clear();
 			ListViewItem firstUser = null;
-			using (dmv<UserEntry> users = settings.C.x())
+			using (dmv<UserEntry> users = settings.Users.x())
 			{
 				while (users.MoveNext())
 				{
@@ -1609,11 +1609,11 @@ namespace syleto
 			{
 				firstUser.Selected = true;
 			}
-			tbSshHost.Text = settings.M.C;
-			nudSshPort.Value = settings.M.Y;
+			tbSshHost.Text = settings.Ssh.Host;
+			nudSshPort.Value = settings.Ssh.Port;
 			foreach (AuthMethod method in cbAuthMethod.Items)
 			{
-				if (method.Value == settings.M.L)
+				if (method.Value == settings.Ssh.AuthMode)
 				{
 					cbAuthMethod.SelectedItem = method;
 					break;
@@ -1623,37 +1623,37 @@ namespace syleto
 			{
 				cbAuthMethod.SelectedItem = AuthMethod.Password;
 			}
-			tbSshUser.Text = settings.M.b;
-			tbSshPassword.Text = settings.M.H;
-			if (settings.M.u != null)
+			tbSshUser.Text = settings.Ssh.User;
+			tbSshPassword.Text = settings.Ssh.Password;
+			if (settings.Ssh.Certificate != null)
 			{
-				tbPrivateKey.Text = DescribeCertificate(settings.M.u);
-				tbPrivateKey.Tag = settings.M.u;
+				tbPrivateKey.Text = DescribeCertificate(settings.Ssh.Certificate);
+				tbPrivateKey.Tag = settings.Ssh.Certificate;
 			}
 			else
 			{
 				tbPrivateKey.Text = "";
 				tbPrivateKey.Tag = null;
 			}
-			tbFingerprint.Text = settings.M.l;
-			nudKeepAlive.Value = settings.M.f;
-			cbAutoReconnect.Checked = settings.M.V;
-			nudReconnectInterval.Value = settings.M.U;
-			nudReconnectAttempts.Value = settings.M.r;
-			if (settings.P.P != null)
+			tbFingerprint.Text = settings.Ssh.CertificateSubject;
+			nudKeepAlive.Value = settings.Ssh.Timeout;
+			cbAutoReconnect.Checked = settings.Ssh.Enabled;
+			nudReconnectInterval.Value = settings.Ssh.KeepAlive;
+			nudReconnectAttempts.Value = settings.Ssh.MaxRetries;
+			if (settings.General.Proxy != null)
 			{
-				otherSettings.XR(settings.P.P.k, settings.P.P.A, settings.P.P.ern, settings.P.P.N);
+				otherSettings.XR(settings.General.Proxy.Enabled, settings.General.Proxy.Address, settings.General.Proxy.Port, settings.General.Proxy.Mode);
 			}
 			else
 			{
 				otherSettings.XR(false, "", 0, 0);
 			}
-			nudAdditional1.Value = settings.P.J;
-			nudAdditional2.Value = settings.P.V;
-			if (settings.P.erj != null)
+			nudAdditional1.Value = settings.General.MaxConnections;
+			nudAdditional2.Value = settings.General.Timeout;
+			if (settings.General.Certificate != null)
 			{
-				tbCertificate.Text = DescribeCertificate(settings.P.erj);
-				tbCertificate.Tag = settings.P.erj;
+				tbCertificate.Text = DescribeCertificate(settings.General.Certificate);
+				tbCertificate.Tag = settings.General.Certificate;
 			}
 			else
 			{
@@ -1669,48 +1669,48 @@ namespace syleto
 		private BrokerConfiguration CollectSettings()
 		{
 			BrokerConfiguration settings = new BrokerConfiguration();
-			settings.a = new diu<ServerEntry>();
+			settings.Servers = new diu<ServerEntry>();
 			foreach (ListViewItem item in lvServices.Items)
 			{
 				ServerEntry service = ((ServiceEntry)item.Tag).Service;
-				settings.a.Add(service);
+				settings.Servers.Add(service);
 			}
-			settings.C = new diu<UserEntry>();
+			settings.Users = new diu<UserEntry>();
 			foreach (ListViewItem item2 in lvUsers.Items)
 			{
 				UserEntry user = (UserEntry)item2.Tag;
-				settings.C.Add(user);
+				settings.Users.Add(user);
 			}
-			settings.M = new SshSettings();
-			settings.M.C = tbSshHost.Text;
-			settings.M.Y = Convert.ToInt32(nudSshPort.Value);
+			settings.Ssh = new SshSettings();
+			settings.Ssh.Host = tbSshHost.Text;
+			settings.Ssh.Port = Convert.ToInt32(nudSshPort.Value);
 			if (cbAuthMethod.SelectedItem != null)
 			{
-				settings.M.L = ((AuthMethod)cbAuthMethod.SelectedItem).Value;
+				settings.Ssh.AuthMode = ((AuthMethod)cbAuthMethod.SelectedItem).Value;
 			}
 			else
 			{
-				settings.M.L = AuthMethod.Password.Value;
+				settings.Ssh.AuthMode = AuthMethod.Password.Value;
 			}
-			settings.M.b = tbSshUser.Text;
-			settings.M.H = tbSshPassword.Text;
-			settings.M.u = (LNS)tbPrivateKey.Tag;
-			settings.M.l = tbFingerprint.Text;
-			settings.M.f = Convert.ToInt32(nudKeepAlive.Value);
-			settings.M.V = cbAutoReconnect.Checked;
-			settings.M.U = Convert.ToInt32(nudReconnectInterval.Value);
-			settings.M.r = Convert.ToInt32(nudReconnectAttempts.Value);
-			settings.P = new GeneralSettings();
-			settings.P.a = cbWindowsService.Checked;
-			settings.P.P = new ProxySettings();
-			settings.P.P.k = otherSettings.m();
-			settings.P.P.A = otherSettings.y();
-			settings.P.P.ern = otherSettings.E();
-			settings.P.P.N = otherSettings.K();
-			settings.P.J = Convert.ToInt32(nudAdditional1.Value);
-			settings.P.V = Convert.ToInt32(nudAdditional2.Value);
-			settings.P.x = restrictedEdit;
-			settings.P.erj = (LNS)tbCertificate.Tag;
+			settings.Ssh.User = tbSshUser.Text;
+			settings.Ssh.Password = tbSshPassword.Text;
+			settings.Ssh.Certificate = (LNS)tbPrivateKey.Tag;
+			settings.Ssh.CertificateSubject = tbFingerprint.Text;
+			settings.Ssh.Timeout = Convert.ToInt32(nudKeepAlive.Value);
+			settings.Ssh.Enabled = cbAutoReconnect.Checked;
+			settings.Ssh.KeepAlive = Convert.ToInt32(nudReconnectInterval.Value);
+			settings.Ssh.MaxRetries = Convert.ToInt32(nudReconnectAttempts.Value);
+			settings.General = new GeneralSettings();
+			settings.General.Enabled = cbWindowsService.Checked;
+			settings.General.Proxy = new ProxySettings();
+			settings.General.Proxy.Enabled = otherSettings.m();
+			settings.General.Proxy.Address = otherSettings.y();
+			settings.General.Proxy.Port = otherSettings.E();
+			settings.General.Proxy.Mode = otherSettings.K();
+			settings.General.MaxConnections = Convert.ToInt32(nudAdditional1.Value);
+			settings.General.Timeout = Convert.ToInt32(nudAdditional2.Value);
+			settings.General.Verbose = restrictedEdit;
+			settings.General.Certificate = (LNS)tbCertificate.Tag;
 			BrokerConfiguration result = settings;
 			return result;
 		}
@@ -1915,7 +1915,7 @@ namespace syleto
 				settingsChanged = false;
 				BrokerConfiguration settings = iQd.i().C();
 				iHT.b(iQd.i());
-				if (settings == null || settings.P.a)
+				if (settings == null || settings.General.Enabled)
 				{
 					Dispose();
 				}
@@ -1983,7 +1983,7 @@ namespace syleto
 			ServiceEntry entry = GetSelectedService();
 			if (entry != null)
 			{
-				if (entry.Service.erm == 2)
+				if (entry.Service.Mode == 2)
 				{
 					tsmiStartService.Enabled = false;
 					tsmiStopService.Enabled = false;
@@ -2033,7 +2033,7 @@ namespace syleto
 			ServiceEntry entry = GetSelectedService();
 			if (entry != null && entry.State == iQf.Started)
 			{
-				RestartServices(entry.Service.X, true);
+				RestartServices(entry.Service.Name, true);
 			}
 		}
 
@@ -2042,7 +2042,7 @@ namespace syleto
 			ServiceEntry entry = GetSelectedService();
 			if (entry != null && (entry.State == iQf.Stopped || entry.State == iQf.Failed))
 			{
-				StartServices(entry.Service.X);
+				StartServices(entry.Service.Name);
 			}
 		}
 
@@ -2051,7 +2051,7 @@ namespace syleto
 			ServiceEntry entry = GetSelectedService();
 			if (entry != null && entry.State == iQf.Started)
 			{
-				StopServices(entry.Service.X, false);
+				StopServices(entry.Service.Name, false);
 			}
 		}
 
@@ -2103,14 +2103,14 @@ namespace syleto
 			dialog.R(current);
 			if (dialog.J(ValidateEditedServiceName) == DialogResult.OK)
 			{
-				string oldName = entry.Service.X;
+				string oldName = entry.Service.Name;
 				ServerEntry service = dialog.UV();
 				if (!entry.Service.Equals(service))
 				{
 					entry.Service = service;
 					MarkPortConflicts();
 					OnSettingsChanged(sender, e);
-					if (entry.State == iQf.Started && entry.Service.erm == 2)
+					if (entry.State == iQf.Started && entry.Service.Mode == 2)
 					{
 						List<string> names = new List<string>
 						{
@@ -2118,9 +2118,9 @@ namespace syleto
 						};
 						BeginStop(names, false);
 					}
-					if (!string.Equals(oldName, entry.Service.X))
+					if (!string.Equals(oldName, entry.Service.Name))
 					{
-						renamedServices[oldName] = entry.Service.X;
+						renamedServices[oldName] = entry.Service.Name;
 					}
 					lvServices.Refresh();
 					UpdateToolbarButtons();
@@ -2135,14 +2135,14 @@ namespace syleto
 		private void OnDeleteServiceClick(object sender, EventArgs e)
 		{
 			ServiceEntry entry = GetSelectedService();
-			if (entry != null && ShowMessage(this, ResourceMessages.Format("Delete the service '{0}'.\r\nAre you sure?", entry.Service.X), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, DialogResult.Yes))
+			if (entry != null && ShowMessage(this, ResourceMessages.Format("Delete the service '{0}'.\r\nAre you sure?", entry.Service.Name), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, DialogResult.Yes))
 			{
 				RemoveSelectedItem(lvServices);
 				MarkPortConflicts();
 				OnSettingsChanged(sender, e);
 				lvServices.Refresh();
 				UpdateToolbarButtons();
-				renamedServices[entry.Service.X] = null;
+				renamedServices[entry.Service.Name] = null;
 			}
 		}
 
@@ -2151,7 +2151,7 @@ namespace syleto
 			ServiceEntry entry = GetSelectedService();
 			if (entry != null)
 			{
-				StartServices(entry.Service.X);
+				StartServices(entry.Service.Name);
 			}
 		}
 
@@ -2160,7 +2160,7 @@ namespace syleto
 			ServiceEntry entry = GetSelectedService();
 			if (entry != null)
 			{
-				StopServices(entry.Service.X, false);
+				StopServices(entry.Service.Name, false);
 			}
 		}
 
@@ -2200,7 +2200,7 @@ namespace syleto
 			if (dialog.Add(ValidateNewUserName) == DialogResult.OK)
 			{
 				UserEntry user = dialog.GetUser();
-				SetUserPermissions(user.i, dialog.GetPermissions());
+				SetUserPermissions(user.Name, dialog.GetPermissions());
 				ListViewItem listViewItem = CreateUserItem(user);
 				lvUsers.Items.Add(listViewItem);
 				if (lvUsers.Items.Count > 0 && lvUsers.SelectedItems.Count == 0)
@@ -2225,14 +2225,14 @@ namespace syleto
 			ListViewItem listViewItem = lvUsers.SelectedItems[0];
 			UserEntry user = (UserEntry)listViewItem.Tag;
 			RuleEntry[] allPermissions = GetAllServicePermissions();
-			RuleEntry[] userPermissions = GetUserPermissions(user.i);
+			RuleEntry[] userPermissions = GetUserPermissions(user.Name);
 			foreach (RuleEntry permission in allPermissions)
 			{
 				foreach (RuleEntry granted in userPermissions)
 				{
-					if (string.Equals(permission.P, granted.P, StringComparison.CurrentCultureIgnoreCase) || string.Equals(permission.F, granted.F, StringComparison.CurrentCultureIgnoreCase))
+					if (string.Equals(permission.Pattern, granted.Pattern, StringComparison.CurrentCultureIgnoreCase) || string.Equals(permission.Filter, granted.Filter, StringComparison.CurrentCultureIgnoreCase))
 					{
-						permission.I = granted.I;
+						permission.Limit = granted.Limit;
 					}
 				}
 			}
@@ -2243,7 +2243,7 @@ namespace syleto
 				// The dialog's user replaces the row's Tag. Permissions are then rewritten under
 				// the possibly new name.
 				UserEntry editedUser = (UserEntry)(listViewItem.Tag = dialog.GetUser());
-				SetUserPermissions(editedUser.i, dialog.GetPermissions());
+				SetUserPermissions(editedUser.Name, dialog.GetPermissions());
 				OnSettingsChanged(sender, e);
 			}
 			lvUsers.Refresh();
@@ -2254,10 +2254,10 @@ namespace syleto
 			if (lvUsers.SelectedItems.Count > 0)
 			{
 				UserEntry user = (UserEntry)lvUsers.SelectedItems[0].Tag;
-				if (MessageBox.Show(this, ResourceMessages.Format("Delete the user '{0}'.\r\nAre you sure?", user.i), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
+				if (MessageBox.Show(this, ResourceMessages.Format("Delete the user '{0}'.\r\nAre you sure?", user.Name), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
 				{
 					RemoveSelectedItem(lvUsers);
-					RemoveUserPermissions(user.i);
+					RemoveUserPermissions(user.Name);
 					OnSettingsChanged(sender, e);
 				}
 			}
@@ -2273,7 +2273,7 @@ namespace syleto
 			foreach (ListViewItem item in lvServices.Items)
 			{
 				ServerEntry service = ((ServiceEntry)item.Tag).Service;
-				if (string.Equals(name, service.X, StringComparison.CurrentCultureIgnoreCase))
+				if (string.Equals(name, service.Name, StringComparison.CurrentCultureIgnoreCase))
 				{
 					e.Cancel = true;
 					break;
@@ -2298,7 +2298,7 @@ namespace syleto
 				if (!object.ReferenceEquals(item, selectedItem))
 				{
 					ServerEntry service = ((ServiceEntry)item.Tag).Service;
-					if (string.Equals(name, service.X, StringComparison.CurrentCultureIgnoreCase))
+					if (string.Equals(name, service.Name, StringComparison.CurrentCultureIgnoreCase))
 					{
 						e.Cancel = true;
 						break;
@@ -2313,7 +2313,7 @@ namespace syleto
 			foreach (ListViewItem item in lvUsers.Items)
 			{
 				UserEntry user = (UserEntry)item.Tag;
-				if (string.Equals(name, user.i, StringComparison.CurrentCultureIgnoreCase))
+				if (string.Equals(name, user.Name, StringComparison.CurrentCultureIgnoreCase))
 				{
 					e.Cancel = true;
 					break;
@@ -2337,7 +2337,7 @@ namespace syleto
 				if (!object.ReferenceEquals(item, selectedItem))
 				{
 					UserEntry user = (UserEntry)item.Tag;
-					if (string.Equals(name, user.i, StringComparison.CurrentCultureIgnoreCase))
+					if (string.Equals(name, user.Name, StringComparison.CurrentCultureIgnoreCase))
 					{
 						e.Cancel = true;
 						break;
@@ -2487,7 +2487,7 @@ namespace syleto
 				btEditService.Enabled = true;
 				btDeleteService.Enabled = true;
 				ServiceEntry entry = GetSelectedService();
-				if (entry.Service.erm == 2)
+				if (entry.Service.Mode == 2)
 				{
 					btStartService.Enabled = false;
 					btStopService.Enabled = false;
@@ -2602,7 +2602,7 @@ namespace syleto
 			foreach (ListViewItem item in lvServices.Items)
 			{
 				ServiceEntry entry = (ServiceEntry)item.Tag;
-				if (string.Equals(entry.Service.X, serviceName, StringComparison.CurrentCultureIgnoreCase))
+				if (string.Equals(entry.Service.Name, serviceName, StringComparison.CurrentCultureIgnoreCase))
 				{
 					found = entry;
 					break;
@@ -2633,7 +2633,7 @@ namespace syleto
 				bool running = false;
 				foreach (string name in runningServices)
 				{
-					if (ib.dk(name, entry.Service.X))
+					if (ib.dk(name, entry.Service.Name))
 					{
 						running = true;
 						break;
@@ -2649,13 +2649,13 @@ namespace syleto
 				}
 				if (cbWindowsService.Checked)
 				{
-					int startType = ServiceOperations.GetWindowsServiceStartType(entry.Service.X);
-					if (startType != -1 && entry.Service.erm != startType)
+					int startType = ServiceOperations.GetWindowsServiceStartType(entry.Service.Name);
+					if (startType != -1 && entry.Service.Mode != startType)
 					{
-						entry.Service.erm = startType;
+						entry.Service.Mode = startType;
 						OnSettingsChanged(this, EventArgs.Empty);
 					}
-					ServiceControllerStatus serviceStatus = ServiceOperations.GetServiceStatus(ServiceOperations.GetWindowsServiceName(entry.Service.X));
+					ServiceControllerStatus serviceStatus = ServiceOperations.GetServiceStatus(ServiceOperations.GetWindowsServiceName(entry.Service.Name));
 					if (serviceStatus == ServiceControllerStatus.Running)
 					{
 						entry.State = iQf.Started;
@@ -2678,7 +2678,7 @@ namespace syleto
 			foreach (ListViewItem item in lvServices.Items)
 			{
 				ServiceEntry entry = (ServiceEntry)item.Tag;
-				if (entry.State != iQf.Started && entry.Service.erm == 0)
+				if (entry.State != iQf.Started && entry.Service.Mode == 0)
 				{
 					return true;
 				}
@@ -2707,19 +2707,19 @@ namespace syleto
 		{
 			ServerEntry result = new ServerEntry
 			{
-				L = new diu<MappingEntry>(),
-				u = new diu<RuleEntry>(),
-				erk = true,
-				erl = false,
-				c = "localhost",
-				U = 1433,
-				I = "TDS",
-				erm = 0,
-				k = new ProxySettings()
+				Mappings = new diu<MappingEntry>(),
+				Rules = new diu<RuleEntry>(),
+				FirstFlag = true,
+				SecondFlag = false,
+				Host = "localhost",
+				Port = 1433,
+				Protocol = "TDS",
+				Mode = 0,
+				Proxy = new ProxySettings()
 			};
-			result.k.A = null;
-			result.k.ern = 0;
-			result.k.N = 0;
+			result.Proxy.Address = null;
+			result.Proxy.Port = 0;
+			result.Proxy.Mode = 0;
 			return result;
 		}
 
@@ -2730,9 +2730,9 @@ namespace syleto
 		{
 			UserEntry result = new UserEntry
 			{
-				i = "",
-				C = "",
-				P = true
+				Name = "",
+				Password = "",
+				Enabled = true
 			};
 			return result;
 		}
@@ -2749,9 +2749,9 @@ namespace syleto
 				ServerEntry service = ((ServiceEntry)item.Tag).Service;
 				list.Add(new RuleEntry
 				{
-					F = service.X,
-					P = null,
-					I = 0
+					Filter = service.Name,
+					Pattern = null,
+					Limit = 0
 				});
 			}
 			return list.ToArray();
@@ -2767,12 +2767,12 @@ namespace syleto
 			foreach (ListViewItem item in lvServices.Items)
 			{
 				ServerEntry service = ((ServiceEntry)item.Tag).Service;
-				using (dmv<RuleEntry> permissions = service.u.x())
+				using (dmv<RuleEntry> permissions = service.Rules.x())
 				{
 					while (permissions.MoveNext())
 					{
 						RuleEntry permission = permissions.Current;
-						if (string.Equals(service.X, permission.F, StringComparison.CurrentCultureIgnoreCase) && string.Equals(permission.P, userName, StringComparison.CurrentCultureIgnoreCase))
+						if (string.Equals(service.Name, permission.Filter, StringComparison.CurrentCultureIgnoreCase) && string.Equals(permission.Pattern, userName, StringComparison.CurrentCultureIgnoreCase))
 						{
 							list.Add(permission);
 						}
@@ -2794,9 +2794,9 @@ namespace syleto
 				ServerEntry service = ((ServiceEntry)item.Tag).Service;
 				foreach (RuleEntry permission in permissions)
 				{
-					if (string.Equals(service.X, permission.F, StringComparison.CurrentCultureIgnoreCase) && string.Equals(permission.P, userName, StringComparison.CurrentCultureIgnoreCase))
+					if (string.Equals(service.Name, permission.Filter, StringComparison.CurrentCultureIgnoreCase) && string.Equals(permission.Pattern, userName, StringComparison.CurrentCultureIgnoreCase))
 					{
-						service.u.Add(permission);
+						service.Rules.Add(permission);
 					}
 				}
 			}
@@ -2812,12 +2812,12 @@ namespace syleto
 			{
 				ServerEntry service = ((ServiceEntry)item.Tag).Service;
 				List<RuleEntry> list = new List<RuleEntry>();
-				using (dmv<RuleEntry> permissions = service.u.x())
+				using (dmv<RuleEntry> permissions = service.Rules.x())
 				{
 					while (permissions.MoveNext())
 					{
 						RuleEntry permission = permissions.Current;
-						if (string.Equals(permission.P, userName, StringComparison.CurrentCultureIgnoreCase))
+						if (string.Equals(permission.Pattern, userName, StringComparison.CurrentCultureIgnoreCase))
 						{
 							list.Add(permission);
 						}
@@ -2825,7 +2825,7 @@ namespace syleto
 				}
 				foreach (RuleEntry permission in list)
 				{
-					service.u.Remove(permission);
+					service.Rules.Remove(permission);
 				}
 			}
 		}
@@ -2928,14 +2928,14 @@ namespace syleto
 		private List<string> GetAutomaticServices(BrokerConfiguration settings)
 		{
 			List<string> list = new List<string>();
-			using (dmv<ServerEntry> services = settings.a.x())
+			using (dmv<ServerEntry> services = settings.Servers.x())
 			{
 				while (services.MoveNext())
 				{
 					ServerEntry service = services.Current;
-					if (service.erm == 0)
+					if (service.Mode == 0)
 					{
-						list.Add(service.X);
+						list.Add(service.Name);
 					}
 				}
 			}
@@ -3310,7 +3310,7 @@ namespace syleto
 		{
 			if (serviceModeChanged)
 			{
-				if (settings.P.a)
+				if (settings.General.Enabled)
 				{
 					serviceController = new iQb();
 				}
@@ -3359,10 +3359,10 @@ namespace syleto
 			for (int index = 0; index < lvServices.Items.Count; index++)
 			{
 				ServiceEntry entry = (ServiceEntry)lvServices.Items[index].Tag;
-				if (ports.Contains(entry.Service.U))
+				if (ports.Contains(entry.Service.Port))
 				{
 					entry.PortConflict = 1;
-					ServiceEntry other = (ServiceEntry)lvServices.Items[ports.IndexOf(entry.Service.U)].Tag;
+					ServiceEntry other = (ServiceEntry)lvServices.Items[ports.IndexOf(entry.Service.Port)].Tag;
 					other.PortConflict = 1;
 					// A duplicate adds -1 instead of its port, so list positions keep lining up
 					// with item indices and IndexOf keeps finding the first owner.
@@ -3370,7 +3370,7 @@ namespace syleto
 				}
 				else
 				{
-					ports.Add(entry.Service.U);
+					ports.Add(entry.Service.Port);
 					// Cleared only for a first occurrence. A later duplicate sets it back to 1
 					// through the other branch.
 					entry.PortConflict = 0;
@@ -3392,11 +3392,11 @@ namespace syleto
 			for (int index = 0; index < lvServices.Items.Count; index++)
 			{
 				ServiceEntry entry = (ServiceEntry)lvServices.Items[index].Tag;
-				if (entry.Service.erl)
+				if (entry.Service.SecondFlag)
 				{
 					usesSsh = true;
 				}
-				if (ib.dk(entry.Service.I, "TDS"))
+				if (ib.dk(entry.Service.Protocol, "TDS"))
 				{
 					usesTds = true;
 				}
@@ -3435,18 +3435,18 @@ namespace syleto
 				BrokerConfiguration settings = CollectSettings();
 				iQd.i().Bw(settings);
 				List<string> list = new List<string>();
-				if (settings.P.a)
+				if (settings.General.Enabled)
 				{
-					using (dmv<ServerEntry> services = settings.a.x())
+					using (dmv<ServerEntry> services = settings.Servers.x())
 					{
 						while (services.MoveNext())
 						{
 							ServerEntry service = services.Current;
-							list.Add(service.X);
-							int startType = ServiceOperations.GetWindowsServiceStartType(service.X);
-							if (startType != -1 && startType != service.erm)
+							list.Add(service.Name);
+							int startType = ServiceOperations.GetWindowsServiceStartType(service.Name);
+							if (startType != -1 && startType != service.Mode)
 							{
-								ServiceOperations.SetWindowServiceStartType(service.X, service.erm);
+								ServiceOperations.SetWindowServiceStartType(service.Name, service.Mode);
 							}
 						}
 					}

@@ -236,9 +236,9 @@ namespace syleto
             // The password is returned as typed; an empty box yields an empty string, not null.
             return new UserEntry
             {
-                i = txtUsername.Text,
-                C = txtPassword.Text,
-                P = chkDisable.Checked
+                Name = txtUsername.Text,
+                Password = txtPassword.Text,
+                Enabled = chkDisable.Checked
             };
         }
 
@@ -254,11 +254,11 @@ namespace syleto
                 RuleEntry newPermission = new RuleEntry();
                 // The user name is taken from the text box, so a renamed user gets permissions
                 // under the new name rather than the old one.
-                newPermission.P = txtUsername.Text;
-                newPermission.F = old.F;
+                newPermission.Pattern = txtUsername.Text;
+                newPermission.Filter = old.Filter;
                 // The access level is copied from the Tag object that clicks in the list changed
                 // in place.
-                newPermission.I = old.I;
+                newPermission.Limit = old.Limit;
 
                 list.Add(newPermission);
             }
@@ -268,15 +268,15 @@ namespace syleto
         // set the control values.
         internal void SetCaptions(UserEntry user, RuleEntry[] permissions)
         {
-            txtUsername.Text = user.i;
-            txtPassword.Text = user.C;
-            chkDisable.Checked = user.P;
+            txtUsername.Text = user.Name;
+            txtPassword.Text = user.Password;
+            chkDisable.Checked = user.Enabled;
 
             foreach (RuleEntry permission in permissions)
             {
                 // The three empty subitems exist only so the hit test and owner draw have cells
                 // for the Full, ReadOnly and None columns.
-                ListViewItem item = new ListViewItem(new string[] { permission.F, string.Empty, string.Empty, string.Empty });
+                ListViewItem item = new ListViewItem(new string[] { permission.Filter, string.Empty, string.Empty, string.Empty });
                 // The same permission object is kept as the Tag and changed in place by clicks, so
                 // the caller's array entries change too.
                 item.Tag = permission;
@@ -459,17 +459,17 @@ namespace syleto
                         switch (columnIndex)
                         {
                             case 1:
-                                current.I = iHO.Full;
+                                current.Limit = iHO.Full;
                                 // A repaint is needed because the radio cells are drawn from the
                                 // Tag, not from the subitem text.
                                 Refresh();
                                 break;
                             case 2:
-                                current.I = iHO.ReadOnly;
+                                current.Limit = iHO.ReadOnly;
                                 Refresh();
                                 break;
                             case 3:
-                                current.I = iHO.None;
+                                current.Limit = iHO.None;
                                 Refresh();
                                 break;
                         }
@@ -520,11 +520,11 @@ namespace syleto
                     if (item != null)
                     {
                         RuleEntry cp = (RuleEntry)item.Tag;
-                        if (cp.I == iHO.Full)
+                        if (cp.Limit == iHO.Full)
                         {
                             full = true;
                         }
-                        else if (cp.I == iHO.ReadOnly)
+                        else if (cp.Limit == iHO.ReadOnly)
                         {
                             readonly_ = true;
                         }

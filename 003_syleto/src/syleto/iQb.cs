@@ -24,12 +24,12 @@ namespace syleto
             this.cacheStatuses = new List<string>();
             // Only the service names are cached; Running checks these names and never looks up the
             // settings again.
-            dmv<ServerEntry> endpoints = settings.a.x();
+            dmv<ServerEntry> endpoints = settings.Servers.x();
             try
             {
                 while (endpoints.MoveNext())
                 {
-                    this.cacheStatuses.Add(endpoints.Current.X);
+                    this.cacheStatuses.Add(endpoints.Current.Name);
                 }
             }
             finally
@@ -215,7 +215,7 @@ namespace syleto
                 string startType = null;
                 if (setting != null)
                 {
-                    dmv<ServerEntry> endpoints = setting.a.x();
+                    dmv<ServerEntry> endpoints = setting.Servers.x();
                     try
                     {
                         while (endpoints.MoveNext())
@@ -223,9 +223,9 @@ namespace syleto
                             ServerEntry endpoint = endpoints.Current;
                             // The configured endpoint whose name matches the service supplies the
                             // start type.
-                            if (ib.dk(service, endpoint.X))
+                            if (ib.dk(service, endpoint.Name))
                             {
-                                startType = EvdeFen.SQLBroker.ServiceOperations.GetStartTypeName(endpoint.erm);
+                                startType = EvdeFen.SQLBroker.ServiceOperations.GetStartTypeName(endpoint.Mode);
                                 break;
                             }
                         }

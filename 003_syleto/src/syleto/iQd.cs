@@ -293,43 +293,43 @@ namespace syleto {
 				diu<ServerEntry> list = new diu<ServerEntry>();
 				if (this.config.V(MySqlSection)) {
 					ServerEntry server = new ServerEntry();
-					server.L = new diu<MappingEntry>();
-					server.u = new diu<RuleEntry>();
-					server.k = new ProxySettings();
-					server.k.k = true;
-					server.X = string.Format(iQi.MySqlServiceNameFormat, this.driverName);
-					server.c = "localhost";
-					server.I = "MYSQL";
-					server.erm = 1;
+					server.Mappings = new diu<MappingEntry>();
+					server.Rules = new diu<RuleEntry>();
+					server.Proxy = new ProxySettings();
+					server.Proxy.Enabled = true;
+					server.Name = string.Format(iQi.MySqlServiceNameFormat, this.driverName);
+					server.Host = "localhost";
+					server.Protocol = "MYSQL";
+					server.Mode = 1;
 					ReadServerSettings(this.config, server, MySqlSection);
-					ReadDatabases(this.config, server.L);
-					ReadAccessRules(this.config, server.u);
+					ReadDatabases(this.config, server.Mappings);
+					ReadAccessRules(this.config, server.Rules);
 					// Every access rule read from the shared acl section is tagged with this
 					// server's name, so both servers get a copy of the same rules.
-					using (dmv<RuleEntry> rules = server.u.x()) {
+					using (dmv<RuleEntry> rules = server.Rules.x()) {
 						while (rules.MoveNext()) {
-							rules.Current.F = server.X;
+							rules.Current.Filter = server.Name;
 						}
 					}
 					list.Add(server);
 				}
 				if (this.config.V(TdsSection)) {
 					ServerEntry server = new ServerEntry();
-					server.L = new diu<MappingEntry>();
-					server.u = new diu<RuleEntry>();
-					server.k = new ProxySettings();
-					server.k.k = true;
-					server.X = string.Format(iQi.TdsServiceNameFormat, this.driverName);
-					server.c = "localhost";
-					server.I = "TDS";
-					server.erm = 1;
-					server.erk = true;
+					server.Mappings = new diu<MappingEntry>();
+					server.Rules = new diu<RuleEntry>();
+					server.Proxy = new ProxySettings();
+					server.Proxy.Enabled = true;
+					server.Name = string.Format(iQi.TdsServiceNameFormat, this.driverName);
+					server.Host = "localhost";
+					server.Protocol = "TDS";
+					server.Mode = 1;
+					server.FirstFlag = true;
 					ReadServerSettings(this.config, server, TdsSection);
-					ReadDatabases(this.config, server.L);
-					ReadAccessRules(this.config, server.u);
-					using (dmv<RuleEntry> rules = server.u.x()) {
+					ReadDatabases(this.config, server.Mappings);
+					ReadAccessRules(this.config, server.Rules);
+					using (dmv<RuleEntry> rules = server.Rules.x()) {
 						while (rules.MoveNext()) {
-							rules.Current.F = server.X;
+							rules.Current.Filter = server.Name;
 						}
 					}
 					list.Add(server);
@@ -348,8 +348,8 @@ namespace syleto {
 					string[] array = ib.db(config.R(AclSection, text), ",");
 					foreach (string it in array) {
 						RuleEntry rule = new RuleEntry();
-						rule.I = 31;
-						rule.P = it;
+						rule.Limit = 31;
+						rule.Pattern = it;
 						rules.Add(rule);
 					}
 				}
@@ -362,18 +362,18 @@ namespace syleto {
 				}
 				foreach (string text in config.d(DatabasesSection)) {
 					MappingEntry database = new MappingEntry();
-					database.D = "DriverType=ODBC;Platform=64";
+					database.Source = "DriverType=ODBC;Platform=64";
 					string connectionString = config.R(DatabasesSection, text);
-					database.x = connectionString;
+					database.Target = connectionString;
 					dmW properties = fk.C(connectionString);
 					// When the connection string names a DSN, that DSN is used; otherwise the
 					// entry's key is used instead.
 					if (properties.ContainsKey("dsn")) {
-						database.B = (string)properties.u("dsn");
+						database.Name = (string)properties.u("dsn");
 					} else {
-						database.B = text;
+						database.Name = text;
 					}
-					database.o = text;
+					database.Alias = text;
 					databases.Add(database);
 				}
 			}
@@ -382,39 +382,39 @@ namespace syleto {
 			{
 				if (!ib.TO(config.R(section, PortKey))) {
 					// int.Parse throws on non-numeric text, which aborts the whole migration in O.
-					server.U = int.Parse(config.R(section, PortKey));
+					server.Port = int.Parse(config.R(section, PortKey));
 				}
 				if (!ib.TO(config.R(section, VerbosityKey))) {
-					server.k.ern = int.Parse(config.R(section, VerbosityKey));
+					server.Proxy.Port = int.Parse(config.R(section, VerbosityKey));
 				}
-				server.k.A = config.R(section, LogFileKey);
+				server.Proxy.Address = config.R(section, LogFileKey);
 				if (!ib.TO(config.R(section, LogRotationKey))) {
-					server.k.N = int.Parse(config.R(section, LogRotationKey));
+					server.Proxy.Mode = int.Parse(config.R(section, LogRotationKey));
 				}
 				if (!ib.TO(config.R(section, SslCertKey))) {
-					server.erk = true;
+					server.FirstFlag = true;
 				}
 			}
 
 			public override GeneralSettings ReadGeneral()
 			{
 				GeneralSettings settings = new GeneralSettings();
-				settings.a = true;
-				settings.J = 20;
-				settings.V = 5;
-				settings.x = false;
+				settings.Enabled = true;
+				settings.MaxConnections = 20;
+				settings.Timeout = 5;
+				settings.Verbose = false;
 				LNS certificate = null;
 				if (ib.O("SQLBroker.pfx")) {
 					// Default settings; a certificate is attached only if SQLBroker.pfx exists in
 					// the current working directory.
 					certificate = new LNS(2, "SQLBroker.pfx", "test", "*");
 				}
-				settings.erj = certificate;
-				settings.P = new ProxySettings();
-				settings.P.k = false;
-				settings.P.A = "";
-				settings.P.ern = 0;
-				settings.P.N = 0;
+				settings.Certificate = certificate;
+				settings.Proxy = new ProxySettings();
+				settings.Proxy.Enabled = false;
+				settings.Proxy.Address = "";
+				settings.Proxy.Port = 0;
+				settings.Proxy.Mode = 0;
 				return settings;
 			}
 
@@ -424,9 +424,9 @@ namespace syleto {
 				if (this.config.V(UsersSection)) {
 					foreach (string text in this.config.d(UsersSection)) {
 						UserEntry user = new UserEntry();
-						user.P = true;
-						user.i = text.Trim();
-						user.C = this.config.R(UsersSection, text);
+						user.Enabled = true;
+						user.Name = text.Trim();
+						user.Password = this.config.R(UsersSection, text);
 						list.Add(user);
 					}
 				}

@@ -402,16 +402,16 @@ namespace syleto
         {
             this.LoadItems();
 
-            this.serviceNameTextBox.Text = service.X;
+            this.serviceNameTextBox.Text = service.Name;
 
-            if (service.L.Count > 0)
+            if (service.Mappings.Count > 0)
             {
-                MappingEntry source = service.L[0];
+                MappingEntry source = service.Mappings[0];
 
                 foreach (DataSourceItem item in this.dataSourceComboBox.Items)
                 {
-                    if (string.Equals(source.B, item.Name, StringComparison.CurrentCultureIgnoreCase)
-                        && string.Equals(source.D, item.DriverType, StringComparison.CurrentCultureIgnoreCase))
+                    if (string.Equals(source.Name, item.Name, StringComparison.CurrentCultureIgnoreCase)
+                        && string.Equals(source.Source, item.DriverType, StringComparison.CurrentCultureIgnoreCase))
                     {
                         this.dataSourceComboBox.SelectedItem = item;
                         break;
@@ -421,41 +421,41 @@ namespace syleto
 
             foreach (StartupTypeItem startupType in this.startupTypeComboBox.Items)
             {
-                if (startupType.Value == service.erm)
+                if (startupType.Value == service.Mode)
                 {
                     this.startupTypeComboBox.SelectedItem = startupType;
                     break;
                 }
             }
 
-            if (service.I == "TDS")
+            if (service.Protocol == "TDS")
             {
-                this.tdsPort = service.U;
+                this.tdsPort = service.Port;
             }
-            else if (service.I == "MySQL")
+            else if (service.Protocol == "MySQL")
             {
-                this.mySqlPort = service.U;
+                this.mySqlPort = service.Port;
             }
 
             // This must stay in range 1 to 65535, or NumericUpDown throws
             // ArgumentOutOfRangeException.
-            this.portNumericUpDown.Value = service.U;
+            this.portNumericUpDown.Value = service.Port;
 
             // Setting Checked here raises CheckedChanged only after OnLoad has attached the
             // handlers. When R runs before the form is shown, no handler fires, so the option box
             // is locked by hand just below.
-            this.tdsRadioButton.Checked = service.I == "TDS";
-            this.mySqlRadioButton.Checked = service.I != "TDS";
-            this.optionCheckBox.Checked = service.erk;
+            this.tdsRadioButton.Checked = service.Protocol == "TDS";
+            this.mySqlRadioButton.Checked = service.Protocol != "TDS";
+            this.optionCheckBox.Checked = service.FirstFlag;
 
             if (this.tdsRadioButton.Checked)
             {
                 this.optionCheckBox.Enabled = false;
             }
 
-            this.secondOptionCheckBox.Checked = service.erl;
+            this.secondOptionCheckBox.Checked = service.SecondFlag;
 
-            this.accountControl.XR(service.k.k, service.k.A, service.k.ern, service.k.N);
+            this.accountControl.XR(service.Proxy.Enabled, service.Proxy.Address, service.Proxy.Port, service.Proxy.Mode);
 
             this.okButton.Enabled = !string.IsNullOrEmpty(this.serviceNameTextBox.Text);
 
@@ -472,40 +472,40 @@ namespace syleto
         internal ServerEntry UV()
         {
             ServerEntry service = new ServerEntry();
-            service.X = this.serviceNameTextBox.Text;
-            service.L = new diu<MappingEntry>();
-            service.u = new diu<RuleEntry>();
+            service.Name = this.serviceNameTextBox.Text;
+            service.Mappings = new diu<MappingEntry>();
+            service.Rules = new diu<RuleEntry>();
 
             iQk.DataSourceItem item = this.dataSourceComboBox.SelectedItem as iQk.DataSourceItem;
 
             if (item != null)
             {
                 MappingEntry source = new MappingEntry();
-                source.B = item.Name;
-                source.D = item.DriverType;
-                source.x = item.ConnectionString;
-                service.L.Add(source);
+                source.Name = item.Name;
+                source.Source = item.DriverType;
+                source.Target = item.ConnectionString;
+                service.Mappings.Add(source);
             }
 
             iQk.StartupTypeItem startupType = this.startupTypeComboBox.SelectedItem as iQk.StartupTypeItem;
 
             if (startupType != null)
             {
-                service.erm = startupType.Value;
+                service.Mode = startupType.Value;
             }
 
-            service.I = this.tdsRadioButton.Checked ? "TDS" : "MySQL";
-            service.erk = this.optionCheckBox.Checked;
-            service.erl = this.secondOptionCheckBox.Checked;
-            service.c = "localhost";
+            service.Protocol = this.tdsRadioButton.Checked ? "TDS" : "MySQL";
+            service.FirstFlag = this.optionCheckBox.Checked;
+            service.SecondFlag = this.secondOptionCheckBox.Checked;
+            service.Host = "localhost";
             // The NumericUpDown bounds of 1 to 65535 keep this conversion within int range.
-            service.U = Convert.ToInt32(this.portNumericUpDown.Value);
-            service.i = Convert.ToInt32(this.portNumericUpDown.Value);
-            service.k = new ProxySettings();
-            service.k.k = this.accountControl.m();
-            service.k.A = this.accountControl.y();
-            service.k.ern = this.accountControl.E();
-            service.k.N = this.accountControl.K();
+            service.Port = Convert.ToInt32(this.portNumericUpDown.Value);
+            service.ListenPort = Convert.ToInt32(this.portNumericUpDown.Value);
+            service.Proxy = new ProxySettings();
+            service.Proxy.Enabled = this.accountControl.m();
+            service.Proxy.Address = this.accountControl.y();
+            service.Proxy.Port = this.accountControl.E();
+            service.Proxy.Mode = this.accountControl.K();
 
             return service;
         }

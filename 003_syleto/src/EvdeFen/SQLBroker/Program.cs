@@ -48,16 +48,16 @@ namespace EvdeFen.SQLBroker
             if (options.Contains(CommandOptions.register_service) || startType != null)
             {
                 iHT.V(new System.Diagnostics.ConsoleTraceListener());
-                foreach (ServerEntry server in iQd.i().C().a)
+                foreach (ServerEntry server in iQd.i().C().Servers)
                 {
-                    int type = startType != null ? ServiceOperations.GetStartType(startType) : server.erm;
-                    if (options.Contains(CommandOptions.register_service) && !ServiceOperations.IsInstalled(ServiceOperations.GetWindowsServiceName(server.X)))
+                    int type = startType != null ? ServiceOperations.GetStartType(startType) : server.Mode;
+                    if (options.Contains(CommandOptions.register_service) && !ServiceOperations.IsInstalled(ServiceOperations.GetWindowsServiceName(server.Name)))
                     {
-                        ServiceOperations.InstallService(server.X, ServiceOperations.GetStartTypeName(type));
+                        ServiceOperations.InstallService(server.Name, ServiceOperations.GetStartTypeName(type));
                     }
                     else
                     {
-                        ServiceOperations.SetWindowServiceStartType(server.X, type);
+                        ServiceOperations.SetWindowServiceStartType(server.Name, type);
                     }
                 }
                 return;
