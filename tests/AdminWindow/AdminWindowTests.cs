@@ -314,7 +314,7 @@ namespace Tests.AdminWindow
             Assert.DoesNotContain("old", window.Rows("AJ"));
             window.Handler("OnSaveClick");
             Assert.True(Wait(() => !Directory.Exists(old)), "the service is still in the registry");
-            Assert.Contains("demo", iQd.i().C().Servers.Select(service => service.Name).ToArray());
+            Assert.Contains("demo", iQd.i().Read().Servers.Select(service => service.Name).ToArray());
         }
 
         [Fact]

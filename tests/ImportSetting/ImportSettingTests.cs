@@ -37,7 +37,7 @@ namespace Tests.ImportSetting
 
             Run("--import-setting --product-name Demo --file-name legacy.ini");
 
-            BrokerConfiguration settings = iQd.i().C();
+            BrokerConfiguration settings = iQd.i().Read();
             ServerEntry server = Assert.Single(settings.Servers);
             Assert.Equal("EvdeFen Demo MySQL Remoting", server.Name);
             Assert.Equal("MYSQL", server.Protocol);

@@ -127,10 +127,6 @@ namespace FileWriting
 
         private static readonly int LENGTH_OF_LINE = 1024;
 
-        // the names the callers use
-        public void O(TraceListener listener) { AddListener(listener); }
-        public void qM(int severity, string stack, string str) { Write(severity, stack, str); }
-        public void wr(int severity, string stack, string str, byte[] bytes) { WriteBytes(severity, stack, str, bytes); }
 
         #endregion
     }

@@ -371,34 +371,6 @@ namespace syleto {
 			}
 			return e;
 		}
-		// the names the callers use
-		public BrokerConfiguration C() { return Read(); }
-		public void Bw(BrokerConfiguration c) { Write(c); }
-		public GeneralSettings BI() { return ReadGeneral(); }
-		public diu<ServerEntry> Br() { return ReadServers(); }
-		public diu<UserEntry> BL() { return ReadUsers(); }
-		public SshSettings BA() { return ReadSsh(); }
-		public void BA(GeneralSettings c) { WriteGeneral(c); }
-		public void Bq(diu<ServerEntry> c) { WriteServers(c); }
-		public void Br(diu<UserEntry> c) { WriteUsers(c); }
-		public void BL(SshSettings c) { WriteSsh(c); }
-		public int R() { return ErrorCount(); }
-		public Exception J(int c) { return GetErrorException(c); }
-		protected internal void d(string c, string e, Exception h) { AddError(c, e, h); }
-		protected internal ServerEntry Q() { return CreateServer(); }
-		protected internal MappingEntry l() { return CreateMapping(); }
-		protected internal RuleEntry b() { return CreateRule(); }
-		protected internal UserEntry p() { return CreateUser(); }
-		protected internal static int T(string c) { return ParseAccess(c); }
-		protected internal static string b(int c) { return FormatAccess(c); }
-		protected internal static int d(string c) { return ParseAuthMode(c); }
-		protected internal static string u(int c) { return FormatAuthMode(c); }
-		protected internal static int K(string c) { return ParseLogLevel(c); }
-		protected internal static string x(int c) { return FormatLogLevel(c); }
-		protected internal static int g(string c) { return ParseRotation(c); }
-		protected internal static string y(int c) { return FormatRotation(c); }
-		protected internal static int l(string c) { return ParseStoreType(c); }
-		protected internal static string m(int c) { return FormatStoreType(c); }
 		private sealed class ErrorEntry {
 		public string Name;
 		public string Message;

@@ -91,14 +91,14 @@ namespace syleto {
         public void oG(dHQ error) {
             bool noLogger = logger == null;
             if (!noLogger) {
-                logger.qM(0, sourceName, error.UM());
+                logger.Write(0, sourceName, error.UM());
             }
             try {
                 this.session.dA();
             } catch (System.Exception ex) {
                 noLogger = logger == null;
                 if (!noLogger) {
-                    logger.qM(0, sourceName, ib.jW(ex));
+                    logger.Write(0, sourceName, ib.jW(ex));
                 }
             }
         }

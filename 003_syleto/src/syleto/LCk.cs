@@ -193,7 +193,7 @@ namespace syleto {
                 }
                 int length = buffer[2] << 8 | buffer[3];
                 if (length < 8) {
-                    log.qM(0, d(), CommonResource.InvalidPacketHeader);
+                    log.Write(0, d(), CommonResource.InvalidPacketHeader);
                     dH();
                     return;
                 }
@@ -264,7 +264,7 @@ namespace syleto {
                 }
             } catch (Exception error) {
                 if (log != null) {
-                    log.qM(0, d(), ib.jW(error));
+                    log.Write(0, d(), ib.jW(error));
                 }
                 WriteError(error);
                 close = !loggedIn;
@@ -344,7 +344,7 @@ namespace syleto {
                 server.H(login.UserName, login.Password);
             } catch (CodedReason) {
                 if (log != null) {
-                    log.qM(1, d(), CommonResource.LoginFailed(login.UserName));
+                    log.Write(1, d(), CommonResource.LoginFailed(login.UserName));
                 }
                 WriteError(18456, 1, 14, CommonResource.LoginFailed(login.UserName));
                 WriteDone(2, 0, 0);
@@ -380,7 +380,7 @@ namespace syleto {
             wA(4, buffer.y(), 1, false);
             loggedIn = true;
             if (log != null) {
-                log.qM(2, d(), LCA.C(login.UserName, dW(), du()));
+                log.Write(2, d(), LCA.C(login.UserName, dW(), du()));
             }
             return true;
         }
@@ -399,7 +399,7 @@ namespace syleto {
             int start = SkipHeaders(data);
             string sql = LHX.x.GetString(data, start, data.Length - start);
             if (log != null) {
-                log.qM(3, d(), sql);
+                log.Write(3, d(), sql);
             }
             Qy[] statements = Qy.V(sql, LSG.L);
             for (int index = 0; index < statements.Length; index++) {
@@ -531,7 +531,7 @@ namespace syleto {
             }
             LQr[] parameters = (LQr[]) list.ToArray(typeof(LQr));
             if (log != null) {
-                log.qM(3, d(), procedure);
+                log.Write(3, d(), procedure);
             }
             if (dmr.u(procedure, "sp_executesql")) {
                 ExecuteSql(parameters.Length > 0 ? (string) parameters[0].Y : null, Skip(parameters, 2));
@@ -937,7 +937,7 @@ namespace syleto {
             packet[7] = 0;
             Array.Copy(data, offset, packet, 8, count);
             if (log != null) {
-                log.wr(3, d(), "TDS packet sent", packet);
+                log.WriteBytes(3, d(), "TDS packet sent", packet);
             }
             d(packet, 0);
         }

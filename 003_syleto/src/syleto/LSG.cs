@@ -339,7 +339,7 @@ namespace syleto
                 }
                 catch (CodedReason e)
                 {
-                    m_logger.qM(0, key, dHQ.R(e));
+                    m_logger.Write(0, key, dHQ.R(e));
                 }
             }
             
@@ -496,14 +496,14 @@ namespace syleto
                 m_systemTable.C("@@VERSION", ADO_NET_NAME);
 			}catch(CodedReason e)
 			{
-				m_logger.qM(0, null, dHQ.R(e));
+				m_logger.Write(0, null, dHQ.R(e));
 			}
 			try
 			{
                 LSJ.i();
 			}catch(Exception e)
 			{
-				m_logger.qM(0, null, dHQ.R(e));
+				m_logger.Write(0, null, dHQ.R(e));
 			}
 		}
 	

@@ -92,7 +92,7 @@ namespace syleto {
             try {
                 this.d(buffer, (byte) 1);
             } catch (Exception e) {
-                if (log != null) log.qM(LogError, this.d(), dHQ.R(e));
+                if (log != null) log.Write(LogError, this.d(), dHQ.R(e));
             }
         }
         public void R() {
@@ -114,14 +114,14 @@ namespace syleto {
                 remoteAddress = "SSL Handshake OK";
             }
             if (this.log != null) {
-                this.log.qM(LogInfo, this.d(), "Connected: " + remoteAddress);
+                this.log.Write(LogInfo, this.d(), "Connected: " + remoteAddress);
             }
             this.multiServer.u(this.d(), id, remoteAddress);
         }
         public override void AD(int id, String remoteAddress) {
             this.R();
             if (this.log != null) {
-                this.log.qM(LogInfo, this.d(), "Disconnected: " + remoteAddress);
+                this.log.Write(LogInfo, this.d(), "Disconnected: " + remoteAddress);
             }
             this.multiServer.l(this.d(), id, remoteAddress);
         }
@@ -132,7 +132,7 @@ namespace syleto {
 
         public override void AG(byte[] data, bool recv) {
             lock(this.P) {
-                if (this.log != null) this.log.wr(LogData, this.d(), "", data);
+                if (this.log != null) this.log.WriteBytes(LogData, this.d(), "", data);
                 this.AppendInput(data, false);
                 this.ProcessInput();
                 while (this.HasInput() && this.sslState != SslStarting) {
@@ -151,7 +151,7 @@ namespace syleto {
                     if (CheckPassword(db.c, password, scramble)) {
                         this.session.User = db.J();
                         isAccessGranted = true;
-                        if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("User {0} connected from {1}:{2}.", userName, dW(), String.Concat(this.du())));
+                        if (this.log != null) this.log.Write(LogInfo, this.d(), ResourceMessages.Format("User {0} connected from {1}:{2}.", userName, dW(), String.Concat(this.du())));
                     }
                 } catch (Exception _e1) {
                     exception = dHQ.R(_e1);
@@ -260,17 +260,17 @@ namespace syleto {
                         if (item is LmT) {
                             LmT stat = (LmT) item;
                             stream.ss(LGu.C(tick[0], stat.i(), stat.V(), stat.y(), stat.Q(), more, encoding));
-                            if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "OK Packet", 0, time));
+                            if (this.log != null) this.log.Write(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "OK Packet", 0, time));
                         } else if (item is Lmp) {
                             Lmp eof = (Lmp) item;
                             stream.ss(LGu.C(tick[0], eof.b(), eof.N(), more));
-                            if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "EOF Packet", 0, time));
+                            if (this.log != null) this.log.Write(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "EOF Packet", 0, time));
                         } else if (item is LmC) {
                             LmC data = (LmC) item;
                             String database = GetDatabaseName(null);
                             try {
                                 int count = this.WriteResultSet(stream, tick, database, data, more, encoding);
-                                if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Data Result Packet", count, time));
+                                if (this.log != null) this.log.Write(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Data Result Packet", count, time));
                             }
                             finally {
                                 data.C();
@@ -278,13 +278,13 @@ namespace syleto {
                         } else if (item is LmJ) {
                             LmJ fields = (LmJ) item;
                             stream.ss(LGu.Q(tick[0], fields, more, encoding));
-                            if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Field Result Packet", 0, time));
+                            if (this.log != null) this.log.Write(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Field Result Packet", 0, time));
                         } else if (item is Lvp) {
                             stream.ss(LGu.T(tick[0], (Lvp) item, encoding));
-                            if (this.log != null) this.log.qM(LogError, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Error Packet", 0, time));
+                            if (this.log != null) this.log.Write(LogError, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Error Packet", 0, time));
                         } else if (item is Lmr) {
                             stream.ss(LGu.p(tick[0], (Lmr) item, more, encoding));
-                            if (this.log != null) this.log.qM(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Prepared OK Packet", 0, time));
+                            if (this.log != null) this.log.Write(LogInfo, this.d(), ResourceMessages.Format("The {0} successful: {1} results ({2} ms).", "Prepared OK Packet", 0, time));
                         }
                         tick[0] = (byte)(tick[0] + 1);
                     }
@@ -300,7 +300,7 @@ namespace syleto {
                 error = Lvp.p;
             }
             if (log != null) {
-                log.qM(LogError, this.d(), error.b());
+                log.Write(LogError, this.d(), error.b());
             }
             return LGu.T(stamp, error, encoding);
         }
@@ -340,7 +340,7 @@ namespace syleto {
                         return Lvp.T.i(ResourceMessages.Format("The command '{0}' is not supported.", command));
                 }
             } catch (Exception e) {
-                if (log != null) log.qM(LogError, this.d(), dHQ.R(e));
+                if (log != null) log.Write(LogError, this.d(), dHQ.R(e));
                 return Lvp.T.i(dHQ.R(e));
             }
         }
@@ -469,31 +469,31 @@ namespace syleto {
                         if (packet != null) {
                             int error = packet.C();
                             if (error == ComQuery) {
-                                if (log != null) log.qM(LogInfo, this.d(), LvS.i(error) + ":" + packet.Q());
+                                if (log != null) log.Write(LogInfo, this.d(), LvS.i(error) + ":" + packet.Q());
                             } else if (error == ComStmtPrepare) {
-                                if (log != null) log.qM(LogInfo, this.d(), LvS.i(error) + ":" + packet.Q());
+                                if (log != null) log.Write(LogInfo, this.d(), LvS.i(error) + ":" + packet.Q());
                             } else if (error == ComQuit) {
-                                if (log != null) log.qM(LogInfo, this.d(), LvS.i(error));
+                                if (log != null) log.Write(LogInfo, this.d(), LvS.i(error));
                                 this.dH();
                                 return null;
                             }
-                            else if (log != null) log.qM(LogInfo, this.d(), LvS.i(error));
+                            else if (log != null) log.Write(LogInfo, this.d(), LvS.i(error));
                         }
                         return buffer = this.BuildResponse(this.sequence, packet, encoding);
                     } catch (LmA e) {
-                        if (log != null) log.qM(LogError, this.d(), ResourceMessages.Format("The query failed: '{0}'.", dHQ.R(e)));
+                        if (log != null) log.Write(LogError, this.d(), ResourceMessages.Format("The query failed: '{0}'.", dHQ.R(e)));
                         rlt = Lvp.p.i(dHQ.R(e));
                     }
                 }
                 if (rlt == null) {
                     buffer = LGu.T(this.sequence, Lvp.p, encoding);
                     if (log != null) {
-                        log.qM(LogError, this.d(), ResourceMessages.Format("Unknown command."));
+                        log.Write(LogError, this.d(), ResourceMessages.Format("Unknown command."));
                     }
                 } else {
                     buffer = LGu.T(this.sequence, rlt, encoding);
                     if (log != null) {
-                        log.qM(LogError, this.d(), rlt.b());
+                        log.Write(LogError, this.d(), rlt.b());
                     }
                 }
                 return buffer;
@@ -524,7 +524,7 @@ namespace syleto {
                 this.pendingOutput = null;
             }
             catch (Exception e) {
-                if (log != null) log.qM(LogError, this.d(), dHQ.R(e));
+                if (log != null) log.Write(LogError, this.d(), dHQ.R(e));
             }
         }
         private byte[] ReadNextPacket() {
@@ -538,7 +538,7 @@ namespace syleto {
                     try {
                         LGu.f(buffer, sliceBuffer, this.maxPacketSize);
                     } catch (LC e) {
-                        if (log != null) log.qM(LogError, this.d(), dHQ.R(e));
+                        if (log != null) log.Write(LogError, this.d(), dHQ.R(e));
                         return LGu.T((byte)(this.sequence + 1), Lvp.p.i(dHQ.R(e)), this.GetResultEncoding());
                     }
                     int size = sliceBuffer[0] + 3 + 1;
@@ -561,7 +561,7 @@ namespace syleto {
                     this.pendingOutput = this.ReadNextPacket();
                 }
                 catch (Exception e) {
-                    if (log != null) log.qM(LogError, this.d(), dHQ.R(e));
+                    if (log != null) log.Write(LogError, this.d(), dHQ.R(e));
                 }
             }
             if (this.server.M && this.sslRequested && this.sslState == SslNone) {
@@ -573,7 +573,7 @@ namespace syleto {
                     this.dL(pending);
                 }
                 catch (Exception e) {
-                    if (log != null) log.qM(LogError, this.d(), dHQ.R(e));
+                    if (log != null) log.Write(LogError, this.d(), dHQ.R(e));
                 }
             }
             if (!this.closed && this.pendingOutput != null) {
@@ -581,13 +581,13 @@ namespace syleto {
                     if (this.hasSocket) {
                         this.d(this.pendingOutput, (byte) 1);
                     } else {
-                        if (log != null) log.wr(LogData, this.d(), "", this.pendingOutput);
-                        if (log != null) log.wr(LogData, this.d(), "", this.pendingOutput);
+                        if (log != null) log.WriteBytes(LogData, this.d(), "", this.pendingOutput);
+                        if (log != null) log.WriteBytes(LogData, this.d(), "", this.pendingOutput);
                     }
                     this.pendingOutput = null;
                 }
                 catch (Exception e) {
-                    if (log != null) log.qM(LogError, this.d(), dHQ.R(e));
+                    if (log != null) log.Write(LogError, this.d(), dHQ.R(e));
                 }
             }
         }
@@ -718,7 +718,7 @@ namespace syleto {
                         dmO blindness = new dmO();
                         blindness.Uj(ResourceMessages.Format("Failure executing the SQL statement '{0}'.", line.p())).Uj("\r\n");
                         blindness.Uj(dHQ.R(e));
-                        log.qM(LogInfo, this.d(), blindness.ToString());
+                        log.Write(LogInfo, this.d(), blindness.ToString());
                     }
                     return Lvp.T.i(dHQ.R(e));
                 }
@@ -1463,7 +1463,7 @@ namespace syleto {
                 try {
                     return driver.II(command, parameters);
                 } catch (Exception e) {
-                    if (log != null) log.qM(LogInfo, this.d(), dHQ.R(e));
+                    if (log != null) log.Write(LogInfo, this.d(), dHQ.R(e));
                     throw new LC("Connection", dHQ.R(e));
                 }
             }

@@ -7,8 +7,8 @@ namespace syleto
 	/// </summary>
 	internal interface LvE
 	{
-		void qM(int level, string sender, string text);
+		void Write(int level, string sender, string text);
 
-		void wr(int level, string sender, string text, byte[] data);
+		void WriteBytes(int level, string sender, string text, byte[] data);
 	}
 }

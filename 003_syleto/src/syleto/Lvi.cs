@@ -58,7 +58,7 @@ namespace syleto
                 {
                     if (this.logger != null)
                     {
-                        this.logger.qM(0, "Drivers", dHQ.R(e));
+                        this.logger.Write(0, "Drivers", dHQ.R(e));
                     }
                     throw;
                 }
@@ -82,7 +82,7 @@ namespace syleto
                     {
                         if (this.logger != null)
                         {
-                            this.logger.qM(1, "Drivers", dHQ.R(e));
+                            this.logger.Write(1, "Drivers", dHQ.R(e));
                         }
                     }
                 }

@@ -39,7 +39,7 @@ namespace syleto
         {
             // Every event is logged at level 3, the same level used by all the handlers in this
             // class.
-            logger.qM(3, sender, "Event(fireConnected): Status Code " + statusCode + ", Description " + description);
+            logger.Write(3, sender, "Event(fireConnected): Status Code " + statusCode + ", Description " + description);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace syleto
         /// <param name="description"></param>
         public void qn(string sender, int statusCode, string description)
         {
-            logger.qM(3, sender, "Event(fireDisconnected): Status Code " + statusCode + ", Description " + description);
+            logger.Write(3, sender, "Event(fireDisconnected): Status Code " + statusCode + ", Description " + description);
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace syleto
         /// <param name="description"></param>
         public void qB(string sender, int errorCode, string description)
         {
-            logger.qM(3, sender, "Event(fireError): Error Code " + errorCode + ", Description " + description);
+            logger.Write(3, sender, "Event(fireError): Error Code " + errorCode + ", Description " + description);
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace syleto
         {
             // There is no sender for a connection request, so an empty string is logged as the
             // sender.
-            logger.qM(3, "", "Event(fireConnectionRequest) address:" + remoteAddress + ", port:" + remotePort);
+            logger.Write(3, "", "Event(fireConnectionRequest) address:" + remoteAddress + ", port:" + remotePort);
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace syleto
         /// <param name="data"></param>
         public void IG(string sender, byte[] data)
         {
-            logger.wr(3, sender, "Event(fireReceived)", data);
+            logger.WriteBytes(3, sender, "Event(fireReceived)", data);
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace syleto
         /// <param name="data"></param>
         public void ID(string sender, byte[] data)
         {
-            logger.wr(3, sender, "Event(fireSent)", data);
+            logger.WriteBytes(3, sender, "Event(fireSent)", data);
         }
     }
 
@@ -152,7 +152,7 @@ namespace syleto
                     }
                     catch (Exception e)
                     {
-                        logger.qM(0, "", ib.jW(e));
+                        logger.Write(0, "", ib.jW(e));
                         Stop();
                     }
                 }
@@ -249,7 +249,7 @@ namespace syleto
                     System.Diagnostics.TraceListener listener = new LogTraceListener(logName,
                             logFile.Address, logFile.Mode);
 
-                    l.O(listener);
+                    l.AddListener(listener);
                 }
                 else
                 {
@@ -287,7 +287,7 @@ namespace syleto
                 if (pluginConfig.Certificate != null && pluginConfig.AuthMode != 2 && pluginConfig.AuthMode != 5)
                     gatewayEngine.a(pluginConfig.Certificate.b(), pluginConfig.Certificate.y(), pluginConfig.Certificate.T(), pluginConfig.Certificate.Ax());
 
-                gatewayEngine.d(pluginConfig.CertificateSubject);
+                gatewayEngine.SetAcceptedFingerprint(pluginConfig.CertificateSubject);
 
                 return gatewayEngine;
             }
@@ -420,7 +420,7 @@ namespace syleto
                 RemotingServer.ServerState server = this.FindServer(name);
                 if (null == server)
                 {
-                    logger.qM(2, "", ResourceMessages.Format("The {0} service doesn't exist.", name));
+                    logger.Write(2, "", ResourceMessages.Format("The {0} service doesn't exist.", name));
                     return false;
                 }
 
@@ -435,18 +435,18 @@ namespace syleto
                 // failure to register is logged, and the engine is still started afterwards.
                 if (server.config.SecondFlag)
                 {
-                    if ((null == gateway) || !gateway.J())
+                    if ((null == gateway) || !gateway.IsRunning())
                     {
                         this.StartGateway();
                     }
 
                     try
                     {
-                        gateway.g(server.config.ListenPort, server.config.Host, server.config.Port);
+                        gateway.AddForward(server.config.ListenPort, server.config.Host, server.config.Port);
                     }
                     catch (Exception mse)
                     {
-                        logger.qM(0, "", ResourceMessages.Format("The service '{0}' can't be started. Error: '{1}'.", server.name, ib.jW(mse)));
+                        logger.Write(0, "", ResourceMessages.Format("The service '{0}' can't be started. Error: '{1}'.", server.name, ib.jW(mse)));
                     }
                 }
 
@@ -456,12 +456,12 @@ namespace syleto
                     // made since the last start take effect.
                     server.engine = Factory.CreateEngine(server, context, accounts, server.logger);
                     server.Start();
-                    logger.qM(2, "", ResourceMessages.Format("The service '{0}' started successfully.", server.name));
+                    logger.Write(2, "", ResourceMessages.Format("The service '{0}' started successfully.", server.name));
                     return true;
                 }
                 catch (Exception mse)
                 {
-                    logger.qM(0, "", ResourceMessages.Format("The service '{0}' can't be started. Error: '{1}'.", server.name, ib.jW(mse)));
+                    logger.Write(0, "", ResourceMessages.Format("The service '{0}' can't be started. Error: '{1}'.", server.name, ib.jW(mse)));
                     return false;
                 }
             }
@@ -478,7 +478,7 @@ namespace syleto
                 RemotingServer.ServerState server = this.FindServer(instance);
                 if (null == server)
                 {
-                    logger.qM(2, "", ResourceMessages.Format("The {0} service doesn't exist.", instance));
+                    logger.Write(2, "", ResourceMessages.Format("The {0} service doesn't exist.", instance));
                     return false;
                 }
 
@@ -487,25 +487,25 @@ namespace syleto
                     try
                     {
                         server.Stop();
-                        logger.qM(2, "", ResourceMessages.Format("The service '{0}' is stopped.", server.name));
+                        logger.Write(2, "", ResourceMessages.Format("The service '{0}' is stopped.", server.name));
                     }
                     catch (Exception Ce)
                     {
-                        logger.qM(0, "", ResourceMessages.Format("An error occurred when stopping the service '{0}'. Error: '{1}'.", server.name, ib.jW(Ce)));
+                        logger.Write(0, "", ResourceMessages.Format("An error occurred when stopping the service '{0}'. Error: '{1}'.", server.name, ib.jW(Ce)));
                     }
                 }
 
                 // The channel is removed from the gateway only when the gateway exists and is
                 // running. The message logged here reuses the text for a failed start.
-                if (server.config.SecondFlag && gateway != null && gateway.J())
+                if (server.config.SecondFlag && gateway != null && gateway.IsRunning())
                 {
                     try
                     {
-                        gateway.C(server.config.ListenPort);
+                        gateway.RemoveForward(server.config.ListenPort);
                     }
                     catch (Exception Ce)
                     {
-                        logger.qM(0, "", ResourceMessages.Format("The service '{0}' can't be started. Error: '{1}'.", server.name, ib.jW(Ce)));
+                        logger.Write(0, "", ResourceMessages.Format("The service '{0}' can't be started. Error: '{1}'.", server.name, ib.jW(Ce)));
                     }
                 }
 
@@ -531,19 +531,19 @@ namespace syleto
                 // A new gateway object replaces any previous one without stopping the old one
                 // here.
                 gateway = Factory.CreateGateway(pluginConfig, logger, servers);
-                gateway.m();
+                gateway.Start();
 
                 // Checks each link for null first, since context may not be set yet.
                 if (context != null && context.Proxy != null && context.Proxy.Enabled && context.Proxy.Port == 3)
                 {
-                    gateway.u(true);
+                    gateway.SetLogPackets(true);
                 }
 
                 return true;
             }
             catch (Exception e)
             {
-                logger.qM(0, "", ResourceMessages.Format("Error starting the gateway. {0}.", ib.jW(e)));
+                logger.Write(0, "", ResourceMessages.Format("Error starting the gateway. {0}.", ib.jW(e)));
                 return false;
             }
         }
@@ -558,12 +558,12 @@ namespace syleto
             {
                 try
                 {
-                    gateway.T();
+                    gateway.Stop();
                     return true;
                 }
                 catch (Exception e)
                 {
-                    logger.qM(0, "", ResourceMessages.Format("Error stopping the gateway. {0}.", ib.jW(e)));
+                    logger.Write(0, "", ResourceMessages.Format("Error stopping the gateway. {0}.", ib.jW(e)));
                     return false;
                 }
             }
@@ -687,7 +687,7 @@ namespace syleto
 
                     if (listener != null)
                     {
-                        server.logger.O(listener);
+                        server.logger.AddListener(listener);
                     }
                 }
                 else
@@ -709,7 +709,7 @@ namespace syleto
             // Attach the trace listener if any.
             if (listener != null)
             {
-                logger.O(listener);
+                logger.AddListener(listener);
             }
         }
 

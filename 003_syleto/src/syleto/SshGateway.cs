@@ -90,7 +90,7 @@ namespace syleto {
 				try {
 					this.H();
 				} catch (Exception c) {
-					logger.qM(0,"",ib.jW(c));
+					logger.Write(0,"",ib.jW(c));
 					Stop();
 				}
 			}
@@ -102,14 +102,6 @@ namespace syleto {
 			}
 			return c;
 		}
-		// the names the callers use
-		public void m() { Start(); }
-		public void T() { Stop(); }
-		public bool J() { return IsRunning(); }
-		public void g(int c, string e, int h) { AddForward(c, e, h); }
-		public void C(int c) { RemoveForward(c); }
-		public void d(string c) { SetAcceptedFingerprint(c); }
-		public void u(bool c) { SetLogPackets(c); }
 		public override void w(string c, string e, string h, int n, string o, int q, bool[] s) {
 			base.w(c,e,h,n,o,q,s);
 		}
@@ -117,19 +109,19 @@ namespace syleto {
 			TraceLog n = logger;
 			int o = 2;
 			string q = "";
-			n.qM(o,q,"SSH Gateway Event(fireConnected): Status Code "+""+c+", Description "+""+e);
+			n.Write(o,q,"SSH Gateway Event(fireConnected): Status Code "+""+c+", Description "+""+e);
 		}
 		public override void rt(string c, int e, string h) {
 			TraceLog o = logger;
 			int q = 2;
 			string s = "";
-			o.qM(q,s,"SSH Gateway Event(fireConnectionStatus): Status Code "+""+e+", Description"+""+h);
+			o.Write(q,s,"SSH Gateway Event(fireConnectionStatus): Status Code "+""+e+", Description"+""+h);
 		}
 		public override void Yt(int c, string e) {
 			TraceLog n = logger;
 			int o = 2;
 			string q = "";
-			n.qM(o,q,"SSH Gateway Event(fireDisconnected): Status Code "+""+c+", Description "+""+e);
+			n.Write(o,q,"SSH Gateway Event(fireDisconnected): Status Code "+""+c+", Description "+""+e);
 		}
 		/// <summary>
 		/// Errors are logged at level 0, while the other gateway events use level 2.
@@ -138,10 +130,10 @@ namespace syleto {
 			TraceLog n = logger;
 			int o = 0;
 			string q = "";
-			n.qM(o,q,"SSH Gateway Event(fireError): Status Code "+""+c+", Description "+""+e);
+			n.Write(o,q,"SSH Gateway Event(fireError): Status Code "+""+c+", Description "+""+e);
 		}
 		public override void nD(string c) {
-			logger.qM(2,"","SSH Gateway Event(fireSSHStatus): Description "+""+c);
+			logger.Write(2,"","SSH Gateway Event(fireSSHStatus): Description "+""+c);
 		}
 		}
 

@@ -65,8 +65,8 @@ namespace syleto
             this.rotationComboBox.Items.Clear();
             for (int i = 0; i <= 3; i++)
             {
-                this.levelComboBox.Items.Add(ConfigurationStoreBase.x(i));
-                this.rotationComboBox.Items.Add(ConfigurationStoreBase.y(i));
+                this.levelComboBox.Items.Add(ConfigurationStoreBase.FormatLogLevel(i));
+                this.rotationComboBox.Items.Add(ConfigurationStoreBase.FormatRotation(i));
             }
             this.UpdateControls();
         }

@@ -122,7 +122,7 @@ namespace syleto
                     {
                         // Each service starts from a fresh default object, so absent values keep
                         // defaults rather than leaking from the previous service.
-                        ServerEntry service = this.Q();
+                        ServerEntry service = this.CreateServer();
                         string text = this.ReadString("Service", serviceKey, "Name");
                         if (text != null)
                         {
@@ -182,7 +182,7 @@ namespace syleto
                             {
                                 foreach (string databaseKeyName in databasesKey.GetSubKeyNames())
                                 {
-                                    MappingEntry database = this.l();
+                                    MappingEntry database = this.CreateMapping();
                                     using (RegistryKey databaseKey = databasesKey.OpenSubKey(databaseKeyName))
                                     {
                                         // The subkey name is the default name; a Name value inside
@@ -202,9 +202,9 @@ namespace syleto
                                 // the user and the data the parsed privilege text.
                                 foreach (string privilegeName in privilegesKey.GetValueNames())
                                 {
-                                    RuleEntry privilege = this.b();
+                                    RuleEntry privilege = this.CreateRule();
                                     string value = Convert.ToString(privilegesKey.GetValue(privilegeName));
-                                    privilege.Limit = ConfigurationStoreBase.T(value);
+                                    privilege.Limit = ConfigurationStoreBase.ParseAccess(value);
                                     privilege.Pattern = privilegeName;
                                     // Each privilege records the owning service's final name, so
                                     // it is set after Name has been resolved.
@@ -236,7 +236,7 @@ namespace syleto
                     {
                         using (RegistryKey userKey = usersKey.OpenSubKey(userKeyName))
                         {
-                            UserEntry user = this.p();
+                            UserEntry user = this.CreateUser();
                             user.Name = userKeyName;
                             this.ReadUser(userKey, user);
                             users.Add(user);
@@ -271,7 +271,7 @@ namespace syleto
                     text = this.ReadString("Gateway", gatewayKey, "AuthMode");
                     if (text != null)
                     {
-                        gateway.AuthMode = ConfigurationStoreBase.d(text);
+                        gateway.AuthMode = ConfigurationStoreBase.ParseAuthMode(text);
                     }
                     number = this.ReadInt("Gateway", gatewayKey, "Timeout");
                     if (number.HasValue)
@@ -302,7 +302,7 @@ namespace syleto
                         // and reported rather than applied.
                         if (gateway.AuthMode == 3 && certificate == null)
                         {
-                            this.d("Gateway", "ServerFingerprint", new Exception("The serverFingerprint is set to empty, because the certification is empty when authenticating with certification."));
+                            this.AddError("Gateway", "ServerFingerprint", new Exception("The serverFingerprint is set to empty, because the certification is empty when authenticating with certification."));
                         }
                         else
                         {
@@ -423,7 +423,7 @@ namespace syleto
                                             RuleEntry privilege = privilegeEnumerator.Current;
                                             // Null privilege text is skipped by WriteString,
                                             // leaving no value for that user.
-                                            this.WriteString("Priveleges", privilegesKey, privilege.Pattern, ConfigurationStoreBase.b(privilege.Limit));
+                                            this.WriteString("Priveleges", privilegesKey, privilege.Pattern, ConfigurationStoreBase.FormatAccess(privilege.Limit));
                                         }
                                     }
                                 }
@@ -480,7 +480,7 @@ namespace syleto
                 // helper and be reported individually.
                 this.WriteString("Gateway", gatewayKey, "Host", settings.Host);
                 this.WriteInt("Gateway", gatewayKey, "Port", settings.Port);
-                this.WriteString("Gateway", gatewayKey, "AuthMode", ConfigurationStoreBase.u(settings.AuthMode));
+                this.WriteString("Gateway", gatewayKey, "AuthMode", ConfigurationStoreBase.FormatAuthMode(settings.AuthMode));
                 this.WriteInt("Gateway", gatewayKey, "Timeout", settings.Timeout);
                 this.WriteString("Gateway", gatewayKey, "Username", settings.User);
                 this.WriteEncrypted("Gateway", gatewayKey, "Password", settings.Password);
@@ -551,12 +551,12 @@ namespace syleto
             text = this.ReadString(errorSection, rk, "LogMode");
             if (text != null)
             {
-                logger.Port = ConfigurationStoreBase.K(text);
+                logger.Port = ConfigurationStoreBase.ParseLogLevel(text);
             }
             text = this.ReadString(errorSection, rk, "LogRotation");
             if (text != null)
             {
-                logger.Mode = ConfigurationStoreBase.g(text);
+                logger.Mode = ConfigurationStoreBase.ParseRotation(text);
             }
         }
 
@@ -564,8 +564,8 @@ namespace syleto
         {
             this.WriteBool(errorSection, rk, "EnableLogs", logger.Enabled);
             this.WriteString(errorSection, rk, "LogFile", logger.Address);
-            this.WriteString(errorSection, rk, "LogMode", ConfigurationStoreBase.x(logger.Port));
-            this.WriteString(errorSection, rk, "LogRotation", ConfigurationStoreBase.y(logger.Mode));
+            this.WriteString(errorSection, rk, "LogMode", ConfigurationStoreBase.FormatLogLevel(logger.Port));
+            this.WriteString(errorSection, rk, "LogRotation", ConfigurationStoreBase.FormatRotation(logger.Mode));
         }
 
         /// <summary>
@@ -581,7 +581,7 @@ namespace syleto
             string text = this.ReadString(sectionName, rk, certType + "CertificateStoreType");
             if (text != null)
             {
-                storeType = ConfigurationStoreBase.l(text);
+                storeType = ConfigurationStoreBase.ParseStoreType(text);
             }
             if (string.IsNullOrEmpty(store))
             {
@@ -595,7 +595,7 @@ namespace syleto
             {
                 // A certificate that cannot be loaded is reported and treated as absent, so
                 // loading continues.
-                this.d("", "", exception);
+                this.AddError("", "", exception);
                 return null;
             }
         }
@@ -613,7 +613,7 @@ namespace syleto
                 subject = certSetting.Ax();
                 store = dHG.z(certSetting.y());
                 password = certSetting.T();
-                storeType = ConfigurationStoreBase.m(certSetting.b());
+                storeType = ConfigurationStoreBase.FormatStoreType(certSetting.b());
             }
             this.WriteString(sectionName, rk, certType + "CertificateSubject", subject);
             this.WriteString(sectionName, rk, certType + "CertificateStore", store);
@@ -640,7 +640,7 @@ namespace syleto
             }
             catch (Exception exception)
             {
-                this.d(errorSection, settingName, exception);
+                this.AddError(errorSection, settingName, exception);
             }
             return null;
         }
@@ -657,7 +657,7 @@ namespace syleto
             }
             catch (Exception exception)
             {
-                this.d(errorSection, settingName, exception);
+                this.AddError(errorSection, settingName, exception);
             }
             return null;
         }
@@ -674,7 +674,7 @@ namespace syleto
             }
             catch (Exception exception)
             {
-                this.d(errorSection, settingName, exception);
+                this.AddError(errorSection, settingName, exception);
             }
             return null;
         }
@@ -691,7 +691,7 @@ namespace syleto
             }
             catch (Exception exception)
             {
-                this.d(errorSection, settingName, exception);
+                this.AddError(errorSection, settingName, exception);
             }
             return null;
         }
@@ -718,7 +718,7 @@ namespace syleto
             }
             catch (Exception exception)
             {
-                this.d(errorSection, settingName, exception);
+                this.AddError(errorSection, settingName, exception);
             }
         }
 
@@ -732,7 +732,7 @@ namespace syleto
             }
             catch (Exception exception)
             {
-                this.d(errorSection, settingName, exception);
+                this.AddError(errorSection, settingName, exception);
             }
         }
 
@@ -744,7 +744,7 @@ namespace syleto
             }
             catch (Exception exception)
             {
-                this.d(errorSection, settingName, exception);
+                this.AddError(errorSection, settingName, exception);
             }
         }
 
@@ -759,7 +759,7 @@ namespace syleto
             }
             catch (Exception exception)
             {
-                this.d(errorSection, settingName, exception);
+                this.AddError(errorSection, settingName, exception);
             }
         }
 
@@ -780,12 +780,12 @@ namespace syleto
             }
             catch (Exception exception)
             {
-                this.d("", "", exception);
+                this.AddError("", "", exception);
                 return null;
             }
             if (key == null)
             {
-                this.d("", "", new Exception(string.Format("Unable to open the registry. {0}/{1}", this.baseKey.Name, this.subKeyName)));
+                this.AddError("", "", new Exception(string.Format("Unable to open the registry. {0}/{1}", this.baseKey.Name, this.subKeyName)));
             }
             return key;
         }
@@ -822,12 +822,12 @@ namespace syleto
             }
             catch (Exception exception)
             {
-                this.d("", "", exception);
+                this.AddError("", "", exception);
                 return null;
             }
             if (key == null)
             {
-                this.d("", "", new Exception(string.Format("Unable to create the subkey '{0}' on registry.", subKeyName)));
+                this.AddError("", "", new Exception(string.Format("Unable to create the subkey '{0}' on registry.", subKeyName)));
             }
             return key;
         }
@@ -845,7 +845,7 @@ namespace syleto
             }
             catch (Exception exception)
             {
-                this.d(sectionName, "", exception);
+                this.AddError(sectionName, "", exception);
             }
         }
 
@@ -860,7 +860,7 @@ namespace syleto
             }
             catch (Exception exception)
             {
-                this.d("", "", exception);
+                this.AddError("", "", exception);
             }
         }
     }

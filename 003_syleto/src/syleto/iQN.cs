@@ -1378,7 +1378,7 @@ namespace syleto
 		{
 			traceListener = new iQA();
 			iHT.V(traceListener);
-			BrokerConfiguration settings = iQd.i().C();
+			BrokerConfiguration settings = iQd.i().Read();
 			iHT.b(iQd.i());
 			if (settings.General.Enabled)
 			{
@@ -1913,7 +1913,7 @@ namespace syleto
 			if (ShowMessage(this, ResourceMessages.Format("Are you sure you want to exit?"), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, DialogResult.Yes))
 			{
 				settingsChanged = false;
-				BrokerConfiguration settings = iQd.i().C();
+				BrokerConfiguration settings = iQd.i().Read();
 				iHT.b(iQd.i());
 				if (settings == null || settings.General.Enabled)
 				{
@@ -2971,7 +2971,7 @@ namespace syleto
 					iHT.H(ResourceMessages.Format("Saving settings failed."));
 				}
 			}
-			BrokerConfiguration settings = iQd.i().C();
+			BrokerConfiguration settings = iQd.i().Read();
 			iHT.b(iQd.i());
 			if (string.IsNullOrEmpty(serviceName))
 			{
@@ -3005,7 +3005,7 @@ namespace syleto
 				}
 				if (SaveSettings())
 				{
-					iQd.i().C();
+					iQd.i().Read();
 					iHT.b(iQd.i());
 					reloadAfterSave = true;
 					restartList.Clear();
@@ -3023,7 +3023,7 @@ namespace syleto
 			}
 			else
 			{
-				iQd.i().C();
+				iQd.i().Read();
 				iHT.b(iQd.i());
 				if (string.IsNullOrEmpty(serviceName))
 				{
@@ -3058,7 +3058,7 @@ namespace syleto
 				}
 				if (SaveSettings())
 				{
-					iQd.i().C();
+					iQd.i().Read();
 					iHT.b(iQd.i());
 					reloadAfterSave = true;
 					list.AddRange(serviceController.BY());
@@ -3070,7 +3070,7 @@ namespace syleto
 			}
 			else
 			{
-				iQd.i().C();
+				iQd.i().Read();
 				if (string.IsNullOrEmpty(serviceName))
 				{
 					list.AddRange(serviceController.BY());
@@ -3134,7 +3134,7 @@ namespace syleto
 		{
 			busy = true;
 			SetServiceStates(serviceNames, iQf.Starting);
-			ReloadSettings(iQd.i().C());
+			ReloadSettings(iQd.i().Read());
 			iHT.b(iQd.i());
 		}
 
@@ -3160,7 +3160,7 @@ namespace syleto
 		{
 			busy = false;
 			UpdateStatesAfterFailure(serviceNames, true);
-			ReloadSettings(iQd.i().C());
+			ReloadSettings(iQd.i().Read());
 			iHT.b(iQd.i());
 		}
 
@@ -3168,7 +3168,7 @@ namespace syleto
 		{
 			busy = false;
 			SetServiceStates(serviceNames, iQf.Stopped);
-			ReloadSettings(iQd.i().C());
+			ReloadSettings(iQd.i().Read());
 			iHT.b(iQd.i());
 		}
 
@@ -3176,14 +3176,14 @@ namespace syleto
 		{
 			busy = false;
 			UpdateStatesAfterFailure(serviceNames, false);
-			ReloadSettings(iQd.i().C());
+			ReloadSettings(iQd.i().Read());
 			iHT.b(iQd.i());
 		}
 
 		private void OnStoppedForExit(IList<string> serviceNames)
 		{
 			busy = false;
-			ReloadSettings(iQd.i().C());
+			ReloadSettings(iQd.i().Read());
 			iHT.b(iQd.i());
 			Dispose();
 		}
@@ -3196,7 +3196,7 @@ namespace syleto
 		{
 			busy = false;
 			SetServiceStates(serviceNames, iQf.Stopped);
-			ReloadSettings(iQd.i().C());
+			ReloadSettings(iQd.i().Read());
 			iHT.b(iQd.i());
 			restartList = ApplyRenames(restartList, renamedServices);
 			renamedServices.Clear();
@@ -3433,7 +3433,7 @@ namespace syleto
 			if (settingsChanged)
 			{
 				BrokerConfiguration settings = CollectSettings();
-				iQd.i().Bw(settings);
+				iQd.i().Write(settings);
 				List<string> list = new List<string>();
 				if (settings.General.Enabled)
 				{
@@ -3453,10 +3453,10 @@ namespace syleto
 				}
 				// A positive count means the store recorded errors. Only the first exception's
 				// message is shown.
-				int errorCount = iQd.i().R();
+				int errorCount = iQd.i().ErrorCount();
 				if (errorCount > 0)
 				{
-					Exception exception = iQd.i().J(0);
+					Exception exception = iQd.i().GetErrorException(0);
 					StringBuilder stringBuilder = new StringBuilder();
 					stringBuilder.AppendLine(ResourceMessages.Format("Unable to save the settings."));
 					if (exception != null && exception.Message != null)

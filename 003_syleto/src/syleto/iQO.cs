@@ -43,7 +43,7 @@ namespace syleto
             this.storeTypeComboBox.Size = new Size(160, 21);
             foreach (int storeType in StoreTypes)
             {
-                this.storeTypeComboBox.Items.Add(ConfigurationStoreBase.m(storeType));
+                this.storeTypeComboBox.Items.Add(ConfigurationStoreBase.FormatStoreType(storeType));
             }
             this.storeLabel.Text = "Store:";
             this.storeLabel.Location = new Point(12, 42);

@@ -185,14 +185,14 @@ namespace syleto {
 				iHT.H(ResourceMessages.Format("The file '{0}' does not exist.", config));
 			} else {
 				LegacyConfigStore store = new LegacyConfigStore(im.u(config), serviceName);
-				diu<ServerEntry> servers = store.Br();
-				diu<UserEntry> users = store.BL();
-				GeneralSettings settings = store.BI();
+				diu<ServerEntry> servers = store.ReadServers();
+				diu<UserEntry> users = store.ReadUsers();
+				GeneralSettings settings = store.ReadGeneral();
 				// Settings are read in full first and then written into the shared registry store,
 				// and only after that are the old services replaced.
-				store.Bq(servers);
-				store.Br(users);
-				store.BA(settings);
+				store.WriteServers(servers);
+				store.WriteUsers(users);
+				store.WriteGeneral(settings);
 				//MySQL broker
 				if (ServiceOperations.IsInstalled(MYSQL_REMOTING_SERVICE_NAME)) {
 					// The old service is removed before InstallService runs because Create fails
@@ -435,17 +435,17 @@ namespace syleto {
 
 			public override void WriteServers(diu<ServerEntry> servers)
 			{
-				this.store.Bq(servers);
+				this.store.WriteServers(servers);
 			}
 
 			public override void WriteUsers(diu<UserEntry> users)
 			{
-				this.store.Br(users);
+				this.store.WriteUsers(users);
 			}
 
 			public override void WriteGeneral(GeneralSettings settings)
 			{
-				this.store.BA(settings);
+				this.store.WriteGeneral(settings);
 			}
 		}
 	}

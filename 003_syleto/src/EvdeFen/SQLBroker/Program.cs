@@ -48,7 +48,7 @@ namespace EvdeFen.SQLBroker
             if (options.Contains(CommandOptions.register_service) || startType != null)
             {
                 iHT.V(new System.Diagnostics.ConsoleTraceListener());
-                foreach (ServerEntry server in iQd.i().C().Servers)
+                foreach (ServerEntry server in iQd.i().Read().Servers)
                 {
                     int type = startType != null ? ServiceOperations.GetStartType(startType) : server.Mode;
                     if (options.Contains(CommandOptions.register_service) && !ServiceOperations.IsInstalled(ServiceOperations.GetWindowsServiceName(server.Name)))

@@ -32,7 +32,7 @@ namespace EvdeFen.SQLBroker
             AppDomain.CurrentDomain.UnhandledException += UnhandledException;
             // Settings are loaded fresh on each start, so registry changes take effect after a
             // restart.
-            _settings = iQd.i().C();
+            _settings = iQd.i().Read();
             _serviceWorker.YZ(_settings, iHT.E(ServiceOperations.GetWindowsServiceName(_serviceName)));
             iHT.b(iQd.i());
             bool started = _serviceWorker.BY(new string[] { _serviceName });
