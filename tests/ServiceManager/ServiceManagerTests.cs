@@ -113,24 +113,24 @@ namespace Tests.ServiceManager
             Values(config + "/services/demo", Str("Name", "demo") + Str("ServiceType", "MYSQL") + Str("LocalHost", "127.0.0.1") + Int("LocalPort", port) + Int("StartupType", 0) + Int("EnableSSL", 0) + Int("ExposeOnGateway", 0));
             Values(config + "/users/test", Str("Name", "test") + Str("Password", "") + Int("IsAdministrator", 1));
             string winService = ServiceOperations.GetWindowsServiceName("demo");
-            iHC controller = new iQb();
+            IServiceController controller = new WindowsServiceController();
             try
             {
                 Run("--register-service --service-starttype Manual");
                 Assert.Equal(new[] { winService }, ServiceOperations.GetBrokerWinServices());
                 Assert.Equal(1, ServiceOperations.GetWindowsServiceStartType("demo"));
 
-                Assert.True(controller.BY(new List<string> { "demo" }));
+                Assert.True(controller.Start(new List<string> { "demo" }));
                 Assert.Equal(ServiceControllerStatus.Running, ServiceOperations.GetServiceStatus(winService));
                 Assert.Equal(10, Greeting(port));
-                Assert.True(controller.Bc(new List<string> { "demo" }));
+                Assert.True(controller.Stop(new List<string> { "demo" }));
                 Assert.Equal(ServiceControllerStatus.Stopped, ServiceOperations.GetServiceStatus(winService));
                 Assert.Equal(-1, Greeting(port, 1));
 
                 Run("--service-starttype Automatic");
                 Assert.Equal(0, ServiceOperations.GetWindowsServiceStartType("demo"));
 
-                Assert.True(controller.BY(new List<string> { "demo" }));
+                Assert.True(controller.Start(new List<string> { "demo" }));
                 Run("--unregister-service demo");
                 Assert.Empty(ServiceOperations.GetBrokerWinServices());
                 Assert.False(ServiceOperations.IsInstalled(winService));

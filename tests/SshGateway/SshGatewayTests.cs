@@ -89,7 +89,7 @@ namespace Tests.SshGateway
         }
     }
 
-    // The broker's way: a MySQL service with ExposeOnGateway started through iHJ (RemotingServer),
+    // The broker's way: a MySQL service with ExposeOnGateway started through InProcessServiceController (RemotingServer),
     // whose StartGateway connects SshGateway to the server and forwards the server's port.
     public class SshGatewayTests : IClassFixture<SshServer>
     {
@@ -109,7 +109,7 @@ namespace Tests.SshGateway
         }
 
         // starts the service "demo" exposed on the gateway's remotePort; the broker's log goes to log
-        iHJ Start(string fingerprint, int remotePort, Log log, bool reconnect = false)
+        InProcessServiceController Start(string fingerprint, int remotePort, Log log, bool reconnect = false)
         {
             ServerEntry service = new ServerEntry { Name = "demo", Protocol = "MYSQL", Host = "127.0.0.1", Port = SshServer.FreePort(), ListenPort = remotePort, SecondFlag = true,
                 Mappings = new diu<MappingEntry>(), Rules = new diu<RuleEntry>(), Proxy = new ProxySettings() };
@@ -120,9 +120,9 @@ namespace Tests.SshGateway
                 General = new GeneralSettings { MaxConnections = 20, Timeout = 20, Proxy = new ProxySettings() } };
             config.Servers.Add(service);
             config.Users.Add(new UserEntry { Name = "test", Password = "secret" });
-            iHJ host = new iHJ();
-            host.YZ(config, log);
-            Assert.True(host.BY(new List<string> { "demo" }));
+            InProcessServiceController host = new InProcessServiceController();
+            host.Initialize(config, log);
+            Assert.True(host.Start(new List<string> { "demo" }));
             return host;
         }
 
@@ -147,7 +147,7 @@ namespace Tests.SshGateway
         {
             int remotePort = SshServer.FreePort();
             Log log = new Log();
-            iHJ host = Start(server.Fingerprint, remotePort, log);
+            InProcessServiceController host = Start(server.Fingerprint, remotePort, log);
             try
             {
                 Assert.True(SshServer.Accepts(remotePort), log.Text.ToString());
@@ -156,7 +156,7 @@ namespace Tests.SshGateway
             }
             finally
             {
-                host.Bc(new List<string> { "demo" });
+                host.Stop(new List<string> { "demo" });
             }
             Assert.False(SshServer.Accepts(remotePort), "the forward outlived the service");
         }
@@ -166,7 +166,7 @@ namespace Tests.SshGateway
         {
             int remotePort = SshServer.FreePort();
             Log log = new Log();
-            iHJ host = Start(server.Fingerprint, remotePort, log, true);
+            InProcessServiceController host = Start(server.Fingerprint, remotePort, log, true);
             try
             {
                 server.DropSessions();
@@ -177,7 +177,7 @@ namespace Tests.SshGateway
             }
             finally
             {
-                host.Bc(new List<string> { "demo" });
+                host.Stop(new List<string> { "demo" });
             }
         }
 
@@ -186,8 +186,8 @@ namespace Tests.SshGateway
         {
             int remotePort = SshServer.FreePort();
             Log log = new Log();
-            iHJ host = Start("00:11:22:33:44:55:66:77:88:99:aa:bb:cc:dd:ee:ff", remotePort, log);
-            host.Bc(new List<string> { "demo" });
+            InProcessServiceController host = Start("00:11:22:33:44:55:66:77:88:99:aa:bb:cc:dd:ee:ff", remotePort, log);
+            host.Stop(new List<string> { "demo" });
             Assert.Contains(ResourceMessages.Format("Error starting the gateway. {0}.", "\n").Split('\n')[0], log.Text.ToString());
             Assert.False(SshServer.Accepts(remotePort));
         }

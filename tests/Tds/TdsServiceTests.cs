@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Tds
 {
-    // A TDS service over a SQLite database, started as SQLBrokerService starts it (iHJ over
+    // A TDS service over a SQLite database, started as SQLBrokerService starts it (InProcessServiceController over
     // RemotingServer: Factory.CreateEngine makes the LSG), and the SQL Server client of the
     // runtime (System.Data.SqlClient) talking to it.
     public sealed class TdsService : IDisposable
@@ -19,7 +19,7 @@ namespace Tests.Tds
         private const string Driver = "DriverType=ADO.NET;DriverName=Mono.Data.Sqlite";
         public readonly int Port;
         private readonly string file = Path.Combine(Path.GetTempPath(), "tds-" + Guid.NewGuid().ToString("N") + ".sqlite");
-        private readonly iHJ host = new iHJ();
+        private readonly InProcessServiceController host = new InProcessServiceController();
 
         public TdsService() : this(null)
         {
@@ -49,8 +49,8 @@ namespace Tests.Tds
             config.Servers.Add(service);
             config.Users.Add(new UserEntry { Name = "alice", Password = "s3cret" });
             config.Users.Add(new UserEntry { Name = "bob", Password = "b0b" });
-            host.YZ(config, new DefaultTraceListener());
-            Assert.True(host.BY(new List<string> { "tds1" }));
+            host.Initialize(config, new DefaultTraceListener());
+            Assert.True(host.Start(new List<string> { "tds1" }));
         }
 
         public SqlConnection Open(string password, string user = "alice", string options = "")
@@ -62,7 +62,7 @@ namespace Tests.Tds
 
         public void Dispose()
         {
-            host.Bc(new List<string> { "tds1" });
+            host.Stop(new List<string> { "tds1" });
             File.Delete(file);
         }
     }

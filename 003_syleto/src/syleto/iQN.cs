@@ -321,14 +321,14 @@ namespace syleto
 
 			private ISynchronizeInvoke invoker;
 
-			private iHC controller;
+			private IServiceController controller;
 
 			private IList<string> serviceNames;
 
 			/// <summary>
 			/// onSuccess must be non-null. Only onFailure is null-checked before use.
 			/// </summary>
-			public ServiceOperationRunner(IList<string> serviceNames, ISynchronizeInvoke invoker, Action<IList<string>> onSuccess, Action<IList<string>> onFailure, iHC controller)
+			public ServiceOperationRunner(IList<string> serviceNames, ISynchronizeInvoke invoker, Action<IList<string>> onSuccess, Action<IList<string>> onFailure, IServiceController controller)
 			{
 				this.invoker = invoker;
 				this.onSuccess = onSuccess;
@@ -367,7 +367,7 @@ namespace syleto
 			{
 				try
 				{
-					if (controller.Bc(serviceNames))
+					if (controller.Stop(serviceNames))
 					{
 						invoker.Invoke(onSuccess, new object[] { serviceNames });
 					}
@@ -399,7 +399,7 @@ namespace syleto
 			{
 				try
 				{
-					if (controller.BY(serviceNames))
+					if (controller.Start(serviceNames))
 					{
 						invoker.Invoke(onSuccess, new object[] { serviceNames });
 					}
@@ -639,7 +639,7 @@ namespace syleto
 
 		private System.Windows.Forms.Timer logTimer;
 
-		private iHC serviceController = null;
+		private IServiceController serviceController = null;
 
 		private ToolStripMenuItem tsmiRestartService;
 
@@ -1382,11 +1382,11 @@ namespace syleto
 			iHT.b(iQd.i());
 			if (settings.General.Enabled)
 			{
-				serviceController = new iQb();
+				serviceController = new WindowsServiceController();
 			}
 			else
 			{
-				serviceController = new iHJ();
+				serviceController = new InProcessServiceController();
 			}
 			// Checked only after settings.P has already been read above, so a null here would have
 			// failed earlier.
@@ -1394,7 +1394,7 @@ namespace syleto
 			{
 				LoadSettings(settings);
 			}
-			serviceController.YZ(settings, traceListener);
+			serviceController.Initialize(settings, traceListener);
 			UpdateSaveButton();
 			RefreshServiceStates();
 			MarkPortConflicts();
@@ -2626,7 +2626,7 @@ namespace syleto
 			{
 				return;
 			}
-			List<string> runningServices = serviceController.BY();
+			List<string> runningServices = serviceController.Running();
 			foreach (ListViewItem item in lvServices.Items)
 			{
 				ServiceEntry entry = (ServiceEntry)item.Tag;
@@ -2949,7 +2949,7 @@ namespace syleto
 		/// </summary>
 		private void StartServices(string serviceName)
 		{
-			if (settingsChanged && serviceController.BI(null))
+			if (settingsChanged && serviceController.Has(null))
 			{
 				RestartServices(serviceName, true);
 				return;
@@ -3009,12 +3009,12 @@ namespace syleto
 					iHT.b(iQd.i());
 					reloadAfterSave = true;
 					restartList.Clear();
-					restartList.AddRange(serviceController.BY());
+					restartList.AddRange(serviceController.Running());
 					if (!string.IsNullOrEmpty(serviceName))
 					{
 						restartList.Add(serviceName);
 					}
-					list.AddRange(serviceController.BY());
+					list.AddRange(serviceController.Running());
 				}
 				else
 				{
@@ -3027,7 +3027,7 @@ namespace syleto
 				iHT.b(iQd.i());
 				if (string.IsNullOrEmpty(serviceName))
 				{
-					list.AddRange(serviceController.BY());
+					list.AddRange(serviceController.Running());
 				}
 				else
 				{
@@ -3061,7 +3061,7 @@ namespace syleto
 					iQd.i().Read();
 					iHT.b(iQd.i());
 					reloadAfterSave = true;
-					list.AddRange(serviceController.BY());
+					list.AddRange(serviceController.Running());
 				}
 				else
 				{
@@ -3073,7 +3073,7 @@ namespace syleto
 				iQd.i().Read();
 				if (string.IsNullOrEmpty(serviceName))
 				{
-					list.AddRange(serviceController.BY());
+					list.AddRange(serviceController.Running());
 				}
 				else
 				{
@@ -3260,7 +3260,7 @@ namespace syleto
 					string name = serviceNames[index];
 					if (wasStarting)
 					{
-						if (serviceController.BI(name))
+						if (serviceController.Has(name))
 						{
 							ReportServiceState(serviceNames[index], iQf.Started);
 						}
@@ -3269,7 +3269,7 @@ namespace syleto
 							ReportServiceState(serviceNames[index], iQf.Failed);
 						}
 					}
-					else if (serviceController.BI(name))
+					else if (serviceController.Has(name))
 					{
 						ReportServiceState(serviceNames[index], iQf.Failed);
 					}
@@ -3312,11 +3312,11 @@ namespace syleto
 			{
 				if (settings.General.Enabled)
 				{
-					serviceController = new iQb();
+					serviceController = new WindowsServiceController();
 				}
 				else
 				{
-					serviceController = new iHJ();
+					serviceController = new InProcessServiceController();
 				}
 				serviceModeChanged = false;
 			}
@@ -3327,7 +3327,7 @@ namespace syleto
 				{
 					LoadSettings(settings);
 				}
-				serviceController.YZ(settings, traceListener);
+				serviceController.Initialize(settings, traceListener);
 				UpdateSaveButton();
 				MarkPortConflicts();
 			}

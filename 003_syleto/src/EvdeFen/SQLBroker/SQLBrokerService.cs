@@ -10,7 +10,7 @@ namespace EvdeFen.SQLBroker
     /// </summary>
     public class SQLBrokerService : ServiceBase
     {
-        private iHC _serviceWorker;
+        private IServiceController _serviceWorker;
         private BrokerConfiguration _settings;
         private string _serviceName;
 
@@ -28,14 +28,14 @@ namespace EvdeFen.SQLBroker
         protected override void OnStart(string[] args)
         {
             base.OnStart(args);
-            _serviceWorker = new iHJ();
+            _serviceWorker = new InProcessServiceController();
             AppDomain.CurrentDomain.UnhandledException += UnhandledException;
             // Settings are loaded fresh on each start, so registry changes take effect after a
             // restart.
             _settings = iQd.i().Read();
-            _serviceWorker.YZ(_settings, iHT.E(ServiceOperations.GetWindowsServiceName(_serviceName)));
+            _serviceWorker.Initialize(_settings, iHT.E(ServiceOperations.GetWindowsServiceName(_serviceName)));
             iHT.b(iQd.i());
-            bool started = _serviceWorker.BY(new string[] { _serviceName });
+            bool started = _serviceWorker.Start(new string[] { _serviceName });
             // If the worker reports failure the service stops itself instead of running idle.
             if (!started)
             {
@@ -49,7 +49,7 @@ namespace EvdeFen.SQLBroker
             // Null when OnStart failed before creating the worker.
             if (_serviceWorker != null)
             {
-                _serviceWorker.Bc(new string[] { _serviceName });
+                _serviceWorker.Stop(new string[] { _serviceName });
             }
         }
 

@@ -8,13 +8,13 @@ namespace syleto
 	/// Runs the broker services in this process over a RemotingServer, and keeps which ones it
 	/// started.
 	/// </summary>
-	internal sealed class iHJ : iHC
+	internal sealed class InProcessServiceController : IServiceController
 	{
 		private RemotingServer server = new RemotingServer();
 		private List<string> started = new List<string>();
 		private object syncRoot = new object();
 
-		public void YZ(BrokerConfiguration settings, TraceListener listener)
+		public void Initialize(BrokerConfiguration settings, TraceListener listener)
 		{
 			lock (syncRoot)
 			{
@@ -24,7 +24,7 @@ namespace syleto
 			}
 		}
 
-		public bool BI(string service)
+		public bool Has(string service)
 		{
 			lock (syncRoot)
 			{
@@ -43,7 +43,7 @@ namespace syleto
 			}
 		}
 
-		public bool BY(IList<string> services)
+		public bool Start(IList<string> services)
 		{
 			lock (syncRoot)
 			{
@@ -66,7 +66,7 @@ namespace syleto
 			}
 		}
 
-		public bool Bc(IList<string> services)
+		public bool Stop(IList<string> services)
 		{
 			lock (syncRoot)
 			{
@@ -83,7 +83,7 @@ namespace syleto
 			}
 		}
 
-		public List<string> BY()
+		public List<string> Running()
 		{
 			lock (syncRoot)
 			{

@@ -7,21 +7,21 @@ namespace syleto
 	/// <summary>
 	/// Starts and stops the broker services, in this process or as Windows services.
 	/// </summary>
-	internal interface iHC
+	internal interface IServiceController
 	{
 		// takes the settings and the trace listener
-		void YZ(BrokerConfiguration settings, TraceListener listener);
+		void Initialize(BrokerConfiguration settings, TraceListener listener);
 
 		// is the service running (null: is any running)
-		bool BI(string service);
+		bool Has(string service);
 
 		// starts the services; true when all started
-		bool BY(IList<string> services);
+		bool Start(IList<string> services);
 
 		// stops the services
-		bool Bc(IList<string> services);
+		bool Stop(IList<string> services);
 
 		// the running services
-		List<string> BY();
+		List<string> Running();
 	}
 }

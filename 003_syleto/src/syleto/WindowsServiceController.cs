@@ -7,10 +7,10 @@ namespace syleto
     using System.Diagnostics;
 
     // This is used for windows service control operations.
-    internal sealed class iQb : iHC
+    internal sealed class WindowsServiceController : IServiceController
     {
         // default constructor.
-        public iQb()
+        public WindowsServiceController()
         {
             // Auto reset returns the event to unsignalled after each wait, so one event serves
             // every Start and Stop call.
@@ -274,13 +274,6 @@ namespace syleto
 
         // handled status
         private int handled = 0;
-
-        // the names the callers use
-        void iHC.YZ(BrokerConfiguration settings, TraceListener log) { this.Initialize(settings, log); }
-        bool iHC.BI(string service) { return this.Has(service); }
-        bool iHC.BY(IList<string> services) { return this.Start(services); }
-        bool iHC.Bc(IList<string> services) { return this.Stop(services); }
-        List<string> iHC.BY() { return this.Running(); }
 
         /// <summary>
         /// Public and not read-only, so any code can reassign it.
