@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests.DataSources
 {
-    // The statement kinds and table references the MySQL session dispatches on (Lmv.ExecuteQuery).
+    // The statement kinds and table references the MySQL session dispatches on (MySqlSession.ExecuteQuery).
     public class StatementTests
     {
         private static Gv Parse(string sql)

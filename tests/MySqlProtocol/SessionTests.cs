@@ -9,11 +9,11 @@ using Xunit;
 
 namespace Tests.MySqlProtocol
 {
-    // A MySQL listener (LmH) set up as the broker's engine factory sets it up, and a client that
+    // A MySQL listener (MySqlServer) set up as the broker's engine factory sets it up, and a client that
     // speaks the wire protocol by hand: greeting, HandshakeResponse41, commands.
     public class SessionTests : IDisposable
     {
-        readonly syleto.LmH engine;
+        readonly syleto.MySqlServer engine;
         readonly Thread pump;
         volatile bool running = true;
         internal readonly int port;
@@ -32,7 +32,7 @@ namespace Tests.MySqlProtocol
             source.II(new syleto.Qy("CREATE TABLE items (id INTEGER PRIMARY KEY, name TEXT)", null, syleto.Sb.X), null);
             source.II(syleto.Qy.J("INSERT INTO items (id, name) VALUES (1, 'one'), (2, 'three')"), null);
             drivers.l();
-            engine = new syleto.LmH(null);
+            engine = new syleto.MySqlServer(null);
             engine.IF("ListeningPort", port);
             engine.IU(Driver, new syleto.LoggerFactory());
             engine.qP("sales", "Data Source=" + file, Driver);

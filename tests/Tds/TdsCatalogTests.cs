@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Tds
 {
-    // The catalog procedures ODBC and OLE DB clients call by RPC (LCC, reached from LCk).
+    // The catalog procedures ODBC and OLE DB clients call by RPC (CatalogProcedures, reached from TdsSession).
     public class TdsCatalogTests : IClassFixture<TdsService>
     {
         private readonly TdsService service;

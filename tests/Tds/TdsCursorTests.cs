@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Tds
 {
-    // A server cursor (LSb) opened, fetched and closed by RPC, as ODBC and OLE DB clients do it.
+    // A server cursor (TdsServerCursor) opened, fetched and closed by RPC, as ODBC and OLE DB clients do it.
     // SqlClient uses no server cursors (it cannot read a fetch's rows, whose metadata came with
     // the open), so the test speaks TDS 7.1 itself.
     public class TdsCursorTests : IClassFixture<TdsService>
@@ -138,7 +138,7 @@ namespace Tests.Tds
             Assert.Contains("ROWSTAT", open);
             Assert.DoesNotContain("ink", open);
             // the id the service gave last (the test reads no RETURNVALUE token)
-            return (int)typeof(LSb).GetField("lastCursorId", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return (int)typeof(TdsServerCursor).GetField("lastCursorId", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
 
         [Fact]

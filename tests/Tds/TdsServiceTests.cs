@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests.Tds
 {
     // A TDS service over a SQLite database, started as SQLBrokerService starts it (InProcessServiceController over
-    // RemotingServer: Factory.CreateEngine makes the LSG), and the SQL Server client of the
+    // RemotingServer: Factory.CreateEngine makes the TdsServer), and the SQL Server client of the
     // runtime (System.Data.SqlClient) talking to it.
     public sealed class TdsService : IDisposable
     {

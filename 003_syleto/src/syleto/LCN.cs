@@ -1,16 +1,16 @@
 namespace syleto {
 
     /// <summary>
-    /// Session view for statement handlers, passing each call on to the owning LCk.
+    /// Session view for statement handlers, passing each call on to the owning TdsSession.
     /// </summary>
     internal sealed class LCN
             : LSE {
 
-        private LCk session;
+        private TdsSession session;
 
         private LCW continuation;
 
-        public LCN(LCk owner) {
+        public LCN(TdsSession owner) {
             session = owner;
         }
 

@@ -5,24 +5,24 @@ namespace syleto {
     /// </summary>
     internal sealed class LCb {
 
-        private dmi<LSb> items;
+        private dmi<TdsServerCursor> items;
 
         public LCb() {
-            items = new dmi<LSb>();
+            items = new dmi<TdsServerCursor>();
         }
 
-        public void O(LSb item) {
+        public void O(TdsServerCursor item) {
             items.Add((object) item);
         }
 
         /// <summary>
         /// Returns the first item with a matching id, or null.
         /// </summary>
-        public LSb d(int id) {
+        public TdsServerCursor d(int id) {
             System.Collections.IEnumerator iterator = items.GetEnumerator();
             try {
                 while (iterator.MoveNext()) {
-                    LSb item = (LSb) iterator.Current;
+                    TdsServerCursor item = (TdsServerCursor) iterator.Current;
                     if (item.d() == id) {
                         return item;
                     }
@@ -43,7 +43,7 @@ namespace syleto {
             System.Collections.IEnumerator iterator = items.GetEnumerator();
             try {
                 while (iterator.MoveNext()) {
-                    LSb item = (LSb) iterator.Current;
+                    TdsServerCursor item = (TdsServerCursor) iterator.Current;
                     item.i();
                 }
             } finally {

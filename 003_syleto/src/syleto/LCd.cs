@@ -9,7 +9,7 @@ namespace syleto {
             : LyT
             , LiS {
 
-        private LCk session;
+        private TdsSession session;
 
         private LvE logger;
 
@@ -19,7 +19,7 @@ namespace syleto {
 
         private byte[] pendingData;
 
-        public LCd(LCk owner, string name, LvE log) {
+        public LCd(TdsSession owner, string name, LvE log) {
             this.session = owner;
             logger = log;
             sourceName = name;

@@ -1,7 +1,7 @@
 namespace syleto {
 
     /// <summary>
-    /// The statement factory of the TDS service (LSG.L): SET and DECLARE take their SQL Server
+    /// The statement factory of the TDS service (TdsServer.L): SET and DECLARE take their SQL Server
     /// forms (LHO, LHu), USE picks the database; every other statement is left to the common
     /// parser.
     /// </summary>

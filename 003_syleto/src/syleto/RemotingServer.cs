@@ -302,11 +302,11 @@ namespace syleto
 
                 if (ib.dk("TDS", config.Protocol))
                 {
-                    result = new LSG(server.serviceClient);
+                    result = new TdsServer(server.serviceClient);
                 }
                 else
                 {
-                    result = new LmH(server.serviceClient);
+                    result = new MySqlServer(server.serviceClient);
                 }
 
                 result.sP(server.serviceClient);

@@ -5,7 +5,7 @@ namespace syleto {
     using System.Net.Sockets;
     using System.Security.Cryptography;
     using dnZ;
-    internal sealed class Lmv : LiJ {
+    internal sealed class MySqlSession : LiJ {
         private const int LogError = 0;
         private const int LogInfo = 2;
         private const int LogData = 3;
@@ -31,7 +31,7 @@ namespace syleto {
         private const int ComStmtReset = 26;
         private const int ComSetOption = 27;
 
-        private LmH multiServer;
+        private MySqlServer multiServer;
         private LvE log;
         private LmG server;
         private ClientInfo clientInfo;
@@ -52,7 +52,7 @@ namespace syleto {
         private bool hasSocket;
         private long maxPacketSize;
 
-        public Lmv(LmH multiServer, Socket socket, String remoteAddress, LvE log) : base(multiServer, socket, remoteAddress, remoteAddress) {
+        public MySqlSession(MySqlServer multiServer, Socket socket, String remoteAddress, LvE log) : base(multiServer, socket, remoteAddress, remoteAddress) {
             this.multiServer = multiServer;
             this.log = log;
             this.threadId = GetThreadID();
@@ -1557,8 +1557,8 @@ namespace syleto {
             public string AuthPlugin;
         }
         private sealed class ResultStream : LuO {
-            private readonly Lmv connection;
-            public ResultStream(Lmv connection) {
+            private readonly MySqlSession connection;
+            public ResultStream(MySqlSession connection) {
                 this.connection = connection;
             }
             public override void qo(byte[] buffer, int offset, int count) {

@@ -5,17 +5,17 @@ namespace syleto {
     using System.Net.Sockets;
 
     /// <summary>
-    /// One TDS client connection of LSG. Received bytes are cut into packets, the packets of a
+    /// One TDS client connection of TdsServer. Received bytes are cut into packets, the packets of a
     /// message are joined (LCX), and each message is answered by its type: PRELOGIN, LOGIN7,
-    /// SQL batch, RPC and attention. Statements go to the handlers (LCm, LSZ, LCu, LCv)
+    /// SQL batch, RPC and attention. Statements go to the handlers (TdsVariableHandler, LSZ, LCu, LCv)
     /// through the session view LCN; what they send is gathered into packets of the negotiated
     /// size, and the last packet of the answer is marked as its end.
     /// </summary>
-    internal sealed class LCk : LiJ {
+    internal sealed class TdsSession : LiJ {
 
         private const int DefaultPacketSize = 4096;
 
-        private LSG server;
+        private TdsServer server;
 
         private LvE log;
 
@@ -43,7 +43,7 @@ namespace syleto {
 
         private LCb cursors = new LCb();
 
-        public LCk(LSG owner, Socket socket, string key, LvE logger) : base(owner, socket, key, "TDS") {
+        public TdsSession(TdsServer owner, Socket socket, string key, LvE logger) : base(owner, socket, key, "TDS") {
             server = owner;
             log = logger;
             context = new LCi();
@@ -401,7 +401,7 @@ namespace syleto {
             if (log != null) {
                 log.Write(3, d(), sql);
             }
-            Qy[] statements = Qy.V(sql, LSG.L);
+            Qy[] statements = Qy.V(sql, TdsServer.L);
             for (int index = 0; index < statements.Length; index++) {
                 Execute(statements[index]);
             }
@@ -419,11 +419,11 @@ namespace syleto {
                 return;
             }
             if (statement is LHO || statement is LHu) {
-                new LCm(context).rj(view, query, null);
+                new TdsVariableHandler(context).rj(view, query, null);
             } else if (statement is Qb && statement.It() == null && CallsFunction((Qb) statement)) {
                 new LSZ().rj(view, query, null);
             } else if (statement is Qb && statement.It() == null && NamesVariable((Qb) statement)) {
-                new LCm(context).rj(view, query, null);
+                new TdsVariableHandler(context).rj(view, query, null);
             } else if (statement is Qb) {
                 // The sessions of a database share its connection: one statement at a time.
                 lock (H(R(query, false)) ?? (object) context) {
@@ -507,8 +507,8 @@ namespace syleto {
 
         /// <summary>
         /// RPC: the procedure by name or id, its parameters, then the call. sp_executesql,
-        /// sp_prepare, sp_execute, sp_prepexec, sp_unprepare, the server cursors (LSb) and the
-        /// catalog procedures (LCC) are served.
+        /// sp_prepare, sp_execute, sp_prepexec, sp_unprepare, the server cursors (TdsServerCursor) and the
+        /// catalog procedures (CatalogProcedures) are served.
         /// </summary>
         private void Rpc(byte[] data) {
             int start = SkipHeaders(data);
@@ -553,7 +553,7 @@ namespace syleto {
                 }
                 WriteProcedureEnd(null);
             } else if (dmr.u(procedure, "sp_cursoropen")) {
-                LSb cursor = new LSb(view, parameters);
+                TdsServerCursor cursor = new TdsServerCursor(view, parameters);
                 cursor.u();
                 cursors.O(cursor);
             } else if (dmr.u(procedure, "sp_cursorfetch")) {
@@ -581,42 +581,42 @@ namespace syleto {
 
         /// <summary>
         /// The schema rowsets of the current database that ODBC and OLE DB clients ask for by
-        /// procedure name (LCC); null for any other procedure.
+        /// procedure name (CatalogProcedures); null for any other procedure.
         /// </summary>
         private LSA Catalog(string procedure, LQr[] parameters) {
             LvL database = H(null);
             QG catalog = new QG(context.s, null, null);
             DateTime now = DateTime.Now;
-            if (dmr.u(procedure, LCC.dcn)) {
-                return LCC.i(database, parameters, now, catalog);
-            } else if (dmr.u(procedure, LCC.n)) {
-                return LCC.a(database, parameters, now, catalog);
-            } else if (dmr.u(procedure, LCC.t)) {
-                return LCC.O(database, parameters, now, catalog);
-            } else if (dmr.u(procedure, LCC.S)) {
-                return LCC.i(database, parameters, catalog);
-            } else if (dmr.u(procedure, LCC.q) || dmr.u(procedure, LCC.Y)) {
-                return LCC.E(database, parameters, catalog);
-            } else if (dmr.u(procedure, LCC.m) || dmr.u(procedure, LCC.dcr)) {
-                return LCC.p(database, parameters, catalog);
-            } else if (dmr.u(procedure, LCC.nr) || dmr.u(procedure, LCC.nn)) {
-                return LCC.i(context.u);
-            } else if (dmr.u(procedure, LCC.nI) || dmr.u(procedure, LCC.nV)) {
-                return LCC.d(database, parameters, catalog, dmr.u(procedure, LCC.nV));
-            } else if (dmr.u(procedure, LCC.nS)) {
-                return LCC.i();
-            } else if (dmr.u(procedure, LCC.nC)) {
-                return LCC.E();
-            } else if (dmr.u(procedure, LCC.nO)) {
-                return LCC.E(database, context.I, parameters, catalog);
-            } else if (dmr.u(procedure, LCC.nq)) {
-                return LCC.p(database, context.I, parameters, catalog);
-            } else if (dmr.u(procedure, LCC.nY)) {
-                return LCC.J();
-            } else if (dmr.u(procedure, LCC.nD)) {
-                return LCC.E(parameters);
-            } else if (dmr.u(procedure, LCC.nx)) {
-                return LCC.W();
+            if (dmr.u(procedure, CatalogProcedures.dcn)) {
+                return CatalogProcedures.i(database, parameters, now, catalog);
+            } else if (dmr.u(procedure, CatalogProcedures.n)) {
+                return CatalogProcedures.a(database, parameters, now, catalog);
+            } else if (dmr.u(procedure, CatalogProcedures.t)) {
+                return CatalogProcedures.O(database, parameters, now, catalog);
+            } else if (dmr.u(procedure, CatalogProcedures.S)) {
+                return CatalogProcedures.i(database, parameters, catalog);
+            } else if (dmr.u(procedure, CatalogProcedures.q) || dmr.u(procedure, CatalogProcedures.Y)) {
+                return CatalogProcedures.E(database, parameters, catalog);
+            } else if (dmr.u(procedure, CatalogProcedures.m) || dmr.u(procedure, CatalogProcedures.dcr)) {
+                return CatalogProcedures.p(database, parameters, catalog);
+            } else if (dmr.u(procedure, CatalogProcedures.nr) || dmr.u(procedure, CatalogProcedures.nn)) {
+                return CatalogProcedures.i(context.u);
+            } else if (dmr.u(procedure, CatalogProcedures.nI) || dmr.u(procedure, CatalogProcedures.nV)) {
+                return CatalogProcedures.d(database, parameters, catalog, dmr.u(procedure, CatalogProcedures.nV));
+            } else if (dmr.u(procedure, CatalogProcedures.nS)) {
+                return CatalogProcedures.i();
+            } else if (dmr.u(procedure, CatalogProcedures.nC)) {
+                return CatalogProcedures.E();
+            } else if (dmr.u(procedure, CatalogProcedures.nO)) {
+                return CatalogProcedures.E(database, context.I, parameters, catalog);
+            } else if (dmr.u(procedure, CatalogProcedures.nq)) {
+                return CatalogProcedures.p(database, context.I, parameters, catalog);
+            } else if (dmr.u(procedure, CatalogProcedures.nY)) {
+                return CatalogProcedures.J();
+            } else if (dmr.u(procedure, CatalogProcedures.nD)) {
+                return CatalogProcedures.E(parameters);
+            } else if (dmr.u(procedure, CatalogProcedures.nx)) {
+                return CatalogProcedures.W();
             }
             return null;
         }
@@ -629,7 +629,7 @@ namespace syleto {
             if (sql == null) {
                 throw new CodedReason(16, CommonResource.SqlTextNull);
             }
-            Qy query = Qy.i(sql, LSG.L);
+            Qy query = Qy.i(sql, TdsServer.L);
             Gv statement = query.E();
             bool answeredHere = statement is Qb && statement.It() == null && (CallsFunction((Qb) statement) || NamesVariable((Qb) statement));
             if (statement is LHO || statement is LHu || statement is UseStatement || answeredHere) {
@@ -648,10 +648,10 @@ namespace syleto {
         }
 
         /// <summary>
-        /// The open server cursor (LSb) that the first parameter names.
+        /// The open server cursor (TdsServerCursor) that the first parameter names.
         /// </summary>
-        private LSb Cursor(LQr[] parameters) {
-            LSb cursor = parameters.Length == 0 ? null : cursors.d(Convert.ToInt32(parameters[0].Y));
+        private TdsServerCursor Cursor(LQr[] parameters) {
+            TdsServerCursor cursor = parameters.Length == 0 ? null : cursors.d(Convert.ToInt32(parameters[0].Y));
             if (cursor == null) {
                 throw new CodedReason(16, "Parameters are invalid.");
             }

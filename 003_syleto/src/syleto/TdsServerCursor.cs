@@ -7,7 +7,7 @@ namespace syleto
     /// Server cursor over a single-table query. It caches rows as they are read so they can be
     /// fetched by position and located again for positioned updates.
     /// </summary>
-    class LSb : LSX
+    class TdsServerCursor : LSX
     {
         private LSE session;
         private int cursorId;
@@ -19,7 +19,7 @@ namespace syleto
         private Nv reader;
         private CursorRowCache rowCache;
         private Xb dataSession;
-        public LSb(LSE owner, LQr[] parameters)
+        public TdsServerCursor(LSE owner, LQr[] parameters)
         {
             session = owner;
             // At most 5 parameters are accepted. Slot 1 holds the statement text, and slots 2 to 4
@@ -68,7 +68,7 @@ namespace syleto
             LSp source;
             try
             {
-                Qy statement = Qy.i(statementText, LSG.L);
+                Qy statement = Qy.i(statementText, TdsServer.L);
                 QG table = statement.E().It();
                 // The database is looked up by the table's qualifier, so the query must name a
                 // table that the session can find.
@@ -486,13 +486,13 @@ namespace syleto
         /// </summary>
         private static int NextCursorId()
         {
-            LSb.lastCursorId++;
-            bool wrap = LSb.lastCursorId == 16777215;
+            TdsServerCursor.lastCursorId++;
+            bool wrap = TdsServerCursor.lastCursorId == 16777215;
             if (wrap)
             {
-                LSb.lastCursorId = 0;
+                TdsServerCursor.lastCursorId = 0;
             }
-            int id = LSb.lastCursorId;
+            int id = TdsServerCursor.lastCursorId;
             return id;
         }
         private static int lastCursorId = 0;

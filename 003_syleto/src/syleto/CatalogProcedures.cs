@@ -8,7 +8,7 @@ namespace syleto
   /// statements sent through the execute path. Every rowset handler throws CodedReason with code 20 when
   /// anything inside it fails, so callers see one error kind.
   /// </summary>
-  internal sealed class LCC
+  internal sealed class CatalogProcedures
   {
     /// <summary>
     /// Table rowset keyed by schema and type only. Unnamed arguments are positional: first is the
@@ -355,7 +355,7 @@ namespace syleto
           // Load returns only columns that are required or carry a reference, and it throws if a
           // reference has no '.'. A malformed reference in any scanned table fails the whole
           // request.
-          ES tableColumns = LCC.ReferenceColumns.Load(connection, tableName);
+          ES tableColumns = CatalogProcedures.ReferenceColumns.Load(connection, tableName);
           for (int columnIndex = 0; columnIndex < tableColumns.V(); columnIndex++)
           {
             CA column = ((EH<CA>)tableColumns).p(columnIndex);
@@ -479,7 +479,7 @@ namespace syleto
         dmL rows = new dmL();
         // The table is looked up by name alone, with no catalog or schema, so the schema argument
         // has no effect.
-        ES tableColumns = LCC.ReferenceColumns.Load(connection, foreignTableName);
+        ES tableColumns = CatalogProcedures.ReferenceColumns.Load(connection, foreignTableName);
         for (int index = 0; index < ((EH<CA>)tableColumns).V(); index++)
         {
           CA column = ((EH<CA>)tableColumns).p(index);
@@ -604,7 +604,7 @@ namespace syleto
         for (int index = 0; index < allTables.u(); index++)
         {
           string tableName = allTables.a(index).d();
-          ES tableColumns = LCC.ReferenceColumns.Load(connection, tableName);
+          ES tableColumns = CatalogProcedures.ReferenceColumns.Load(connection, tableName);
           for (int columnIndex = 0; columnIndex < ((EH<CA>)tableColumns).V(); columnIndex++)
           {
             CA column = ((EH<CA>)tableColumns).p(columnIndex);
@@ -1037,7 +1037,7 @@ namespace syleto
         try
         {
           sql = (string)parameters[0].Y;
-          statement = Qy.i(sql, (Xu)LSG.L);
+          statement = Qy.i(sql, (Xu)TdsServer.L);
           // When parsing yields something from E(), that text is converted using setting 29 and
           // parsed again. Later steps use the re-parsed statement.
           if (statement.E() != null)

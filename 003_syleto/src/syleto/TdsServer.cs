@@ -11,7 +11,7 @@ namespace syleto
     /// <summary>
     /// TDS socket server of the SQL broker.
     /// </summary>
-    internal sealed class LSG : LiO, LvX
+    internal sealed class TdsServer : LiO, LvX
 	{
         private LvW m_Event_Listener;
         private bool m_bOpen;
@@ -23,7 +23,7 @@ namespace syleto
         private dmi<LSH> m_programList = new dmi<LSH>();
         private bool m_bGrant = true;
 
-        public LSG(Object lock_object) : base(lock_object, LSG.m_lock)
+        public TdsServer(Object lock_object) : base(lock_object, TdsServer.m_lock)
 		{	
 			m_bOpen = false;
 			x(2);
@@ -71,12 +71,12 @@ namespace syleto
         {
             dmf dbx;
             string key;
-            LCk tpClient;
+            TdsSession tpClient;
             dbx = H().i();
             while (dbx.Uo())
             {
                 key = (string)dbx.UU();
-                tpClient = (LCk)H().C(key);
+                tpClient = (TdsSession)H().C(key);
                 tpClient.O();
             }
 			m_tranHolder.l();
@@ -318,9 +318,9 @@ namespace syleto
         /// </summary>
         protected internal override LiC As(Socket clientSocket, string key)
 		{
-            LCk tpClient;
+            TdsSession tpClient;
             LiC client;
-            tpClient = new LCk(this, clientSocket, key, m_logger); 
+            tpClient = new TdsSession(this, clientSocket, key, m_logger); 
             // The client is only put in the client map when its check succeeds. The PID step below
             // runs either way.
             if (tpClient.u() == true)

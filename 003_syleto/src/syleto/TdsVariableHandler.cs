@@ -2,12 +2,12 @@ using SQLBroker;
 namespace syleto {
     using System;
 
-    internal sealed class LCm
+    internal sealed class TdsVariableHandler
             : LSX {
 
         private LCi context;
 
-        public LCm(LCi sessionContext) {
+        public TdsVariableHandler(LCi sessionContext) {
             context = sessionContext;
         }
 

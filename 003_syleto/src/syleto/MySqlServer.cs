@@ -7,7 +7,7 @@ namespace syleto {
 	/// <remarks>
 	///     This class accepts remote sessions and hands them the registered databases, users and variables.
 	/// </remarks>
-	internal sealed class LmH : LiO, LvX {
+	internal sealed class MySqlServer : LiO, LvX {
 		// constants
 		private static object syncRoot = new object();
 		// attributes
@@ -28,7 +28,7 @@ namespace syleto {
 		/// <summary>
 		///     Instantiates a new listener object.
 		/// </summary>
-		public LmH(object owner) : base(owner, syncRoot) {
+		public MySqlServer(object owner) : base(owner, syncRoot) {
 			// Global variables start with a handler that ignores change notices, so setting one
 			// here triggers nothing else.
 			globalVariables = new LHi(new NoOpHandler());
@@ -64,7 +64,7 @@ namespace syleto {
 			dmf enumerator = sessions.i();
 			while (enumerator.Uo()) {
 				string sessionId = (string)enumerator.UU();
-				Lmv session = (Lmv)sessions.C(sessionId);
+				MySqlSession session = (MySqlSession)sessions.C(sessionId);
 				session.R();
 			}
 			drivers.l();
@@ -212,7 +212,7 @@ namespace syleto {
 		/// accepted.
 		/// </summary>
 		protected internal override LiC As(Socket socket, string sessionId) {
-			Lmv session = new Lmv(this, socket, sessionId, this.connectionHandler);
+			MySqlSession session = new MySqlSession(this, socket, sessionId, this.connectionHandler);
 			LmG settings = new LmG();
 			settings.M = oo() != null;
 			settings.P = internalDataTrace;
