@@ -471,22 +471,9 @@ namespace syleto {
                 // switch to the eight-byte-header form instead of a two-byte length.
                 bool isMaxType = serverVersion >= LHC.cyy && maxLength == 65535;
                 if (isMaxType) {
-                    byte[] header = reader.DZ(8);
-                    // An all-ones header marks NULL.
-                    if (header[0] == 255 && header[1] == 255 && header[2] == 255 && header[3] == 255
-                        && header[4] == 255 && header[5] == 255 && header[6] == 255 && header[7] == 255) {
-                        return null;
-                    }
-                    // Chunks are read after the header until the zero-length terminator.
-                    LuO stream = new LuO();
-                    while (true) {
-                        long chunkLength = Cq(reader);
-                        if (chunkLength == 0L) {
-                            break;
-                        }
-                        stream.ss(reader.DZ((int)chunkLength));
-                    }
-                    return stream.MF();
+                    // The eight-byte header (all ones for NULL) and the chunks up to the
+                    // zero-length terminator.
+                    return Cx(reader);
                 }
                 int length = reader.sk();
                 // In the two-byte length form, 65535 is the NULL marker, so a value can never

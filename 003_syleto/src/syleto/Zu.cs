@@ -59,7 +59,7 @@ namespace syleto
 					// becoming free raises ZG.
 					while (!@object.a)
 					{
-						if (!System.Threading.Monitor.Wait(@object, AcquireLockTimeoutInMS) && !@object.a)
+						if (!WaitForPulse(@object, AcquireLockTimeoutInMS) && !@object.a)
 							throw new ZG("Replicate is busy.");
 					}
 					@object.a = false;
@@ -105,9 +105,9 @@ namespace syleto
 			}
 		}
 
-        private static void WaitForPulse(object locker, int waittime)
+        private static bool WaitForPulse(object locker, int waittime)
         {
-            System.Threading.Monitor.Wait(locker, waittime);
+            return System.Threading.Monitor.Wait(locker, waittime);
 		}
         private static void SendPulse(object locker)
         {
