@@ -43,6 +43,20 @@ namespace Tests.InformationSchema
         }
 
         [Fact]
+        public void KeyColumnUsageListsEveryColumnOfACompositeKey()
+        {
+            var drivers = new syleto.Lvi();
+            drivers.a(SessionTests.Driver, new syleto.LoggerFactory());
+            drivers.T(SessionTests.Driver, "Data Source=" + broker.file, "MYSQL").II(new syleto.Qy("CREATE TABLE pairs (a INTEGER, b TEXT, c TEXT, PRIMARY KEY (a, b))", null, syleto.Sb.X), null);
+            drivers.l();
+            using (var client = Login())
+            {
+                var rows = client.Query("SELECT COLUMN_NAME FROM INFORMATION_SCHEMA.KEY_COLUMN_USAGE WHERE TABLE_SCHEMA = 'sales' AND TABLE_NAME = 'pairs'");
+                Assert.Equal(new[] { new[] { "a" }, new[] { "b" } }, rows);
+            }
+        }
+
+        [Fact]
         public void ADatabaseWithoutRightsHasNoTables()
         {
             using (var client = Login())

@@ -17,8 +17,8 @@ namespace Tests.MySqlProtocol
         readonly Thread pump;
         volatile bool running = true;
         internal readonly int port;
-        const string Driver = "DriverType=ADO.NET;DriverName=Mono.Data.Sqlite";
-        readonly string file = Path.Combine(Path.GetTempPath(), "mysql-" + Guid.NewGuid().ToString("N") + ".sqlite");
+        internal const string Driver = "DriverType=ADO.NET;DriverName=Mono.Data.Sqlite";
+        internal readonly string file = Path.Combine(Path.GetTempPath(), "mysql-" + Guid.NewGuid().ToString("N") + ".sqlite");
 
         public SessionTests()
         {
@@ -363,6 +363,66 @@ namespace Tests.MySqlProtocol
                 Assert.Equal(0x00, client.Login("test", "secret", null)[0]);
                 Assert.Equal(0x00, client.Command(3, "COMMIT")[0]);
                 Assert.Equal(0x00, client.Command(3, "HELP 'contents'")[0]);
+            }
+        }
+
+        [Fact]
+        public void SeveralStatementsInOneQueryEachAnswerUntilOneFails()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", "sales")[0]);
+                byte[] first = client.Command(3, "INSERT INTO items (id, name) VALUES (7, 'seven'); INSERT INTO items (id, name) VALUES (8, 'eight')");
+                // OK: 0, affected rows, insert id, status (8 = more results)
+                Assert.Equal(new byte[] { 0, 1 }, new[] { first[0], first[1] });
+                Assert.Equal(8, first[3] & 8);
+                Assert.Equal(0x00, client.Read()[0]);
+                // the statement after a failing one is not run
+                Assert.Equal(0x00, client.Command(3, "INSERT INTO items (id, name) VALUES (9, 'nine'); SELECT * FROM nowhere; INSERT INTO items (id, name) VALUES (10, 'ten')")[0]);
+                Assert.Equal(0xFF, client.Read()[0]);
+                Assert.Equal(new[] { "7", "8", "9" }, Array.ConvertAll(client.Query("SELECT id FROM items WHERE id > 6 ORDER BY id"), row => row[0]));
+            }
+        }
+
+        [Fact]
+        public void StatementsThatDoNotParseAreRefused()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", null)[0]);
+                Assert.Contains("Syntax error", ErrorText(client.Command(3, "USE sales extra")));
+                Assert.Equal(0x00, client.Command(3, "USE sales")[0]);
+                // COM_STMT_PREPARE of a SHOW with an unknown word
+                Assert.Contains("syntax", ErrorText(client.Command(22, "SHOW NOTHING")));
+            }
+        }
+
+        [Fact]
+        public void ResultsComeInTheCharacterSetOfCharacterSetResults()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", "sales")[0]);
+                Assert.Equal(0x00, client.Command(3, "SET NAMES utf8")[0]);
+                Assert.Equal(0x00, client.Command(3, "INSERT INTO items (id, name) VALUES (5, '\u00e9')")[0]);
+                Assert.Equal(0x00, client.Command(3, "SET character_set_results = latin1")[0]);
+                Assert.Equal(1, client.Command(3, "SELECT name FROM items WHERE id = 5")[0]);
+                client.Read();
+                client.Read();
+                Assert.Equal(new byte[] { 1, 0xE9 }, client.Read());
+            }
+        }
+
+        [Fact]
+        public void APacketOverTheLimitIsRefusedAndTheNextCommandAnswered()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", null)[0]);
+                // a header of 16 MB, over max_allowed_packet (4 MB)
+                client.stream.Write(new byte[] { 0xFF, 0xFF, 0xFF, 0, 3, (byte)'x' }, 0, 6);
+                Assert.Contains("max_allowed_packet", ErrorText(client.Read()));
+                Assert.Equal(0x00, client.Command(14, null)[0]);
             }
         }
 

@@ -100,13 +100,10 @@ namespace syleto
 				this.keyIndex = null;
 			}
 		}
-		/// <summary>
-		/// Adding here leaves the name index alone, so a name lookup may not see this item until
-		/// the index is reset.
-		/// </summary>
 		public void R(TItem item)
 		{
 			this.alt.Add(item);
+			this.keyIndex = null;
 		}
 		public virtual string wn(int index, string property)
 		{

@@ -304,7 +304,7 @@ namespace syleto
             // after a recognised form are not checked.
             if (showType == -1)
             {
-                ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.");
+                throw ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.");
             }
         }
 

@@ -61,11 +61,13 @@ namespace syleto {
 		/// no session is left holding a released driver.
 		/// </summary>
 		public void ov() {
-			dmf enumerator = sessions.i();
-			while (enumerator.Uo()) {
-				string sessionId = (string)enumerator.UU();
-				MySqlSession session = (MySqlSession)sessions.C(sessionId);
-				session.R();
+			lock (sessions) {
+				dmf enumerator = sessions.i();
+				while (enumerator.Uo()) {
+					string sessionId = (string)enumerator.UU();
+					MySqlSession session = (MySqlSession)sessions.C(sessionId);
+					session.R();
+				}
 			}
 			drivers.l();
 			base.ov();
@@ -232,8 +234,10 @@ namespace syleto {
 				}
 			}
 			session.a(settings);
-			// The session is registered under its id so that ov can close it.
-			sessions.H(sessionId, session);
+			// The session is registered under its id so that ov can close it; qr removes it when it ends.
+			lock (sessions) {
+				sessions.H(sessionId, session);
+			}
 			return session;
 		}
 		protected internal override void qq(string sessionId, int code, string message) {
@@ -247,6 +251,9 @@ namespace syleto {
 			}
 		}
 		protected internal override void qr(string sessionId, int code, string message) {
+			lock (sessions) {
+				sessions.Remove(sessionId);
+			}
 			if (listenerEvents != null) {
 				listenerEvents.qn(sessionId, code, message);
 			}

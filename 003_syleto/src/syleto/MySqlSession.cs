@@ -415,19 +415,19 @@ namespace syleto {
         }
         private Encoding GetResultEncoding() {
             string obj = this.server.t.O(LHi.E);
-            if (!ib.TO(obj)) obj = this.server.t.O(LHi.X);
+            if (ib.TO(obj)) obj = this.server.t.O(LHi.X);
             var collation = LvH.T(obj);
             return (collation == null) ? LvH.E : collation.Q();
         }
         private int GetResultCharsetId() {
             string obj = this.server.t.O(LHi.E);
-            if (!ib.TO(obj)) obj = this.server.t.O(LHi.X);
+            if (ib.TO(obj)) obj = this.server.t.O(LHi.X);
             var collation = LvH.T(obj);
             return (collation == null) ? 8 : collation.C();
         }
         private int GetResultMaxLength() {
             string obj = this.server.t.O(LHi.E);
-            if (!ib.TO(obj)) obj = this.server.t.O(LHi.X);
+            if (ib.TO(obj)) obj = this.server.t.O(LHi.X);
             var collation = LvH.T(obj);
             return (collation == null) ? 8 : collation.S();
         }
@@ -539,6 +539,7 @@ namespace syleto {
                         LGu.f(buffer, sliceBuffer, this.maxPacketSize);
                     } catch (LC e) {
                         if (log != null) log.Write(LogError, this.d(), dHQ.R(e));
+                        this.inputBuffer.H();
                         return LGu.T((byte)(this.sequence + 1), Lvp.p.i(dHQ.R(e)), this.GetResultEncoding());
                     }
                     int size = sliceBuffer[0] + 3 + 1;
@@ -686,32 +687,33 @@ namespace syleto {
                 try {
                     if (declaration is Qb || declaration is HC || declaration is QJ || declaration is Hb || declaration is GQ) {
                         Lvp denied = this.CheckStatementPermission(declaration);
-                        if (denied != null) return denied;
+                        if (denied != null) { intent[i] = denied; break; }
                     }
-                    if (declaration is Qb) return this.ExecuteSelect(line, message);
-                    if (declaration is HC) {
+                    if (declaration is Qb) intent[i] = this.ExecuteSelect(line, message);
+                    else if (declaration is HC) {
                         int result = this.ExecuteUpdate(line, message);
-                        return new LmT(result, 0, 0, "");
+                        intent[i] = new LmT(result, 0, 0, "");
                     } else if (declaration is QJ) {
                         int result = this.ExecuteUpdate(line, message);
-                        return new LmT(result, 0, 0, "");
+                        intent[i] = new LmT(result, 0, 0, "");
                     } else if (declaration is Hb) {
                         int result = this.ExecuteUpdate(line, message);
-                        return new LmT(result, 0, 0, "");
-                    } else if (declaration is TransactionStatement) return this.Acknowledge((TransactionStatement) declaration);
-                    else if (declaration is GQ) return this.CallProcedure(line);
-                    else if (declaration is DescribeStatement) return this.Describe((DescribeStatement) declaration);
-                    else if (declaration is LGb) return this.Show(line);
-                    else if (declaration is SetStatement) return this.SetVariables((SetStatement) declaration);
+                        intent[i] = new LmT(result, 0, 0, "");
+                    } else if (declaration is TransactionStatement) intent[i] = this.Acknowledge((TransactionStatement) declaration);
+                    else if (declaration is GQ) intent[i] = this.CallProcedure(line);
+                    else if (declaration is DescribeStatement) intent[i] = this.Describe((DescribeStatement) declaration);
+                    else if (declaration is LGb) intent[i] = this.Show(line);
+                    else if (declaration is SetStatement) intent[i] = this.SetVariables((SetStatement) declaration);
                     else if (declaration is LGW) {
                         LGW def = (LGW) declaration;
-                        return this.SelectVariable(def.a(), def.x());
-                    } else if (declaration is LGE) return this.Grant((LGE) declaration);
+                        intent[i] = this.SelectVariable(def.a(), def.x());
+                    } else if (declaration is LGE) intent[i] = this.Grant((LGE) declaration);
                     else if (declaration is UseStatement) {
                         string database = ((UseStatement) declaration).GetDatabaseName();
-                        return this.UseDatabase(database);
-                    }
-                    return new LmT();
+                        intent[i] = this.UseDatabase(database);
+                    } else intent[i] = new LmT();
+                    // A statement that fails ends the batch, as its error is the last reply.
+                    if (intent[i] is Lvp) break;
                 }
                 catch (LC e) {
                     if (log != null) {
@@ -720,7 +722,8 @@ namespace syleto {
                         blindness.Uj(dHQ.R(e));
                         log.Write(LogInfo, this.d(), blindness.ToString());
                     }
-                    return Lvp.T.i(dHQ.R(e));
+                    intent[i] = Lvp.T.i(dHQ.R(e));
+                    break;
                 }
             }
             return intent.Length == 1 ? intent[0] : intent;

@@ -355,7 +355,7 @@ namespace syleto
             if (parameter.a() == ParameterDirection.Input ||
                 parameter.a() == ParameterDirection.Output)
             {
-                if (parameter.a() == ParameterDirection.Input)
+                if (parameter.a() == ParameterDirection.Output)
                 {
                     p.Value = DBNull.Value;
                 }

@@ -283,9 +283,12 @@ namespace syleto
             try
             {
                 reader = g(sql, parameters);
-                if (reader.Read())
+                while (reader.Read())
                 {
-                    return reader.GetString(0);
+                    if (!reader.IsDBNull(1) && reader.GetString(1).StartsWith("nextval("))
+                    {
+                        return reader.GetString(0);
+                    }
                 }
             }
             catch (Exception ex)

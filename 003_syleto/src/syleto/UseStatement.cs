@@ -13,8 +13,7 @@ namespace syleto
 			bool invalid = !tokens.i() || this.databaseName == null;
 			if (invalid)
 			{
-				// The result of ResourceMessages.CreateError is discarded here, so nothing is thrown from this branch.
-				ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.", new object[0]);
+				throw ResourceMessages.CreateError("sqlSyntaxException", "Syntax error.", new object[0]);
 			}
 		}
 

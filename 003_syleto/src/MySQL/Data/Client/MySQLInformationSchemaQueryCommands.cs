@@ -148,33 +148,26 @@ namespace MySQL.Data.Client
                         if (bTable && !ib.dk(aTableName, oTable.d()))
                             continue;
 
-                        CA oPrimary = null;
-                        // Only the first primary-key column is reported, so a composite key yields
-                        // a single row.
-                        foreach (CA oPrimaryCandidate in oDeclarations)
+                        // One row for each primary-key column, so a composite key yields a row per column.
+                        foreach (CA oPrimary in oDeclarations)
                         {
-                            if (oPrimaryCandidate.Ld())
+                            if (oPrimary.Ld())
                             {
-                                oPrimary = oPrimaryCandidate;
-                                break;
+                                duL aRow = mk.S();
+                                aRow.Ar("CONSTRAINT_CATALOG", "def"); // Primary keys always in the "def" catalog
+                                aRow.Ar("CONSTRAINT_SCHEMA", oCatalog.Name.a);
+                                aRow.Ar("CONSTRAINT_NAME", "PRIMARY");
+                                aRow.Ar("TABLE_CATALOG", "def"); // Primary keys always in the "def" catalog
+                                aRow.Ar("TABLE_SCHEMA", oCatalog.Name.a);
+                                aRow.Ar("TABLE_NAME", oTable.d());
+                                aRow.Ar("COLUMN_NAME", oPrimary.E());
+                                aRow.Ar("ORDINAL_POSITION", oPrimary.f().ToString());
+                                aRow.Ar("POSITION_IN_UNIQUE_CONSTRAINT", (String)null);
+                                aRow.Ar("REFERENCED_TABLE_SCHEMA", (String)null);
+                                aRow.Ar("REFERENCED_TABLE_NAME", (String)null);
+                                aRow.Ar("REFERENCED_COLUMN_NAME", (String)null);
+                                oRows.Add(aRow);
                             }
-                        }
-                        if (oPrimary != null)
-                        {
-                            duL aRow = mk.S();
-                            aRow.Ar("CONSTRAINT_CATALOG", "def"); // Primary keys always in the "def" catalog
-                            aRow.Ar("CONSTRAINT_SCHEMA", oCatalog.Name.a);
-                            aRow.Ar("CONSTRAINT_NAME", "PRIMARY");
-                            aRow.Ar("TABLE_CATALOG", "def"); // Primary keys always in the "def" catalog
-                            aRow.Ar("TABLE_SCHEMA", oCatalog.Name.a);
-                            aRow.Ar("TABLE_NAME", oTable.d());
-                            aRow.Ar("COLUMN_NAME", oPrimary.E());
-                            aRow.Ar("ORDINAL_POSITION", oPrimary.f().ToString());
-                            aRow.Ar("POSITION_IN_UNIQUE_CONSTRAINT", (String)null);
-                            aRow.Ar("REFERENCED_TABLE_SCHEMA", (String)null);
-                            aRow.Ar("REFERENCED_TABLE_NAME", (String)null);
-                            aRow.Ar("REFERENCED_COLUMN_NAME", (String)null);
-                            oRows.Add(aRow);
                         }
                     }
                 }
