@@ -79,6 +79,29 @@ namespace Tests.ODataClient
         }
 
         [Fact]
+        public void AnOrWithAPartTheServerCannotFilterIsNotSentInPart()
+        {
+            // The inner OR holds a LIKE that stays local; sending "Id eq 3" alone would lose rows 1 and 2.
+            var ids = Select("SELECT Id FROM Customers WHERE (Name LIKE 'B%' OR Id = 1) OR Id = 3").Select(r => Cell(r, "Id")).ToList();
+            Assert.Contains("1", ids);
+            Assert.Contains("2", ids);
+        }
+
+        [Fact]
+        public void AStringKeyWithAnApostropheParsesBackToItsText()
+        {
+            string literal = ODataFormatter.FormatLiteral("Edm.String", "O'Brien", 4.0, "", false, "", "", "", true, false);
+            Assert.Equal("O'Brien", ODataFormatter.ParseLiteral("Edm.String", literal, 4.0, ""));
+        }
+
+        [Fact]
+        public void ACustomHeaderWithoutAValueIsSent()
+        {
+            connection.Set("CustomHeader", "X-Note");
+            Assert.Equal(new[] { "3" }, Select("SELECT Id FROM Customers WHERE Id = 3").Select(r => Cell(r, "Id")));
+        }
+
+        [Fact]
         public void ACountAloneAsksTheServiceForTheCount()
         {
             // SELECT COUNT(*) alone reads {set}/$count; the number comes back under the item's name.

@@ -140,9 +140,9 @@ namespace ODataClient {
 			}
 
 			if (!StringUtil.IsBlank(settings.GetString("CustomHeader"))) {
-				string[] customHeaderValues = StringUtil.Split(settings.GetString("CustomHeader"), ":");
+				string[] customHeaderValues = settings.GetString("CustomHeader").Split(new char[] { ':' }, 2);
 				connection.Set("header:name#", customHeaderValues[0]);
-				connection.Set("header:value#", customHeaderValues[1].Trim());
+				connection.Set("header:value#", customHeaderValues.Length > 1 ? customHeaderValues[1].Trim() : "");
 			}
 
 			if (!StringUtil.IsBlank(settings.GetString("_sapcookie"))) {

@@ -832,7 +832,7 @@ namespace ODataClient
                                                   property.h = connectionBuilder.P("MaxLength");
                                                   for (int attributeIndex = 0; attributeIndex < connectionBuilder.O(); attributeIndex++)
                                                   {
-                                                    flag = propertyAttributeNames.IndexOf(connectionBuilder.Q(attributeIndex).ToLower()) == -1;
+                                                    flag = propertyAttributeNames.IndexOf(connectionBuilder.Q(attributeIndex).ToLower()) != -1;
                                                     if (!flag)
                                                     {
                                                       property.X = property.X + connectionBuilder.Q(attributeIndex) + ",";

@@ -422,6 +422,7 @@ namespace ODataClient
 			{
 				text = "null";
 			}
+			bool quotedString = type.Equals("edm.string") && text.IndexOf("'") == 0;
 			if (!StringUtil.IsNullOrEmpty(value_fmt) && text.StartsWith(value_fmt + "'"))
 			{
 				text = StringSlicer.substring(text, text.IndexOf(value_fmt) + value_fmt.Length + 1, text.Length - 1);
@@ -457,6 +458,10 @@ namespace ODataClient
 				}
 			}
 			text = StringUtil.UrlDecode(text);
+			if (quotedString)
+			{
+				text = text.Replace("''", "'");
+			}
 			return text;
 		}
 	}

@@ -4,9 +4,10 @@ namespace ODataClient {
 	/// <summary>
 	/// A property of an entity or complex type read from $metadata. The reader fills the short names
 	/// (i name, w type name, j resolved type, N nullable, U unicode, h max length, l key, v key as
-	/// text, p collection, X / e the listed attributes and their values, bym annotations, H the
-	/// navigation a referential constraint ties it to); the column listing reads the same fields by
-	/// their long names. As a comparer it orders properties by name, ignoring case.
+	/// text, p collection, X / e the other attributes, such as precision and scale, and their
+	/// values, bym annotations, H the navigation a referential constraint ties it to); the column
+	/// listing reads the same fields by their long names. As a comparer it orders properties by
+	/// name, ignoring case.
 	/// </summary>
 	internal class PropertyDef : IComparer {
 		public string i = "";

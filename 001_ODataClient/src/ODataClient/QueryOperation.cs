@@ -143,7 +143,7 @@ namespace ODataClient {
 				int _columnIndex = 0;
 				while(_keyNames.MoveNext()){
 					string _keyName = (string)_keyNames.Current;
-					_resultKeys[_columnIndex] = _keyName;
+					_resultKeys[_columnIndex] = _keys.Get(_keyName);
 					_resultColumns[_columnIndex++] = new ColumnInfo(_keys.Get(_keyName), 16, 255);
 				}
 			}

@@ -525,8 +525,8 @@ namespace ODataClient
 				else
 				{
 					// Nothing could be built for this AND/OR, so the caller has to evaluate it
-					// locally.
-					filterSupported = false;
+					// locally, and a parent OR must not send its other branch alone.
+					fState = FilterResult.NotFilterable;
 				}
 			}
 			else if (pItem is NotNode)
@@ -779,19 +779,19 @@ namespace ODataClient
 
 									if (fOp.Equals("gt"))
 									{
-										fOp = "le";
+										fOp = "lt";
 									}
 									else if (fOp.Equals("ge"))
 									{
-										fOp = "lt";
+										fOp = "le";
 									}
 									else if (fOp.Equals("lt"))
 									{
-										fOp = "ge";
+										fOp = "gt";
 									}
 									else if (fOp.Equals("le"))
 									{
-										fOp = "gt";
+										fOp = "ge";
 									}
 								}
 
@@ -877,7 +877,7 @@ namespace ODataClient
 			else
 			{
 				// Node kinds not handled above cannot be translated.
-				filterSupported = false;
+				fState = FilterResult.NotFilterable;
 			}
 			if (fState == FilterResult.NotFilterable)
 			{

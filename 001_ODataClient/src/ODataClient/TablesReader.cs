@@ -84,7 +84,7 @@ namespace ODataClient
 		public string GetPayload()
 		{
 			string _bufferXML = "";
-         if (this.bufferBuilder.Length() > this.bufferBuilder.LastIndexOf("</entry>") + 8)
+         if (this.bufferBuilder.LastIndexOf("</entry>") != -1 && this.bufferBuilder.Length() > this.bufferBuilder.LastIndexOf("</entry>") + 8)
 			{
             this.bufferBuilder.SetLength(this.bufferBuilder.LastIndexOf("</entry>") + 8);
 			}
@@ -125,6 +125,9 @@ namespace ODataClient
 		{
 			_restPath = -1;
 			_restType = 0;
+			this.fault = null;
+			this.path = "";
+			this.buffer = "";
          this._tables.Clear();
 			this.tableFilter = null;
          this.atomReader.Reset();
