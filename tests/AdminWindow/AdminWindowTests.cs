@@ -291,6 +291,27 @@ namespace Tests.AdminWindow
         }
 
         [Fact]
+        public void AUserRenamedInTheEditDialogKeepsNoPermissionUnderTheOldName()
+        {
+            window.Handler("OnAddUserClick", dialog =>
+            {
+                ((TextBox)Find(dialog, "d")).Text = "before";
+                ((TextBox)Find(dialog, "R")).Text = "pw";
+                ((Button)Find(dialog, "H")).PerformClick();
+            });
+            window.Select("Ad", "before");
+            window.Handler("OnEditUserClick", dialog =>
+            {
+                ((TextBox)Find(dialog, "d")).Text = "after";
+                ((Button)Find(dialog, "H")).PerformClick();
+            });
+            window.Handler("OnSaveClick");
+            string privileges = Path.Combine(window.Dir, "registry/LocalMachine/software/evdefen/evdefen sql broker/config/services/demo/privileges/values.xml");
+            Assert.True(Wait(() => File.Exists(privileges) && File.ReadAllText(privileges).Contains("\"after\"")), "the permission was not written");
+            Assert.DoesNotContain("\"before\"", File.ReadAllText(privileges));
+        }
+
+        [Fact]
         public void StartingAServiceInProcessAnswersAMySqlClientAndStoppingClosesItsPort()
         {
             window.Select("AJ", "demo");

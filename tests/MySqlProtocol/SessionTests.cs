@@ -55,7 +55,7 @@ namespace Tests.MySqlProtocol
 
         internal sealed class Client : IDisposable
         {
-            readonly TcpClient tcp;
+            internal readonly TcpClient tcp;
             // a NetworkStream, or the SslStream a test wraps it in
             internal Stream stream;
             byte sequence;
@@ -345,6 +345,38 @@ namespace Tests.MySqlProtocol
         }
 
         [Fact]
+        public void LongDataBindsABlobParameterForOneExecuteAndTheTypesHoldForTheNext()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", "sales")[0]);
+                byte[] ok = client.Command(22, "SELECT name FROM items WHERE name = ?");
+                Assert.Equal(0x00, ok[0]);
+                for (int i = 0; i < 4; i++) client.Read();
+                // COM_STMT_SEND_LONG_DATA (no answer): id, parameter 0, the bytes
+                var longData = new MemoryStream();
+                longData.WriteByte(24);
+                longData.Write(ok, 1, 4);
+                longData.Write(new byte[] { 0, 0, (byte)'t', (byte)'h', (byte)'r', (byte)'e', (byte)'e' }, 0, 7);
+                client.Write(longData.ToArray());
+                // executed with the type BLOB and no value, then with no types and the value "one"
+                foreach (byte[] rest in new[] { new byte[] { 0, 1, 0, 0, 0, 0, 1, 252, 0 }, new byte[] { 0, 1, 0, 0, 0, 0, 0, 3, (byte)'o', (byte)'n', (byte)'e' } })
+                {
+                    var execute = new MemoryStream();
+                    execute.WriteByte(23);
+                    execute.Write(ok, 1, 4);
+                    execute.Write(rest, 0, rest.Length);
+                    Assert.Equal(1, client.Execute(execute.ToArray())[0]);
+                    client.Read();
+                    Assert.Equal(0xFE, client.Read()[0]);
+                    byte[] row = client.Read();
+                    Assert.Equal(rest.Length == 9 ? "three" : "one", row[0] == 0 ? Encoding.UTF8.GetString(row, 3, row[2]) : "no row");
+                    Assert.Equal(0xFE, client.Read()[0]);
+                }
+            }
+        }
+
+        [Fact]
         public void AReadOnlyUserMaySelectButNotInsert()
         {
             using (var client = new Client(port))
@@ -423,6 +455,27 @@ namespace Tests.MySqlProtocol
                 client.stream.Write(new byte[] { 0xFF, 0xFF, 0xFF, 0, 3, (byte)'x' }, 0, 6);
                 Assert.Contains("max_allowed_packet", ErrorText(client.Read()));
                 Assert.Equal(0x00, client.Command(14, null)[0]);
+            }
+        }
+
+        [Fact]
+        public void AClientResetBeforeItsReplyLeavesTheServerAnsweringOthers()
+        {
+            using (var client = new Client(port))
+            {
+                Assert.Equal(0x00, client.Login("test", "secret", "sales")[0]);
+                // a query and a ping in one write, then a reset: the reply cannot be sent, the ping waits
+                client.tcp.LingerState = new LingerOption(true, 0);
+                byte[] query = Encoding.UTF8.GetBytes("\u0003SELECT id, name FROM items");
+                var both = new MemoryStream();
+                both.Write(new byte[] { (byte)query.Length, 0, 0, 0 }, 0, 4);
+                both.Write(query, 0, query.Length);
+                both.Write(new byte[] { 1, 0, 0, 0, 14 }, 0, 5);
+                client.stream.Write(both.ToArray(), 0, (int)both.Length);
+            }
+            using (var other = new Client(port))
+            {
+                Assert.Equal(0x00, other.Login("test", "secret", "sales")[0]);
             }
         }
 

@@ -95,6 +95,14 @@ namespace Tests.ODataClient
         }
 
         [Fact]
+        public void ACollectionColumnInAnXmlEntryHoldsItsElementsAlone()
+        {
+            var column = new ColumnDescriptor { DataType = "Collection(Edm.String)", ColumnName = "Tags", SortOrder = "a,b" };
+            var properties = System.Xml.Linq.XElement.Parse("<m:properties xmlns:d=\"d\" xmlns:m=\"m\">" + ODataFormatter.FormatXmlValue(column, "", "", "", "") + "</m:properties>");
+            Assert.Equal(new[] { "a", "b" }, properties.Nodes().Select(node => node is System.Xml.Linq.XElement ? ((System.Xml.Linq.XElement)node).Value : node.ToString()));
+        }
+
+        [Fact]
         public void ACustomHeaderWithoutAValueIsSent()
         {
             connection.Set("CustomHeader", "X-Note");

@@ -240,7 +240,7 @@ namespace ODataClient
 				foreach (string _element in _elements)
 				{
 					_colType.SortOrder = _element;
-					builder.Append((builder.Length() > 0 ? "," : "") + FormatXmlValue(_colType, prefix, date_fmt, date_time_fmt, date_time_zone_fmt));
+					builder.Append(FormatXmlValue(_colType, prefix, date_fmt, date_time_fmt, date_time_zone_fmt));
 				}
 				_ret = builder.ToString();
 			}

@@ -525,6 +525,7 @@ namespace syleto {
             }
             catch (Exception e) {
                 if (log != null) log.Write(LogError, this.d(), dHQ.R(e));
+                this.pendingOutput = null;
             }
         }
         private byte[] ReadNextPacket() {
@@ -589,6 +590,7 @@ namespace syleto {
                 }
                 catch (Exception e) {
                     if (log != null) log.Write(LogError, this.d(), dHQ.R(e));
+                    this.pendingOutput = null;
                 }
             }
         }
@@ -772,7 +774,7 @@ namespace syleto {
             int count = stmt.Parameters.Length;
             Encoding encoding = this.GetClientEncoding();
             int clientCharsetID = this.GetClientCharsetId();
-            int[] typeToMethod = new int[count];
+            int[] typeToMethod = stmt.Types;
             object[] reg = new object[count];
             try {
                 reader.sv();
@@ -800,7 +802,7 @@ namespace syleto {
                     byte[] group = (byte[]) stmt.Values[i];
                     if (group != null) {
                         int type = typeToMethod[i];
-                        if (type == 15 || type == 253 || type == 254) {
+                        if (type == 15 || type >= 249 && type <= 254) {
                             object list = reg[i];
                             dmO cube = new dmO();
                             if (list != null) {
@@ -811,6 +813,7 @@ namespace syleto {
                         }
                     }
                 }
+                stmt.Values = new object[count];
             }
             catch (IOException e) {
                 throw new LC("Connection", dHQ.R(e));
@@ -1594,6 +1597,7 @@ namespace syleto {
                     statement.Parameters[i] = new LmZ("", "", "", "?", "", charsetId, 0, 253, 128, 0);
                 }
                 statement.Values = new object[parameterCount];
+                statement.Types = new int[parameterCount];
                 Gv declaration = query.E();
                 GC<GO> fields = declaration.Iv();
                 int columnCount = (declaration is Qb) ? (fields.d()) : 0;
@@ -1639,6 +1643,7 @@ namespace syleto {
             public LmZ[] Columns;
             public LmZ[] Parameters;
             public object[] Values;
+            public int[] Types;
         }
     }
 }

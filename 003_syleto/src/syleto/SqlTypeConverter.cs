@@ -388,6 +388,9 @@ namespace syleto
 					return new LvJ(year, month, day, hour, minute, second);
 				}
 				case 15:
+				case 249:
+				case 250:
+				case 251:
 				case 252:
 				case 253:
 				case 254:

@@ -2240,9 +2240,10 @@ namespace syleto
 			dialog.SetCaptions(user, allPermissions);
 			if (dialog.Edit(ValidateEditedUserName) == DialogResult.OK)
 			{
-				// The dialog's user replaces the row's Tag. Permissions are then rewritten under
-				// the possibly new name.
+				// The dialog's user replaces the row's Tag. Permissions under the old name are
+				// dropped, then rewritten under the possibly new name.
 				UserEntry editedUser = (UserEntry)(listViewItem.Tag = dialog.GetUser());
+				RemoveUserPermissions(user.Name);
 				SetUserPermissions(editedUser.Name, dialog.GetPermissions());
 				OnSettingsChanged(sender, e);
 			}
