@@ -353,20 +353,24 @@ namespace Tests.MySqlProtocol
                 byte[] ok = client.Command(22, "SELECT name FROM items WHERE name = ?");
                 Assert.Equal(0x00, ok[0]);
                 for (int i = 0; i < 4; i++) client.Read();
-                // COM_STMT_SEND_LONG_DATA (no answer): id, parameter 0, the bytes
-                var longData = new MemoryStream();
-                longData.WriteByte(24);
-                longData.Write(ok, 1, 4);
-                longData.Write(new byte[] { 0, 0, (byte)'t', (byte)'h', (byte)'r', (byte)'e', (byte)'e' }, 0, 7);
-                client.Write(longData.ToArray());
-                // executed with the type BLOB and no value, then with no types and the value "one"
+                // two COM_STMT_SEND_LONG_DATA (no answer: id, parameter 0, the bytes) and an execute
+                // with the type BLOB and no value, in one write; then an execute with no types and the value "one"
+                var packets = new MemoryStream();
+                foreach (string part in new[] { "th", "ree" })
+                {
+                    packets.Write(new byte[] { (byte)(7 + part.Length), 0, 0, 0, 24 }, 0, 5);
+                    packets.Write(ok, 1, 4);
+                    packets.Write(new byte[] { 0, 0 }, 0, 2);
+                    packets.Write(Encoding.UTF8.GetBytes(part), 0, part.Length);
+                }
                 foreach (byte[] rest in new[] { new byte[] { 0, 1, 0, 0, 0, 0, 1, 252, 0 }, new byte[] { 0, 1, 0, 0, 0, 0, 0, 3, (byte)'o', (byte)'n', (byte)'e' } })
                 {
-                    var execute = new MemoryStream();
-                    execute.WriteByte(23);
-                    execute.Write(ok, 1, 4);
-                    execute.Write(rest, 0, rest.Length);
-                    Assert.Equal(1, client.Execute(execute.ToArray())[0]);
+                    packets.Write(new byte[] { (byte)(5 + rest.Length), 0, 0, 0, 23 }, 0, 5);
+                    packets.Write(ok, 1, 4);
+                    packets.Write(rest, 0, rest.Length);
+                    client.stream.Write(packets.ToArray(), 0, (int)packets.Length);
+                    packets.SetLength(0);
+                    Assert.Equal(1, client.Read()[0]);
                     client.Read();
                     Assert.Equal(0xFE, client.Read()[0]);
                     byte[] row = client.Read();

@@ -136,8 +136,9 @@ namespace syleto {
                 this.AppendInput(data, false);
                 this.ProcessInput();
                 while (this.HasInput() && this.sslState != SslStarting) {
+                    long left = this.inputBuffer.C();
                     this.ProcessInput();
-                    if (this.pendingOutput == null) break;
+                    if (this.inputBuffer == null || this.inputBuffer.C() == left) break;
                 }
             }
         }
